@@ -1,0 +1,116 @@
+namespace AllaVex.GameLogic.City.Models.Impl
+{
+  #region
+
+  using System;
+  using System.Collections.Generic;
+  using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
+  using Assets.LanraRa.Utilities;
+  using Assets.LanraRa.Utilities.DataManager.Models.api;
+  using Assets.LanraRa.Utilities.Settings.Impl;
+  using BuildingSystem.City.Models.Impl;
+  using JetBrains.Annotations;
+  using Newtonsoft.Json;
+  using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+  using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+  using AllaVex.GameLogic.City.Models.Api;
+  using AllaVex.GameLogic.City.Signals;
+  using AllaVex.GameLogic.ServerCommunication.Models.Api;
+  using AllaVex.GameLogic.StartApplicationSequence.Models.api;
+
+  #endregion
+
+  [Serializable]
+  public class BusinessSectorsData : IBusinessSectorsData
+  {
+    [JsonProperty("business_sectors")] public List<IBusinessSector> BusinessSectors { get; set; }
+
+    [JsonProperty("unlock_sectors")]
+    private UnlockBuildingsIds _unlockBuildingsIdsJson { get; set; }
+
+    [JsonIgnore]
+    public String DataHash { get; set; }
+
+    [NonSerialized]
+    [JsonIgnore]
+    private Action<IGameBalanceData> _gameBalanceUpdateCallback;
+
+    public BusinessSectorsData()
+    {
+      BusinessSectors = new List<IBusinessSector>
+      {
+        new BusinessSector
+        {
+          BusinessSectorType = new Id<IBusinessSector>((int)BusinessSectorsTypes.Town),
+          BusinessSectorName = "Town",
+        },
+        new BusinessSector
+        {
+          BusinessSectorType = new Id<IBusinessSector>((int)BusinessSectorsTypes.HeavyIndustry),
+          BusinessSectorName = "HeavyIndustry",
+        },
+        new BusinessSector
+        {
+          BusinessSectorType = new Id<IBusinessSector>((int)BusinessSectorsTypes.Farm),
+          BusinessSectorName = "Farm",
+        },
+      };
+
+      _unlockBuildingsIds.Add("Farm", new Id_IMapObjectType(108));
+      _unlockBuildingsIds.Add("HeavyIndustry", new Id_IMapObjectType(81));
+    }
+
+    private Dictionary<string, Id_IMapObjectType> _unlockBuildingsIds = new Dictionary<string, Id_IMapObjectType>();
+
+    public IBusinessSector GetBusinessSector(Id<IBusinessSector> sectorId)
+    {
+      return BusinessSectors.Find(curr => curr.BusinessSectorType == sectorId);
+    }
+
+    public IBusinessSector GetBusinessSector(String sectorName)
+    {
+      return BusinessSectors.Find(curr => string.Equals(curr.BusinessSectorName, sectorName, StringComparison.InvariantCultureIgnoreCase));
+    }
+
+    public Id_IMapObjectType GetUnlockBuildingType(Id<IBusinessSector> sectorId)
+    {
+      var sector = GetBusinessSector(sectorId);
+      return sector != null ? _unlockBuildingsIds[sector.BusinessSectorName] : null;
+    }
+
+    public Id<IBusinessSector> GetSectorIdUnlocedByBuilding(Id_IMapObjectType mapObjectId)
+    {
+      foreach (var unlockId in _unlockBuildingsIds)
+      {
+        if ((Id<IMapObjectType>)unlockId.Value == (Id<IMapObjectType>)(long)mapObjectId.Value)
+          return GetBusinessSector(unlockId.Key).BusinessSectorType;
+      }
+
+      return null;
+    }
+
+    class UnlockBuildingsIds
+    {
+      public Id_IMapObjectType farm;
+      public Id_IMapObjectType industrial;
+    }
+
+    public void LoadData(IServerCommunicator serverCommunicator, ILocalDataManager localDataManager, Action<IGameBalanceData> callback)
+    {
+      _gameBalanceUpdateCallback = callback;
+      callback(this);
+    }
+
+    private void OnUpdateBusinessSectorsFromServer(IBusinessSectorsData data)
+    {
+      _unlockBuildingsIds.Clear();
+      _unlockBuildingsIds.Add("Farm", _unlockBuildingsIdsJson.farm);
+      _unlockBuildingsIds.Add("HeavyIndustry", _unlockBuildingsIdsJson.industrial);
+
+      if (_gameBalanceUpdateCallback != null)
+      {
+        _gameBalanceUpdateCallback(this);
+      }
+    }
+  }
+}

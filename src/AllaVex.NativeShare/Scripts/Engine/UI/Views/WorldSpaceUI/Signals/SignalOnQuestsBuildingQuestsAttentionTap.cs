@@ -1,0 +1,10 @@
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using strange.extensions.signal.impl;
+
+namespace AllaVex.Engine.UI.Views.WorldSpaceUI
+{
+	public class SignalOnQuestsBuildingQuestsAttentionTap : Signal<IQuestsBuilding>
+	{
+		
+	}
+}

@@ -1,0 +1,11 @@
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.BuildingSystem.CityMap.Controllers
+{
+	public class SignalMoveMapObjectView : Signal<Vector2F, IMapObject>
+	{
+
+	}
+}

@@ -1,0 +1,7 @@
+using Assets.Scripts.Engine.BuildingSystem.MapObjects;
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.BuildingSystem.CityMap.Controllers
+{
+	public class SignalOnFastFinishButtonActivated : Signal<MapObjectView>{}
+}

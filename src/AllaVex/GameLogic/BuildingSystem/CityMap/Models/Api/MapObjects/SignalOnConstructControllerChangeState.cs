@@ -1,0 +1,11 @@
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api
+{
+	public class SignalOnConstructControllerChangeState : Signal<bool>
+	{
+		
+	}
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api
+{
+	public class SignalOnDeleteRoads : Signal<List<Id_IMapObject>>
+	{
+		
+	}
+}

@@ -1,0 +1,6 @@
+namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers
+{
+	using strange.extensions.signal.impl;
+
+	public class SignalShowAchievementCupOverBuilding : Signal{ }
+}

@@ -1,0 +1,7 @@
+namespace Assets.LanraRa.ServerCommunication.Models.api
+{
+    public interface IUDID
+    {
+        string GetUDID();
+    }
+}

@@ -1,0 +1,13 @@
+using AllaVex.GameLogic.Quests;
+
+internal interface ICityRenamedCondition : ICondition
+{
+    /// <summary>
+    /// Требуемое количество имен.
+    /// </summary>
+    int RenamesNeed
+    {
+        get;
+        set;
+    }
+}

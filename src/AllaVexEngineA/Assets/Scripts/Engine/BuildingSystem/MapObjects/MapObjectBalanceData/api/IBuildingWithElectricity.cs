@@ -1,0 +1,17 @@
+using AllaVex.UI.Windows;
+
+public interface IBuildingWithElectricity
+{
+    bool IsEnabledEnergy
+    {
+        get;
+        set;
+    }
+
+    [Inject]
+    SignalOnBuildingElectricityChanged jSignalOnBuildingElectricityChanged
+    {
+        get;
+        set;
+    }
+}

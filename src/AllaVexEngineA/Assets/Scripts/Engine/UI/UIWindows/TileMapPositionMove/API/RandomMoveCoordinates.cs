@@ -1,0 +1,12 @@
+public enum RandomMoveCoordinates
+{
+    None,
+    
+    XY,
+
+    XZ,
+
+    YZ,
+
+    XYZ,
+}

@@ -1,0 +1,11 @@
+public interface IBuildingsIconsManager
+{
+    bool IsLoadComplete
+    {
+        get;
+    }
+
+    AtlasSprite GetBuildingSprite(Id_IMapObjectType type, int level);
+
+    AtlasSprite GetSprite(string spriteName);
+}

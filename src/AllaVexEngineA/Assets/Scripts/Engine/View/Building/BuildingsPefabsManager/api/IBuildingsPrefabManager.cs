@@ -1,0 +1,26 @@
+#region using
+
+using Assets.Scripts.Engine.BuildingSystem.MapObjects;
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using System.Collections.Generic;
+
+#endregion
+
+public interface IBuildingsPrefabManager
+{
+    List<MapObjectView> BuildingsPrefabs
+    {
+        get;
+    }
+
+    MapObjectView GetPrefab(Id_IMapObjectType type, int level);
+
+    List<MapObjectView> GetPrefabs(Assets.LanraRa.Utilities.Id<IBusinessSector> sectorId);
+
+    bool IsLoadedPrefabs
+    {
+        get;
+    }
+
+    bool IsSectorLoaded(Assets.LanraRa.Utilities.Id<IBusinessSector> sectorId);
+}

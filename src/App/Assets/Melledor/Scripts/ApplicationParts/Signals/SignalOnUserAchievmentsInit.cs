@@ -1,0 +1,2 @@
+using strange.extensions.signal.impl;
+public class SignalOnUserAchievmentsInit : Signal { }

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals
+{
+    public class SignalPreloaderCloudShowEnded : Signal
+    {
+    }
+}

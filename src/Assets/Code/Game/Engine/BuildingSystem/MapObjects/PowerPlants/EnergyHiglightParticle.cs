@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class EnergyHiglightParticle : MonoBehaviour {
+
+	void Start () 
+	{
+	
+	}
+	
+	void Update ()
+	{
+	    
+	}
+}

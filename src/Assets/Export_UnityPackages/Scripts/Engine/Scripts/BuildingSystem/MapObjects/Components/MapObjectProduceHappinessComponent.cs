@@ -1,0 +1,46 @@
+using AllaVex.Engine.BuildingSystem.MapObjects.PowerPlants;
+using AllaVex.Engine.BuildingSystem.CityCamera;
+using AllaVex.GameLogic.GameManager.Models.api;
+
+using UnityEngine;
+
+namespace Assets.Scripts.Engine.BuildingSystem.MapObjects.Components
+{
+    public class MapObjectProduceHappinessComponent : ColorHighlightComponent
+    {
+
+        [Inject] public SignalSetActiveCameraGrayscaleEffect SignalSetActiveCameraGrayscaleEffect { get; set; }
+        [Inject] public IGameManager GameManager { get; set; }
+   
+        private AreaOfEffectView _aoe;
+        private MeshRenderer _cashedRenderer;
+
+
+        public override void InitializeComponent(MapObjectView target)
+        {
+            base.InitializeComponent(target);
+            _aoe = ((ProduceHappinessMapObjectView)Target).HappinessAoe;
+        }
+        
+        public override void SetHighlighting()
+        {
+            HighlightingMaterial = ((ProduceHappinessMapObjectView)Target).ProduceHappinessHighlightingMaterial;
+            
+            base.SetHighlighting();
+            
+            _aoe.CacheMonobehavior.CachedRender.enabled = true;
+            _aoe.SetActiveArea(true, GameManager.LastTappedMapObjectView == Target);
+            
+            SignalSetActiveCameraGrayscaleEffect.Dispatch(true);
+        }
+
+        public override void RemoveHighlighting()
+        {
+            base.RemoveHighlighting();
+            _aoe.SetActiveArea(false, false);
+            Target.CacheMonobehavior.CachedRender.material = Target.SharedMaterial;
+
+            SignalSetActiveCameraGrayscaleEffect.Dispatch(false);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.LanraRa.GeneratedTileMap
+{
+    public enum CellTileType
+    {
+        Free,
+        Closed,
+        MinePlace,
+    }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.LanraRa.UI.Core.Views;
+using Assets.LanraRa.Utilities;
+using UnityEngine;
+using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
+using Assets.Scripts.Engine.Debugging;
+using Assets.Scripts.Engine.Rendering;
+using Assets.Scripts.Events;
+using Assets.Scripts.Models;
+using Assets.Scripts.Signals;
+using AllaVex.Engine.UI.Extensions.SectorsPanel.Merege;
+using Facebook.Unity;
+using NanoLib.Services.InputService;
+using AllaVex.Core.Services.ServerTime;
+using AllaVex.Core.Services.ServerTime.Behaviors;
+using AllaVex.Engine.BuildingSystem.MapObjects;
+using AllaVex.Engine.Social.Common;
+using AllaVex.Engine.Tutorial.HardTutorial;
+using AllaVex.Engine.UI.Extensions.SectorsPanel;
+using AllaVex.Engine.UI.Extensions.SectorsPanel.NewView;
+using AllaVex.Engine.UI.View;
+using AllaVex.Engine.UI.Views.Panels.ConveyerPanel.Common;
+using AllaVex.GameLogic.BuildingSystem.City.Models;
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.Common;
+using AllaVex.GameLogic.BuildingSystem.MapObjects;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.Bus;
+using AllaVex.GameLogic.Conveyors;
+using AllaVex.GameLogic.Helpers;
+using AllaVex.GameLogic.OrderDesk;
+using AllaVex.GameLogic.OrderDesk.ModelInterface;
+using AllaVex.GameLogic.Orders;
+using AllaVex.GameLogic.Services.Tutorial;
+using AllaVex.Infrastructure;
+using NanoShared;
+using RSG;
+using strange.extensions.mediation.impl;
+using UnityEngine.UI;
+using View.WorldSpaceUI;
+using Random = UnityEngine.Random;
+
+public class OrderDeskMapObjectView :AMapBuildingView
+{
+    #region Inject
+
+    [Inject]
+    public SignalShowOrderDeskDeliverAnimation jSignalShowOrderDeskDeliverAnimation { get; set; }
+
+    [Inject]
+    public SignalOrdersLoadedFromServer jSignalOrdersLoadedFromServer { get; set; }
+
+    [Inject]
+    public SignalOnOrderRejected jSignalOnOrderRejected { get; set; }
+
+    [Inject]
+    public SignalOnSectorsOrderDeskAttentionTap jSignalOnSectorsOrderDeskAttentionTap { get; set; }
+
+    #endregion
+
+    public Animation DeliverAnimation;
+
+    public Material AnimationMatarial;
+
+    public bool isUseAnimationGlobalPosition = false;
+
+    public Vector3 GlobalPosition;
+
+    public override bool IsMovable
+    {
+        get { return false; }
+    }
+
+    protected override List<string> GetComponentsNames()
+    {
+        var retVal = base.GetComponentsNames();
+        retVal.Remove("DragComponent");
+        return retVal;
+    }
+
+    protected override void AddListeners()
+    {
+        base.AddListeners();
+        jSignalShowOrderDeskDeliverAnimation.AddListener(OnShowDeliverAnimationSignal);
+        jSignalOrdersLoadedFromServer.AddListener(OnOrdersLoadedFromServerSignal);
+        jSignalOnOrderRejected.AddListener(OnOrderRejectedSignal);
+        jSignalOnSectorsOrderDeskAttentionTap.AddListener(OnSectorsOrderDeskAttentionTap);
+    }
+
+    protected override void RemoveListeners()
+    {
+        base.RemoveListeners();
+        jSignalShowOrderDeskDeliverAnimation.RemoveListener(OnShowDeliverAnimationSignal);
+        jSignalOrdersLoadedFromServer.RemoveListener(OnOrdersLoadedFromServerSignal);
+        jSignalOnOrderRejected.RemoveListener(OnOrderRejectedSignal);
+        jSignalOnSectorsOrderDeskAttentionTap.RemoveListener(OnSectorsOrderDeskAttentionTap);
+    }
+
+    protected override void ShowAttentionIfNeeded()
+    {
+        if (jHardTutorial.IsTutorialCompleted == false)
+        {
+            AttentionComponent.FreeView(true);
+            return;
+        }
+
+        base.ShowAttentionIfNeeded();
+    }
+
+    private void OnOrderRejectedSignal(IOrderSlot orderSlot, Id<IBusinessSector> sectorId)
+    {
+        ShowAttentionIfNeeded();
+    }
+
+    private void OnOrdersLoadedFromServerSignal()
+    {
+        ShowAttentionIfNeeded();
+    }
+
+    private void OnShowDeliverAnimationSignal(Id<IBusinessSector> businesSectorID)
+    {
+        if (businesSectorID != MapObjectModel.SectorId)
+        {
+            return;
+        }
+        if(AnimationMatarial != null)
+        {
+            int renderQueue = 3000 + (int)Depth + 1;
+            if (SelectComponent.IsSelected)
+            {
+                renderQueue += 30;
+            }
+            AnimationMatarial.renderQueue = renderQueue;
+        }
+
+        if (DeliverAnimation != null)
+        {
+            if (isUseAnimationGlobalPosition)
+            {
+                DeliverAnimation.gameObject.transform.position = GlobalPosition;
+            }
+            DeliverAnimation.Play();
+        }
+
+        ShowAttentionIfNeeded();
+    }
+
+    private void OnSectorsOrderDeskAttentionTap(Id<IBusinessSector> sector)
+    {
+        if (sector == MapBuildingModel.SectorId && jUIManager.VisiblePanels.Count <= 1)
+        {
+            jCamera.FocusOnMapObject(MapBuildingModel);
+            var panel = UIManager.GetPanel<OrderDeskPanelView>();
+            panel.BusinessSector = sector;
+            panel.Show();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace AllaVex.Engine.BuildingSystem.MapObjects
+{
+    public class SignalRoadMapReselect : Signal { }
+}

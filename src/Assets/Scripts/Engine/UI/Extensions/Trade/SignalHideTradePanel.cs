@@ -1,0 +1,9 @@
+namespace AllaVex.Engine.UI.Extensions.Trade
+{
+	using strange.extensions.signal.impl;
+
+	public class SignalHideTradePanel : Signal
+	{
+
+	}
+}

@@ -1,0 +1,6 @@
+namespace AllaVex.Engine.UI.Extensions.Trade
+{
+	using strange.extensions.signal.impl;
+
+	public class SignalShowTradePanel : Signal<bool> { }
+}

@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+public class StartFxPopUpAnimationSignal : Signal<string, float, FxPanelType>
+{
+
+}

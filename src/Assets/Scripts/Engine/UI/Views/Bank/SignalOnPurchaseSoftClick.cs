@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace Assets.Scripts.Engine.UI.Views.Bank
+{
+    public class SignalOnPurchaseSoftClick : Signal<SoftItem>
+    {
+    }
+}

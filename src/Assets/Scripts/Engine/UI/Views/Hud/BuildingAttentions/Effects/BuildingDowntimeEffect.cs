@@ -1,0 +1,9 @@
+using AllaVex.Engine.UI.UIAnimations;
+
+public class BuildingDowntimeEffect : ParticleSpecialEffect
+{
+	public BuildingDowntimeEffect()
+	{
+		
+	}
+}

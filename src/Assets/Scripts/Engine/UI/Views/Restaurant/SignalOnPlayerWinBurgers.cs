@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Engine.UI.Views.Restaurant
+{
+	using strange.extensions.signal.impl;
+
+	public class SignalOnPlayerWinBurgers : Signal { }
+}

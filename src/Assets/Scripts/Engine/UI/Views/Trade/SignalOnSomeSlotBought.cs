@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Engine.UI.Views.Trade
+{
+	using strange.extensions.signal.impl;
+
+	public class SignalOnSomeSlotBought : Signal { }
+}

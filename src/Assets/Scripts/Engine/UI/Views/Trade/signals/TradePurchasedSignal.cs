@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Engine.UI.Extensions.Trade.signals
+{
+	using AllaVex.GameLogic.Auction;
+	using strange.extensions.signal.impl;
+
+	public class TradePurchasedSignal : Signal<ILot> { }
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace AllaVex.Engine.UI.Views.WorldSpaceUI
+{
+    public class SingalSetActiveBuildingStatesAttentionView : Signal<bool>
+    {
+    }
+}

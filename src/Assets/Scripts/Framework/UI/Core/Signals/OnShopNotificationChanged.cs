@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace Assets.LanraRa.UI.Core.Signals
+{
+    public class OnShopNotificationChanged : Signal<int> { }
+}

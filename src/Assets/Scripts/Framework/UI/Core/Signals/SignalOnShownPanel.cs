@@ -1,0 +1,9 @@
+using Assets.LanraRa.UI.Core.Views;
+using strange.extensions.signal.impl;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.LanraRa.UI.Core.Signals
+{
+    public class SignalOnShownPanel : Signal<UIPanelView> { }
+}

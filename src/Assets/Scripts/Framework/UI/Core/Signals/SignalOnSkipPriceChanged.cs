@@ -1,0 +1,7 @@
+using strange.extensions.signal.impl;
+
+namespace Assets.LanraRa.UI.Core.Signals
+{
+    public class SignalOnSkipPriceChanged : Signal<int> { }
+
+}

@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Engine.UI.Views.Popups
+{
+    public class AskForHelpFailView : BasePopupView
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using Assets.LanraRa.Utilities.DataManager.Models.api;
+using AllaVex.Engine.UI.UIElements.StaticData;
+using AllaVex.GameLogic.ServerCommunication.Models.Api;
+using AllaVex.GameLogic.StartApplicationSequence.Models;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.LanraRa.UtilitesEngine.InternetChecker.Models.api;
+using Facebook.Unity;
+using AllaVex.GameLogic.StartApplicationSequence.Models.api;
+using SocialServices;
+
+public class GiftCardItemsData : IGiftCardItemsData, IGameBalanceData
+{
+    public List<IGiftCardItem> GiftCardItems { get; set; }
+
+    public void LoadData(IServerCommunicator serverCommunicator, ILocalDataManager localDataManager, Action<IGameBalanceData> callback)
+    {
+        serverCommunicator.LoadGiftCardItemsData(items =>
+        {
+            GiftCardItems = items;
+            callback(this);
+        });
+    }
+
+    public IGiftCardItem GetItemByValue(int value)
+    {
+        return GiftCardItems.FirstOrDefault(t => t.CurrencyPrice == value);
+    }
+    
+    public string DataHash { get; set; }
+}

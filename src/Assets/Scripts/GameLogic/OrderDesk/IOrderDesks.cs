@@ -1,0 +1,18 @@
+namespace AllaVex.GameLogic.OrderDesk
+{
+    using System.Collections.Generic;
+    using Assets.LanraRa.Utilities;
+    using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+    using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+    using AllaVex.GameLogic.PlayerProfile.Models.Api;
+    using AllaVex.GameLogic.ServerCommunication.ServerComunicator.Apis;
+    using Models;
+
+    public interface IOrderDesks
+    {
+        Dictionary<int, IOrderDesk> OrderDesksDictionary { get; set; }
+        Price SkipWaitingOrderPrice { get; set; }
+        IOrderDesk GetOrderDesk(Id<IBusinessSector> businessSectorID);
+        int NanoGems { get; set; }
+    }
+}

@@ -1,0 +1,5 @@
+using strange.extensions.signal.impl;
+
+public class SignalOnBuildingsPrefabManagerLoaded : Signal
+{
+}

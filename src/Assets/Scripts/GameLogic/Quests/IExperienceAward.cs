@@ -1,0 +1,7 @@
+namespace AllaVex.GameLogic.Quests
+{
+    public interface IExperienceAward : IAwardAction
+    {
+        int Experience { get; set; }
+    }
+}

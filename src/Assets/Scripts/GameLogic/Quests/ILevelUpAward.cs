@@ -1,0 +1,7 @@
+namespace AllaVex.GameLogic.Quests
+{
+    public interface ILevelUpAward : IAwardAction
+    {
+        int LevelUpCount { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace AllaVex.GameLogic.Quests
+{
+    public interface INanoGemsAward : IAwardAction
+    {
+        int NanoGemsCount { get; set; }
+    }
+}

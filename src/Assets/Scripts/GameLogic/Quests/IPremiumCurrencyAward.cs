@@ -1,0 +1,7 @@
+namespace AllaVex.GameLogic.Quests
+{
+    public interface IPremiumCurrencyAward : IAwardAction
+    {
+        int PremiumCurrencyCount { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace AllaVex.GameLogic.Quests
+{
+    public interface ISoftCurrencyAward : IAwardAction
+    {
+        int SoftCurrencyCount { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace AllaVex.Engine.Storyline
+{
+	public class SignalOnStorylineCompleted : Signal
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using AllaVex.Engine.BuildingSystem.MapObjects;
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
+{
+    public class SignalTutorialRoadCreate : Signal<RoadMapObjectView>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
+{
+    public class TutorialActionPressButton : TutorialAction
+    {
+
+      
+    }
+}

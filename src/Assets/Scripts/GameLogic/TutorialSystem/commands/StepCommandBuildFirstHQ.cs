@@ -1,0 +1,10 @@
+namespace Assets.Scripts.GameLogic.TutorialSystem.commands
+{
+    public class StepCommandBuildFirstHQ : StepCommandBase
+    {
+        public override api.StepType StepType
+        {
+            get { return api.StepType.BuildFirstHQ; }
+        }
+    }
+}

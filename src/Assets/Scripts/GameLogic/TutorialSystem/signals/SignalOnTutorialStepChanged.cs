@@ -1,0 +1,9 @@
+using Assets.Scripts.GameLogic.TutorialSystem.api;
+using strange.extensions.signal.impl;
+
+namespace Assets.Scripts.GameLogic.TutorialSystem.commands
+{
+    public class SignalOnTutorialStepChanged : Signal<StepType>
+    {
+    }
+}

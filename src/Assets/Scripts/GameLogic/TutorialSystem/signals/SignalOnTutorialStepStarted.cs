@@ -1,0 +1,11 @@
+using System;
+using Assets.Scripts.GameLogic.TutorialSystem.api;
+using strange.extensions.signal.impl;
+
+namespace Assets.Scripts.GameLogic.TutorialSystem.commands
+{
+    public class SignalOnTutorialStepStarted : Signal<StepType, Action>
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace Assets.Scripts.GameLogic.TutorialSystem.commands
+{
+    public class SignalTutorialOnCropFertilized : Signal
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace Assets.Scripts.GameLogic.TutorialSystem.commands
+{
+	public class SignalTutorialOnCropStartHarvesting : Signal
+	{
+	}
+}

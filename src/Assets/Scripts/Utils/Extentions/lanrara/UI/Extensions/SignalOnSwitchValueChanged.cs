@@ -1,0 +1,5 @@
+using strange.extensions.signal.impl;
+
+namespace Assets.lanrara.UI.Extensions {
+    public class SignalOnSwitchValueChanged : Signal<ValueSwitch> { }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories
+{
+    public interface ISlotPack
+    {
+        List<IProduceSlot> slots { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace AllaVex.Engine.UI.Extensions.UISignals
+{
+    using strange.extensions.signal.impl;
+
+    public class OnCityNameChangedOnServerSignal : Signal
+    {
+    }
+}

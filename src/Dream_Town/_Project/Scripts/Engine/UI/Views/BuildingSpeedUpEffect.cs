@@ -1,0 +1,6 @@
+using AllaVex.Engine.UI.UIAnimations;
+
+public class BuildingSpeedUpEffect : ParticleSpecialEffect
+{
+    
+}

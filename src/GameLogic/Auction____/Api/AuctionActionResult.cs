@@ -1,0 +1,12 @@
+namespace AllaVex.GameLogic.Auction
+{
+	public enum AuctionActionResult
+	{
+		Done,
+		NotEnoughMoney,
+		NotEnoughSpace,
+		ItemWasPurchasedByAnotherPlayer,
+		ServerError,
+		Cancel
+	}
+}

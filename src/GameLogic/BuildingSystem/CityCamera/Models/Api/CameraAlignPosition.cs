@@ -1,0 +1,11 @@
+namespace AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api
+{
+	public enum CameraAlignPosition
+	{
+		Top,
+		Left,
+		Right,
+		Bottom,
+		Center,
+	}
+}

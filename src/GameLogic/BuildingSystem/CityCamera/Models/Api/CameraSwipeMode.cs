@@ -1,0 +1,8 @@
+namespace AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api
+{
+	public enum CameraSwipeMode
+	{
+		Jump,
+		Fly
+	}
+}

@@ -1,0 +1,15 @@
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using Assets.LanraRa.Utilities;
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.Common.Controllers.Signals
+{
+	public class SignalInitMapObjectsGenerator : Signal<Id<IBusinessSector>>
+	{
+	}
+
+	public class SignalOnInitMapObjectsGenerator:Signal
+    {
+		
+    }
+}

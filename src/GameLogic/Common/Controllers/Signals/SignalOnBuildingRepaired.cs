@@ -1,0 +1,11 @@
+using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
+
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.Common.Controllers.Signals
+{
+	public class SignalOnBuildingRepaired : Signal<Id_IMapObjectType, Id_IMapObject>
+    {
+	    
+    }
+}

@@ -1,0 +1,6 @@
+namespace AllaVex.GameLogic.Common.Controllers.Signals
+{
+	public class SignalOnProductTexturesLoadEnd : global::strange.extensions.signal.impl.Signal
+	{
+	}
+}

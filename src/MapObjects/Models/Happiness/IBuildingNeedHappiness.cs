@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
+{
+	public interface IBuildingNeedHappiness : IMapObject
+	{
+		List<Id_IMapObject> HappinessCoverBuildings { get; set; }
+
+		bool IsHappinessConnected { get; set; }
+
+		Signal<bool> EventOnBuildingHappinessChanged { get; }
+	}
+}

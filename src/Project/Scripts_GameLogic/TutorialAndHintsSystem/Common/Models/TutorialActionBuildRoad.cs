@@ -1,0 +1,131 @@
+namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
+{
+    using System.Collections.Generic;
+    using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
+    using Assets.Scripts.Engine.BuildingSystem.CityMap;
+    using GameLogic.BuildingSystem.CityMap.Models.Api;
+    using GameLogic.BuildingSystem.MapObjects.Models.api;
+    using Interfaces_Only.Api;
+    using Models;
+    using AllaVex.Engine.BuildingSystem.MapObjects;
+    using UnityEngine;
+    using Assets.LanraRa.Utilities;
+
+    public class TutorialActionBuildRoad : TutorialAction
+    {
+        /// <summary>
+        /// Position where we need road.
+        /// </summary>
+		public List<Vector2F> NeedPositionsList;
+
+		/// <summary>
+		/// Current road situation.
+		/// </summary>
+		private List<Vector2> _currentPositions;
+		
+		[Inject]
+		public SignalTutorialRoadCreate jSignalRoadCreate { get; set; }
+
+		[Inject]
+	    public SignalTutorialRoadRemove jSignalRoadRemove { get; set; }
+
+	    
+	    public override bool PreActivateIsCompletedCheck()
+	    {
+		    if (ParentFunc != null && ParentFunc())
+		    {
+			    return true;
+		    }
+		    
+		    
+		    var MapView = jGameManager.GetMapView(SectorID.GetBusinessSectorId());
+			    
+		    foreach (var needPosition in NeedPositionsList)
+		    {
+			    bool roadExist = false;
+			    foreach (var mapObject in MapView.Objects)
+			    {
+				    if (mapObject.MapObjectModel!=null)
+				    {
+					    if (mapObject.MapObjectModel.MapObjectType == MapObjectintTypes.Road
+					        && (int)mapObject.MapObjectPosition.x == needPosition.intX
+					        && (int)mapObject.MapObjectPosition.y == needPosition.intY)
+					    {
+						    roadExist = true;
+						    break;
+					    }
+				    }
+			    }
+
+			    if (!roadExist)
+			    {
+				    return false;
+			    }
+		    }
+
+		    return true;
+	    }
+	    
+		public override void Activate()
+		{
+			// Required variables initialization.
+			base.Activate();
+			_currentPositions = new List<Vector2>();
+			
+			jSignalRoadCreate.AddListener(OnRoadWasCreated);
+			jSignalRoadRemove.AddListener(OnRoadWasRemoved);					
+		}
+
+		public override void DoCompleteAction(bool isCancel = false)
+		{	
+			jSignalRoadCreate.RemoveListener(OnRoadWasCreated);
+			jSignalRoadRemove.RemoveListener(OnRoadWasRemoved);
+			base.DoCompleteAction(isCancel);
+		}
+
+
+		#region callbacks
+
+		/// <summary>
+		/// Occurs when road was put into the necessary coords.
+		/// </summary>
+		private void OnRoadWasCreated(RoadMapObjectView obj)
+		{
+			if (!this._currentPositions.Contains(obj.MapObjectPosition))
+			{
+				this._currentPositions.Add(obj.MapObjectPosition);
+			}
+			
+			this.CheckPositions();
+		}
+
+		/// <summary>
+		/// Occurs when road was remove to necessary location.
+		/// </summary>
+		private void OnRoadWasRemoved(RoadMapObjectView obj)
+		{
+			if (this._currentPositions.Contains(obj.MapObjectPosition))
+			{
+				this._currentPositions.Remove(obj.MapObjectPosition);
+			}
+			
+			this.CheckPositions();
+		}
+
+		#endregion
+
+		#region private methods
+
+		/// <summary>
+		/// Check if action is complete.
+		/// </summary>
+		private void CheckPositions()
+		{
+			if (this._currentPositions.Count == this.NeedPositionsList.Count)
+			{
+				this.DoCompleteAction(false);
+			}
+		}
+		#endregion
+	}
+}

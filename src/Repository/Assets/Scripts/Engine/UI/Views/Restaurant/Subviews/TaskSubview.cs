@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Engine.UI.Views.Restaurant.Subviews
+{
+    public class TaskSubview : SubviewWithBurgersConatiner
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using strange.extensions.signal.impl;
+
+namespace AllaVex.Engine.BuildingSystem.CityCamera
+{
+	public class SignalOnCameraAutoSwipe : Signal
+	{
+		public SignalOnCameraAutoSwipe()
+		{
+			
+		}
+	}
+}

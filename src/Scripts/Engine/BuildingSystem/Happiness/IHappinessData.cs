@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using AllaVex.GameLogic.BuildingSystem.MapObjects;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness;
+
+namespace AllaVex.GameLogic.BuildingSystem.Happiness
+{
+	public interface IHappinessData
+	{
+		int TotalHappinessPercent { get; set; }
+
+		int PreviousHappinessPercent { get; }
+
+		List<IBuildingProduceHappiness> HappinessProducedBuildings { get; }
+
+		List<IBuildingNeedHappiness> HappinessNeededBuildings { get; }
+
+		void InitializeBuildingsWithHappiness(List<IMapObject> buildings);
+
+		void RemoveBuildingWithHappiness(IMapObject mapObject);
+
+		void AddBuildingWithHappiness(IMapObject mapObject);
+
+		void UpdateData(IMapObject movedBuilding, bool isHappinessEnabled, List<Id_IMapObject> connectedToHappinessBuildings,
+			List<Id_IMapObject> disconnectedFromHappinessBuildings, List<Id_IMapObject> connectedToEnergyBuildings, List<Id_IMapObject> disconnectedFromEnergyBuildings, int happiness);
+
+		void UpdateData(List<Id_IMapObject> sourceBuildings, int happiness, bool clearSource = true);
+	}
+}

@@ -1,0 +1,7 @@
+namespace AllaVex.GameLogic.BuildingSystem.MapObjects
+{
+	public interface IBuildingWithProduction
+	{
+		bool IsPruductionEmpty { get; }
+	}
+}

@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Engine.BuildingSystem.CityMap;
+using Assets.LanraRa.Input.InputController;
+using Assets.LanraRa.UI.Core.Views;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.Common.Controllers.Signals;
+using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using UnityEngine;
+using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
+using Spine.Unity;
+using TMPro;
+using UnityEngine.UI;
+
+public class RepairHQBuildingPanel : UIPanelView
+{
+    #region Injects
+
+    [Inject] public IPlayerProfile jPlayerProfile { get; set; }
+    [Inject] public IBuildingsUnlockData jBuildingsUnlockData { get; set; }
+    [Inject] public IDebug jDebug { get; set; }
+    [Inject] public SignalOnConstructControllerChangeState jSignalOnConstructControllerChangeState { get; set; }
+    [Inject] public SignalPreloaderCloudShowEnded jSignalPreloaderCloudShowEnded { get; set; }
+    [Inject] public SignalOnGroundTap jSignalOnGroundTap { get; set; }
+
+    #endregion
+
+    [SerializeField] private TextMeshProUGUI _buildingTitle;
+    [SerializeField] private TextMeshProUGUI _willBeAvailableText;
+    [SerializeField] private List<IdTextureDependency> _idSpriteDependency;
+    [SerializeField] private Transform _animationAgroTransform;
+
+    private GameObject _animationAgro;
+    private IMapBuilding _buildingToUnlock;
+
+    private bool IsCustomSpriteExist(Id_IMapObjectType mapObjectType)
+    {
+        return _idSpriteDependency.Any(idSpriteDependency => idSpriteDependency.ID == mapObjectType.Value);
+    }
+
+    public override void Show()
+    {
+        base.Show();
+        jSignalOnGroundTap.AddListener(Hide);
+        jSignalOnConstructControllerChangeState.AddListener(Hide);
+        jSignalPreloaderCloudShowEnded.AddListener(Hide);
+    }
+
+    public override void Hide()
+    {
+        jSignalOnGroundTap.RemoveListener(Hide);
+        jSignalOnConstructControllerChangeState.RemoveListener(Hide);
+        jSignalPreloaderCloudShowEnded.RemoveListener(Hide);
+        base.Hide();
+    }
+
+    public void Hide(bool state)
+    {
+        Hide();
+    }
+
+    public bool Init(IMapBuilding buildingToUnlock)
+    {
+        ClearTexture();
+
+        if (!IsCustomSpriteExist(buildingToUnlock.ObjectTypeID))
+        {
+            return false;
+        }
+
+        _buildingToUnlock = buildingToUnlock;
+        if (jPlayerProfile.CurrentLevelData.CurrentLevel >=
+            jBuildingsUnlockData.UnlockLevels[_buildingToUnlock.ObjectTypeID])
+        {
+            return false;
+        }
+
+        _buildingTitle.text = _buildingToUnlock.Name.ToUpper();
+        _willBeAvailableText.text =
+            (jBuildingsUnlockData.UnlockLevels[_buildingToUnlock.ObjectTypeID] + 1).ToString();
+
+        var patch = _idSpriteDependency
+            .Find(dependency => dependency.ID == _buildingToUnlock.ObjectTypeID.Value).TexturePatch;
+
+        if (!string.IsNullOrEmpty(patch))
+        {
+            _animationAgro = Object.Instantiate(Resources.Load<GameObject>(patch));
+            _animationAgro.transform.SetParent(_animationAgroTransform, false);
+            var skeletonGraphic = _animationAgro.GetComponent<SkeletonGraphic>();
+            skeletonGraphic.startingAnimation = "Farm";
+            _animationAgro.SetActive(true);
+        }
+        else
+        {
+            jDebug.Log("Can't find resource");
+        }
+
+        return true;
+    }
+
+    private void ClearTexture()
+    {
+        _buildingToUnlock = null;
+        Destroy(_animationAgro);
+    }
+
+    private void OnDisable()
+    {
+        ClearTexture();
+    }
+}

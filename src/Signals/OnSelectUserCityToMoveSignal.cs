@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.Common.Controllers.Signals
+{
+    public class OnSelectUserCityToMoveSignal : Signal<object>
+    {
+        
+    }
+}

@@ -1,0 +1,8 @@
+using strange.extensions.mediation.impl;
+
+namespace AllaVex.Engine.UI
+{
+    public class WorldSpaceCanvasMediator : Mediator
+    {
+    }
+}

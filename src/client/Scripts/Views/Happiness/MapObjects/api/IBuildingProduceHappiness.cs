@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using Assets.Scripts.Engine.UI.Models.Impl.logic;
+using Assets.Scripts.Engine.UI.Views.AttentionData;
+using Assets.Scripts.Models.Common.UserLevel.Api;
+using Assets.Scripts.Utils.CustomTypes;
+using Assets.LanraRa.Utilities.Pulls;
+using AllaVex.GameLogic.ApplicationManager.UserState;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.Bus.Model;
+using strange.extensions.signal.api;
+using strange.extensions.signal.impl;
+
+namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
+{
+    public interface IBuildingProduceHappiness : IMapObject, IPullableObject
+    {
+        SignalOnHappinessAoeLayotChanged EventOnHappinessAoeLayotChanged { get; }
+
+        float HappinessAreaX { get; set; }
+
+        float HappinessAreaY { get; set; }
+
+        AoeLayout AoeLayoutType { get; set; }
+
+        List<Id_IMapObject> CoveredBuildings { get; set; }
+        List<Id_IMapObject> UncoveredBuildings { get; set; }
+
+        void SwitchAoeLayout(AoeLayout newType);
+        void AddCoveredBuilding(IBuildingNeedHappiness building);
+        void RemoveCoveredBuilding(IBuildingNeedHappiness building);
+    }
+}

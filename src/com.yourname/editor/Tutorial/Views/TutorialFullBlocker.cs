@@ -1,0 +1,5 @@
+using Assets.LanraRa.UI.Core.Views;
+
+public class TutorialFullUIBlocker : UIPanelView
+{
+}
