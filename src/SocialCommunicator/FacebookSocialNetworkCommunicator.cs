@@ -6,7 +6,6 @@ using Assets.Scripts.Engine.Analytics;
 using Assets.Scripts.Engine.Analytics.Model;
 using AllaVex.GameLogic.SocialCommunicator.api;
 using Newtonsoft.Json;
-using NTools;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

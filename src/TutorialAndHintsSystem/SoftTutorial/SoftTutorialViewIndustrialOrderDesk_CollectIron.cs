@@ -15,7 +15,6 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial {
     using AllaVex.GameLogic.MinePanel;
     using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
     using UnityEngine;
-    using moment.lib;
     using AllaVex.Engine.UI.Utilities;
     using AllaVex.GameLogic.Common;
     using AllaVex.Game.App;

@@ -15,7 +15,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using Zenject;
 
 namespace Assets.Scripts.GameLogic.HintsSystem
 {

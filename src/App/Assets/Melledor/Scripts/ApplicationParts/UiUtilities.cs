@@ -1,5 +1,4 @@
 using System;
-using RotaryHeart.Lib.SerializableDictionary;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

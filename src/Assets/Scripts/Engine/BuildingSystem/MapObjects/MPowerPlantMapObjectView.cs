@@ -10,7 +10,6 @@ using Assets.Scripts.Models;
 using Assets.Scripts.Engine.Utilities.Color;
 using Assets.LanraRa.UI.Core.Views;
 using View.WorldSpaceUI;
-using RSG.Promises;
 using Assets.Scripts.Engine.Rendering;
 using AllaVex.Core.Declarations.Graphics;
 

@@ -18,13 +18,11 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.Quests;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using UnityEngine;
-using RSG;
 using Assets.Scripts.Models;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.Engine.UI.Views.WorldSpaceUI.QuestsBuildingAttention;
 using View.WorldSpaceUI;
 using AllaVex.Core.Declarations.Graphics;
-using Juicy.Debugging.GizmosView;
 using AllaVex.Engine.UI.Extensions.QuestsBuildingPanel;
 
 namespace AllaVex.Engine.BuildingSystem.MapObjects

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.LanraRa.ServerCommunication.Models;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.mediation.impl;

@@ -8,7 +8,6 @@ using AllaVex.GameLogic.BuildingSystem.NotifySystem.Models.Impl;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 using UnityEngine.UI;
-using Vectrosity;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 {

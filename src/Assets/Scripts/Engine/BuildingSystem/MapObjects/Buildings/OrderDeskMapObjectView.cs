@@ -35,8 +35,6 @@ using AllaVex.GameLogic.OrderDesk.ModelInterface;
 using AllaVex.GameLogic.Orders;
 using AllaVex.GameLogic.Services.Tutorial;
 using AllaVex.Infrastructure;
-using NanoShared;
-using RSG;
 using strange.extensions.mediation.impl;
 using UnityEngine.UI;
 using View.WorldSpaceUI;

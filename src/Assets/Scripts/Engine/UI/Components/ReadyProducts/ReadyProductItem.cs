@@ -10,7 +10,6 @@ using Assets.Scripts.Engine.UI.Views.Popups.Settings;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.api.Mines;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 
-using DigitalRubyShared;
 
 using NanoLib.Services.InputService;
 

@@ -36,8 +36,6 @@ using Assets.Scripts.Engine.UI.Views.Bank;
 using Assets.Scripts.Engine.UI.Views.Popups.Settings;
 using Assets.Scripts.Engine.UI.Views.UpgradePanel;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
-using DG.Tweening;
-using Lang;
 using strange.extensions.injector.api;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-using DG.Tweening;
 
 using AllaVex.Engine.UI.UIAnimations;
 
@@ -18,7 +17,6 @@ using System.Collections;
 
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 
-using OldParticles;
 using AllaVex.Engine.UI;
 
 using UnityEngine;
@@ -45,7 +43,7 @@ public class FxPopUpPanelView : UIPanelView
     }
 
     [SerializeField]
-    private UiParticles _starsUiParticles;
+    private UiParticles.UiParticles _starsUiParticles;
 
     [SerializeField]
     private GameObjectRotateEffect _godRaysGameObjectRotateEffect;

@@ -11,7 +11,6 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using Newtonsoft.Json;
-using TypeGenerator.json;
 
 namespace AllaVex.GameLogic.BuildingSystem.GlobalCityMap.Models
 {

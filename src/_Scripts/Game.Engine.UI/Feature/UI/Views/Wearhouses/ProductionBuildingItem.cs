@@ -19,7 +19,6 @@ using AllaVex.GameLogic.BuildingSystem.Products.Models;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl.Factories;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.Game.Balance;
-using DG.Tweening;
 using strange.extensions.signal.impl;
 
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;

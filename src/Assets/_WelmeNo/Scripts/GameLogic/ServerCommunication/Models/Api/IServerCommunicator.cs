@@ -64,7 +64,6 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 
 	using Newtonsoft.Json;
 
-    using SignalsAndSlots;
 
     using strange.extensions.injector.api;
 

@@ -8,7 +8,6 @@ using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.FX;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
-using SimpleInjector.UnityEditor.Hidden;
 using Object = UnityEngine.Object;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial

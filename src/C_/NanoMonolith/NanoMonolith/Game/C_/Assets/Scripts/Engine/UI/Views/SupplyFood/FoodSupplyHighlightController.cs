@@ -6,7 +6,6 @@ using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Controllers;
 using Assets.Scripts.Engine.Game;
 using Game.Engine.BuildingSystem.MapObject;
-using It.Unity.Services.Persistence;
 using MapBiuldings.Helpers;
 using NanoLib.Services.InputService;
 using AllaVex.Core.Engine.BuildingSystem.MapObject.Api;

@@ -1,0 +1,36 @@
+using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using strange.extensions.context.api;
+using strange.extensions.context.impl;
+using strange.extensions.injector.api;
+using UnityEngine;
+
+namespace AllaVex
+{
+	/// <summary>
+	/// The game's context: binds the models and services, the signals, the commands to their signals and the views to
+	/// their mediators; Launch starts the start sequence by dispatching StartInitApplicationSignal.
+	/// </summary>
+	public class AllaVexGameContext : MVCSContext
+	{
+		/// <summary>The context's injection binder, for code that is not injected (the JSON converters).</summary>
+		public static IInjectionBinder InjectionBinder { get; private set; }
+
+		public AllaVexGameContext(MonoBehaviour view, ContextStartupFlags flags) : base(view, flags)
+		{
+		}
+
+		protected override void mapBindings()
+		{
+			InjectionBinder = injectionBinder;
+
+			// The start sequence: each command reads what the one before loaded.
+			commandBinder.Bind<StartInitApplicationSignal>().InSequence().Once();
+		}
+
+		public override void Launch()
+		{
+			Debug.Log("AllaVexGameContext: launch, StartInitApplicationSignal");
+			injectionBinder.GetInstance<StartInitApplicationSignal>().Dispatch();
+		}
+	}
+}
