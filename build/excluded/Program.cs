@@ -1,6 +1,7 @@
 // Finds the largest set of src/ files that compiles together: compile all, drop every file with an error, repeat.
-// usage: Excluded REPO_ROOT REFERENCES_FILE [--report FILE]
-// Rewrites the "not compiling yet" group of build/Excluded.props; the "kept out" group stays as written.
+// usage: Excluded REPO_ROOT REFERENCES_FILE [--report FILE] [--check]
+// Rewrites the "not compiling yet" group of build/Excluded.props (not with --check); the "kept out" group stays as written.
+// The report holds, for each file left out, its errors in the round that dropped it (round 1: its own errors).
 using System.Text.RegularExpressions;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
@@ -8,6 +9,7 @@ using Microsoft.CodeAnalysis.CSharp;
 var root = Path.GetFullPath(args[0]);
 var refs = File.ReadAllLines(args[1]).Where(l => l.Trim() != "").Select(p => (MetadataReference)MetadataReference.CreateFromFile(p.Trim())).ToList();
 var report = args.Length > 3 && args[2] == "--report" ? args[3] : null;
+var check = args.Contains("--check");
 var propsPath = Path.Combine(root, "build", "Excluded.props");
 var props = File.Exists(propsPath) ? File.ReadAllText(propsPath) : "";
 var keptMatch = Regex.Match(props, "<ItemGroup Label=\"kept out\">(.*?)</ItemGroup>", RegexOptions.Singleline);
@@ -27,11 +29,11 @@ for (int round = 1; ; round++)
         .GroupBy(d => d.Location.SourceTree).ToList();
     Console.WriteLine($"round {round}: {comp.SyntaxTrees.Count()} files, {bad.Count} with errors");
     if (bad.Count == 0) break;
-    foreach (var g in bad) excluded[g.Key.FilePath] = g.First().ToString();
+    foreach (var g in bad) excluded[g.Key.FilePath] = $"round {round}: " + string.Join("\n    ", g.Take(4).Select(d => d.ToString()));
     comp = comp.RemoveSyntaxTrees(bad.Select(g => g.Key));
 }
 var lines = excluded.Keys.OrderBy(f => f, StringComparer.Ordinal).Select(f => $"    <Compile Remove=\"{f}\" />");
-File.WriteAllText(propsPath,
+if (!check) File.WriteAllText(propsPath,
     "<Project>\n  <!-- Not compiling yet: files of src/ that fail with what exists (rewritten by build/excluded/run). -->\n" +
     "  <ItemGroup Label=\"not compiling yet\">\n" + string.Join("\n", lines) + (excluded.Count > 0 ? "\n" : "") + "  </ItemGroup>\n" +
     "  <!-- Kept out: a second copy of a class, or another version's class that nothing calls (see README.md). -->\n" +
