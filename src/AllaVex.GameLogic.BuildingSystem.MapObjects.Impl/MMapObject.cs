@@ -32,13 +32,13 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
     public class MMapObject : IMapObject
     {
         [JsonProperty("building_id")]
-        public Id_IMapObjectType ObjectTypeID { get; set; }
+        public Id<IMapObjectType> ObjectTypeID { get; set; }
 
         [JsonProperty("building_logic_type")]
         public virtual MapObjectintTypes MapObjectType { get; set; }
 
         [JsonProperty("building_map_id")]
-        public Id_IMapObject MapID { get; set; }
+        public Id<IMapObject> MapID { get; set; }
 
         public Id<IBusinessSector> SectorId { get; set; }
 
@@ -76,7 +76,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
         protected Signal<IMapObject> _eventOnMapObjectBuildFinished = new Signal<IMapObject>();
         protected Signal<IMapObject> _eventOnMapObjectBuildMoved = new Signal<IMapObject>();
         protected Signal<IMapObject> _eventOnBuildingRoadConnectionChanged = new Signal<IMapObject>();
-        protected Signal<Id_IMapObject, IMapObject> _eventOnCommitBuilding = new Signal<Id_IMapObject, IMapObject>();
+        protected Signal<Id<IMapObject>, IMapObject> _eventOnCommitBuilding = new Signal<Id<IMapObject>, IMapObject>();
 
         private bool _isVerificated = true;
         public bool IsVerificated
@@ -252,7 +252,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
             }
         }
 
-        public Signal<Id_IMapObject, IMapObject> EventOnCommitBuilding
+        public Signal<Id<IMapObject>, IMapObject> EventOnCommitBuilding
         {
             get
             {
@@ -344,9 +344,9 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
             }
         }
 
-        public void CommitBuilding(Id_IMapObject id)
+        public void CommitBuilding(Id<IMapObject> id)
         {
-            Id_IMapObject oldId = MapID;
+            Id<IMapObject> oldId = MapID;
             MapID = id;
             EventOnCommitBuilding.Dispatch(oldId, this);
         }

@@ -1,3 +1,5 @@
+using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
+using AllaVex.GameLogic.Settings.BuildSettings.Models.Impl;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using strange.extensions.context.api;
 using strange.extensions.context.impl;
@@ -22,6 +24,10 @@ namespace AllaVex
 		protected override void mapBindings()
 		{
 			InjectionBinder = injectionBinder;
+
+			IBuildSettings buildSettings = new BuildSettings();
+			contextView.GetComponent<AllaVexGameRoot>().BuildSettings.InitBuildSettings(ref buildSettings);
+			injectionBinder.Bind<IBuildSettings>().ToValue(buildSettings);
 
 			// The start sequence: each command reads what the one before loaded.
 			commandBinder.Bind<StartInitApplicationSignal>().InSequence().Once();

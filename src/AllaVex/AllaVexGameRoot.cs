@@ -1,5 +1,7 @@
+using AllaVex.Engine.Settings.BuildSettings;
 using strange.extensions.context.api;
 using strange.extensions.context.impl;
+using UnityEngine;
 
 namespace AllaVex
 {
@@ -9,8 +11,16 @@ namespace AllaVex
 	/// </summary>
 	public class AllaVexGameRoot : ContextView
 	{
+		/// <summary>The build settings of the scene (Resources/BuildSettings when the scene sets none).</summary>
+		[SerializeField]
+		private BuildSettingsObject _buildSettings;
+
+		public BuildSettingsObject BuildSettings => _buildSettings;
+
 		protected override void Awake()
 		{
+			if (_buildSettings == null)
+				_buildSettings = Resources.Load<BuildSettingsObject>("BuildSettings");
 			context = new AllaVexGameContext(this, ContextStartupFlags.MANUAL_LAUNCH);
 		}
 

@@ -40,7 +40,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects {
 
         private const int MaxDepthOffsetWhenMoving = 10;
 
-        [SerializeField] public Id_IMapObjectType ObjectTypeId;
+        [SerializeField] public Id<IMapObjectType> ObjectTypeId;
         public int Level;
 
         public UnityEngine.Vector2 MapObjectPosition;
@@ -213,14 +213,14 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects {
 
         #endregion
         #region Map object properties
-        public Id_IMapObject MapId
+        public Id<IMapObject> MapId
         {
             get
             {
                 if (MapObjectModel != null) {
                     return MapObjectModel.MapID;
                 }
-                return (Id_IMapObject)(-1L);
+                return (Id<IMapObject>)(-1L);
             }
         }
 

@@ -19,6 +19,7 @@ using AllaVex.GameLogic.Settings.GamePrefs;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using strange.extensions.signal.impl;
+using Assets.LanraRa.Utilities;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial
 {
@@ -101,7 +102,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial
             }
         }
 
-        private void OnProductReady(IProduceSlot produceSlot, Id_IMapObject arg2)
+        private void OnProductReady(IProduceSlot produceSlot, Id<IMapObject> arg2)
         {
             if (FindNoElectricityDwelling() && produceSlot.ItemDataIsProducing.OutcomingProducts == TutorialConst.IronID && jGamePrefs.GetInt("Iron_Produced_Once") == 0)
             {
@@ -148,7 +149,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial
         {
         }
 
-        private void OnBuildingRepaired(Id_IMapObjectType objectTypeID, Id_IMapObject mapID)
+        private void OnBuildingRepaired(Id<IMapObjectType> objectTypeID, Id<IMapObject> mapID)
         {
         }
 

@@ -6,6 +6,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.LanraRa.Utilities;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
 {
@@ -47,8 +48,8 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
             ActionsToDoList.Add(actionOpenShop);
             TutorialActionStartBuildBuilding buildingStartedAction = jInjectionBinder.GetInstance<TutorialActionStartBuildBuilding>();
             buildingStartedAction.InitExplicit(null, false, VeilParams.Default);
-            buildingStartedAction.MapObjectTypesNeedToBuild.Add(new Id_IMapObjectType(134));
-            buildingStartedAction.MapObjectTypesNeedToBuild.Add(new Id_IMapObjectType(62));
+            buildingStartedAction.MapObjectTypesNeedToBuild.Add(new Id<IMapObjectType>(134));
+            buildingStartedAction.MapObjectTypesNeedToBuild.Add(new Id<IMapObjectType>(62));
             buildingStartedAction.SectorID = (BusinessSectorsTypes) hint.TargetSector.Value;
             buildingStartedAction.OnActivate += () =>
                                                 {

@@ -1,3 +1,4 @@
+using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using UnityEngine;
 using Xunit;
@@ -19,6 +20,7 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Frame(0.02f);
 
 			Assert.Equal(1, dispatched);
+			Assert.Equal("http://127.0.0.1:5055", AllaVexGameContext.InjectionBinder.GetInstance<IBuildSettings>().ServerAddress);
 		}
 	}
 }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
 using Assets.LanraRa.Utilities;
-using Assets.LanraRa.Utilities.Settings.Impl;
 using Assets.Scripts.Engine.Analytics;
 using Assets.Scripts.Engine.Analytics.Extensions.CurrencyInfo;
 using Newtonsoft.Json;

@@ -55,12 +55,12 @@ public partial class ServerCommunicator : IServerCommunicator
         jServerRequest.SendRequestHash(RequestMethod.GET, null, "/v1/game/terrain-bundle", action, new Action<IErrorData>(this.OnRequestError));
     }
 
-    public void BuildMapObject(Id<AllaVex.GameLogic.BuildingSystem.City.Models.Api.IBusinessSector> businessSectorId, Id_IMapObjectType type, Vector2F toVector2F, Action<Id_IMapObject> onSuccess)
+    public void BuildMapObject(Id<AllaVex.GameLogic.BuildingSystem.City.Models.Api.IBusinessSector> businessSectorId, Id<IMapObjectType> type, Vector2F toVector2F, Action<Id<IMapObject>> onSuccess)
     {
         this._subCommunicatorBuildingBaseData.BuildMapObject(businessSectorId, type, toVector2F, onSuccess, new Action<IErrorData>(this.OnRequestError), this.GameManager);
     }
 
-    public void BuildMapObjects(Id<AllaVex.GameLogic.BuildingSystem.City.Models.Api.IBusinessSector> businessSectorId, Id_IMapObjectType type, List<Vector2F> toVector2F, Action<CreateRoadResponse> onSuccess)
+    public void BuildMapObjects(Id<AllaVex.GameLogic.BuildingSystem.City.Models.Api.IBusinessSector> businessSectorId, Id<IMapObjectType> type, List<Vector2F> toVector2F, Action<CreateRoadResponse> onSuccess)
     {
         this._subCommunicatorBuildingBaseData.BuildMapObjects(businessSectorId, type, toVector2F, onSuccess, new Action<IErrorData>(this.OnRequestError), this.GameManager);
     }
@@ -99,12 +99,12 @@ public partial class ServerCommunicator : IServerCommunicator
         this._subCommunicatorBuildingBaseData.SwitchAoeLayout(mapId, aoeLayout, isEnegry, onSuccsess, new Action<IErrorData>(this.OnRequestError));
     }
 
-    public void DeleteRoad(List<Id_IMapObject> ids, Action<DeleteRoadResponse> onSuccess)
+    public void DeleteRoad(List<Id<IMapObject>> ids, Action<DeleteRoadResponse> onSuccess)
     {
         this._subCommunicatorBuildingBaseData.DeleteRoad(ids, onSuccess, new Action<IErrorData>(this.OnRequestError), jGameManager);
     }
 
-    public void RepairBuilding(Id_IMapObject mapID, Action onServerConfirmedRepair)
+    public void RepairBuilding(Id<IMapObject> mapID, Action onServerConfirmedRepair)
     {
         RequestCompleteDelegate action = delegate (string responseText)
         {
@@ -230,7 +230,7 @@ public partial class ServerCommunicator : IServerCommunicator
         RequestCompleteDelegate action = (string responseText) =>
         {
             this.jDebug.Log(responseText, true);
-            string responseValue = this.GetResponseValue(responseText, "nano_gems");
+            string responseValue = GetResponseValue(responseText, "nano_gems");
             onSuccess(responseValue == null ? 0 : int.Parse(responseValue));
         };
 

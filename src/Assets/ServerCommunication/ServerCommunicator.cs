@@ -1,33 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.LanraRa.ServerCommunication.Interfaces.InfoHelpers;
 using Assets.LanraRa.ServerCommunication.Models;
 using Assets.LanraRa.Utilities;
-using Assets.LanraRa.Utilities.Data;
-using Assets.LanraRa.Utilities.Interfaces;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using AllaVex.GameLogic.BuildingSystem.City;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.AoeSystem.Zones;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-using AllaVex.GameLogic.BuildingSystem.Tax.Models;
-using AllaVex.GameLogic.BuildingSystem.Tax.Views.Api;
 using AllaVex.GameLogic.City.Models.Api;
-using AllaVex.GameLogic.ClanSystem.Models.Api;
 using AllaVex.GameLogic.GameManager.Models;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
-using AllaVex.GameLogic.RewardSystem.Models.Api;
-using AllaVex.GameLogic.ServerCommunication.Models.Api.ServerCommunicatorDTOs;
-using AllaVex.GameLogic.SocialSystem.HookRecords.Impl;
-using AllaVex.GameLogic.SocialSystem.HookRecords.Models.Api;
-using AllaVex.GameLogic.Utils.api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using Object = UnityEngine.Object;
 
 namespace AllaVex.GameLogic.ServerCommunication.Models.Api
@@ -36,7 +25,7 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 	{
 		private partial class SubCommunicatorBuildingBaseData
 		{
-			public void BuildMapObject(Id<IBusinessSector> businessSectorId, Id_IMapObjectType type, Vector2F toVector2F, Action<Id_IMapObject> onSuccess, Action<IErrorData> onRequestError, IGameManager gameManager)
+			public void BuildMapObject(Id<IBusinessSector> businessSectorId, Id<IMapObjectType> type, Vector2F toVector2F, Action<Id<IMapObject>> onSuccess, Action<IErrorData> onRequestError, IGameManager gameManager)
 			{
 				var buildParamsDictionary = new Dictionary<string, string>
 				{
@@ -50,14 +39,14 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 				RequestCompleteDelegate success = responceText =>
 				{
 					_serverCommunicator.jDebug.Log(responceText);
-					var resultId = new Id_IMapObject(int.Parse(responceText));
+					var resultId = new Id<IMapObject>(int.Parse(responceText));
 					onSuccess(resultId);
 				};
 				
 				_serverCommunicator.jServerRequest.SendRequest(RequestMethod.POST, buildParamsDictionary, "/v1/user/building", success, onRequestError);
 			}
 
-			public void BuildMapObjects(Id<IBusinessSector> businessSectorId, Id_IMapObjectType type, List<Vector2F> toVector2F, Action<CreateRoadResponse> onSuccess, Action<IErrorData> onRequestError, IGameManager gameManager)
+			public void BuildMapObjects(Id<IBusinessSector> businessSectorId, Id<IMapObjectType> type, List<Vector2F> toVector2F, Action<CreateRoadResponse> onSuccess, Action<IErrorData> onRequestError, IGameManager gameManager)
 			{
 				var headerData = new Dictionary<string, string>
 				{
@@ -84,7 +73,7 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 				_serverCommunicator.jServerRequest.SendRequest(RequestMethod.POST, buildParamsDictionary, "/v1/user/road", success, onRequestError, headerData);
 			}
 
-			public void DeleteRoad(List<Id_IMapObject> ids, Action<DeleteRoadResponse> onSuccess, Action<IErrorData> onRequestError, IGameManager gameManager)
+			public void DeleteRoad(List<Id<IMapObject>> ids, Action<DeleteRoadResponse> onSuccess, Action<IErrorData> onRequestError, IGameManager gameManager)
 			{
 				var headerData = new Dictionary<string, string>
 				{

@@ -127,7 +127,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial {
         }
 
         MapObjectView FindMine() {
-            return FindMapObjectViewOnMapByType(BusinessSectorsTypes.HeavyIndustry, new Id_IMapObjectType(105));
+            return FindMapObjectViewOnMapByType(BusinessSectorsTypes.HeavyIndustry, new Id<IMapObjectType>(105));
         }
 
         MapObjectView FindIndustrialOrderDesk() {

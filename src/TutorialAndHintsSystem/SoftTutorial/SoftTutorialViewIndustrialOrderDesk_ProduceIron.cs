@@ -1,3 +1,4 @@
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial {
     using Assets.LanraRa.UI.Core.Views;
     using Assets.LanraRa.Utilities;
@@ -112,7 +113,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial {
         }
 
         MapObjectView FindMine() {
-            return FindMapObjectViewOnMapByType(BusinessSectorsTypes.HeavyIndustry, new Id_IMapObjectType(105));
+            return FindMapObjectViewOnMapByType(BusinessSectorsTypes.HeavyIndustry, new Id<IMapObjectType>(105));
         }
     }
 }

@@ -75,10 +75,10 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
 
         protected override void OnRegister()
         {
-            ObjectViewsPulls = new List<KeyValuePair<Id_IMapObjectType, IObjectPullWithLevel>>();
-            ObjectViewsPrototypes = new List<KeyValuePair<Id_IMapObjectType, MapObjectView>>();
-            ObjectModelsPulls = new List<KeyValuePair<Id_IMapObjectType, IObjectPullWithLevel>>();
-            ObjectModelsPrototypes = new List<KeyValuePair<Id_IMapObjectType, IMapObject>>();
+            ObjectViewsPulls = new List<KeyValuePair<Id<IMapObjectType>, IObjectPullWithLevel>>();
+            ObjectViewsPrototypes = new List<KeyValuePair<Id<IMapObjectType>, MapObjectView>>();
+            ObjectModelsPulls = new List<KeyValuePair<Id<IMapObjectType>, IObjectPullWithLevel>>();
+            ObjectModelsPrototypes = new List<KeyValuePair<Id<IMapObjectType>, IMapObject>>();
             for (int i = 0; i < StaticPrefabs.Count; i++)
             {
                 AddObjectView(StaticPrefabs[i]);
@@ -98,22 +98,22 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
 
         #region ViewsPrototypes
 
-        public List<KeyValuePair<Id_IMapObjectType, MapObjectView>> ObjectViewsPrototypes { get; set; }
-        public List<KeyValuePair<Id_IMapObjectType, IObjectPullWithLevel>> ObjectViewsPulls { get; set; }
+        public List<KeyValuePair<Id<IMapObjectType>, MapObjectView>> ObjectViewsPrototypes { get; set; }
+        public List<KeyValuePair<Id<IMapObjectType>, IObjectPullWithLevel>> ObjectViewsPulls { get; set; }
 
         #endregion ViewsPrototypes
 
         #region ModelsPrototypes
 
-        public List<KeyValuePair<Id_IMapObjectType, IMapObject>> ObjectModelsPrototypes { get; set; }
-        public List<KeyValuePair<Id_IMapObjectType, IObjectPullWithLevel>> ObjectModelsPulls { get; set; }
+        public List<KeyValuePair<Id<IMapObjectType>, IMapObject>> ObjectModelsPrototypes { get; set; }
+        public List<KeyValuePair<Id<IMapObjectType>, IObjectPullWithLevel>> ObjectModelsPulls { get; set; }
 
-        public bool IsObjectLevelExists(Id_IMapObjectType ID, int currentObjectlevel)
+        public bool IsObjectLevelExists(Id<IMapObjectType> ID, int currentObjectlevel)
         {
             return ObjectModelsPulls.Find(e => e.Key == ID && e.Value.Level == currentObjectlevel).Value != null;
         }
 
-        public IMapObject GetMapObjectModel(Id_IMapObjectType ID, int level)
+        public IMapObject GetMapObjectModel(Id<IMapObjectType> ID, int level)
         {
             var prototype = ObjectModelsPulls.Find(e => e.Key == ID && e.Value.Level == level);
             Assert.Run(prototype.Value != null,
@@ -136,8 +136,8 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
              IObjectPullWithLevel pull = Context.injectionBinder.GetInstance<IObjectPullWithLevel>();
             pull.Level = prototype.Level;
             pull.InstanitePull(prototype);
-            var keyValuePrototype = new KeyValuePair<Id_IMapObjectType, IMapObject>(prototype.ObjectTypeID, prototype);
-            var keyValuePull = new KeyValuePair<Id_IMapObjectType, IObjectPullWithLevel>(prototype.ObjectTypeID, pull);
+            var keyValuePrototype = new KeyValuePair<Id<IMapObjectType>, IMapObject>(prototype.ObjectTypeID, prototype);
+            var keyValuePull = new KeyValuePair<Id<IMapObjectType>, IObjectPullWithLevel>(prototype.ObjectTypeID, pull);
             ObjectModelsPrototypes.Add(keyValuePrototype);
             ObjectModelsPulls.Add(keyValuePull);
         }
@@ -151,7 +151,7 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
 
         #region Views
 
-        public MapObjectView GetMapObjectView(Id_IMapObjectType ID, int level)
+        public MapObjectView GetMapObjectView(Id<IMapObjectType> ID, int level)
         {
             var prototype = ObjectViewsPulls.Find(e => e.Key == ID && e.Value.Level == level);
             if (prototype.Value == null)
@@ -163,7 +163,7 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
             return pull.GetInstance() as MapObjectView;
         }
 
-        public void GetMapObjectView(Id_IMapObjectType ID, int level,Action<MapObjectView> callback)
+        public void GetMapObjectView(Id<IMapObjectType> ID, int level,Action<MapObjectView> callback)
         {
             var prototype = ObjectViewsPulls.Find(e => e.Key == ID && e.Value.Level == level);
             if (prototype.Value == null)
@@ -192,8 +192,8 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
             IObjectPullWithLevel pull = Context.injectionBinder.GetInstance<IObjectPullWithLevel>();
             pull.Level = prototype.Level;
             pull.InstanitePull(prototype);
-            var keyValuePrototype = new KeyValuePair<Id_IMapObjectType, MapObjectView>(prototype.ObjectTypeId, prototype);
-            var keyValuePull = new KeyValuePair<Id_IMapObjectType, IObjectPullWithLevel>(prototype.ObjectTypeId, pull);
+            var keyValuePrototype = new KeyValuePair<Id<IMapObjectType>, MapObjectView>(prototype.ObjectTypeId, prototype);
+            var keyValuePull = new KeyValuePair<Id<IMapObjectType>, IObjectPullWithLevel>(prototype.ObjectTypeId, pull);
             ObjectViewsPrototypes.Add(keyValuePrototype);
             ObjectViewsPulls.Add(keyValuePull);
             Prefads.Add(prototype);
@@ -204,8 +204,8 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
             IObjectPullWithLevel pull = Context.injectionBinder.GetInstance<IObjectPullWithLevel>();
             pull.Level = prototype.Level;
             pull.InstanitePull(prototype,preinstantieated,this);
-            var keyValuePrototype = new KeyValuePair<Id_IMapObjectType, MapObjectView>(prototype.ObjectTypeId, prototype);
-            var keyValuePull = new KeyValuePair<Id_IMapObjectType, IObjectPullWithLevel>(prototype.ObjectTypeId, pull);
+            var keyValuePrototype = new KeyValuePair<Id<IMapObjectType>, MapObjectView>(prototype.ObjectTypeId, prototype);
+            var keyValuePull = new KeyValuePair<Id<IMapObjectType>, IObjectPullWithLevel>(prototype.ObjectTypeId, pull);
             ObjectViewsPrototypes.Add(keyValuePrototype);
             ObjectViewsPulls.Add(keyValuePull);
             Prefads.Add(prototype);

@@ -14,7 +14,7 @@ namespace AllaVex.GameLogic.BuildingSystem
 {
 	public abstract class BaseConstructor
 	{
-		protected Id_IMapObject MapId = new Id_IMapObject(-1);
+		protected Id<IMapObject> MapId = new Id<IMapObject>(-1);
 		
 		protected bool _isBuildModeEnabled;
 
@@ -63,7 +63,7 @@ namespace AllaVex.GameLogic.BuildingSystem
 
 		public virtual bool IsAreaFree { get; protected set; }
 
-		public abstract bool CreateMapObject(Id_IMapObjectType id, Id<IBusinessSector> sectorID, Vector3F position = new Vector3F());
+		public abstract bool CreateMapObject(Id<IMapObjectType> id, Id<IBusinessSector> sectorID, Vector3F position = new Vector3F());
 
 		public virtual void SwithOffBuildingMode()
 		{

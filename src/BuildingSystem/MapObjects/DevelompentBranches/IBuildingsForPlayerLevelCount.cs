@@ -1,14 +1,16 @@
 using AllaVex.GameLogic.StartApplicationSequence.Models.api;
 using System.Collections.Generic;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 {
 	public interface IBuildingsForPlayerLevelCount : IGameBalanceData
 	{
-		Dictionary<Id_IMapObjectType, Dictionary<int, int>> BuildingsMinLevel { get;}
+		Dictionary<Id<IMapObjectType>, Dictionary<int, int>> BuildingsMinLevel { get;}
 		List<JsonBuildingCountObj> JsonBuildingCountObjs {get;set;}
 
-		int GetBuildingCountForPlayerLevel(int playerLevel, Id_IMapObjectType buildingObjectType);
-		int GetNextAvailableBuildingPlayerLevel(int currentCount, Id_IMapObjectType buildingObjectType);
+		int GetBuildingCountForPlayerLevel(int playerLevel, Id<IMapObjectType> buildingObjectType);
+		int GetNextAvailableBuildingPlayerLevel(int currentCount, Id<IMapObjectType> buildingObjectType);
 	}
 }

@@ -1,6 +1,8 @@
 using AllaVex.GameLogic.StartApplicationSequence.Models.api;
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
@@ -11,8 +13,8 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 		List<IBuildingUnlockData> BuildingUnlockDataList {get;set;}
 
 
-		IBuildingUnlockData GetUnlockData(Id_IMapObjectType objectType, int level);
-		Dictionary<Id_IMapObjectType, int> UnlockLevels {get;set;}
+		IBuildingUnlockData GetUnlockData(Id<IMapObjectType> objectType, int level);
+		Dictionary<Id<IMapObjectType>, int> UnlockLevels {get;set;}
 
 	}
 }

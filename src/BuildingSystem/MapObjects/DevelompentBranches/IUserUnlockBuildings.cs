@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 {
@@ -6,7 +8,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 	{
 		List<IUserUnlockBuilding>  UserUnlockBuildingsList {get;set;}
 
-		bool IsBuildingUnlock(Id_IMapObjectType objectId, int level);
+		bool IsBuildingUnlock(Id<IMapObjectType> objectId, int level);
 		void Init();
 	}
 }

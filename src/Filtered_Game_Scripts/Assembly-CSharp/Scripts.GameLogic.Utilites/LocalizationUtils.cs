@@ -31,7 +31,7 @@ namespace AllaVex.GameLogic.Utilites
             return Localize(LocalizationKeyConstants.GetMapObjectTypeKey(type));
         }
 
-        public static string GetBuildingText(Id_IMapObjectType type)
+        public static string GetBuildingText(Id<IMapObjectType> type)
         {
             return Localize(LocalizationKeyConstants.GetBuildingKey(type));
         }

@@ -66,7 +66,7 @@ namespace AllaVex.GameLogic.Utilities
             hintOverOject.Init(target, string.Format(LocalizationMLS.Instance.GetText("BUILDING_HINT_REPEAR_HQ"), GetLockedSectorName(target.SubSector.BusinessSectorId)));
         }
 
-        private void OnBuildingRepairedSignal(Id_IMapObjectType idIMapObjectType, Id_IMapObject mapID)
+        private void OnBuildingRepairedSignal(Id<IMapObjectType> idIMapObjectType, Id<IMapObject> mapID)
         {
             foreach (var lockedSector in _lockedSectorsData.Where(lockedSector => lockedSector.Value.ObjectTypeID == idIMapObjectType))
             {

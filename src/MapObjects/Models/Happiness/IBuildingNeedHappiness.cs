@@ -7,7 +7,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
 {
 	public interface IBuildingNeedHappiness : IMapObject
 	{
-		List<Id_IMapObject> HappinessCoverBuildings { get; set; }
+		List<Id<IMapObject>> HappinessCoverBuildings { get; set; }
 
 		bool IsHappinessConnected { get; set; }
 

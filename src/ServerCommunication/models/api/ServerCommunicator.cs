@@ -20,11 +20,9 @@ using AllaVex.GameLogic.Casino.Model;
 using AllaVex.GameLogic.PlayerProfile;
 using AllaVex.GameLogic.PlayerProfile.Models;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
-using AllaVex.GameLogic.Services.GameConfiguration;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
 using AllaVex.GameLogic.SocialCommunicator.api;
 using UnityEngine;
-using Assets.Scripts.GameLogic.EconomicSystem.Currency;
 
 namespace AllaVex.GameLogic.ServerCommunication.Models.Api {
     public partial class ServerCommunicator : IServerCommunicator {
@@ -210,7 +208,7 @@ delegate (IErrorData errorData) {
             jServerRequest.SendRequest(RequestMethod.POST, postParams, "/v1/challenge/restaurant", onSuccess, OnRequestError);
         }
 
-        public void PushSupplyProduct(Id<ISupplyFoodSlotItem> slotID, Id_IMapObject mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess) {
+        public void PushSupplyProduct(Id<ISupplyFoodSlotItem> slotID, Id<IMapObject> mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess) {
             RequestCompleteDelegate foodSupplyInfoRequesteDelegate = delegate (string response) {
                 jDebug.Log(string.Concat("PushSupplyProduct: ", response));
                 FoodSupplyBuildingInfoResponse foodSupplyBuildingInfoResponse = jStringSerializer.Deserialize(response, typeof(FoodSupplyBuildingInfoResponse)) as FoodSupplyBuildingInfoResponse;
@@ -219,7 +217,7 @@ delegate (IErrorData errorData) {
             jServerRequest.SendRequest(RequestMethod.GET, null, string.Concat("/v1/user/player-food-supply/", slotID.Value), foodSupplyInfoRequesteDelegate, OnRequestError);
         }
 
-        public void ClaimSupplyReward(Id_IMapObject mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess) {
+        public void ClaimSupplyReward(Id<IMapObject> mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess) {
             var foodSupplyInfoRequesteDelegate = (RequestCompleteDelegate)delegate (string response) {
                 jDebug.Log(string.Concat("ClaimSupplyReward: ", response));
                 var foodSupplyBuildingInfoResponse = jStringSerializer.Deserialize(response, typeof(FoodSupplyBuildingInfoResponse)) as FoodSupplyBuildingInfoResponse;
@@ -228,7 +226,7 @@ delegate (IErrorData errorData) {
             jServerRequest.SendRequest(RequestMethod.PUT, null, "/v1/user/player-food-supply/" + mapObjectID.Value, foodSupplyInfoRequesteDelegate, OnRequestError);
         }
 
-        public void FillSupplyItemsByVideo(Id_IMapObject mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess) {
+        public void FillSupplyItemsByVideo(Id<IMapObject> mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess) {
             RequestCompleteDelegate foodSupplyInfoRequesteDelegate = delegate (string response) {
                 jDebug.Log(string.Concat("FillSupplyItemsByVideo: ", response));
                 FoodSupplyBuildingInfoResponse foodSupplyBuildingInfoResponse = jStringSerializer.Deserialize(response, typeof(FoodSupplyBuildingInfoResponse)) as FoodSupplyBuildingInfoResponse;
@@ -238,7 +236,7 @@ delegate (IErrorData errorData) {
         }
 
 
-        public void CollectCoins(Id_IMapObject mapObjectId, Action<CollectCoinsResponse> onSuccess) {
+        public void CollectCoins(Id<IMapObject> mapObjectId, Action<CollectCoinsResponse> onSuccess) {
             RequestCompleteDelegate getInfoRequestDelegate = (response) => {
                 jDebug.Log($"CollectCoins: {response}");
                 CollectCoinsResponse collectCoinsResponse = jStringSerializer.Deserialize(response, typeof(CollectCoinsResponse)) as CollectCoinsResponse;

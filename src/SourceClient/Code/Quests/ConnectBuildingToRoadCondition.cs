@@ -16,7 +16,7 @@ namespace AllaVex.GameLogic.Quests
             
         }
         
-        public Id_IMapObjectType BuildingTypeId { get; set; }
+        public Id<IMapObjectType> BuildingTypeId { get; set; }
 
         [Inject]
         public SignalOnBuildingRoadConnectionChanged jSignalOnBuildingRoadConnectionChanged { get; set; }
@@ -31,7 +31,7 @@ namespace AllaVex.GameLogic.Quests
             int value;
 
             if (int.TryParse(SerializebleKeyValuePair.GetValue(ServerParams, "value_1"), out value))
-                BuildingTypeId = (Id_IMapObjectType)value;
+                BuildingTypeId = (Id<IMapObjectType>)value;
         }
 
         public override void InitFromPrototype(ICondition condition)

@@ -5,6 +5,8 @@ using AllaVex.GameLogic.Common.Helpers;
 using AllaVex.StrangeIoC;
 using System.Collections.Generic;
 using UnityEngine;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 public class BuildingsIconsManager : AViewMediator, IBuildingsIconsManager
 {
@@ -34,7 +36,7 @@ public class BuildingsIconsManager : AViewMediator, IBuildingsIconsManager
 
     #region Methods
 
-    public AtlasSprite GetBuildingSprite(Id_IMapObjectType type, int level)
+    public AtlasSprite GetBuildingSprite(Id<IMapObjectType> type, int level)
     {
         AtlasSprite atlasSprite;
         if (_terrainSprites.TryGetValue(type.Value, out atlasSprite))

@@ -1,3 +1,5 @@
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 namespace AllaVex.GameLogic.BuildingSystem.Happiness
 {
 	using global::Assets.LanraRa.Utilities;
@@ -111,7 +113,7 @@ namespace AllaVex.GameLogic.BuildingSystem.Happiness
 			}
 		}
 
-		private void OnHappinessInfoArrived(Dictionary<int, List<Id_IMapObject>> hapinessInfo)
+		private void OnHappinessInfoArrived(Dictionary<int, List<Id<IMapObject>>> hapinessInfo)
 		{
 			var town = jGameManager.CurrentUserCity.GetBusinessSectorById((Id<IBusinessSector>)1);
 
@@ -188,7 +190,7 @@ namespace AllaVex.GameLogic.BuildingSystem.Happiness
 			TotalHappinessPercent = happiness;
 		}
 
-		public void UpdateData(List<Id_IMapObject> connectedBuildings, int happiness, bool clearSource = true)
+		public void UpdateData(List<Id<IMapObject>> connectedBuildings, int happiness, bool clearSource = true)
 		{
 			//connected buildings update
 			TotalHappinessPercent = happiness;
@@ -204,8 +206,8 @@ namespace AllaVex.GameLogic.BuildingSystem.Happiness
 		}
 		
 		
-		public void UpdateData(IMapObject movedBuilding, bool isHappinessEnabled, List<Id_IMapObject> connectedToHappinessBuildings, List<Id_IMapObject> disconnectedFromHappinessBuildings,
-			List<Id_IMapObject> connectedToEnergyBuildings, List<Id_IMapObject> disconnectedFromEnergyBuildingss, int happiness)
+		public void UpdateData(IMapObject movedBuilding, bool isHappinessEnabled, List<Id<IMapObject>> connectedToHappinessBuildings, List<Id<IMapObject>> disconnectedFromHappinessBuildings,
+			List<Id<IMapObject>> connectedToEnergyBuildings, List<Id<IMapObject>> disconnectedFromEnergyBuildingss, int happiness)
 		{
 			//connected buildings update
 			TotalHappinessPercent = happiness;

@@ -223,7 +223,7 @@ namespace AllaVex.Engine.BuildingSystem.GlobalCityMap
             }
         }
 
-        private void OnBuildingRepaired(Id_IMapObjectType typeId, Id_IMapObject mapID)
+        private void OnBuildingRepaired(Id<IMapObjectType> typeId, Id<IMapObject> mapID)
         {
             var view = GetView(typeId);
             if (view != null)
@@ -237,7 +237,7 @@ namespace AllaVex.Engine.BuildingSystem.GlobalCityMap
             OnMapObjectViewTap(PowerStationView);
         }
 
-        public AGlobalCityBuildingView GetView(Id_IMapObject mapId)
+        public AGlobalCityBuildingView GetView(Id<IMapObject> mapId)
         {
             List<AGlobalCityBuildingView> cityBuildings = GlobalCityBuildingViews;
             for (int i = 0; i < cityBuildings.Count; i++)
@@ -251,7 +251,7 @@ namespace AllaVex.Engine.BuildingSystem.GlobalCityMap
             return null;
         }
 
-        public AGlobalCityBuildingView GetView(Id_IMapObjectType typeId)
+        public AGlobalCityBuildingView GetView(Id<IMapObjectType> typeId)
         {
             List<AGlobalCityBuildingView> cityBuildings = GlobalCityBuildingViews;
             for (int i = 0; i < cityBuildings.Count; i++)

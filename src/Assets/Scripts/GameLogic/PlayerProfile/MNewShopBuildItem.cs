@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using UnityEngine;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 /// <summary>
 /// Новое здание для магазина.
@@ -52,7 +54,7 @@ namespace AllaVex.Engine.UI
         /// Удаляет здание из списка новых (например, игрок его уже добавил)
         /// </summary>
         /// <param name="buildingType">Id типа здания</param>
-        public void RemoveBuildingFromNew(Id_IMapObjectType buildingType)
+        public void RemoveBuildingFromNew(Id<IMapObjectType> buildingType)
         {
             if (_newBuildingsList.Contains(buildingType.Value))
             {
@@ -66,7 +68,7 @@ namespace AllaVex.Engine.UI
         /// </summary>
         /// <param name="buildingType">Id типа здания</param>
         /// <returns></returns>
-        public bool IsNewBuilding(Id_IMapObjectType buildingType)
+        public bool IsNewBuilding(Id<IMapObjectType> buildingType)
         {
             return _newBuildingsList.Contains(buildingType.Value);
         }

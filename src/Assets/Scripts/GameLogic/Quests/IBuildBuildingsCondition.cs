@@ -1,3 +1,5 @@
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 namespace AllaVex.GameLogic.Quests
 {
     using System;
@@ -5,7 +7,7 @@ namespace AllaVex.GameLogic.Quests
 
     public interface IBuildBuildingsCondition : ICondition, ICloneable
     {
-        Id_IMapObjectType BuildingId { get; set; }
+        Id<IMapObjectType> BuildingId { get; set; }
         int Amout { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 namespace AllaVex.GameLogic.Quests
 {
     using System;
@@ -5,6 +7,6 @@ namespace AllaVex.GameLogic.Quests
 
     public interface IBuildingBuildCondition : ICondition, ICloneable
     {
-        Id_IMapObjectType BuildingTypeId {get; set; }
+        Id<IMapObjectType> BuildingTypeId {get; set; }
     }
 }

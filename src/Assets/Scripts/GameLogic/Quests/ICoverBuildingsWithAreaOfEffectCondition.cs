@@ -1,3 +1,5 @@
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 namespace AllaVex.GameLogic.Quests
 {
     using BuildingSystem.MapObjects.Models.api;
@@ -5,7 +7,7 @@ namespace AllaVex.GameLogic.Quests
 
     public interface ICoverBuildingsWithAreaOfEffectCondition : ICondition, ICloneable
     {
-        Id_IMapObjectType BuildingTypeId { get; set; }
+        Id<IMapObjectType> BuildingTypeId { get; set; }
         MapObjectintTypes CoveredBuildingType { get; set; }
         int CoveredBuildingAmount { get; set; }
     }

@@ -354,7 +354,7 @@ namespace Assets.Scripts.GameLogic.Utilites
             return string.Format(Objects.MAP_OBJECT_TYPE, (int)type);
         }
 
-        public static string GetBuildingKey(Id_IMapObjectType type)
+        public static string GetBuildingKey(Id<IMapObjectType> type)
         {
             return string.Format(Objects.BUILDING, type.Value);
         }

@@ -6,6 +6,7 @@ using Assets.LanraRa.Utilities.Settings.Impl;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
 {
@@ -17,7 +18,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
 
     [CanBeNull]
     [JsonProperty("collected_coins")]
-    public Dictionary<Id_IMapObjectType, int> CollectedCoinsData { get; set; }
+    public Dictionary<Id<IMapObjectType>, int> CollectedCoinsData { get; set; }
 
     [JsonProperty("auction_earn_coins")]
     public Int32 AuctionEarnedCoins { get; set; }
@@ -55,7 +56,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
     public CityStatistics()
     {
       ProducedProducts = new Dictionary<Id<Product>, int>();
-      CollectedCoinsData = new Dictionary<Id_IMapObjectType, int>();
+      CollectedCoinsData = new Dictionary<Id<IMapObjectType>, int>();
     }
   }
 }

@@ -1,5 +1,7 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 {
@@ -10,10 +12,10 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
         [JsonProperty("happiness")]
         public int HappinessPercent { get; set; }
         [JsonProperty("happiness_enabled")]
-        public List<Id_IMapObject> HappinessConnectedBuildings { get; set; }
+        public List<Id<IMapObject>> HappinessConnectedBuildings { get; set; }
         [JsonProperty("energy_enabled")]
-        public List<Id_IMapObject> EnergyEnabledBuildings { get; set; }
+        public List<Id<IMapObject>> EnergyEnabledBuildings { get; set; }
         [JsonProperty("energy_disabled")]
-        public List<Id_IMapObject> EnergyDisabledBuildings { get; set; }
+        public List<Id<IMapObject>> EnergyDisabledBuildings { get; set; }
     }
 }

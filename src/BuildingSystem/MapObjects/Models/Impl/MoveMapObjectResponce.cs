@@ -1,5 +1,7 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 {
@@ -14,14 +16,14 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
         [JsonProperty("happiness_connected")]
         public int IsHappinessEnabled { get; set; }
         [JsonProperty("happiness_enabled")]
-        public List<Id_IMapObject> HappinessConnectedBuildings { get; set; }
+        public List<Id<IMapObject>> HappinessConnectedBuildings { get; set; }
         [JsonProperty("happiness_disabled")]
-        public List<Id_IMapObject> HappinessDisabledBuildings { get; set; }
+        public List<Id<IMapObject>> HappinessDisabledBuildings { get; set; }
         [JsonProperty("happiness")]
         public int HappinessPercent { get; set; }
         [JsonProperty("energy_enabled")]
-        public List<Id_IMapObject> EnergyСonnectedBuildings { get; set; }
+        public List<Id<IMapObject>> EnergyСonnectedBuildings { get; set; }
         [JsonProperty("energy_disabled")]
-        public List<Id_IMapObject> EnergyDisconnectedBuildings { get; set; }
+        public List<Id<IMapObject>> EnergyDisconnectedBuildings { get; set; }
     }
 }

@@ -25,8 +25,8 @@ namespace AllaVex.GameLogic.BuildingSystem.GlobalCityMap.Models
 		ITradingMarketBuilding TradingMarketBuilding { get; }
 		IIntercityRoad IntercityRoad { get; }
 		void Init(Id<IPlayerProfile> userId, Id<IUserCity> userCityId, Id<IBusinessSector> businessSectorId);
-		void UpgradeObject(Id_IMapObject mapId);
-		bool TryToGetMapObject(Id_IMapObjectType objectType, out IMapObject mapObject);
+		void UpgradeObject(Id<IMapObject> mapId);
+		bool TryToGetMapObject(Id<IMapObjectType> objectType, out IMapObject mapObject);
 
 		 bool isGlobalBuilding(IMapObject mapObject);
 	}

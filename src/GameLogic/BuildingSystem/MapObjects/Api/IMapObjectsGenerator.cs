@@ -11,26 +11,26 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Api
 	{
 		bool IsInitialized { get; }
 		
-		List<KeyValuePair<Id_IMapObjectType, MapObjectView>> ObjectViewsPrototypes { get; set; }
-		List<KeyValuePair<Id_IMapObjectType, IObjectPullWithLevel>> ObjectViewsPulls { get; set; }
+		List<KeyValuePair<Id<IMapObjectType>, MapObjectView>> ObjectViewsPrototypes { get; set; }
+		List<KeyValuePair<Id<IMapObjectType>, IObjectPullWithLevel>> ObjectViewsPulls { get; set; }
 		
-		List<KeyValuePair<Id_IMapObjectType, IMapObject>> ObjectModelsPrototypes { get; set; }
-		List<KeyValuePair<Id_IMapObjectType, IObjectPullWithLevel>> ObjectModelsPulls { get; set; }
+		List<KeyValuePair<Id<IMapObjectType>, IMapObject>> ObjectModelsPrototypes { get; set; }
+		List<KeyValuePair<Id<IMapObjectType>, IObjectPullWithLevel>> ObjectModelsPulls { get; set; }
 
 		int GetMaxLevel(IMapBuilding building);
 		bool IsCanUpgrade(IMapBuilding building);
 		Price GetUpgradePrice(IMapBuilding building);
 		
-		IMapObject GetMapObjectModel(Id_IMapObjectType ID, int level);
+		IMapObject GetMapObjectModel(Id<IMapObjectType> ID, int level);
 		void PushMapObjectModel(IMapObject mapObject);
 		
 		void AddObjectModel(IMapObject prototype);
 		void RemoveObjectModel(IMapObject prototype);
 		
-		bool IsObjectLevelExists(Id_IMapObjectType ID, int currentObjectlevel);
+		bool IsObjectLevelExists(Id<IMapObjectType> ID, int currentObjectlevel);
 		
-		MapObjectView GetMapObjectView(Id_IMapObjectType ID, int level);
-		void GetMapObjectView(Id_IMapObjectType ID, int level, Action<MapObjectView> callback);
+		MapObjectView GetMapObjectView(Id<IMapObjectType> ID, int level);
+		void GetMapObjectView(Id<IMapObjectType> ID, int level, Action<MapObjectView> callback);
 		void PushMapObjectView(MapObjectView mapObject);
 		
 		void AddObjectView(MapObjectView prototype);

@@ -1,10 +1,12 @@
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 
 using strange.extensions.signal.impl;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.Common.Controllers.Signals
 {
-	public class SignalOnBuildingShipAward : Signal<Id_IMapObjectType, int>
+	public class SignalOnBuildingShipAward : Signal<Id<IMapObjectType>, int>
     {
 	    
     }

@@ -31,7 +31,7 @@ namespace AllaVex.GameLogic.Quests
         {
         }
 
-        public Id_IMapObjectType BuildingTypeId { get; set; }
+        public Id<IMapObjectType> BuildingTypeId { get; set; }
         public MapObjectintTypes CoveredBuildingType { get; set; }
         public int CoveredBuildingAmount { get; set; }
 
@@ -232,7 +232,7 @@ namespace AllaVex.GameLogic.Quests
             {
                 for (int i = 0; i < entertainmentBuilding.CoveredBuildings.Count; i++)
                 {
-                    Id_IMapObject coveredBuildingInfo = entertainmentBuilding.CoveredBuildings[i];
+                    Id<IMapObject> coveredBuildingInfo = entertainmentBuilding.CoveredBuildings[i];
                     IDwellingHouseMapObject building = map.GetMapObjectById(coveredBuildingInfo) as IDwellingHouseMapObject;
 
                     if (building.MapObjectType == CoveredBuildingType && building.Level > 0 && building.IsFunctional())
@@ -258,7 +258,7 @@ namespace AllaVex.GameLogic.Quests
             {
                 for (int i = 0; i < powerPlantMapObject.CoveredBuildings.Count; i++)
                 {
-                    Id_IMapObject coveredBuildingInfo = powerPlantMapObject.CoveredBuildings[i];
+                    Id<IMapObject> coveredBuildingInfo = powerPlantMapObject.CoveredBuildings[i];
                     IMapBuilding building = map.GetMapObjectById(coveredBuildingInfo) as IMapBuilding;
 
                     if (building.MapObjectType == CoveredBuildingType && building.IsFunctional())
@@ -295,7 +295,7 @@ namespace AllaVex.GameLogic.Quests
                 {
                     for (int i = 0; i < dwellingHouseMapObject.FoodSupplyBuildings.Count; i++)
                     {
-                        Id_IMapObject foodSupplyBuildingId = dwellingHouseMapObject.FoodSupplyBuildings[i];
+                        Id<IMapObject> foodSupplyBuildingId = dwellingHouseMapObject.FoodSupplyBuildings[i];
 
                         ISupplyFoodMapBuilding building = map.GetMapObject(foodSupplyBuildingId) as ISupplyFoodMapBuilding;
 
@@ -312,7 +312,7 @@ namespace AllaVex.GameLogic.Quests
                 {
                     for (int i = 0; i < dwellingHouseMapObject.HappinessCoverBuildings.Count; i++)
                     {
-                        Id_IMapObject happinessCoveredBuildingId = dwellingHouseMapObject.HappinessCoverBuildings[i];
+                        Id<IMapObject> happinessCoveredBuildingId = dwellingHouseMapObject.HappinessCoverBuildings[i];
 
                         IEntertainmentBuilding building = map.GetMapObject(happinessCoveredBuildingId) as IEntertainmentBuilding;
 
@@ -335,7 +335,7 @@ namespace AllaVex.GameLogic.Quests
             {
                 for (int i = 0; i < mapBuilding.EnergyCoverBuildings.Count; i++)
                 {
-                    Id_IMapObject batteryCoveredBuildingId = mapBuilding.EnergyCoverBuildings[i];
+                    Id<IMapObject> batteryCoveredBuildingId = mapBuilding.EnergyCoverBuildings[i];
 
                     IPowerPlantMapObject building = map.GetMapObject(batteryCoveredBuildingId) as IPowerPlantMapObject;
 
@@ -403,7 +403,7 @@ namespace AllaVex.GameLogic.Quests
                     {
                         for (int j = 0; j < building.FoodSupplyBuildings.Count; j++)
                         {
-                            Id_IMapObject foodSupplyBuildingId = building.FoodSupplyBuildings[j];
+                            Id<IMapObject> foodSupplyBuildingId = building.FoodSupplyBuildings[j];
 
                             ISupplyFoodMapBuilding foodSupplyBuilding = map.GetMapObject(foodSupplyBuildingId) as ISupplyFoodMapBuilding;
 
@@ -437,7 +437,7 @@ namespace AllaVex.GameLogic.Quests
                     {
                         for (int j = 0; j < building.HappinessCoverBuildings.Count; j++)
                         {
-                            Id_IMapObject entertainmentBuildingId = building.HappinessCoverBuildings[j];
+                            Id<IMapObject> entertainmentBuildingId = building.HappinessCoverBuildings[j];
 
                             IEntertainmentBuilding entertainmentBuilding = map.GetMapObject(entertainmentBuildingId) as IEntertainmentBuilding;
 
@@ -471,7 +471,7 @@ namespace AllaVex.GameLogic.Quests
                     {
                         for (int j = 0; j < building.EnergyCoverBuildings.Count; j++)
                         {
-                            Id_IMapObject electricityBuildingId = building.EnergyCoverBuildings[j];
+                            Id<IMapObject> electricityBuildingId = building.EnergyCoverBuildings[j];
 
                             IPowerPlantMapObject electricityBuilding = map.GetMapObject(electricityBuildingId) as IPowerPlantMapObject;
 

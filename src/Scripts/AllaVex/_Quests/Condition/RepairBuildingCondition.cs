@@ -13,7 +13,7 @@ public class RepairBuildingCondition : Condition, IRepairBuildingCondition
     [Inject]
     public IGameManager jGameManager { get; set; }
 
-    public Id_IMapObjectType BuildingToRepairID { get; set; }
+    public Id<IMapObjectType> BuildingToRepairID { get; set; }
 
     [Inject]
     public SignalOnBuildingRepaired jSignalOnBuildingRepaired { get; set; }
@@ -26,7 +26,7 @@ public class RepairBuildingCondition : Condition, IRepairBuildingCondition
         }
     }
 
-    public Id_IMapObjectType GetRoadID()
+    public Id<IMapObjectType> GetRoadID()
     {
         return jGameManager.GlobalCityMap.IntercityRoad.ObjectTypeID;
     }
@@ -35,7 +35,7 @@ public class RepairBuildingCondition : Condition, IRepairBuildingCondition
     {
         int result;
         if (int.TryParse(SerializebleKeyValuePair.GetValue(ServerParams, "value_1"), out result))
-            BuildingToRepairID = new Id_IMapObjectType(result);
+            BuildingToRepairID = new Id<IMapObjectType>(result);
     }
 
     public override void InitFromPrototype(ICondition condition)
@@ -66,7 +66,7 @@ public class RepairBuildingCondition : Condition, IRepairBuildingCondition
         jSignalOnBuildingRepaired.AddListener(OnBuildingRepaired);
     }
 
-    public void OnBuildingRepaired(Id_IMapObjectType repairedBuildingID, Id_IMapObject mapID)
+    public void OnBuildingRepaired(Id<IMapObjectType> repairedBuildingID, Id<IMapObject> mapID)
     {
         if ((Id<IMapObjectType>)repairedBuildingID == (Id<IMapObjectType>)BuildingToRepairID)
         {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using AllaVex.GameLogic.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness;
+using Assets.LanraRa.Utilities;
 
 namespace AllaVex.GameLogic.BuildingSystem.Happiness
 {
@@ -21,9 +22,9 @@ namespace AllaVex.GameLogic.BuildingSystem.Happiness
 
 		void AddBuildingWithHappiness(IMapObject mapObject);
 
-		void UpdateData(IMapObject movedBuilding, bool isHappinessEnabled, List<Id_IMapObject> connectedToHappinessBuildings,
-			List<Id_IMapObject> disconnectedFromHappinessBuildings, List<Id_IMapObject> connectedToEnergyBuildings, List<Id_IMapObject> disconnectedFromEnergyBuildings, int happiness);
+		void UpdateData(IMapObject movedBuilding, bool isHappinessEnabled, List<Id<IMapObject>> connectedToHappinessBuildings,
+			List<Id<IMapObject>> disconnectedFromHappinessBuildings, List<Id<IMapObject>> connectedToEnergyBuildings, List<Id<IMapObject>> disconnectedFromEnergyBuildings, int happiness);
 
-		void UpdateData(List<Id_IMapObject> sourceBuildings, int happiness, bool clearSource = true);
+		void UpdateData(List<Id<IMapObject>> sourceBuildings, int happiness, bool clearSource = true);
 	}
 }

@@ -2,12 +2,10 @@ using Newtonsoft.Json;
 using Assets.LanraRa.Utilities;
 using System.Collections.Generic;
 using strange.extensions.injector.api;
-using AllaVex.Data.Snapshot;
 using strange.extensions.signal.impl;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
-using AllaVex.GameLogic.PlayerProfile.Models.Impl;
 using AllaVex.GameLogic.Utilities;
 using UnityEngine;
 

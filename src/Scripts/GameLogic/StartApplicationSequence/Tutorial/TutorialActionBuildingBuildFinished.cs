@@ -20,7 +20,7 @@ using UnityEngine;
 
 public class TutorialActionBuildingBuildFinished : TutorialAction
 { 
-	public Id_IMapObjectType MapObjectTypeNeedToBuild;
+	public Id<IMapObjectType> MapObjectTypeNeedToBuild;
 
 	public override bool PreActivateIsCompletedCheck()
 	{

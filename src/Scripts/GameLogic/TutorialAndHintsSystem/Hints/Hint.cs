@@ -39,9 +39,9 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
             }
         }
 
-        public Id_IMapObjectType TroubleBuildingTypeID { get; set; }
+        public Id<IMapObjectType> TroubleBuildingTypeID { get; set; }
         public Id<IBusinessSector> TargetSector { get; set; }
-        public Id_IMapObject        TroubleBuildingID       { get; set; }
+        public Id<IMapObject>        TroubleBuildingID       { get; set; }
         public Id<Achievement>     TargetAchievementID     { get; set; }
         public Id<IQuest>          TargetQuestID           { get; set; }
         public Id<IOrderSlot>      OrderID                 { get; set; }

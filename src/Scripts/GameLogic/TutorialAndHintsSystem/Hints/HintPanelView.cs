@@ -4,7 +4,6 @@ using Assets.LanraRa.Utilities.Signals;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.GameLogic.Utilites;
-using Assets.Scripts.GameLogic.Utilites.LocalizationMLS;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Controllers;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;

@@ -104,7 +104,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
             }
         }
 
-        protected IMapObject FindMapObjectByID(Id_IMapObject mapObjectID)
+        protected IMapObject FindMapObjectByID(Id<IMapObject> mapObjectID)
         {
             return jGameManager.CurrentUserCity.GetMapObjectInCityByID(mapObjectID);
         }

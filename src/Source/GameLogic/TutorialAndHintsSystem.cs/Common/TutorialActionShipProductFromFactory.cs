@@ -12,7 +12,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 {
     public class TutorialActionShipProductFromFactory : TutorialAction
     {
-        public Id_IMapObject BuildingWithReadyProducts;
+        public Id<IMapObject> BuildingWithReadyProducts;
         public Id<Product> Product = null;
 
         [Inject]

@@ -15,7 +15,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
         [Inject] 
         public SignalOnBuildStared jSignalOnBuildStared { get; set; }
 
-        public List<Id_IMapObjectType> MapObjectTypesNeedToBuild = new List<Id_IMapObjectType>();
+        public List<Id<IMapObjectType>> MapObjectTypesNeedToBuild = new List<Id<IMapObjectType>>();
     
         public override bool PreActivateIsCompletedCheck()
         {

@@ -64,7 +64,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
             return false;
         }
     
-        public void OnStarted(Id_IMapObject mapId)
+        public void OnStarted(Id<IMapObject> mapId)
         {
             if (Check())
             {

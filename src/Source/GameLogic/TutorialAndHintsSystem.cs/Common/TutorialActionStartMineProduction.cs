@@ -53,7 +53,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
             }
         }
     
-        void OnProductionStarted(Id_IMapObject id)
+        void OnProductionStarted(Id<IMapObject> id)
         {
             _countCurrentStartedProducingProducts++;
             if (_countCurrentStartedProducingProducts >= CountNeedStartedProducingProducts)

@@ -16,7 +16,7 @@ namespace AllaVex.GameLogic.Quests
             
         }
 
-        public Id_IMapObjectType BuildingId { get; set; }
+        public Id<IMapObjectType> BuildingId { get; set; }
         public int Amout { get; set; }
         private int _currentCount { get; set; }
 
@@ -33,7 +33,7 @@ namespace AllaVex.GameLogic.Quests
             int value;
 
             if (int.TryParse(SerializebleKeyValuePair.GetValue(ServerParams, "value_1"), out value))
-                BuildingId = (Id_IMapObjectType)value;
+                BuildingId = (Id<IMapObjectType>)value;
 
             if (int.TryParse(SerializebleKeyValuePair.GetValue(ServerParams, "value_2"), out value))
                 Level = value;

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 {
@@ -10,7 +12,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 	public class JsonBuildingCountObj
 	{
 		[JsonProperty("building_id")]
-		public Id_IMapObjectType buildingId;
+		public Id<IMapObjectType> buildingId;
 		[JsonProperty("player_level_min")]
 		public int PlayerLevelMin;
 		[JsonProperty("player_level_max")]
@@ -28,7 +30,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 		#region  [  JSON DATA  ]
 
 		[JsonProperty("building_id")]
-		public Id_IMapObjectType BuildingId{ get; set; }
+		public Id<IMapObjectType> BuildingId{ get; set; }
 
 		[JsonProperty("building_level")]
 		public int Level{ get; set; }

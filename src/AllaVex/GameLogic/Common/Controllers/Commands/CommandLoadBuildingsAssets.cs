@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.LanraRa.AssetBundles.Models.Api;
 using Assets.LanraRa.AssetBundles.Models.impl;
 using Assets.LanraRa.UtilitesEngine;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;

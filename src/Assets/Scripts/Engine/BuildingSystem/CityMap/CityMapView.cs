@@ -29,7 +29,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.CityMap
         [SerializeField]
         private List<MapObjectView> _mapObjects = new List<MapObjectView>();
 
-        private readonly Dictionary<Id_IMapObject, MapObjectView> _mapObjectsById = new Dictionary<Id_IMapObject, MapObjectView>();
+        private readonly Dictionary<Id<IMapObject>, MapObjectView> _mapObjectsById = new Dictionary<Id<IMapObject>, MapObjectView>();
         private readonly Dictionary<Vector2, MapObjectView> _mapObjectsByPosition = new Dictionary<Vector2, MapObjectView>();
         private RoadViewGrid _roadGrid;
 
@@ -252,7 +252,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.CityMap
             }
         }
 
-        public void RemoveMapObject(Id_IMapObject mapId)
+        public void RemoveMapObject(Id<IMapObject> mapId)
         {
             var mapObject = GetMapObjectById(mapId);
 
@@ -420,7 +420,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.CityMap
             return view;
         }
 
-        public MapObjectView GetMapObjectById(Id_IMapObject mapId)
+        public MapObjectView GetMapObjectById(Id<IMapObject> mapId)
         {
             MapObjectView view;
             if (_mapObjectsById.TryGetValue(mapId, out view))

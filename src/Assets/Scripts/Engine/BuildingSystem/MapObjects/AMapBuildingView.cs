@@ -1,6 +1,4 @@
 using Assets.Scripts.Engine.UI.Views.UpgradePanel;
-using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.ModelComponents.Api;
-using Assets.Scripts.GameLogic.Utilities;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
@@ -11,7 +9,6 @@ using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.Quests;
-using AllaVex.UI;
 using UnityEngine;
 
 namespace Assets.Scripts.Engine.BuildingSystem.MapObjects
@@ -299,7 +296,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects
             ShowIndicators();
         }
 
-        private void OnBuildingRepaired(Id_IMapObjectType objectType, Id_IMapObject id)
+        private void OnBuildingRepaired(Id<IMapObjectType> objectType, Id<IMapObject> id)
         {
             ShowIndicators();
         }

@@ -125,7 +125,7 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
             }
         }
 
-        public void SetFieldSate(Id_IMapObject id, AgriculturalFieldState state)
+        public void SetFieldSate(Id<IMapObject> id, AgriculturalFieldState state)
         {
             if ((Id<IMapObject>)MapId != (Id<IMapObject>)id)
             {

@@ -13,7 +13,7 @@ using View.WorldSpaceUI;
 using Assets.Scripts.Engine.Rendering;
 using AllaVex.Core.Declarations.Graphics;
 
-public class MPowerPlantMapObjectView : AMapBuildingView
+public class MPowerPlantMapObjectView : Assets.Scripts.Engine.BuildingSystem.MapObjects.AMapBuildingView
 {
     [SerializeField]
     private AreaOfEffectView _aoe;

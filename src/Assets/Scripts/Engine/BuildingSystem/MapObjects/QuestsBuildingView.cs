@@ -27,7 +27,7 @@ using AllaVex.Engine.UI.Extensions.QuestsBuildingPanel;
 
 namespace AllaVex.Engine.BuildingSystem.MapObjects
 {
-    public class QuestsBuildingView : AMapBuildingView
+    public class QuestsBuildingView : global::Assets.Scripts.Engine.BuildingSystem.MapObjects.AMapBuildingView
     {
         #region Inject
 

@@ -15,6 +15,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.Residential.Models.Impl;
 using AllaVex.Game.Databases;
 using UnityEngine;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using Collider = UnityEngine.Collider;
 using Object = UnityEngine.Object;
 
@@ -233,7 +234,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial
             AddWaitForAllPanelsClosedAction();
 
             var hudView = UIManager.GetPanel<HudView>();
-            Id_IMapObjectType mapObjectType = new Id_IMapObjectType(127);
+            Id<IMapObjectType> mapObjectType = new Id<IMapObjectType>(127);
 
             var showMenuAction = AddPressBuildingsShopAction(
                 BusinessSectorsTypes.Farm,
@@ -265,7 +266,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial
 
             var chooseBuildingAction = jInjectionBinder.GetInstance<TutorialActionChooseBuilding>();
             chooseBuildingAction.Init(
-                () => FindObjectInShop(shopView, (Id_IMapObjectType) 127L), true,
+                () => FindObjectInShop(shopView, (Id<IMapObjectType>) 127L), true,
                 VeilParams.GetVeilParamWithOffsets(0.03f, 0.05f, 0.03f, 0.35f));
             chooseBuildingAction.MapObjectTypesNeedToChoose.Add(mapObjectType);
             chooseBuildingAction.SectorID = BusinessSectorsTypes.Farm;

@@ -1,9 +1,7 @@
 using Assets.Scripts.Engine.Analytics.Extensions.CurrencyInfo;
-using AllaVex.Engine.UI.UIElements.StaticData;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using System;
-using Assets.LanraRa.UtilitesEngine.InternetChecker.Models.api;
 
 public class GiftCardItem : IGiftCardItem
 {

@@ -2,6 +2,7 @@ using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using Assets.LanraRa.Utilities;
 using global::Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using global::Assets.LanraRa.Utilities;
 
@@ -11,7 +12,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 
     public class TutorialActionConfirmBuildBuilding : TutorialAction
     {
-        public List<Id_IMapObjectType> MapObjectTypesNeedToBuild = new List<Id_IMapObjectType>();
+        public List<Id<IMapObjectType>> MapObjectTypesNeedToBuild = new List<Id<IMapObjectType>>();
 
         [Inject] public SignalTutorialOnConfirmConstruct jSignalTutorialOnConfirmConstruct { get; set; }
 

@@ -1,12 +1,13 @@
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using Assets.LanraRa.Utilities;
 using global::Assets.LanraRa.Utilities;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 {
     public class TutorialActionConnectRoadToBuilding : TutorialAction
     {
-        public Id_IMapObject TargetMapObjectID;
+        public Id<IMapObject> TargetMapObjectID;
 
         [Inject] public SignalOnBuildingRoadConnectionChanged jSignalOnBuildingRoadConnectionChanged { get; set; }
         public override bool PreActivateIsCompletedCheck()

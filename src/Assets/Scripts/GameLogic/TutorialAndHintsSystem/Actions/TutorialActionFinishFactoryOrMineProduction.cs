@@ -1,3 +1,5 @@
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 #region Using
 
 using global::AllaVex.GameLogic.TutorialAndHintsSystem.Common;
@@ -32,7 +34,7 @@ public class TutorialActionFinishFactoryOrMineProduction : TutorialAction
         jSignalOnMineProduceSlotFinished.AddListener(OnFinished);
     }
 
-    public void OnFinished(Id_IMapObject mapID)
+    public void OnFinished(Id<IMapObject> mapID)
     {
         if (ProductionBuilding.MapID == mapID)
         {

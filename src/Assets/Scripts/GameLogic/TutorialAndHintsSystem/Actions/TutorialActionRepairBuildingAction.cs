@@ -3,12 +3,14 @@ using global::AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using global::Assets.Scripts.Engine.Analytics;
 using global::Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 {
     public class TutorialActionRepairBuildingAction : TutorialAction
     {
-        public Id_IMapObjectType MapObjectTypeToRepair;
+        public Id<IMapObjectType> MapObjectTypeToRepair;
         [Inject] public SignalOnRepairBuildingAction jSignalOnRepairBuildingAction { get; set; }
 
         public override bool PreActivateIsCompletedCheck()

@@ -9,6 +9,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.StartApplicationSequence.Tutorial;
 using AllaVex.Game.UI;
 using UnityEngine;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 public class TutorialActionShipProductFromFactory : TutorialAction
 {
@@ -16,7 +17,7 @@ public class TutorialActionShipProductFromFactory : TutorialAction
     [Inject]
     public OnProductProduceAndCollectSignal jOnProductProduceAndCollectSignal { get; set; }
 
-    public Id_IMapObject BuildingWithReadyProducts;
+    public Id<IMapObject> BuildingWithReadyProducts;
 
     public override bool PreActivateIsCompletedCheck()
 	{

@@ -6,6 +6,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Factories;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.Game.UI;
 using UnityEngine;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 public class TutorialActionStartFactoryProduction : TutorialAction
 {
@@ -15,7 +16,7 @@ public class TutorialActionStartFactoryProduction : TutorialAction
     public SignalOnMineProduceSlotStarted jSignalOnMineProduceSlotStarted { get; set; }
 
     //Target building for production
-    public Id_IMapObject TargetBuilding;
+    public Id<IMapObject> TargetBuilding;
     //Target product
     public Id<Product> Product;
 
@@ -45,7 +46,7 @@ public class TutorialActionStartFactoryProduction : TutorialAction
         jSignalOnMineProduceSlotStarted.AddListener(OnStarted);
     }
 
-	public void OnStarted(Id_IMapObject mapID)
+	public void OnStarted(Id<IMapObject> mapID)
 	{
 		var target = jGameManager.CurrentCityMap.GetMapObject(mapID) as AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Production.IProductionBuilding;
 		if (target != null)

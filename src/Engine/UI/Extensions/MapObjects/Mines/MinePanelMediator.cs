@@ -197,7 +197,7 @@ namespace Assets.Scripts.Engine.UI.Extensions.MapObjects.Mines {
             OnActivate(CurrentModel);
         }
 
-        private void CurrentBuildingChanged(Id_IMapObject mapId) {
+        private void CurrentBuildingChanged(Id<IMapObject> mapId) {
             if (CurrentModel != null && CurrentModel.MapID == mapId) {
                 var m = CurrentModel as IMineObject;
                 if (m != null) {

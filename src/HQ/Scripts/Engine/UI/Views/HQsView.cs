@@ -31,7 +31,7 @@ namespace Assets.Scripts.Engine.UI.Views
     using Assets.Scripts.Engine.UI.Views.Popups.Settings;
     using UnityEngine;
     using UnityEngine.UI;
-    using FlyDestinationType = Engine.UI.Extensions.FlyDestinationType;
+    using FlyDestinationType = global::FlyDestinationType;
     using IGameManager = AllaVex.GameLogic.GameManager.Models.api.IGameManager;
 
     public class HQsView : UIPanelView

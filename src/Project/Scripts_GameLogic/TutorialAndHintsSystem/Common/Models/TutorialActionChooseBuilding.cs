@@ -1,3 +1,4 @@
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 {
     using System.Collections.Generic;
@@ -15,8 +16,8 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
     public class TutorialActionChooseBuilding : TutorialAction
     {
         public bool DontDragToPosition;
-        public List<Id_IMapObjectType> MapObjectTypesNeedToChoose = new List<Id_IMapObjectType>();
-        public Dictionary<Id_IMapObjectType, Vector2F> MapObjectsPosition = new Dictionary<Id_IMapObjectType, Vector2F>(); 
+        public List<Id<IMapObjectType>> MapObjectTypesNeedToChoose = new List<Id<IMapObjectType>>();
+        public Dictionary<Id<IMapObjectType>, Vector2F> MapObjectsPosition = new Dictionary<Id<IMapObjectType>, Vector2F>(); 
 
         [Inject]
         public SignalOnMapObjectChangedSelect jSignalOnMapObjectChangedSelect { get; set; }

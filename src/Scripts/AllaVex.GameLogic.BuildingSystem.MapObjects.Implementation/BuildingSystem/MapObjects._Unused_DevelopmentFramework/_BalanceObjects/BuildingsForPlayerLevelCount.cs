@@ -14,17 +14,17 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
     public class BuildingsForPlayerLevelCount : IBuildingsForPlayerLevelCount
     {
 
-        private Dictionary<int, Dictionary<Id_IMapObjectType, int>> _playerlevelBuildingTypeCount;
-        private Dictionary<Id_IMapObjectType, Dictionary<int, int>> _buildingsMinLevel;
-        private Dictionary<Id_IMapObjectType, Dictionary<int, int>> _buildingOpenLevels;
+        private Dictionary<int, Dictionary<Id<IMapObjectType>, int>> _playerlevelBuildingTypeCount;
+        private Dictionary<Id<IMapObjectType>, Dictionary<int, int>> _buildingsMinLevel;
+        private Dictionary<Id<IMapObjectType>, Dictionary<int, int>> _buildingOpenLevels;
 
         public BuildingsForPlayerLevelCount()
         {
-            _playerlevelBuildingTypeCount = new Dictionary<int, Dictionary<Id_IMapObjectType, int>>();
+            _playerlevelBuildingTypeCount = new Dictionary<int, Dictionary<Id<IMapObjectType>, int>>();
         }
 
 
-        public Dictionary<Id_IMapObjectType, Dictionary<int, int>> BuildingsMinLevel { get { return _buildingsMinLevel; } }
+        public Dictionary<Id<IMapObjectType>, Dictionary<int, int>> BuildingsMinLevel { get { return _buildingsMinLevel; } }
         public string DataHash { get; set; }
 
         public void LoadData(IServerCommunicator serverCommunicator, ILocalDataManager localDataManager, System.Action<IGameBalanceData> callback)
@@ -35,7 +35,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 
                 //player level buildings
                 _playerlevelBuildingTypeCount.Clear();
-                _buildingsMinLevel = new Dictionary<Id_IMapObjectType, Dictionary<int, int>>();
+                _buildingsMinLevel = new Dictionary<Id<IMapObjectType>, Dictionary<int, int>>();
 
                 foreach (JsonBuildingCountObj item in JsonBuildingCountObjs)
                 {
@@ -54,7 +54,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
                         }
                         else
                         {
-                            Dictionary<Id_IMapObjectType, int> refItemBuildingCountDicc = new Dictionary<Id_IMapObjectType, int>
+                            Dictionary<Id<IMapObjectType>, int> refItemBuildingCountDicc = new Dictionary<Id<IMapObjectType>, int>
                             {
                                 {item.buildingId, item.Count}
                             };
@@ -62,7 +62,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
                         }
                     }
 
-                    // fill in our dictionary with the information of  Id_IMapObjectType and their corresponding min and max values.
+                    // fill in our dictionary with the information of  Id<IMapObjectType> and their corresponding min and max values.
                     // this is usefull for choosing which building appears at certain Player level. 
                     if (_buildingsMinLevel.ContainsKey(item.buildingId))
                     {
@@ -78,7 +78,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
                     }
                 }
 
-                _buildingOpenLevels = new Dictionary<Id_IMapObjectType, Dictionary<int, int>>();
+                _buildingOpenLevels = new Dictionary<Id<IMapObjectType>, Dictionary<int, int>>();
                 foreach (var first in _playerlevelBuildingTypeCount)
                 {
                     var playerLevel = first.Key;
@@ -99,7 +99,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
             });
         }
 
-        public Dictionary<int, Dictionary<Id_IMapObjectType, int>> PlayerlevelBuildingTypeCount
+        public Dictionary<int, Dictionary<Id<IMapObjectType>, int>> PlayerlevelBuildingTypeCount
         {
             get { return _playerlevelBuildingTypeCount; }
         }
@@ -107,7 +107,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
         [JsonProperty("building_unlock_levels")]
         public List<JsonBuildingCountObj> JsonBuildingCountObjs { get; set; }
 
-        public int GetBuildingCountForPlayerLevel(int playerLevel, Id_IMapObjectType buildingObjectType)
+        public int GetBuildingCountForPlayerLevel(int playerLevel, Id<IMapObjectType> buildingObjectType)
         {
             if (_playerlevelBuildingTypeCount.ContainsKey(playerLevel))
             {
@@ -120,7 +120,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
             return -1;
         }
 
-        public int GetNextAvailableBuildingPlayerLevel(int currentCount, Id_IMapObjectType buildingObjectType)
+        public int GetNextAvailableBuildingPlayerLevel(int currentCount, Id<IMapObjectType> buildingObjectType)
         {
             foreach (var playerLevelInfo in _buildingOpenLevels[buildingObjectType])
             {

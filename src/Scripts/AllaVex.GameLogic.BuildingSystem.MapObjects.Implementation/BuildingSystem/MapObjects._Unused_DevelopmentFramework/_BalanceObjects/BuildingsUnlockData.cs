@@ -17,11 +17,11 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
             BuildingUnlockDataList = new List<IBuildingUnlockData>();
         }
 
-        public Dictionary<Id_IMapObjectType, int> UnlockLevels { get; set; }
+        public Dictionary<Id<IMapObjectType>, int> UnlockLevels { get; set; }
 
         [JsonProperty("building_opened_data")] public List<IBuildingUnlockData> BuildingUnlockDataList { get; set; }
 
-        public IBuildingUnlockData GetUnlockData(Id_IMapObjectType objectType, int level)
+        public IBuildingUnlockData GetUnlockData(Id<IMapObjectType> objectType, int level)
         {
             return BuildingUnlockDataList.Find(curr => (Id<IMapObjectType>) curr.BuildingId == objectType && curr.Level == level);
         }
@@ -36,7 +36,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
                 BuildingUnlockDataList = data.BuildingUnlockDataList;
                 if (BuildingUnlockDataList != null)
                 {
-                    UnlockLevels = new Dictionary<Id_IMapObjectType, int>();
+                    UnlockLevels = new Dictionary<Id<IMapObjectType>, int>();
 
                     foreach (IBuildingUnlockData elem in BuildingUnlockDataList)
                     {

@@ -5,13 +5,14 @@ using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.Quests;
 using Newtonsoft.Json;
 using strange.extensions.injector.api;
+using Assets.LanraRa.Utilities;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 {
     public class UserUnlockBuilding : IUserUnlockBuilding
     {
         [JsonProperty("building_id")]
-        public Id_IMapObjectType BuildingId { get; set; }
+        public Id<IMapObjectType> BuildingId { get; set; }
 
         [JsonProperty("level")] 
         public int Level { get; set; }

@@ -20,7 +20,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 
         public List<IUserUnlockBuilding> UserUnlockBuildingsList { get; set; }
 
-        public bool IsBuildingUnlock(Id_IMapObjectType objectId, int level)
+        public bool IsBuildingUnlock(Id<IMapObjectType> objectId, int level)
         {
             IUserUnlockBuilding building = UserUnlockBuildingsList.Find(curr => (Id<IMapObjectType>)curr.BuildingId == (Id<IMapObjectType>)objectId && curr.Level == level);
             return building != null && building.IsUnlocked;

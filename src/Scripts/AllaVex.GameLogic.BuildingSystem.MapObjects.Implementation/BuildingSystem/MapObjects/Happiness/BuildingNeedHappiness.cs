@@ -7,6 +7,7 @@ using AllaVex.GameLogic.BuildingSystem.Common.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using Newtonsoft.Json;
 using strange.extensions.injector.api;
+using Assets.LanraRa.Utilities;
 
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
@@ -19,7 +20,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
         public SignalOnBuildingHappinessChanged jSignalOnBuildingHappinessChanged { get; set; }
 
         [JsonProperty("happiness_cover")]
-        public List<Id_IMapObject> HappinessCoverBuildings { get; set; }
+        public List<Id<IMapObject>> HappinessCoverBuildings { get; set; }
 
         [JsonProperty("happiness_connected")]
         private bool _isHappinessConnected { get; set; }
@@ -67,7 +68,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
             IsHappinessConnected = model.IsHappinessConnected;
         }
 
-        private void RemoveHappinessBuildings(List<Id_IMapObject> oldBuildings, List<Id_IMapObject> newBuildings)
+        private void RemoveHappinessBuildings(List<Id<IMapObject>> oldBuildings, List<Id<IMapObject>> newBuildings)
         {
             if (oldBuildings == null) return;
 
@@ -83,7 +84,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
             }
         }
 
-        private void AddHappinessBuildings(List<Id_IMapObject> oldBuildings, List<Id_IMapObject> newBuildings)
+        private void AddHappinessBuildings(List<Id<IMapObject>> oldBuildings, List<Id<IMapObject>> newBuildings)
         {
             if (newBuildings == null) return;
 

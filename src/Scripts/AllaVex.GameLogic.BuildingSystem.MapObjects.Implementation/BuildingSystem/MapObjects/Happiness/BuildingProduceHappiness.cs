@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using strange.extensions.injector.api;
 using UnityEngine;
 using AllaVex.GameLogic.BuildingSystem.Happiness;
+using Assets.LanraRa.Utilities;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
 {
@@ -30,10 +31,10 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
         public SignalOnBuildingHappinessChanged jSignalOnBuildingHappinessChanged { get; set; }
 
         [JsonProperty("cover_buildings")]
-        public List<Id_IMapObject> CoveredBuildings { get; set; }
+        public List<Id<IMapObject>> CoveredBuildings { get; set; }
 
         [JsonProperty("uncover_buildings")]
-        public List<Id_IMapObject> UncoveredBuildings { get; set; }
+        public List<Id<IMapObject>> UncoveredBuildings { get; set; }
         [Inject]
         public IHappinessData jHappinessData { get; set; }
 
@@ -62,7 +63,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
         public void AddCoveredBuilding(IBuildingNeedHappiness building)
         {
             if (CoveredBuildings == null)
-                CoveredBuildings = new List<Id_IMapObject>();
+                CoveredBuildings = new List<Id<IMapObject>>();
 
             if (!CoveredBuildings.Contains(building.MapID))
             {
@@ -148,7 +149,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
         private bool isWaitingForAoeType;
         private bool isAnotherAoeSwitch;
 
-        private void UpdateCoveredBuildings(List<Id_IMapObject> buildings)
+        private void UpdateCoveredBuildings(List<Id<IMapObject>> buildings)
         {
             var gameMap = jGameManager.GetMap(SectorId);
             for (var i = 0; i < buildings.Count; i++)
@@ -162,7 +163,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
             CoveredBuildings = buildings;
         }
 
-        private void UpdateUncoveredBuildings(List<Id_IMapObject> buildings)
+        private void UpdateUncoveredBuildings(List<Id<IMapObject>> buildings)
         {
             var gameMap = jGameManager.GetMap(SectorId);
             for (var i = 0; i < buildings.Count; i++)

@@ -11,9 +11,9 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Api
 {
 	public interface IMapObject : IPullableObject, ICloneable
 	{
-		Id_IMapObjectType ObjectTypeID { get; set; }
+		Id<IMapObjectType> ObjectTypeID { get; set; }
 		MapObjectintTypes MapObjectType { get; set; }
-		Id_IMapObject MapID { get; set; }
+		Id<IMapObject> MapID { get; set; }
 
 		string Name { get; }
 		string Description { get; }
@@ -60,7 +60,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Api
 		
 		Signal<IMapObject> EventOnBuildingRoadConnectionChanged { get; }
 
-		Signal<Id_IMapObject, IMapObject> EventOnCommitBuilding { get; }
+		Signal<Id<IMapObject>, IMapObject> EventOnCommitBuilding { get; }
 
 		void OnInitOnMap(IMapObject prototype);
 
@@ -71,7 +71,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Api
 
 		void MountObject(Vector2F toVector2F);
 
-		void CommitBuilding(Id_IMapObject id);
+		void CommitBuilding(Id<IMapObject> id);
 
 		bool MoveMapObject(Vector2F oldPosition, Vector2F newPosition);
 

@@ -10,12 +10,12 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Api
 	{
 		List<IMapObject> MapObjects { get; set; }
 
-		bool IsPresentBuildingIdAndLevel(Id_IMapObjectType buildingId, int levelId);
-		IMapObject GetByBuildingIdAndLevel(Id_IMapObjectType buildingId, int levelId);
+		bool IsPresentBuildingIdAndLevel(Id<IMapObjectType> buildingId, int levelId);
+		IMapObject GetByBuildingIdAndLevel(Id<IMapObjectType> buildingId, int levelId);
 
 		IMapObject GetByBuildingType(MapObjectintTypes buildingType);
 
-		bool IsAvailableForBuildingIdAndLevel(Id_IMapObjectType idIMapObjectType, int level);
+		bool IsAvailableForBuildingIdAndLevel(Id<IMapObjectType> idIMapObjectType, int level);
 
 		List<IMapObject> GetAllMapObjectsForSector(Id<IBusinessSector> sectorId);
 	}

@@ -1,7 +1,5 @@
 using Assets.LanraRa.Utilities;
-using AllaVex.Data.Snapshot;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
-using AllaVex.GameLogic.PlayerProfile.Models.Impl;
 using Newtonsoft.Json;
 using strange.extensions.injector.api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl;

@@ -1,9 +1,7 @@
 using Newtonsoft.Json;
-using AllaVex.Data.Snapshot;
 using Assets.LanraRa.Utilities;
 using UnityEngine;
 using strange.extensions.injector.api;
-using AllaVex.GameLogic.PlayerProfile.Models.Impl;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.Utilities;
 using Assets.Scripts.Engine.UI.Extensions.Trade.signals;

@@ -515,7 +515,7 @@ namespace AllaVex.Engine.UI.Views.BuildingsShopPanel
         {
             InitContainer();
             List<IMapObject> mapObjectTypes = GetMapObjectTypes(FilterMapObjectByPanelTabs);
-            Dictionary<Id_IMapObjectType, int> unlockDevelopmentBranchStates = new Dictionary<Id_IMapObjectType, int>(jBuildingsUnlockData.UnlockLevels);
+            Dictionary<Id<IMapObjectType>, int> unlockDevelopmentBranchStates = new Dictionary<Id<IMapObjectType>, int>(jBuildingsUnlockData.UnlockLevels);
             int playerLevel = jPlayerProfile.CurrentLevelData.CurrentLevel;
             if (_isNeedRecriateList)
             {
@@ -919,7 +919,7 @@ namespace AllaVex.Engine.UI.Views.BuildingsShopPanel
             _producingProductsContainer.gameObject.SetActive(false);
         }
 
-        private void BuyBuildingAndClosePanel(Id_IMapObjectType buildingType)
+        private void BuyBuildingAndClosePanel(Id<IMapObjectType> buildingType)
         {
             Hide();
             jOnHudBottomPanelIsVisibleSignal.Dispatch(true);

@@ -44,7 +44,7 @@ namespace Assets.Scripts.Engine.UI.Views.Popups
         public IUIManager jUiManager { get; set; }
 
         [Inject]
-        public SignalShowBankPanel jSignaSignalShowBankPanel { get; set; }
+        public global::AllaVex.GameLogic.PlayerProfile.Models.Api.SignalShowBankPanel jSignaSignalShowBankPanel { get; set; }
 
         public override void Initialize(IPopupSettings settings)
         {
@@ -83,8 +83,8 @@ namespace Assets.Scripts.Engine.UI.Views.Popups
             {
                 this.jUiManager.HideAllPanelsWithoutAnimation();
                 this.jSignaSignalShowBankPanel.Dispatch(this._currentPriceType == PriceType.OnlyHard
-                    ? StartTabType.Premium
-                    : StartTabType.Light);
+                    ? StartTabType.Hard
+                    : StartTabType.Soft);
             }
         }
     }

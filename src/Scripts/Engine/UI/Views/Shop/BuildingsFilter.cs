@@ -1,3 +1,4 @@
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using System.Collections.Generic;

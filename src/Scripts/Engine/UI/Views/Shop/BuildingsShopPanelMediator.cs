@@ -61,7 +61,7 @@ namespace AllaVex.Engine.UI.Views.BuildingsShopPanel
             jSignalShowBuildingsShopPanel.AddListener(View.Show);
             jSignalHideBuildingsShopPanel.AddListener(View.Hide);
             // Событие разлочки здания
-            jOnBuildingUnlockedSignal.AddListener((Id_IMapObjectType type) =>
+            jOnBuildingUnlockedSignal.AddListener((Id<IMapObjectType> type) =>
             {
                 View.UpdatePanel();
             });

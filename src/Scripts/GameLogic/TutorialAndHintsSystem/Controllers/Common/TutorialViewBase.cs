@@ -256,10 +256,10 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
         }
 
         protected TutorialActionStartBuildBuilding AddBuildBuildingActions(BusinessSectorsTypes sectorID, int buildingId, Vector2F mapPosition, Vector2F dimensions, string replicId = "") {
-            Id_IMapObjectType mapObjectType = new Id_IMapObjectType(buildingId);
+            Id<IMapObjectType> mapObjectType = new Id<IMapObjectType>(buildingId);
             var shopView = UIManager.GetPanel<BuildingsShopPanelView>();
             TutorialActionChooseBuilding chooseBuildingAction = jInjectionBinder.GetInstance<TutorialActionChooseBuilding>();
-            chooseBuildingAction.Init(() => FindObjectInShop(shopView, (Id_IMapObjectType)buildingId),
+            chooseBuildingAction.Init(() => FindObjectInShop(shopView, (Id<IMapObjectType>)buildingId),
                                       true, VeilParams.GetVeilParamWithOffsets(0.03f, 0.05f, 0.03f, 0.35f));
             chooseBuildingAction.MapObjectTypesNeedToChoose.Add(mapObjectType);
             chooseBuildingAction.SectorID = sectorID;
@@ -284,7 +284,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
 
             TutorialActionConfirmBuildBuilding confirmBuildBuildingAction = jInjectionBinder.GetInstance<TutorialActionConfirmBuildBuilding>();
             confirmBuildBuildingAction.Init(jTutorialViewSharedControls.ConfirmBuildButton.gameObject, true);
-            confirmBuildBuildingAction.MapObjectTypesNeedToBuild.Add((Id_IMapObjectType)buildingId);
+            confirmBuildBuildingAction.MapObjectTypesNeedToBuild.Add((Id<IMapObjectType>)buildingId);
             confirmBuildBuildingAction.SectorID = sectorID;
             confirmBuildBuildingAction.NeedDisableBuildingsColliders = true;
             confirmBuildBuildingAction.IsLookerCollidersActive = false;
@@ -302,7 +302,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
             startBuildingAction.InitExplicit(null, false, VeilParams.Default);
             startBuildingAction.OnActivate += () => jTutorialViewSharedControls.FullBlockerGUI.Show();
             startBuildingAction.OnComplete += () => jTutorialViewSharedControls.FullBlockerGUI.Hide();
-            startBuildingAction.MapObjectTypesNeedToBuild.Add((Id_IMapObjectType)buildingId);
+            startBuildingAction.MapObjectTypesNeedToBuild.Add((Id<IMapObjectType>)buildingId);
             startBuildingAction.SectorID = sectorID;
             startBuildingAction.NeedDisableBuildingsColliders = true;
             startBuildingAction.IsLookerCollidersActive = false;
@@ -635,7 +635,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
             return new Vector2F(position.x, mapView.transform.position.z);
         }
 
-        protected MapObjectView FindMapObjectViewOnMapByType(BusinessSectorsTypes sectorID, Id_IMapObjectType typeObjectToFind, int level = -9999) {
+        protected MapObjectView FindMapObjectViewOnMapByType(BusinessSectorsTypes sectorID, Id<IMapObjectType> typeObjectToFind, int level = -9999) {
             IMapObject mapObject = null;
             foreach (IMapObject mObject in jGameManager.GetMap(sectorID.GetBusinessSectorId()).MapObjects) {
                 if (mObject.ObjectTypeID == typeObjectToFind) {
@@ -681,7 +681,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
         }
 
 
-        protected GameObject FindObjectInShop(BuildingsShopPanelView buildingsShopPanelView, Id_IMapObjectType typeToFind) {
+        protected GameObject FindObjectInShop(BuildingsShopPanelView buildingsShopPanelView, Id<IMapObjectType> typeToFind) {
             foreach (IPullableObject shopObject in buildingsShopPanelView.BuildingsContainer.CurrentItems) {
                 BuildingItem item = (BuildingItem) shopObject;
                 if ((item.CurrentMapObject.ObjectTypeID == typeToFind)) {

@@ -5,6 +5,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood;
 using strange.extensions.signal.impl;
+using Assets.LanraRa.Utilities;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api
 {
@@ -17,7 +18,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api
 
         List<FoodSupplyBooster> Boosters { get; set; }
 
-        List<Id_IMapObject> FoodSupplyBuildings { get; set; }
+        List<Id<IMapObject>> FoodSupplyBuildings { get; set; }
 
         Signal<IDwellingHouseMapObject> EventOnBankPropertiesUpdated { get; }
 

@@ -3,6 +3,7 @@ using strange.extensions.signal.api;
 using System.Collections.Generic;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using strange.extensions.signal.impl;
+using Assets.LanraRa.Utilities;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api
 {
@@ -17,8 +18,8 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api
 
         AoeLayout AoeLayoutType { get; set; }
 
-        List<Id_IMapObject> CoveredBuildings { get; set; }
-        List<Id_IMapObject> UncoveredBuildings { get; set; }
+        List<Id<IMapObject>> CoveredBuildings { get; set; }
+        List<Id<IMapObject>> UncoveredBuildings { get; set; }
 
         void SwitchAoeLayout(AoeLayout newType);
 

@@ -56,11 +56,11 @@ namespace AllaVex.GameLogic.City.Models.Impl
         },
       };
 
-      _unlockBuildingsIds.Add("Farm", new Id_IMapObjectType(108));
-      _unlockBuildingsIds.Add("HeavyIndustry", new Id_IMapObjectType(81));
+      _unlockBuildingsIds.Add("Farm", new Id<IMapObjectType>(108));
+      _unlockBuildingsIds.Add("HeavyIndustry", new Id<IMapObjectType>(81));
     }
 
-    private Dictionary<string, Id_IMapObjectType> _unlockBuildingsIds = new Dictionary<string, Id_IMapObjectType>();
+    private Dictionary<string, Id<IMapObjectType>> _unlockBuildingsIds = new Dictionary<string, Id<IMapObjectType>>();
 
     public IBusinessSector GetBusinessSector(Id<IBusinessSector> sectorId)
     {
@@ -72,13 +72,13 @@ namespace AllaVex.GameLogic.City.Models.Impl
       return BusinessSectors.Find(curr => string.Equals(curr.BusinessSectorName, sectorName, StringComparison.InvariantCultureIgnoreCase));
     }
 
-    public Id_IMapObjectType GetUnlockBuildingType(Id<IBusinessSector> sectorId)
+    public Id<IMapObjectType> GetUnlockBuildingType(Id<IBusinessSector> sectorId)
     {
       var sector = GetBusinessSector(sectorId);
       return sector != null ? _unlockBuildingsIds[sector.BusinessSectorName] : null;
     }
 
-    public Id<IBusinessSector> GetSectorIdUnlocedByBuilding(Id_IMapObjectType mapObjectId)
+    public Id<IBusinessSector> GetSectorIdUnlocedByBuilding(Id<IMapObjectType> mapObjectId)
     {
       foreach (var unlockId in _unlockBuildingsIds)
       {
@@ -91,8 +91,8 @@ namespace AllaVex.GameLogic.City.Models.Impl
 
     class UnlockBuildingsIds
     {
-      public Id_IMapObjectType farm;
-      public Id_IMapObjectType industrial;
+      public Id<IMapObjectType> farm;
+      public Id<IMapObjectType> industrial;
     }
 
     public void LoadData(IServerCommunicator serverCommunicator, ILocalDataManager localDataManager, Action<IGameBalanceData> callback)

@@ -1,3 +1,5 @@
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Factories
 {
 	using global::Assets.LanraRa.Utilities;
@@ -6,11 +8,11 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Factories
 	using MapObjects.Api;
 	
 
-	public class FactoryShipSlotSignal : Signal<Id_IMapObject ,Id<IProduceSlot>>{ }
+	public class FactoryShipSlotSignal : Signal<Id<IMapObject> ,Id<IProduceSlot>>{ }
 	public class SignalFactorySlotUnlocked : Signal { }
-	public class SignalFactoryProduceSlotStarted : Signal<Id_IMapObject>{}
-	public class SignalFactoryProduceSlotFinished : Signal<Id_IMapObject> { }
-	public class ProductReadySignal : Signal<IProduceSlot, Id_IMapObject>{}
+	public class SignalFactoryProduceSlotStarted : Signal<Id<IMapObject>>{}
+	public class SignalFactoryProduceSlotFinished : Signal<Id<IMapObject>> { }
+	public class ProductReadySignal : Signal<IProduceSlot, Id<IMapObject>>{}
 	public class CollectProductFromSlotSignal : Signal<IProduceSlot> { }
 	public class RemoveProductSlotSignal : Signal<IProduceSlot> { }
 	public class CollectProductAboveBuildingStartSignal : Signal<IProduceSlot> { }

@@ -1,3 +1,4 @@
+using Assets.LanraRa.Utilities;
 namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Controllers
 {
 	using global::Assets.LanraRa.Utilities;
@@ -5,8 +6,8 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Controllers
 	using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 	using strange.extensions.signal.impl;
 
-	public class SignalMineShipSlot : Signal<Id_IMapObject, Id<IProduceSlot>>{ }
+	public class SignalMineShipSlot : Signal<Id<IMapObject>, Id<IProduceSlot>>{ }
 	public class SignalMineSlotUnlocked : Signal { }
-	public class SignalOnMineProduceSlotStarted : Signal<Id_IMapObject>{}
-	public class SignalOnMineProduceSlotFinished : Signal<Id_IMapObject> { }
+	public class SignalOnMineProduceSlotStarted : Signal<Id<IMapObject>>{}
+	public class SignalOnMineProduceSlotFinished : Signal<Id<IMapObject>> { }
 }

@@ -1,4 +1,3 @@
-using AllaVex.Core.DataStorage;
 using AllaVex.GameLogic.BuildingSystem.Products;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models;

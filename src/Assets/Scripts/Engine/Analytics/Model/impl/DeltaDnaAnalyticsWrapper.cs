@@ -42,7 +42,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
 
         public void InitAnalitics(List<string> testUdids)
         {
-            Singleton<DDNA>.Instance.ClientVersion = jBuildSettings.BuildVersion;
+            DDNA.Instance.ClientVersion = jBuildSettings.BuildVersion;
             if (string.IsNullOrEmpty(jBuildSettings.DeltaDnaDevKey))
             {
                 if (jBuildSettings.AnalyticsType == AnalyticsType.All ||
@@ -54,14 +54,14 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
 
             if (jBuildSettings.EnableLiveAnalitics == true && testUdids.Contains(SystemInfo.deviceUniqueIdentifier) == false)
             {
-                Singleton<DDNA>.Instance.SetLoggingLevel(DeltaDNA.Logger.Level.ERROR);
-                Singleton<DDNA>.Instance.StartSDK(jBuildSettings.DeltaDnaLiveKey, jBuildSettings.CollectDeltaDnaApiUrl,
+                DDNA.Instance.SetLoggingLevel(DeltaDNA.Logger.Level.ERROR);
+                DDNA.Instance.StartSDK(jBuildSettings.DeltaDnaLiveKey, jBuildSettings.CollectDeltaDnaApiUrl,
                     jBuildSettings.EngageDeltaDnaUrl, jPlayerProfile.Id.Value.ToString());
             }
             else
             {
-                Singleton<DDNA>.Instance.SetLoggingLevel(jBuildSettings.EnableAnalyticsDebug ? DeltaDNA.Logger.Level.DEBUG : DeltaDNA.Logger.Level.INFO);
-                Singleton<DDNA>.Instance.StartSDK(jBuildSettings.DeltaDnaDevKey, jBuildSettings.CollectDeltaDnaApiUrl,
+                DDNA.Instance.SetLoggingLevel(jBuildSettings.EnableAnalyticsDebug ? DeltaDNA.Logger.Level.DEBUG : DeltaDNA.Logger.Level.INFO);
+                DDNA.Instance.StartSDK(jBuildSettings.DeltaDnaDevKey, jBuildSettings.CollectDeltaDnaApiUrl,
                     jBuildSettings.EngageDeltaDnaUrl, jPlayerProfile.Id.Value.ToString());
             }
             _isInit = true;
@@ -75,7 +75,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             tran.SetReceipt(eventData.Receipt);
             tran.SetProductId(eventData.ItemId.Value.ToString());
             tran.SetServer("GOOGLE");
-            Singleton<DDNA>.Instance.RecordEvent(tran);
+            DDNA.Instance.RecordEvent(tran);
         }
 
         public void SendEvent(UserProfileEventData eventData)
@@ -87,7 +87,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Transaction tran = new Transaction("SoftBundle", "PURCHASE", 
                 new Product().AddVirtualCurrency(softBundle.Title, "NanoCoins", softBundle.SoftCurrenctyAmount),
                 new Product().AddVirtualCurrency("NanoPremium", "NanoPremium", softBundle.HardCurrencyPrice));
-            Singleton<DDNA>.Instance.RecordEvent(tran);
+            DDNA.Instance.RecordEvent(tran);
         }
 
         public void SendTaxesCollectedEvent(TaxesInfo taxesInfo)
@@ -100,7 +100,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             taxesEvents.AddParam("userLevel", (object)taxesInfo.CurrentPlayerLevel);
             taxesEvents.AddParam("taxesHappinesPercent", (object)taxesInfo.HappinessPercent);
             taxesEvents.AddParam("populationAmount", taxesInfo.PopulationAmount);
-            Singleton<DDNA>.Instance.RecordEvent(taxesEvents);
+            DDNA.Instance.RecordEvent(taxesEvents);
         }
 
         public void SendLevelUpEvent(LevelUpStructure levelUpData, UserLevel level)
@@ -108,7 +108,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Product awardProducts = this.GetAwardProducts(level.awards, "Level Up NanoCoins", "Level Up PremiumCoins", "Level Up NanoGems");
             Reward reward1 = new Reward("LevelUpReward", awardProducts);
             LevelUpEvent levelUpEvent = new LevelUpEvent(levelUpData.lvlAfterLvlUp.ToString(), levelUpData.lvlAfterLvlUp, levelUpData.expAfterLvlUp, reward1);
-            Singleton<DDNA>.Instance.RecordEvent(levelUpEvent);
+            DDNA.Instance.RecordEvent(levelUpEvent);
         }
 
         public void SendUiInteractionEvent(UiIteractionInfo iteractionInfo)
@@ -121,35 +121,35 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             {
                 gameEvent.AddParam("UILocation", iteractionInfo.UiLocation);
             }
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendTutorialStepEvent(StepType step)
         {
             var gameEvent = new GameEvent("tutorialStepCompleted");
             gameEvent.AddParam("tutorialStepName", step.ToString());
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendTutorialStartEvent(StepType step)
         {
             var gameEvent = new GameEvent("tutorialStarted");
             gameEvent.AddParam("tutorialStepName", step.ToString());
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendTutorialCompletedEvent(StepType step)
         {
             var gameEvent = new GameEvent("tutorialCompleted");
             gameEvent.AddParam("tutorialStepName", step.ToString());
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendSoftTutorialCompletedEvent(SoftTutorialType softTutorType)
         {
             var gameEvent = new GameEvent("softTutorialCompleted");
             gameEvent.AddParam("missionName", softTutorType.ToString());
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendLoadStepEven(string step)
@@ -159,7 +159,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             var gameEvent = new GameEvent("loadStep");
             gameEvent.AddParam("loadStepName", step);
 
-           Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+           DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendTradeEvent(AuctionInfo auctionInfo)
@@ -174,17 +174,17 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
                 case AuctionStatus.PURCHASED:
                     Transaction transaction1 = new Transaction("AuctionBuy", "PURCHASE", new Product().AddItem(jProducts.GetProduct((ProductId)auctionInfo.ProductId).ProductName, "Product", auctionInfo.ProductAmount),
                         new Product().AddVirtualCurrency("NanoCoins", "NanoCoins", auctionInfo.ActualBuyoutPrice));
-                    Singleton<DDNA>.Instance.RecordEvent(transaction1);
+                    DDNA.Instance.RecordEvent(transaction1);
                     break;
                 case AuctionStatus.SOLD:
                     Transaction transaction2 = new Transaction("AuctionSell", "SALE", 
                         new Product().AddVirtualCurrency("NanoCoins", "NanoCoins", auctionInfo.ActualBuyoutPrice),
                         new Product().AddItem(jProducts.GetProduct((ProductId)auctionInfo.ProductId).ProductName, "Product", auctionInfo.ProductAmount));
-                    Singleton<DDNA>.Instance.RecordEvent(transaction2);
+                    DDNA.Instance.RecordEvent(transaction2);
                     break;
             }
 
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAddCrystalEvent(CrystalInfo crystalInfo)
@@ -193,7 +193,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("buildingID", crystalInfo.BuildingId);
             gameEvent.AddParam("itemName", crystalInfo.CrystalType);
             gameEvent.AddParam("itemType", "Crystal");
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAcquisitionChannelEvent(ConversionData appsFlyData)
@@ -226,7 +226,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
                 gameEvent.AddParam("afAttrAdsetID", appsFlyData.AdsetId);
             if (appsFlyData.AdId != null)
                 gameEvent.AddParam("afAttrAdID", appsFlyData.AdId);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendStartProductionEvent(ProdactionStartInfo info)
@@ -248,8 +248,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Transaction transaction = new Transaction("Production", "PURCHASE", new Product().AddItem(jProducts.GetProduct((ProductId) info.ProducingItemData.OutcomingProducts.Value).ProductName,
                 "Product", info.ProducingItemData.Amount), products);
 
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
-            Singleton<DDNA>.Instance.RecordEvent(transaction);
+            DDNA.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(transaction);
         }
 
         public void SendBuyMissingProductsEvent(MissingProductsInfo productsInfo)
@@ -261,15 +261,15 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             MissingProductsEvents missingProductsEvents = new MissingProductsEvents(reward1);
             var tran = new Transaction("Production", "PURCHASE", reward, new Product().AddVirtualCurrency("NanoPremium", "NanoPremium", productsInfo.BuyPrice));
 
-            Singleton<DDNA>.Instance.RecordEvent(missingProductsEvents);
-            Singleton<DDNA>.Instance.RecordEvent(tran);
+            DDNA.Instance.RecordEvent(missingProductsEvents);
+            DDNA.Instance.RecordEvent(tran);
         }
 
         public void OnUnlockSectorEvent(string sectorName)
         {
             var gameEvent = new GameEvent("sectorUnlocked");
             gameEvent.AddParam("sectorName", sectorName);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAdClosedEvent(AdClosedInfo adClosedInfo)
@@ -283,7 +283,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("adSdkVersion", adClosedInfo.AdSdkVersion);
             gameEvent.AddParam("adStatus", adClosedInfo.AdStatus);
             gameEvent.AddParam("adType", adClosedInfo.AdType);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAdShowEvent(AdShowInfo adShowInfo)
@@ -294,7 +294,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("adSdkVersion", adShowInfo.AdSdkVersion);
             gameEvent.AddParam("adStatus", adShowInfo.AdStatus);
             gameEvent.AddParam("adType", adShowInfo.AdType);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAdRequestEvent(AdRequestInfo adRequestInfo)
@@ -307,13 +307,13 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("adStatus", adRequestInfo.AdStatus);
             gameEvent.AddParam("adType", adRequestInfo.AdType);
             gameEvent.AddParam("adWaterfallIndex", adRequestInfo.AdWaterfallIndex);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendQuestStartEvent(IQuest quest)
         {
             var gameEvent = new MissionStartedEvent(false, quest.Title, quest.QuestId.Value.ToString());
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendQuestCompletedEvent(IQuest quest, List<IAwardAction> awards)
@@ -321,7 +321,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Product awardProducts = this.GetAwardProducts(awards, "Quest NanoCoins", "Quest PremiumCoins", "Quest NanoGems");
             Reward reward = new Reward("QuestReward", awardProducts);
             var gameEvent = new MissionCompletedEvent(false, quest.Title, quest.QuestId.Value.ToString(), reward);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAchievementCompletedEvent(AchievementInfo achievementInfo)
@@ -329,7 +329,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Product awardProducts = this.GetAwardProducts(achievementInfo.AchievementRewards, "Achievement NanoCoins", "Achievement PremiumCoins", "Achievement NanoGems");
             Reward reward = new Reward("AchievementReward", awardProducts);
             var gameEvent = new AchievementCompletedEvent(achievementInfo.AchievementName, achievementInfo.AchievementID.ToString(), reward);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendOrderCompletedEvent(OrderDeskInfo orderInfo)
@@ -341,8 +341,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Product product = new Product().AddVirtualCurrency("Order NanoCoins", "NanoCoins", orderInfo.NanoCoinsReward);
             product.AddItem("Reward Exp", "Experience", orderInfo.ExpReward);
             Reward reward2 = new Reward("ProducedOrderRewards", product);
-            Singleton<DDNA>.Instance.RecordEvent(new OrderDeskEvents.OrderCompletedItemsEvent(false, orderInfo.OrderName, orderInfo.OrderId, reward1));
-            Singleton<DDNA>.Instance.RecordEvent(new OrderDeskEvents.OrderCompletedRewardsEvent(false, orderInfo.OrderName, orderInfo.OrderId, reward2));
+            DDNA.Instance.RecordEvent(new OrderDeskEvents.OrderCompletedItemsEvent(false, orderInfo.OrderName, orderInfo.OrderId, reward1));
+            DDNA.Instance.RecordEvent(new OrderDeskEvents.OrderCompletedRewardsEvent(false, orderInfo.OrderName, orderInfo.OrderId, reward2));
         }
 
         public void SendCityOrderCompletedEvent(CityOrderDeskInfo orderInfo)
@@ -358,9 +358,9 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             product.AddVirtualCurrency("Order NanoCoins", "NanoCoins", orderInfo.TruckNanoCoinsReward);
             Reward reward2 = new Reward("ProducedOrderRewards", product);
 
-            Singleton<DDNA>.Instance.RecordEvent(new OrderDeskEvents.CityOrderCompletedItemsEvent(false, 
+            DDNA.Instance.RecordEvent(new OrderDeskEvents.CityOrderCompletedItemsEvent(false, 
                 orderInfo.TruckOrderName, orderInfo.TruckId, reward1));
-            Singleton<DDNA>.Instance.RecordEvent(new OrderDeskEvents.CityOrderCompletedRewardsEvent(false,
+            DDNA.Instance.RecordEvent(new OrderDeskEvents.CityOrderCompletedRewardsEvent(false,
                 orderInfo.TruckOrderName, orderInfo.TruckId, reward2));
         }
 
@@ -370,7 +370,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Gift gift = new Gift("SentGift", product);
             var gameEvent = new GiftSentEvent(giftSentInfo.GiftName, gift);
             gameEvent.AddParam("recipientID", giftSentInfo.GiftPlayerId);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void GiftReceivedEvent(GiftInfo giftReceivedInfo)
@@ -380,7 +380,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             var gameEvent = new GiftReceivedEvent(giftReceivedInfo.GiftName, gift);
             gameEvent.AddParam("senderID", giftReceivedInfo.GiftPlayerId);
             gameEvent.AddParam("giftAccepted", true);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void OnRequestSendEvent(RequestSendInfo requestInfoData)
@@ -388,7 +388,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             var gameEvent = new GameEvent("requestSent");
             gameEvent.AddParam("requestObject", requestInfoData.RequestType);
             gameEvent.AddParam("productID", jProducts.GetProduct((ProductId)requestInfoData.ProductId).ProductName);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void OnRequestReceivedEvent(RequestReceivedInfo requestInfoData)
@@ -396,7 +396,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             var gameEvent = new GameEvent("requestReceived");
             gameEvent.AddParam("requestObject", requestInfoData.RequestType);
             gameEvent.AddParam("productID", jProducts.GetProduct((ProductId)requestInfoData.ProductId).ProductName);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void InviteSentEvent(InviteInfo inviteSentInfo)
@@ -414,7 +414,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("recipients", (object)tuples);
             gameEvent.AddParam("uniqueTracking", inviteSentInfo.UniqueTracking);
 
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendSocialConnectEvent(SocialConnectInfo socialConnectInfo)
@@ -425,7 +425,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("socID", socialConnectInfo.SocId);
             gameEvent.AddParam("birthYear", socialConnectInfo.BirthYear);
             gameEvent.AddParam("gender", socialConnectInfo.Gender);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendStartBuildMapObjectEvent(IMapObject mapObject)
@@ -439,8 +439,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("buildingLevel", mapObject.Level);
             Transaction tran = new Transaction("Build Building", "PURCHASE", new Product().AddItem(mapObject.Name, "Building", 1),
                 ((IObjectWithPrice)mapBuilding).Price.ToProduct());
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
-            Singleton<DDNA>.Instance.RecordEvent(tran);
+            DDNA.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(tran);
         }
 
         public void SendCustomEvent(CustomEventData eventData)
@@ -453,7 +453,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
                     gameEvent.AddParam(pair.Key, pair.Value);
                 }
             }
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(gameEvent);
         }
 
         public void SendRepairBuildingEvent(IMapBuilding buildingInfo)
@@ -470,8 +470,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("buildingID", buildingInfo.ObjectTypeID.ToString());
             gameEvent.AddParam("buildingName", buildingInfo.Name);
             gameEvent.AddParam("buildingLevel", buildingInfo.Level);
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
-            Singleton<DDNA>.Instance.RecordEvent(tran);
+            DDNA.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(tran);
         }
 
         public void SendSkipProductionEvent(SkipProductionInfo itemProductionInfo)
@@ -485,8 +485,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
                 new Product().AddItem(jProducts.GetProduct((ProductId)itemProductionInfo.ProducingItemData.OutcomingProducts.Value).ProductName, "Product", itemProductionInfo.ProducingItemData.Amount),
                 new Product().AddVirtualCurrency("NanoPremium", "NanoPremium", itemProductionInfo.SkipPrice));
 
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
-            Singleton<DDNA>.Instance.RecordEvent(tran);
+            DDNA.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(tran);
         }
 
         public void SendSkipBuildingEvent(SkipBuildingInfo buildingInfo)
@@ -507,8 +507,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             else tran = new Transaction("Skip Building", "PURCHASE", new Product().AddItem(buildingInfo.BuildingName, "Building", 1),
                     new Product().AddVirtualCurrency("NanoPremium", "NanoPremium",
                         buildingInfo.SkipPrice));
-            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
-            Singleton<DDNA>.Instance.RecordEvent(tran);
+            DDNA.Instance.RecordEvent(gameEvent);
+            DDNA.Instance.RecordEvent(tran);
         }
         
         

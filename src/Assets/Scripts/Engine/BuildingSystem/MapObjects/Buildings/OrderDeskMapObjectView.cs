@@ -40,7 +40,7 @@ using UnityEngine.UI;
 using View.WorldSpaceUI;
 using Random = UnityEngine.Random;
 
-public class OrderDeskMapObjectView :AMapBuildingView
+public class OrderDeskMapObjectView : Assets.Scripts.Engine.BuildingSystem.MapObjects.AMapBuildingView
 {
     #region Inject
 

@@ -19,6 +19,7 @@ using strange.extensions.injector.api;
 using System.Linq;
 
 using UnityEngine;
+using Assets.LanraRa.Utilities;
 
 public class ReadyProductsIndicator : UIPanelView
 {
@@ -74,7 +75,7 @@ public class ReadyProductsIndicator : UIPanelView
         ItemContainer.ClearCurrentItems();
     }
 
-    private void OnProductReady(IProduceSlot produceSlot, Id_IMapObject mapObjectId)
+    private void OnProductReady(IProduceSlot produceSlot, Id<IMapObject> mapObjectId)
     {
         IMapObject mapObjectToAdd = jGameManager.CurrentUserCity.GetMapObjectInCityByID(mapObjectId);
 

@@ -44,8 +44,6 @@ using MapObjectintTypes = AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api
 using AllaVex.GameLogic.Utilities;
 using AllaVex.GameLogic.GameManager.Controllers;
 using AllaVex.GameLogic.Quests;
-using Id_IMapObjectType = Assets.LanraRa.Utilities.Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObjectType>;
-using Id_IMapObject = Assets.LanraRa.Utilities.Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>;
 
 namespace Assets.Scripts.Engine.UI.Views.Hud
 {
@@ -470,7 +468,7 @@ namespace Assets.Scripts.Engine.UI.Views.Hud
         }
 
 
-        private bool HasNonAchievedConditions(Id_IMapObjectType objectType)
+        private bool HasNonAchievedConditions(Id<IMapObjectType> objectType)
         {
             var buildingsUnlockData = jBuildingsUnlockData.GetUnlockData(objectType, 0);
             foreach (var condition in buildingsUnlockData.UnlockConditions)
@@ -565,9 +563,9 @@ namespace Assets.Scripts.Engine.UI.Views.Hud
             jSignalWarehouseCapacityChanged.AddListener(UpdateWarehouseCapacity);
             jSignalOnRecivedNewInGameNotifications.AddListener(UpdateMailNotifications);
             jOnMapBuildFinishedSignal.AddListener((IMapObject mapObject) => { UpdateShopButtons(); });
-            jOnBuildingUnlockedSignal.AddListener((Id_IMapObjectType notifications) => { UpdateShopButtons(); });
+            jOnBuildingUnlockedSignal.AddListener((Id<IMapObjectType> notifications) => { UpdateShopButtons(); });
             jOnMapBuildStartedSignal.AddListener((IMapObject notifications) => { UpdateShopButtons(); });
-            jSignalOnBuildingRepaired.AddListener((Id_IMapObjectType type, Id_IMapObject Id) => { UpdateShopButtons(); });
+            jSignalOnBuildingRepaired.AddListener((Id<IMapObjectType> type, Id<IMapObject> Id) => { UpdateShopButtons(); });
 
             jSignalOnUserAchievmentsInit.AddListener(UpdateShopButtons);
             jOnAchievementsChangedSignal.AddListener((List<IUserAchievement> list) => { UpdateShopButtons(); });

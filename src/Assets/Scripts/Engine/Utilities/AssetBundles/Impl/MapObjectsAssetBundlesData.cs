@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using Assets.LanraRa.Utilities.CommonObjects;
 using AllaVex.Engine.Utilities.AssetBundles.api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace  AllaVex.Engine.Utilities.AssetBundles.Impl
 {
@@ -29,7 +30,7 @@ namespace  AllaVex.Engine.Utilities.AssetBundles.Impl
         /// Возвращает объект по Id.
         /// </summary>
         /// <param name="id">Id объекта.</param>
-        public MAssetBundlesObject GetById(Id_IMapObjectType id)
+        public MAssetBundlesObject GetById(Id<IMapObjectType> id)
         {
             return AssetBundleObjects[id.Value];
         }

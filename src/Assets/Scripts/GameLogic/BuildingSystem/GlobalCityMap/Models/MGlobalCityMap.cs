@@ -18,8 +18,8 @@ namespace AllaVex.GameLogic.BuildingSystem.GlobalCityMap.Models
     {
         private bool _isInitialized;
 
-        private readonly Dictionary<Id_IMapObject, IMapObject> _mapObjectsById =
-            new Dictionary<Id_IMapObject, IMapObject>();
+        private readonly Dictionary<Id<IMapObject>, IMapObject> _mapObjectsById =
+            new Dictionary<Id<IMapObject>, IMapObject>();
         
         [JsonProperty("map_buildings")]
         public List<IMapObject> MapObjects { get; private set; }
@@ -100,7 +100,7 @@ namespace AllaVex.GameLogic.BuildingSystem.GlobalCityMap.Models
             
         }
 
-        public void UpgradeObject(Id_IMapObject mapId)
+        public void UpgradeObject(Id<IMapObject> mapId)
         {
             if (!_mapObjectsById.TryGetValue(mapId, out var mapObject))
             {
@@ -121,7 +121,7 @@ namespace AllaVex.GameLogic.BuildingSystem.GlobalCityMap.Models
             }
         }
         
-        public bool TryToGetMapObject(Id_IMapObjectType objectType, out IMapObject mapObject)
+        public bool TryToGetMapObject(Id<IMapObjectType> objectType, out IMapObject mapObject)
         {
             mapObject = null;
         

@@ -11,6 +11,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.Common.Controllers.Signals;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 public class FoodSupplyService : IFoodSupplyService
 {
@@ -32,7 +33,7 @@ public class FoodSupplyService : IFoodSupplyService
         jSignalOnBuildingRepaired.AddListener(OnBuildingRepaired);
     }
 
-    private void OnBuildingRepaired(Id_IMapObjectType typeID, Id_IMapObject arg2)
+    private void OnBuildingRepaired(Id<IMapObjectType> typeID, Id<IMapObject> arg2)
     {
         if (typeID.Value == 139)
         {
@@ -56,7 +57,7 @@ public class FoodSupplyService : IFoodSupplyService
         }
     }
 
-    private ISupplyFoodMapBuilding OnSupplyInfoUpdated(Id_IMapObject mapObjectID, FoodSupplyBuildingInfoResponse supplyFoodInfo)
+    private ISupplyFoodMapBuilding OnSupplyInfoUpdated(Id<IMapObject> mapObjectID, FoodSupplyBuildingInfoResponse supplyFoodInfo)
     {
         var cityMap = jGameManager.GetMap(BusinessSectorsTypes.Town.GetBusinessSectorId());
         var mapBuilding = cityMap.GetMapObjectById(mapObjectID) as ISupplyFoodMapBuilding;
@@ -89,7 +90,7 @@ public class FoodSupplyService : IFoodSupplyService
         });
     }
 
-    public void PushProduct(Id<ISupplyFoodSlotItem> currentSlotID, Id_IMapObject mapObjectID)
+    public void PushProduct(Id<ISupplyFoodSlotItem> currentSlotID, Id<IMapObject> mapObjectID)
     {
         if (_waitForServerAnswer)
         {
@@ -105,7 +106,7 @@ public class FoodSupplyService : IFoodSupplyService
         }); 
     }
     
-    public void ClaimSupplyReward(Id_IMapObject mapObjectID)
+    public void ClaimSupplyReward(Id<IMapObject> mapObjectID)
     {
         jServerCommunicator.ClaimSupplyReward(mapObjectID, (newSupplyInfo) =>
         {
@@ -114,7 +115,7 @@ public class FoodSupplyService : IFoodSupplyService
         });
     }
 
-    public void FillItemsByVideo(Id_IMapObject mapObjectID)
+    public void FillItemsByVideo(Id<IMapObject> mapObjectID)
     {
         jServerCommunicator.FillSupplyItemsByVideo(mapObjectID, (newSupplyInfo) => 
         {

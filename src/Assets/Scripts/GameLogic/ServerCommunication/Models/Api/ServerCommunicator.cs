@@ -26,12 +26,12 @@ using Assets.Scripts.GameLogic.BuildingSystem.ProductCategory.Models.Api;
 using AllaVex.GameLogic.Orders;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.ServerCommunication.Controllers;
-using AllaVex.GameLogic.ServerCommunication.Models.Api.Impl;
 using AllaVex.GameLogic.GameManager.Models;
 using AllaVex.GameLogic.Auction;
 using AllaVex.GameLogic.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 {
@@ -519,7 +519,7 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 
         /// <summary> Загрузить информацию о счастье </summary>
         /// <param name="onSuccess"> Действие по завершению </param>
-        public void GetHappinessInfo(Action<Dictionary<int, List<Id_IMapObject>>> onSuccess)
+        public void GetHappinessInfo(Action<Dictionary<int, List<Id<IMapObject>>>> onSuccess)
         {
             RequestCompleteDelegate requestCompleteDelegate = (responceText) =>
             {
@@ -530,8 +530,8 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
                     return;
                 }
 
-                Dictionary<int, List<Id_IMapObject>> structlocIdsDict = new Dictionary<int, List<Id_IMapObject>>();
-                structlocIdsDict = jStringSerializer.Deserialize(responceText, structlocIdsDict.GetType()) as Dictionary<int, List<Id_IMapObject>>;
+                Dictionary<int, List<Id<IMapObject>>> structlocIdsDict = new Dictionary<int, List<Id<IMapObject>>>();
+                structlocIdsDict = jStringSerializer.Deserialize(responceText, structlocIdsDict.GetType()) as Dictionary<int, List<Id<IMapObject>>>;
 
                 onSuccess(structlocIdsDict);
             };

@@ -83,14 +83,14 @@ namespace AllaVex.GameLogic.BuildingSystem
             jSignalOnReleaseTouch.AddListener(OnReleaseTouch);
         }
 
-        public override bool CreateMapObject(Id_IMapObjectType id, Id<IBusinessSector> businesSectorID, Vector3F position = default(Vector3F))
+        public override bool CreateMapObject(Id<IMapObjectType> id, Id<IBusinessSector> businesSectorID, Vector3F position = default(Vector3F))
         {
             if(GameManager.IsSectorLocked(businesSectorID))
                 return false;
 
             _isCameraSwiped = false;
             var mapObject = MapObjectsGenerator.GetMapObjectModel(id);
-            MapId = new Id_IMapObject(MapId.Value - 1);
+            MapId = new Id<IMapObject>(MapId.Value - 1);
             mapObject.MapID = MapId;
             mapObject.SectorId = businesSectorID;
             SelectedModel = mapObject;
@@ -345,9 +345,9 @@ namespace AllaVex.GameLogic.BuildingSystem
             if(!CheckForCreateRoad(map, position))
                 return; 
 
-            var generatedModel = MapObjectsGenerator.GetMapObjectModel((Id_IMapObjectType)SelectedModel.ObjectTypeID.Value);
+            var generatedModel = MapObjectsGenerator.GetMapObjectModel((Id<IMapObjectType>)SelectedModel.ObjectTypeID.Value);
             ///<summary>Each new created road will have Id less then previous</summary>
-            MapId = new Id_IMapObject(MapId.Value - 1);
+            MapId = new Id<IMapObject>(MapId.Value - 1);
             generatedModel.MapID = MapId;
             generatedModel.SectorId = map.BusinessSectorId;
             SelectedModel = generatedModel;

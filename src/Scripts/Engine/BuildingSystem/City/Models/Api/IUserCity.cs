@@ -20,10 +20,10 @@ namespace AllaVex.GameLogic.BuildingSystem.City.Models.Api
 		IGlobalCityMap GlobalCityMap { get; set; }
 		Id<IUserCity> Id { get; set; }
 		ICityMap GetBusinessSectorById(Id<IBusinessSector> id);
-		int GetMapObjectsCountInCity(Id_IMapObjectType objectType);
-		IMapObject GetMapObjectInCityByID(Id_IMapObject mapObjectID);
+		int GetMapObjectsCountInCity(Id<IMapObjectType> objectType);
+		IMapObject GetMapObjectInCityByID(Id<IMapObject> mapObjectID);
 		IMapObject GetMapObjectInCityByType(MapObjectintTypes mapObjectType);
-		IMapObject GetMapObjectInCityByType(Id_IMapObjectType objectTypeID);
+		IMapObject GetMapObjectInCityByType(Id<IMapObjectType> objectTypeID);
 		List<IMapObject> GetMapObjectsInCityByType(MapObjectintTypes mapObjectType);
 		IMapObject GetMapObjectInCityByType(MapObjectintTypes mapObjectType, Id<IBusinessSector> businessSectorID);
 	}

@@ -21,20 +21,20 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api
 		IMapObject FindMapObject(MapObjectintTypes type);
 		List<IMapObject> FindAllMapObjects(MapObjectintTypes type);
 		IMapObject GetMapObject(Vector2F position);
-		IMapObject GetMapObject(Id_IMapObject id);
+		IMapObject GetMapObject(Id<IMapObject> id);
 		void InitMap(Action onInitCallback = null);
 		void PreInitMap();
-		bool MoveMapObject(Vector2F oldPosition, Vector2F newPosition, Id_IMapObject mapObjectId);
+		bool MoveMapObject(Vector2F oldPosition, Vector2F newPosition, Id<IMapObject> mapObjectId);
 		void MountObject(IMapObject mapObject, Vector2F toVector2F);
 		void MountObjects(List<IMapObject> mapObject);
-		void UpgradeObject(Id_IMapObject mapId, bool withProducts = false);
-		IMapObject GetMapObjectById(Id_IMapObject mapId);
+		void UpgradeObject(Id<IMapObject> mapId, bool withProducts = false);
+		IMapObject GetMapObjectById(Id<IMapObject> mapId);
 		IMapObject GetMapObjectByPosition(Vector2F position);
 		int GetMapObjectsCountByType(MapObjectintTypes mapObjectType);
-		void RemoveMapObjectById(Id_IMapObject mapObject);
+		void RemoveMapObjectById(Id<IMapObject> mapObject);
 		void RemoveMapObjectOnCell(Vector2F position);
 		void RemoveMapObject(IMapObject mapObject);
-		void DeleteRoad(List<Id_IMapObject> road, Action complete, Action cancel);
+		void DeleteRoad(List<Id<IMapObject>> road, Action complete, Action cancel);
 		void ClearMap();
 		void ClearMapView();
 	}

@@ -15,7 +15,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api
          
 		 bool IsCreateRoad { get; }
 		
-		 bool CreateMapObject(Id_IMapObjectType id, int level, Id<GameLogic.BuildingSystem.City.Models.Api.IBusinessSector> sectorID, Vector3F position = new Vector3F());
+		 bool CreateMapObject(Id<IMapObjectType> id, int level, Id<GameLogic.BuildingSystem.City.Models.Api.IBusinessSector> sectorID, Vector3F position = new Vector3F());
 
          void PlaceMapObject(Vector2F newPosition);
 

@@ -14,6 +14,7 @@ using UnityEngine;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
 using TMPro;
 using UnityEngine.UI;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 public class RepairBuildingSoonPanel : UIPanelView
 {
@@ -36,7 +37,7 @@ public class RepairBuildingSoonPanel : UIPanelView
     private IMapBuilding _buildingToUnlock;
     private static Texture _loadedTexture;
 
-    private bool IsCustomSpriteExist(Id_IMapObjectType mapObjectType)
+    private bool IsCustomSpriteExist(Id<IMapObjectType> mapObjectType)
     {
         return _idSpriteDependency.Any(idSpriteDependency => idSpriteDependency.ID == mapObjectType.Value);
     }

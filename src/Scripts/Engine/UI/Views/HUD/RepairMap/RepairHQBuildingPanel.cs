@@ -15,6 +15,7 @@ using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
 using Spine.Unity;
 using TMPro;
 using UnityEngine.UI;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 public class RepairHQBuildingPanel : UIPanelView
 {
@@ -37,7 +38,7 @@ public class RepairHQBuildingPanel : UIPanelView
     private GameObject _animationAgro;
     private IMapBuilding _buildingToUnlock;
 
-    private bool IsCustomSpriteExist(Id_IMapObjectType mapObjectType)
+    private bool IsCustomSpriteExist(Id<IMapObjectType> mapObjectType)
     {
         return _idSpriteDependency.Any(idSpriteDependency => idSpriteDependency.ID == mapObjectType.Value);
     }

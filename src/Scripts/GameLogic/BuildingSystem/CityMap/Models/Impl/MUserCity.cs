@@ -98,7 +98,7 @@ namespace  AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
         /// <summary>
         /// –í–æ–∑–≤—Ä–∞—â–∞–µ—Ç –∫–æ–ª–∏—á–µ—Å—Ç–≤–æ –∑–¥–∞–Ω–∏–π –¥–∞–Ω–Ω–æ–≥–æ —Ç–∏–ø–∞, –ø–æ—Å—Ç—Ä–æ–µ–Ω–Ω—ã—Ö –≤ –¥–∞–Ω–Ω–æ–º –≥–æ—Ä–æ–¥–µ
         /// </summary>
-        public int GetMapObjectsCountInCity(Id_IMapObjectType objectType)
+        public int GetMapObjectsCountInCity(Id<IMapObjectType> objectType)
         {
             int result = 0;
 
@@ -121,7 +121,7 @@ namespace  AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
         /// –ü—Ä–µ–¥–Ω–∞–∑–Ω–∞—á–µ–Ω –¥–ª—è —ç–Ω–µ—Ä–≥–æ—Å–∏—Å—Ç–µ–º—ã, –ø–æ—Ç–æ–º—É –º–µ—Ç–æ–¥ –¥–æ–ª–∂–µ–Ω —É–¥–∞–ª–∏—Ç—å—ÅŸ!
         /// </summary>
         /// <param name="mapObjectID"> ID –∑–¥–∞–Ω–∏—è </param>
-        public IMapObject GetMapObjectInCityByID(Id_IMapObject mapObjectID)
+        public IMapObject GetMapObjectInCityByID(Id<IMapObject> mapObjectID)
         {
             for (int i = 0, iMax = CityMaps.Count; i < iMax; i++)
             {
@@ -146,7 +146,7 @@ namespace  AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             return null;
         }
 
-        public IMapObject GetMapObjectInCityByType(Id_IMapObjectType objectTypeID)
+        public IMapObject GetMapObjectInCityByType(Id<IMapObjectType> objectTypeID)
         {
             foreach (ICityMap map in CityMaps)
             {

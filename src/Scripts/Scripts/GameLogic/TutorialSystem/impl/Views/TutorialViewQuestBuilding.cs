@@ -1,3 +1,4 @@
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using System;
 using System.Collections.Generic;
 using Assets.LanraRa.UI.Core.Views;

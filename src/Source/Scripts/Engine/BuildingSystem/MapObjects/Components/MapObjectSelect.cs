@@ -1,4 +1,6 @@
 using strange.extensions.signal.impl;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace Assets.Scripts.Engine.BuildingSystem.MapObjects.Components
 {
@@ -49,7 +51,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects.Components
             base.DisposeComponent();
         }
 
-        protected virtual void OnMapObjectChangeSelect(Id_IMapObject mapId, bool state)
+        protected virtual void OnMapObjectChangeSelect(Id<IMapObject> mapId, bool state)
         {
             ThrowExceptionIfNotInitilized();
 

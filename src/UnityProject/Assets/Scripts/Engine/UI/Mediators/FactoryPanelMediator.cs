@@ -177,7 +177,7 @@ namespace AllaVex.Engine.UI.Mediators
 			OnDeactivate();
 		}
 
-		void CurrentBuildingChanged(Id_IMapObject mapId)
+		void CurrentBuildingChanged(Id<IMapObject> mapId)
 		{
 			if (CurrentModel != null && CurrentModel.MapID == mapId)
 			{

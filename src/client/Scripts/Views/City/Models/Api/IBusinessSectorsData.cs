@@ -11,7 +11,7 @@ namespace AllaVex.GameLogic.City.Models.Api
         List<IBusinessSector> BusinessSectors { get; set; }
         IBusinessSector GetBusinessSector(Id<IBusinessSector> sectorId);
         IBusinessSector GetBusinessSector(string sectorName);
-        Id_IMapObjectType GetUnlockBuildingType(Id<IBusinessSector> sectorId);
-        Id<IBusinessSector> GetSectorIdUnlocedByBuilding(Id_IMapObjectType mapObjectId);
+        Id<IMapObjectType> GetUnlockBuildingType(Id<IBusinessSector> sectorId);
+        Id<IBusinessSector> GetSectorIdUnlocedByBuilding(Id<IMapObjectType> mapObjectId);
     }
 }

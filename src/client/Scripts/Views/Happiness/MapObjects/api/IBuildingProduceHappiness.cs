@@ -9,6 +9,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.Bus.Model;
 using strange.extensions.signal.api;
 using strange.extensions.signal.impl;
+using Assets.LanraRa.Utilities;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
 {
@@ -22,8 +23,8 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
 
         AoeLayout AoeLayoutType { get; set; }
 
-        List<Id_IMapObject> CoveredBuildings { get; set; }
-        List<Id_IMapObject> UncoveredBuildings { get; set; }
+        List<Id<IMapObject>> CoveredBuildings { get; set; }
+        List<Id<IMapObject>> UncoveredBuildings { get; set; }
 
         void SwitchAoeLayout(AoeLayout newType);
         void AddCoveredBuilding(IBuildingNeedHappiness building);

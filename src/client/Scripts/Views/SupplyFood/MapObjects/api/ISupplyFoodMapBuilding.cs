@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood
 {
@@ -30,7 +32,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood
 
         void UpdateFoodSupplyInfo(ISupplyFoodInfo info);
 
-        bool Covers(Id_IMapObject mapId);
+        bool Covers(Id<IMapObject> mapId);
 
         void AddCoveredBuilding(IDwellingHouseMapObject building);
 

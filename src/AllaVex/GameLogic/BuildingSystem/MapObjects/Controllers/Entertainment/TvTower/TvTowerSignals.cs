@@ -1,10 +1,12 @@
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers
 {
 	using strange.extensions.signal.impl;
 
-	public class StartEntertainmentProductionSignal : Signal<Id_IMapObject>{ }
+	public class StartEntertainmentProductionSignal : Signal<Id<IMapObject>>{ }
 	
-	public class EndEntertainmentProductionSignal : Signal<Id_IMapObject>{ }
+	public class EndEntertainmentProductionSignal : Signal<Id<IMapObject>>{ }
 	
-	public class SignalEntertainmentBuildingNeedToShipMoney : Signal<Id_IMapObject>{ }
+	public class SignalEntertainmentBuildingNeedToShipMoney : Signal<Id<IMapObject>>{ }
 }

@@ -1,6 +1,8 @@
 #region using
 
 using AllaVex.GameLogic.Quests;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 #endregion
 
@@ -9,7 +11,7 @@ public interface IBuildingUnlockedCondition : ICondition
     /// <summary>
     /// Идентификатор открытой постройки.
     /// </summary>
-    Id_IMapObjectType UnlockedBuildingID
+    Id<IMapObjectType> UnlockedBuildingID
     {
         get;
         set;

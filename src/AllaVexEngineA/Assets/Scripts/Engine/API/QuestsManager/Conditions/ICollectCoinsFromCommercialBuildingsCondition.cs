@@ -1,6 +1,8 @@
 #region using
 
 using AllaVex.GameLogic.Quests;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 #endregion
 
@@ -9,7 +11,7 @@ public interface ICollectCoinsFormCommercialBuildingsCondition : ICondition
     /// <summary>
     /// Идентификатор постройки у которой надо собрать монеты.
     /// </summary>
-    Id_IMapObjectType BuildingTypeId
+    Id<IMapObjectType> BuildingTypeId
     {
         get;
         set;

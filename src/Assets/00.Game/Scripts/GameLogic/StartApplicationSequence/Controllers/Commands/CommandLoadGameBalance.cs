@@ -1,4 +1,3 @@
-using Assets.LanraRa.AssetBundles.Managers;
 using Assets.LanraRa.ServerCommunication.Models;
 using Assets.LanraRa.Utilities.DataManager.Models.api;
 using Assets.Scripts.GameLogic.BuildingSystem.ProductCategory.Models.Api;

@@ -33,13 +33,13 @@ public class BuildingsPrefabManager : AViewMediator, IBuildingsPrefabManager
 
     public List<MapObjectView> BuildingsPrefabs { get => _buildingsPrefabs; private set => _buildingsPrefabs = value; }
 
-    private Dictionary<Id_IMapObjectType, List<MapObjectView>> preloadedViewsGroupById = new Dictionary<Id_IMapObjectType, List<MapObjectView>>();
+    private Dictionary<Id<IMapObjectType>, List<MapObjectView>> preloadedViewsGroupById = new Dictionary<Id<IMapObjectType>, List<MapObjectView>>();
 
-    private Dictionary<Id<IBusinessSector>, List<Id_IMapObjectType>> SectorTypes;
+    private Dictionary<Id<IBusinessSector>, List<Id<IMapObjectType>>> SectorTypes;
     private Dictionary<Id<IBusinessSector>, bool> isLoadedSectors;
     private Dictionary<Id<IBusinessSector>, List<MapObjectView>> SectorViews;
 
-    public MapObjectView GetPrefab(Id_IMapObjectType type, int level)
+    public MapObjectView GetPrefab(Id<IMapObjectType> type, int level)
     {
         return _buildingsPrefabs.Find(curr => curr.ObjectTypeId == type && curr.Level == level);
     }
@@ -95,15 +95,15 @@ public class BuildingsPrefabManager : AViewMediator, IBuildingsPrefabManager
             }
         }
 
-        List<Id_IMapObjectType> bundleObjectIdsToLoad = new List<Id_IMapObjectType>();
+        List<Id<IMapObjectType>> bundleObjectIdsToLoad = new List<Id<IMapObjectType>>();
 
-        SectorTypes = new Dictionary<Id<IBusinessSector>, List<Id_IMapObjectType>>();
+        SectorTypes = new Dictionary<Id<IBusinessSector>, List<Id<IMapObjectType>>>();
         isLoadedSectors = new Dictionary<Id<IBusinessSector>, bool>();
         SectorViews = new Dictionary<Id<IBusinessSector>, List<MapObjectView>>();
 
         foreach (var sector in jBusinessSectorsData.BusinessSectors)
         {
-            List<Id_IMapObjectType> types = GetMapObjectTypes(sector.BusinessSectorType);
+            List<Id<IMapObjectType>> types = GetMapObjectTypes(sector.BusinessSectorType);
             SectorTypes.Add(sector.BusinessSectorType, types);
             isLoadedSectors.Add(sector.BusinessSectorType, false);
             SectorViews.Add(sector.BusinessSectorType, new List<MapObjectView>());
@@ -141,10 +141,10 @@ public class BuildingsPrefabManager : AViewMediator, IBuildingsPrefabManager
         }
     }
 
-    private Id<IBusinessSector> GetMapObjectSector(Id_IMapObjectType sector)
+    private Id<IBusinessSector> GetMapObjectSector(Id<IMapObjectType> sector)
     {
         Id<IBusinessSector> id = null;
-        foreach (KeyValuePair<Id<IBusinessSector>, List<Id_IMapObjectType>> kvp in SectorTypes)
+        foreach (KeyValuePair<Id<IBusinessSector>, List<Id<IMapObjectType>>> kvp in SectorTypes)
         {
             if (kvp.Value.Contains(sector))
             {
@@ -161,13 +161,13 @@ public class BuildingsPrefabManager : AViewMediator, IBuildingsPrefabManager
     [Inject] public SignalUpdatePreloaderLoadedAsset jSignalUpdatePreloaderLoadedAsset { get; set; }
 
     private int _callbackCount;
-    private void LoadMapObject(List<Id_IMapObjectType> mapObjectTypes)
+    private void LoadMapObject(List<Id<IMapObjectType>> mapObjectTypes)
     {
         _callbackCount = mapObjectTypes.Count;
 
         QueueBundlesLoader loader = new QueueBundlesLoader(10, () => Debug.Log("MapObjects queue loaded"));
         int newAssetsCount = 0;
-        foreach (Id_IMapObjectType id in mapObjectTypes)
+        foreach (Id<IMapObjectType> id in mapObjectTypes)
         {
             var objectBundle = jMapObjectsAssetBundlesData.GetById(id);
             if (objectBundle.AssetBundleURL == "?v0")
@@ -313,10 +313,10 @@ public class BuildingsPrefabManager : AViewMediator, IBuildingsPrefabManager
         _callbackCount--;
     }
 
-    private List<Id_IMapObjectType> GetMapObjectTypes(Id<IBusinessSector> sector)
+    private List<Id<IMapObjectType>> GetMapObjectTypes(Id<IBusinessSector> sector)
     {
         List<IMapObject> objects = GetSectorMapObjects(sector);
-        List<Id_IMapObjectType> types = new List<Id_IMapObjectType>();
+        List<Id<IMapObjectType>> types = new List<Id<IMapObjectType>>();
 
         foreach (IMapObject obj in objects)
         {

@@ -48,10 +48,10 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
         public AoeLayout AoeLayoutType { get; set; }
 
         [JsonProperty("cover_buildings")]
-        public List<Id_IMapObject> CoveredBuildings { get; set; }
+        public List<Id<IMapObject>> CoveredBuildings { get; set; }
 
         [JsonProperty("uncover_buildings")]
-        public List<Id_IMapObject> UncoveredBuildings { get; set; }
+        public List<Id<IMapObject>> UncoveredBuildings { get; set; }
 
         [Inject] public IHappinessData jHappinessData { get; set; }
 
@@ -85,7 +85,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
         {
             if (CoveredBuildings == null)
             {
-                CoveredBuildings = new List<Id_IMapObject>();
+                CoveredBuildings = new List<Id<IMapObject>>();
             }
             if (!CoveredBuildings.Contains(building.MapID))
             {
@@ -238,7 +238,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
             UpdateUncoveredBuildings(powerPlantModel.UncoveredBuildings);
         }
 
-        private void UpdateCoveredBuildings(List<Id_IMapObject> buildings)
+        private void UpdateCoveredBuildings(List<Id<IMapObject>> buildings)
         {
             ICityMap cityMap = jGameManager.GetMap(SectorId);
             for (int i = 0; i < buildings.Count; i++)
@@ -253,7 +253,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
             CoveredBuildings = buildings;
         }
 
-        private void UpdateUncoveredBuildings(List<Id_IMapObject> buildings)
+        private void UpdateUncoveredBuildings(List<Id<IMapObject>> buildings)
         {
             ICityMap cityMap = jGameManager.GetMap(SectorId);
             for (int i = 0; i < buildings.Count; i++)

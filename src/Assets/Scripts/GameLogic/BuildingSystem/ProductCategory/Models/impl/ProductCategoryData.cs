@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.LanraRa.Utilities.DataManager.Models.api;
 using Assets.Scripts.GameLogic.BuildingSystem.ProductCategory.Models.Api;
-using Assets.Scripts.GameLogic.SaveSystem.Models.impl;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Models.api;
 using Newtonsoft.Json;

@@ -12,7 +12,6 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 	using Assets.Scripts.Engine.UI.Views.Trade.Items;
 	using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 	using Assets.Scripts.GameLogic.BuildingSystem.ProductCategory.Models.Api;
-	using Assets.Scripts.GameLogic.BuildingSystem.ProductCategory.Models.Impl;
 	using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 	using Assets.Scripts.GameLogic.DailyBonus.Api;
 
@@ -45,16 +44,8 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 	using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 	using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl;
 	using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-	using AllaVex.GameLogic.BuildingSystem.ProductCategory.Models;
 	using AllaVex.GameLogic.CityOrderDesk;
-	using AllaVex.GameLogic.ClientCommunication.api;
-	using AllaVex.GameLogic.ClientCommunication.impl;
 	using AllaVex.GameLogic.City.Models.Api;
-	using AllaVex.GameLogic.GameManager.Models.Impl;
-	using AllaVex.GameLogic.ServerCommunication.Controllers.Commands;
-	using AllaVex.GameLogic.ServerCommunication.Controllers.Commands.Json;
-	using AllaVex.GameLogic.ServerCommunication.Models.Api.Commands;
-	using AllaVex.GameLogic.ServerCommunication.Models.Requests;
 	using AllaVex.GameLogic.OrderDesk;
 	using AllaVex.GameLogic.PlayerProfile.Models.Api;
 	using AllaVex.GameLogic.SoftCurrencyStore;
@@ -146,9 +137,9 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 
 	    void LoadMapTilesAssetBundlesData(Action<CdnTileMapData.TileDataPattern> callback = null);
 
-        void BuildMapObject(Id<IBusinessSector> businessSectorId, Id_IMapObjectType type, Vector2F toVector2F, Action<Id_IMapObject> onSuccess);
+        void BuildMapObject(Id<IBusinessSector> businessSectorId, Id<IMapObjectType> type, Vector2F toVector2F, Action<Id<IMapObject>> onSuccess);
 
-		void BuildMapObjects(Id<IBusinessSector> businessSectorId, Id_IMapObjectType type, List<Vector2F> toVector2F, Action<CreateRoadResponse> onSuccess);
+		void BuildMapObjects(Id<IBusinessSector> businessSectorId, Id<IMapObjectType> type, List<Vector2F> toVector2F, Action<CreateRoadResponse> onSuccess);
 
         void VerifyBuildingFinished(Func<string> mapId, Action<BuildingBuildResponce> onSuccess);
 
@@ -164,7 +155,7 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 
         void SwitchAoeLayoutType(Func<string> mapId, AoeLayout aoeLayout, bool isEnergy, Action<MoveMapObjectResponce> onSuccsess);
 
-        void DeleteRoad(List<Id_IMapObject> ids, Action<DeleteRoadResponse> onSuccess);
+        void DeleteRoad(List<Id<IMapObject>> ids, Action<DeleteRoadResponse> onSuccess);
 
         void StartProduceGood(Func<string> mapObjectId, Id<IProduceSlot> produceSlotId, Id<Product> productId, Action<int, int> onSuccess);
 
@@ -176,7 +167,7 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 
         void SkipFactoryProduction(Id<IUserCity> cityId, Func<string> mapId, Func<string> slotId, Action<bool> onSuccess);
 
-        void GetHappinessInfo(Action<Dictionary<int, List<Id_IMapObject>>> onSuccess);
+        void GetHappinessInfo(Action<Dictionary<int, List<Id<IMapObject>>>> onSuccess);
 
         void StartGrowing(Func<string> mapObjectId, Id<Product> productId, Action onSuccess);
 
@@ -336,13 +327,13 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 
         void LoadSupplyInfo(Action<FoodSupplyInfosResponse> onSuccess);
 
-        void PushSupplyProduct(Id<ISupplyFoodSlotItem> slotID, Id_IMapObject mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess);
+        void PushSupplyProduct(Id<ISupplyFoodSlotItem> slotID, Id<IMapObject> mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess);
 
-        void ClaimSupplyReward(Id_IMapObject mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess);
+        void ClaimSupplyReward(Id<IMapObject> mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess);
 
-        void FillSupplyItemsByVideo(Id_IMapObject mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess);
+        void FillSupplyItemsByVideo(Id<IMapObject> mapObjectID, Action<FoodSupplyBuildingInfoResponse> onSuccess);
 
-        void CollectCoins(Id_IMapObject mapObjectId, Action<CollectCoinsResponse> onSuccess);
+        void CollectCoins(Id<IMapObject> mapObjectId, Action<CollectCoinsResponse> onSuccess);
 
         void LoadUserCasino(Action<CasinoData> onSuccess);
 
@@ -354,7 +345,7 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 
         void GetServerTime(Action<long> callback);
 
-        void RepairBuilding(Id_IMapObject mapID, Action onServerConfirmedRepair);
+        void RepairBuilding(Id<IMapObject> mapID, Action onServerConfirmedRepair);
 
         void UnlockCar(Id<IOrderTruck> carToUnlock);
 

@@ -174,7 +174,7 @@ namespace AllaVex.GameLogic.BuildingSystem
         }
 
 
-        private void SelectObjectById(Id_IMapObject id)
+        private void SelectObjectById(Id<IMapObject> id)
         {
             jSignalMapObjectChangeSelect.Dispatch(id, true);
         }
@@ -229,12 +229,12 @@ namespace AllaVex.GameLogic.BuildingSystem
             IsBuildModeEnabled = false;
         }
 
-        public override bool CreateMapObject(Id_IMapObjectType id, Id<City.Models.Api.IBusinessSector> sectorID, Vector3F position = new Vector3F())
+        public override bool CreateMapObject(Id<IMapObjectType> id, Id<City.Models.Api.IBusinessSector> sectorID, Vector3F position = new Vector3F())
         {
             if (!IsBuildNewBuilding)
             {
                 var model = MapObjectsGenerator.GetMapObjectModel(id, 0);
-                MapId = new Id_IMapObject(MapId.Value - 1);
+                MapId = new Id<IMapObject>(MapId.Value - 1);
                 model.MapID = MapId;
                 model.SectorId = sectorID;
                 SelectedModel = model;

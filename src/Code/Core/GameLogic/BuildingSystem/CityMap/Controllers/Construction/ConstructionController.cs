@@ -72,7 +72,7 @@ namespace AllaVex.GameLogic.BuildingSystem
         #region Операции управления режимом конструктора
 
 
-        public bool CreateMapObject(Id_IMapObjectType id, int level, Id<City.Models.Api.IBusinessSector> sectorID, Vector3F position = new Vector3F())
+        public bool CreateMapObject(Id<IMapObjectType> id, int level, Id<City.Models.Api.IBusinessSector> sectorID, Vector3F position = new Vector3F())
         {
             if (_currentConstructor.IsBuildNewBuilding && !IsCreateRoad)
                 return false;

@@ -130,7 +130,7 @@ namespace Assets.LanraRa.UI.Core.Views
             _panelsInQueue = new Queue<UIPanelSettings>();
             
             var comparableComponents = _hiddenPanelsContainer.GetComponentsInChildren<UIPanelView>(true)
-                                                             .Where(c => c.PanelType == PanelType.Main || c.PanelType == PanelType.Child);
+                                                             .Where(c => c.PanelType == PanelType.TopLevel || c.PanelType == PanelType.Child);
             foreach (var comparablePanel in comparableComponents)
             {
                 _panels.Add(comparablePanel);
@@ -176,7 +176,7 @@ namespace Assets.LanraRa.UI.Core.Views
                 if (any)
                     return;
 
-                if (view.PanelType == PanelType.Main || view.PanelType == PanelType.Child)
+                if (view.PanelType == PanelType.TopLevel || view.PanelType == PanelType.Child)
                     _visiblePanels.Add(view);
                 
                 SetParentContainer(view, true);
@@ -184,7 +184,7 @@ namespace Assets.LanraRa.UI.Core.Views
             });
             jSignalOnHidePanel.AddListener((view) =>
             {
-                if (view.PanelType == PanelType.Main || view.PanelType == PanelType.Child)
+                if (view.PanelType == PanelType.TopLevel || view.PanelType == PanelType.Child)
                 {
                     _visiblePanels.Remove(view);
 
@@ -214,7 +214,7 @@ namespace Assets.LanraRa.UI.Core.Views
 
         private void SetParentContainer(UIPanelView view, bool isVisible)
         {
-            if (view.PanelType != PanelType.Main)
+            if (view.PanelType != PanelType.TopLevel)
             {
                 return;
             }
@@ -510,7 +510,7 @@ namespace Assets.LanraRa.UI.Core.Views
 
         private UIPanelView GetParentPanel(UIPanelView child)
         {
-            if (child == null || child.PanelType == PanelType.Main)
+            if (child == null || child.PanelType == PanelType.TopLevel)
             {
                 return child;
             }

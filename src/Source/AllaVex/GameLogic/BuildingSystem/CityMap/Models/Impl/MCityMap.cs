@@ -36,7 +36,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
     {
         private bool                                                                                                  _mapInit        = false;
         private bool                                                                                                  _isStartInit    = false;
-        private readonly Dictionary< Id_IMapObject, IMapObject >                                                      _mapObjectsById = new Dictionary< Id_IMapObject, IMapObject >();
+        private readonly Dictionary< Id<IMapObject>, IMapObject >                                                      _mapObjectsById = new Dictionary< Id<IMapObject>, IMapObject >();
         private readonly Dictionary < MapObjectintTypes, List< IMapObject > >                                         _mapObjectsByType = new Dictionary< MapObjectintTypes, List< IMapObject > >();
 
         public MCityMap()
@@ -176,7 +176,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             return CityGrid.GetMapObject( position );
         }
 
-        public IMapObject GetMapObject( Id_IMapObject id )
+        public IMapObject GetMapObject( Id<IMapObject> id )
         {
             IMapObject result;
 
@@ -342,7 +342,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             _mapInit = true;
         }
 
-        public IMapObject GetMapObjectById( Id_IMapObject mapId )
+        public IMapObject GetMapObjectById( Id<IMapObject> mapId )
         {
             return GetMapObject( mapId );
         }
@@ -380,7 +380,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             _isStartInit = false;
         }
 
-        public bool MoveMapObject( Vector2F oldPosition, Vector2F newPosition, Id_IMapObject mapObjectId )
+        public bool MoveMapObject( Vector2F oldPosition, Vector2F newPosition, Id<IMapObject> mapObjectId )
         {
             IMapObject mapObject = GetMapObjectById( mapObjectId );
 
@@ -465,7 +465,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
                     mapObject[ i ].CommitBuilding( data.Roads[ i ] );
                 }
 
-                foreach ( Id_IMapObject id in data.Buildings.ExitToMainRoadBuildings )
+                foreach ( Id<IMapObject> id in data.Buildings.ExitToMainRoadBuildings )
                 {
                     var result = GetMapObjectById( id );
 
@@ -475,7 +475,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
                     }
                 }
 
-                foreach ( Id_IMapObject id in data.Buildings.NotExitToMainRoadBuildings )
+                foreach ( Id<IMapObject> id in data.Buildings.NotExitToMainRoadBuildings )
                 {
                     var result = GetMapObjectById( id );
 
@@ -487,7 +487,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
 
                 if ( data.EnergyDisabledBuildings != null )
                 {
-                    foreach ( Id_IMapObject id in data.EnergyDisabledBuildings )
+                    foreach ( Id<IMapObject> id in data.EnergyDisabledBuildings )
                     {
                         var building = GetMapObjectById( id ) as IBuildingWithElectricity;
 
@@ -500,7 +500,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
 
                 if ( data.EnergyEnabledBuildings != null )
                 {
-                    foreach ( Id_IMapObject id in data.EnergyEnabledBuildings )
+                    foreach ( Id<IMapObject> id in data.EnergyEnabledBuildings )
                     {
                         var obj = GetMapObjectById( id ) as IBuildingWithElectricity;
 
@@ -517,7 +517,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             SignalOnMountObjects.Dispatch( mapObject );
         }
 
-        public void DeleteRoad( List< Id_IMapObject > roads, Action complete, Action cancel )
+        public void DeleteRoad( List< Id<IMapObject> > roads, Action complete, Action cancel )
         {
             AudioClip clip = jSoundManager.LoadSfx( DeleteRoadSound );
 
@@ -530,7 +530,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             {
                 if ( result.ExitToMainRoadBuildings != null )
                 {
-                    foreach ( Id_IMapObject id in result.ExitToMainRoadBuildings )
+                    foreach ( Id<IMapObject> id in result.ExitToMainRoadBuildings )
                     {
                         var building = GetMapObjectById( id );
 
@@ -543,7 +543,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
 
                 if ( result.NotExitToMainRoadBuildings != null )
                 {
-                    foreach ( Id_IMapObject id in result.NotExitToMainRoadBuildings )
+                    foreach ( Id<IMapObject> id in result.NotExitToMainRoadBuildings )
                     {
                         var building = GetMapObjectById( id );
 
@@ -562,7 +562,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             } );
         }
 
-        public void UpgradeObject( Id_IMapObject mapId, bool withProducts = false )
+        public void UpgradeObject( Id<IMapObject> mapId, bool withProducts = false )
         {
             IMapObject mapObject = GetMapObjectById( mapId );
 
@@ -583,7 +583,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             }
         }
 
-        public void RemoveMapObjectById( Id_IMapObject mapObject )
+        public void RemoveMapObjectById( Id<IMapObject> mapObject )
         {
             IMapObject result = GetMapObjectById( mapObject );
             RemoveMapObject( result );

@@ -23,13 +23,13 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
             MapObjects = new List<IMapObject>();
         }
 
-        public bool IsPresentBuildingIdAndLevel(Id_IMapObjectType buildingId, int levelId)
+        public bool IsPresentBuildingIdAndLevel(Id<IMapObjectType> buildingId, int levelId)
         {
             var result = MapObjects.Find(e => e.Level == levelId && e.ObjectTypeID == buildingId);
             return result != null;
         }
 
-        public IMapObject GetByBuildingIdAndLevel(Id_IMapObjectType buildingId, int levelId)
+        public IMapObject GetByBuildingIdAndLevel(Id<IMapObjectType> buildingId, int levelId)
         {
             var resultData = MapObjects.Find(e => e.Level == levelId && e.ObjectTypeID == buildingId);
             if (resultData == null)
@@ -45,7 +45,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
             return resultData;
         }
 
-        public bool IsAvailableForBuildingIdAndLevel(Id_IMapObjectType buildingId, int levelId)
+        public bool IsAvailableForBuildingIdAndLevel(Id<IMapObjectType> buildingId, int levelId)
         {
             var resultData = MapObjects.Find(e => e.Level == levelId && e.ObjectTypeID == buildingId);
             if (resultData == null)

@@ -3,7 +3,6 @@ using Assets.LanraRa.Utilities;
 using Assets.LanraRa.Utilities.DataManager.Models.api;
 using Assets.Scripts.Engine.Analytics;
 using Assets.Scripts.Engine.Analytics.Extensions.CurrencyInfo;
-using Engine.Utilities;
 using Newtonsoft.Json;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
@@ -12,7 +11,6 @@ using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using strange.extensions.context.api;
 using UnityEngine;
 using UnityEngine.Assertions;
-using Debug = AllaVex.Engine.UI.Console.Debug;
 using Approximation = UnityEngine.Mathf;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl

@@ -13,6 +13,7 @@ using AllaVex.GameLogic.SocialCommunicator.api;
 using Newtonsoft.Json;
 using strange.extensions.injector.api;
 using UnityEngine;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace AllaVex.GameLogic.ServerCommunication.Models.Api
 {
@@ -65,7 +66,7 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
             public class MapIDsAnswer
             {
                 [JsonProperty("answer")]
-                public List<Id_IMapObject> Answer { get; set; }
+                public List<Id<IMapObject>> Answer { get; set; }
             }
 
             public void BoostPlantWithCrystal(Id<IBusinessSector> businessSectorId, Func<string> mapObjectId, Id<IProduceSlot> produceSlotId, ECrystallColor crystalColor, System.Action<ISlotPack> onSuccess, System.Action<IErrorData> onFailed)

@@ -1,4 +1,3 @@
-using AllaVex.UI.Windows;
 
 public interface IBuildingWithElectricity
 {

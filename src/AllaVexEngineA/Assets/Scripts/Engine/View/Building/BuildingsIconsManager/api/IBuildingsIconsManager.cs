@@ -1,3 +1,5 @@
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 public interface IBuildingsIconsManager
 {
     bool IsLoadComplete
@@ -5,7 +7,7 @@ public interface IBuildingsIconsManager
         get;
     }
 
-    AtlasSprite GetBuildingSprite(Id_IMapObjectType type, int level);
+    AtlasSprite GetBuildingSprite(Id<IMapObjectType> type, int level);
 
     AtlasSprite GetSprite(string spriteName);
 }

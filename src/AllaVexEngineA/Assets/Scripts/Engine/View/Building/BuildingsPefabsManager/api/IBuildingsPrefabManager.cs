@@ -3,6 +3,8 @@
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using System.Collections.Generic;
+using Assets.LanraRa.Utilities;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 #endregion
 
@@ -13,7 +15,7 @@ public interface IBuildingsPrefabManager
         get;
     }
 
-    MapObjectView GetPrefab(Id_IMapObjectType type, int level);
+    MapObjectView GetPrefab(Id<IMapObjectType> type, int level);
 
     List<MapObjectView> GetPrefabs(Assets.LanraRa.Utilities.Id<IBusinessSector> sectorId);
 

@@ -112,7 +112,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects.Components
             UpdateStateIfNeed(mapObject);
         }
 
-        private void OnProductionBuildingProduceSlotStarted(Id_IMapObject id)
+        private void OnProductionBuildingProduceSlotStarted(Id<IMapObject> id)
         {
             UpdateBuildingStatesUi();
             if (Target.MapObjectModel is IProductionBuilding productionBuilding &&
@@ -122,7 +122,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects.Components
             }
         }
         
-        private void OnProductionBuildingProduceSlotFinished(Id_IMapObject id)
+        private void OnProductionBuildingProduceSlotFinished(Id<IMapObject> id)
         {
             if (id == Target.MapId)
             {

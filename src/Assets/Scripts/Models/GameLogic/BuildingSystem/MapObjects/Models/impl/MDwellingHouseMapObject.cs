@@ -75,7 +75,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
 		public List<FoodSupplyBooster> Boosters { get; set; }
 
 		[JsonProperty("food_supply_cover")]
-		public List<Id_IMapObject> FoodSupplyBuildings { get; set; }
+		public List<Id<IMapObject>> FoodSupplyBuildings { get; set; }
 		#endregion
 
 		#region Events
@@ -169,7 +169,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
 			EventOnBankPropertiesUpdated.Dispatch(this);
 		}
 
-		private void RemoveFoodSupplyBuildings(List<Id_IMapObject> oldBuildings, List<Id_IMapObject> newBuildings)
+		private void RemoveFoodSupplyBuildings(List<Id<IMapObject>> oldBuildings, List<Id<IMapObject>> newBuildings)
 		{
 			if (oldBuildings == null)
 			{
@@ -177,7 +177,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
 			}
 			for (int i = 0; i < oldBuildings.Count; i++)
 			{
-				Id_IMapObject oldId = oldBuildings[i];
+				Id<IMapObject> oldId = oldBuildings[i];
 				if (newBuildings == null || !newBuildings.Contains(oldId))
 				{
 					RemoveFoodSupplyBuilding(oldId);
@@ -185,14 +185,14 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
 			}
 		}
 
-		private void RemoveFoodSupplyBuilding(Id_IMapObject id)
+		private void RemoveFoodSupplyBuilding(Id<IMapObject> id)
 		{
 			var building = (ISupplyFoodMapBuilding)jGameManager.GetMap(SectorId).GetMapObjectById(id);
 			building.RemoveCoveredBuilding(this);
 		}
 
 
-		private void AddFoodSupplyBuildings(List<Id_IMapObject> oldBuildings, List<Id_IMapObject> newBuildings)
+		private void AddFoodSupplyBuildings(List<Id<IMapObject>> oldBuildings, List<Id<IMapObject>> newBuildings)
 		{
 			if (newBuildings == null)
 			{
@@ -200,7 +200,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
 			}
 			for (int i = 0; i < newBuildings.Count; i++)
 			{
-				Id_IMapObject newId = newBuildings[i];
+				Id<IMapObject> newId = newBuildings[i];
 				if (oldBuildings == null || !oldBuildings.Contains(newId))
 				{
 					AddFoodSupplyBuilding(newId);
@@ -208,7 +208,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
 			}
 		}
 
-		private void AddFoodSupplyBuilding(Id_IMapObject id)
+		private void AddFoodSupplyBuilding(Id<IMapObject> id)
 		{
 			var building = (ISupplyFoodMapBuilding)jGameManager.GetMap(SectorId).GetMapObjectById(id);
 			building.AddCoveredBuilding(this);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Assets.LanraRa.UI.Core.Components;
+using Assets.LanraRa.Utilities;
 using Assets.LanraRa.Utilities.Pulls;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;

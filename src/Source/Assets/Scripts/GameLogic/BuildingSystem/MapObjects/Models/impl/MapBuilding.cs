@@ -135,7 +135,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
         public int UserExpForConstract { get; set; }
 
         [JsonProperty("energy_cover")]
-        public List<Id_IMapObject> EnergyCoverBuildings { get; set; }
+        public List<Id<IMapObject>> EnergyCoverBuildings { get; set; }
 
         public int BuildingUnlockLevel
         {
@@ -368,7 +368,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
             EnergyCoverBuildings = model.EnergyCoverBuildings;
         }
 
-        private void RemoveHappinessBuildings(List<Id_IMapObject> oldBuildings, List<Id_IMapObject> newBuildings)
+        private void RemoveHappinessBuildings(List<Id<IMapObject>> oldBuildings, List<Id<IMapObject>> newBuildings)
         {
             if (oldBuildings == null)
                 return;
@@ -385,7 +385,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
             }
         }
 
-        private void AddHappinessBuildings(List<Id_IMapObject> oldBuildings, List<Id_IMapObject> newBuildings)
+        private void AddHappinessBuildings(List<Id<IMapObject>> oldBuildings, List<Id<IMapObject>> newBuildings)
         {
             if (newBuildings == null)
                 return;

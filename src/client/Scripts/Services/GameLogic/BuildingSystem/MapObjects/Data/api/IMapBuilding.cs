@@ -6,6 +6,7 @@ using Assets.Scripts.Models.Common.EntityNeed.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.ProductsToUnlock.Api;
 using strange.extensions.signal.impl;
+using Assets.LanraRa.Utilities;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api
 {
@@ -20,7 +21,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api
         int PriceForRefresh { get; set; }
         int UserExpForConstract { get;  set; }
         int BuildingUnlockLevel { get; }
-        List<Id_IMapObject> EnergyCoverBuildings { get; set; }
+        List<Id<IMapObject>> EnergyCoverBuildings { get; set; }
         int CurrentSkipPrice { get; }
 
         Signal<IMapBuilding> EventOnProductsForUpgradeChanged { get; }

@@ -26,7 +26,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.CityMap.Highlightings {
         private bool _isProducedHappinessHighlighted;
 
         private Id<IBusinessSector> _lastHighlightingSectorId;
-        private readonly Dictionary<Id_IMapObject, MapObjectNeedHappinessComponent> _highlightComponents = new Dictionary<Id_IMapObject, MapObjectNeedHappinessComponent>();
+        private readonly Dictionary<Id<IMapObject>, MapObjectNeedHappinessComponent> _highlightComponents = new Dictionary<Id<IMapObject>, MapObjectNeedHappinessComponent>();
         private List<IMapObject> _entertaimentBuildings;
 
         protected override void HideBuildingsHighlightings(object obj) {

@@ -62,7 +62,7 @@ public class FoodSupplyHighlightController : MapObjectsHighlightController {
     private bool _isProducedSupplyHighlighted;
 
     private Id<IBusinessSector> _lastHighlightingSectorId;
-    private readonly Dictionary<Id_IMapObject, SupplyFoodNeedHighlightComponent> _highlightComponents = new Dictionary<Id_IMapObject, SupplyFoodNeedHighlightComponent>();
+    private readonly Dictionary<Id<IMapObject>, SupplyFoodNeedHighlightComponent> _highlightComponents = new Dictionary<Id<IMapObject>, SupplyFoodNeedHighlightComponent>();
     private List<IMapObject> _supplyBuildings;
 
 

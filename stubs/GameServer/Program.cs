@@ -1,0 +1,586 @@
+// Stand-in for the AllaVex game server (a game's server is not rebuilt): the host and the routes. A small ASP.NET Core
+// program on http://127.0.0.1:5055 (or --urls URL / --port N / ASPNETCORE_URLS) that answers the /v1/... routes
+// ServerCommunicator calls, the way its callers read the answers: the reading routes that serve a document as it is
+// are listed in data/routes.json (game/<name> = the balance data/game/<name>.json, with an ETag; player/<name> = the
+// player's document as it is now), the others are the handlers below, which read and change the GameState.
+// Requests: parameters in the query (GET/DELETE) or a form / JSON body (POST/PUT), "city-id" as a header or parameter,
+// "Authorization: Bearer <token>" once logged in (not enforced). Each request is logged (method, path, status);
+// a failure answers {"name","message","code","status"} (Yii2 style: "status" the HTTP status, "code" the game's error
+// code or 0; ServerRequest makes IErrorData.ErrorType of a non-zero "code", else of the HTTP status, and ErrorMessage
+// of "message").
+// Tests: GameServerHost.Start(url, dataDir) starts it in-process, StateOf(app) is its state, Stop(app) stops it.
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace AllaVex.GameServer;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string url = null, dataDir = null;
+        for (var i = 0; i < args.Length; i++)
+        {
+            var arg = args[i];
+            string Next() => i + 1 < args.Length ? args[++i] : throw new ArgumentException("a value must follow " + arg);
+            if (arg == "--urls") url = Next();
+            else if (arg.StartsWith("--urls=")) url = arg["--urls=".Length..];
+            else if (arg == "--port") url = "http://127.0.0.1:" + Next();
+            else if (arg == "--data") dataDir = Next();
+            else if (int.TryParse(arg, out var port)) url = "http://127.0.0.1:" + port;
+            else
+            {
+                Console.Error.WriteLine("usage: GameServer [--urls URL | --port N | N] [--data DIR]   (default " + GameServerHost.DefaultUrl + ")");
+                return 2;
+            }
+        }
+        url ??= Environment.GetEnvironmentVariable("ASPNETCORE_URLS") is { Length: > 0 } env ? env : GameServerHost.DefaultUrl;
+        var app = GameServerHost.Build(url, dataDir);
+        app.Lifetime.ApplicationStarted.Register(() =>
+            Console.WriteLine("[GameServer] listening on " + url + ", data " + GameServerHost.StateOf(app).DataDir));
+        app.Run();
+        return 0;
+    }
+}
+
+/// <summary>A route's work: reads the request, reads/changes the state (under its lock), returns the answer:
+/// a JsonNode, a string of JSON, a number or bool (sent as JSON text), or a BalanceDoc.</summary>
+public delegate object Handler(Req req, GameState state);
+
+/// <summary>A request as the handlers read it: the route values and the parameters of query, form and JSON body.</summary>
+public sealed class Req
+{
+    public HttpContext Http { get; init; }
+    public Dictionary<string, string> Params { get; } = new(StringComparer.OrdinalIgnoreCase);
+
+    public string Str(string name, string fallback = null) =>
+        Params.TryGetValue(name, out var value) ? value
+        : Http.Request.RouteValues.TryGetValue(name, out var route) && route != null ? route.ToString()
+        : Http.Request.Headers.TryGetValue(name, out var header) ? header.ToString()
+        : fallback;
+
+    public int Int(string name) =>
+        int.TryParse(Str(name), out var value) ? value : throw new GameError(400, "parameter '" + name + "' must be a number");
+
+    public int Int(string name, int fallback) => int.TryParse(Str(name), out var value) ? value : fallback;
+
+    /// <summary>A parameter that holds JSON text (etags, coordinates, ids, products).</summary>
+    public JsonNode Json(string name)
+    {
+        var text = Str(name) ?? throw new GameError(400, "parameter '" + name + "' is missing");
+        try { return JsonNode.Parse(text); }
+        catch (JsonException) { throw new GameError(400, "parameter '" + name + "' is not JSON: " + text); }
+    }
+
+    public static async Task<Req> Read(HttpContext http)
+    {
+        var req = new Req { Http = http };
+        foreach (var pair in http.Request.Query) req.Params[pair.Key] = pair.Value.ToString();
+        if (http.Request.HasFormContentType)
+        {
+            foreach (var pair in await http.Request.ReadFormAsync()) req.Params[pair.Key] = pair.Value.ToString();
+        }
+        else if (http.Request.ContentType?.Contains("json", StringComparison.OrdinalIgnoreCase) == true)
+        {
+            using var reader = new StreamReader(http.Request.Body);
+            var text = await reader.ReadToEndAsync();
+            if (!string.IsNullOrWhiteSpace(text) && JsonNode.Parse(text) is JsonObject body)
+                foreach (var pair in body)
+                    req.Params[pair.Key] = pair.Value is JsonValue v && v.TryGetValue(out string s) ? s : pair.Value?.ToJsonString();
+        }
+        return req;
+    }
+}
+
+public static class GameServerHost
+{
+    public const string DefaultUrl = "http://127.0.0.1:5055";
+
+    /// <summary>Builds and starts the stand-in in this process (for a test's collection fixture).</summary>
+    public static WebApplication Start(string url = DefaultUrl, string dataDir = null)
+    {
+        var app = Build(url, dataDir);
+        app.StartAsync().GetAwaiter().GetResult();
+        return app;
+    }
+
+    /// <summary>Stops what <see cref="Start"/> started and frees the port.</summary>
+    public static void Stop(WebApplication app)
+    {
+        app.StopAsync().GetAwaiter().GetResult();
+        ((IAsyncDisposable)app).DisposeAsync().AsTask().GetAwaiter().GetResult();
+    }
+
+    /// <summary>The stand-in's state: the player's documents (Snapshot, Player), Reset, AdvanceTime.</summary>
+    public static GameState StateOf(WebApplication app) => app.Services.GetRequiredService<GameState>();
+
+    public static WebApplication Build(string url = DefaultUrl, string dataDir = null)
+    {
+        dataDir ??= FindDataDir();
+        var state = new GameState(dataDir);
+        var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
+        builder.Logging.ClearProviders();
+        builder.WebHost.UseUrls(url);
+        builder.Services.AddSingleton(state);
+        var app = builder.Build();
+
+        app.Use(async (http, next) =>
+        {
+            try
+            {
+                await next();
+            }
+            catch (GameError e)
+            {
+                await WriteError(http, e.Status, e.Code, e.Message);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("[GameServer] " + http.Request.Method + " " + http.Request.Path + ": " + e);
+                await WriteError(http, 500, 500, e.GetType().Name + ": " + e.Message);
+            }
+            var auth = http.Request.Headers.Authorization.Count > 0 ? "" : " (no token)";
+            Console.WriteLine($"[GameServer] {http.Request.Method} {http.Request.Path}{http.Request.QueryString} -> {http.Response.StatusCode}{auth}");
+        });
+        // unknown route (404), wrong method (405), ...: the error body the client reads
+        app.UseStatusCodePages(context =>
+            WriteError(context.HttpContext, context.HttpContext.Response.StatusCode, context.HttpContext.Response.StatusCode,
+                (context.HttpContext.Response.StatusCode == 404 ? "Page not found: " : "Refused: ") +
+                context.HttpContext.Request.Method + " " + context.HttpContext.Request.Path));
+
+        MapDeclaredRoutes(app, state);
+        MapRoutes(app);
+        return app;
+    }
+
+    private static string FindDataDir()
+    {
+        foreach (var dir in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location) ?? "" })
+            if (File.Exists(Path.Combine(dir, "data", "routes.json")))
+                return Path.Combine(dir, "data");
+        throw new DirectoryNotFoundException("GameServer: no data/routes.json beside " + AppContext.BaseDirectory);
+    }
+
+    private static Task WriteError(HttpContext http, int status, int code, string message)
+    {
+        if (http.Response.HasStarted) return Task.CompletedTask;
+        http.Response.Clear();
+        http.Response.StatusCode = status;
+        http.Response.ContentType = "application/json; charset=utf-8";
+        var body = new JsonObject
+        {
+            ["name"] = ReasonPhrase(status),
+            ["message"] = message,
+            ["code"] = code == status ? 0 : code, // ServerRequest: a non-zero "code" is the ErrorType, else the HTTP status
+            ["status"] = status,
+        };
+        return http.Response.WriteAsync(body.ToJsonString(GameState.WriteOptions));
+    }
+
+    private static string ReasonPhrase(int status) =>
+        Microsoft.AspNetCore.WebUtilities.ReasonPhrases.GetReasonPhrase(status) is { Length: > 0 } phrase ? phrase : "Error";
+
+    /// <summary>Adds a route: <paramref name="handler"/> runs under the state's lock and its answer is sent as JSON.</summary>
+    public static void Map(WebApplication app, string method, string pattern, Handler handler)
+    {
+        app.MapMethods(pattern, new[] { method }, async (HttpContext http) =>
+        {
+            var state = http.RequestServices.GetRequiredService<GameState>();
+            var req = await Req.Read(http);
+            object result;
+            lock (state) result = handler(req, state);
+            http.Response.ContentType = "application/json; charset=utf-8";
+            string text;
+            switch (result)
+            {
+                case BalanceDoc doc:
+                    http.Response.Headers.ETag = doc.ETag;
+                    text = doc.Json.Replace("{server}", http.Request.Scheme + "://" + http.Request.Host);
+                    break;
+                case JsonNode node: text = node.ToJsonString(GameState.WriteOptions); break;
+                case string s: text = s; break;
+                case bool b: text = b ? "true" : "false"; break;
+                case null: text = "null"; break;
+                default: text = Convert.ToString(result, System.Globalization.CultureInfo.InvariantCulture); break;
+            }
+            await http.Response.WriteAsync(text);
+        });
+    }
+
+    /// <summary>The routes of data/routes.json "read": "METHOD /pattern": "game/name" | "player/name".</summary>
+    private static void MapDeclaredRoutes(WebApplication app, GameState state)
+    {
+        var routes = GameState.ParseFile(Path.Combine(state.DataDir, "routes.json"));
+        foreach (var (route, target) in (JsonObject)routes["read"])
+        {
+            var parts = route.Split(' ', 2);
+            var source = ((string)target).Split('/', 2);
+            if (source[0] == "game")
+            {
+                state.Balance(source[1]); // fails now if the file is missing
+                Map(app, parts[0], parts[1], (_, st) => st.Balance(source[1]));
+            }
+            else
+            {
+                Map(app, parts[0], parts[1], (_, st) => st.View(st.Player(source[1])));
+            }
+        }
+        var cacheKeys = (JsonObject)routes["cache"];
+
+        // CommandLoadGameBalance: the current ETag of each balance route (the client skips the routes it holds)
+        Map(app, "GET", "/v1/game/cache", (req, st) =>
+        {
+            var etags = new JsonObject();
+            if (req.Str("etags") != null && req.Json("etags") is JsonObject asked)
+                foreach (var (key, _) in asked) etags[key] = "";
+            foreach (var (key, doc) in cacheKeys) etags[key] = st.Balance((string)doc).ETag;
+            return new JsonObject { ["etags"] = etags };
+        });
+    }
+
+    /// <summary>The happiness and energy part of the building answers (every building counts as connected).</summary>
+    private static JsonObject Connections(GameState st, JsonObject extra)
+    {
+        var result = new JsonObject
+        {
+            ["happiness"] = GameState.Int(st.Profile["city"]?["happiness"], 100),
+            ["happiness_enabled"] = new JsonArray(),
+            ["energy_enabled"] = new JsonArray(),
+            ["energy_disabled"] = new JsonArray(),
+        };
+        foreach (var (key, value) in extra) result[key] = value?.DeepClone();
+        return result;
+    }
+
+    private static void MapRoutes(WebApplication app)
+    {
+        // ------------------------------------------------------------ stand-in's own (tests, curl)
+        Map(app, "GET", "/_state", (_, st) => st.Snapshot());
+        Map(app, "POST", "/_time", (req, st) => { st.AdvanceTime(req.Int("advance")); return st.Now; });
+        Map(app, "POST", "/_reset", (_, st) => { st.Reset(); return true; });
+
+        // ------------------------------------------------------------ authorization, profile, time
+        // ServerCommunicator.Authorize: reads access_token, device_id, time (sets the server time) and version
+        Map(app, "POST", "/v1/auth/login", (req, st) =>
+        {
+            var auth = (JsonObject)st.Player("auth");
+            var deviceId = req.Str("device_id");
+            if (!string.IsNullOrEmpty(deviceId)) auth["device_id"] = deviceId;
+            return new JsonObject
+            {
+                ["access_token"] = (string)auth["access_token"],
+                ["device_id"] = (string)auth["device_id"],
+                ["time"] = st.Now,
+                ["version"] = (string)auth["version"],
+            };
+        });
+        // LoadUserProfile -> PlayerProfile (its "city" is the IUserCity; the city's maps come by /v1/user/map)
+        Map(app, "GET", "/v1/user", (_, st) => st.View(st.Profile));
+        // GetServerTime: a bare number, unix seconds
+        Map(app, "GET", "/v1/user/0", (_, st) => st.Now);
+        // RenameCity
+        Map(app, "PUT", "/v1/user/city/{id}", (req, st) =>
+        {
+            st.Profile["city"]!["name"] = req.Str("name") ?? throw new GameError(400, "parameter 'name' is missing");
+            return true;
+        });
+
+        // StepCompleted: the hard tutorial's step moves on by one; JumpStep: step = the step
+        Map(app, "POST", "/v1/user/tutorial", (_, st) => st.Profile["tutorial_step"] = GameState.Int(st.Profile["tutorial_step"]) + 1);
+        Map(app, "PUT", "/v1/user/tutorial/{step}", (req, st) => st.Profile["tutorial_step"] = req.Int("step"));
+        // SoftTutorialCompleted: soft_tutorial[type] = 1 (done)
+        Map(app, "PUT", "/v1/user/soft-tutorial/{type}", (req, st) =>
+        {
+            var done = st.Profile["soft_tutorial"] as JsonObject ?? new JsonObject();
+            st.Profile["soft_tutorial"] = done;
+            done[req.Int("type").ToString()] = 1;
+            return true;
+        });
+        // CollectDailyBonus: gives the day's awards (game/daily-bonus.json) -> [IAwardAction]
+        Map(app, "PUT", "/v1/user/daily-bonus/{day}", (req, st) =>
+        {
+            var day = req.Int("day");
+            var bonus = (st.Balance("daily-bonus").Node["days"] as JsonArray ?? new JsonArray())
+                        .FirstOrDefault(d => GameState.Int(d?["day"]) == day) ?? throw new GameError(404, "no daily bonus of day " + day);
+            if (GameState.Int(st.Profile["daily_bonus_day"]) >= day) throw new GameError(422, "the bonus of day " + day + " was collected");
+            st.Profile["daily_bonus_day"] = day;
+            st.Profile["daily_bonus_collected_at"] = 1;
+            return st.GiveAwards(bonus["award-actions"]);
+        });
+
+        // ------------------------------------------------------------ city: maps, sub-sectors, taxes
+        // LoadBusinessSectroMap (ICityMap) / LoadGlobalCityMap (type=0, IGlobalCityMap)
+        Map(app, "GET", "/v1/user/map", (req, st) => st.View(st.Map(req.Int("type"))));
+        // UnlockSubSector: true when unlocked (pays the sub-sector's cost)
+        Map(app, "PUT", "/v1/user/locked-sector/{id}", (req, st) =>
+        {
+            var locked = (JsonArray)st.Player("locked-sectors")["locked_sectors"];
+            var id = req.Int("id");
+            var sector = locked.FirstOrDefault(s => GameState.Int(s?["map_sub_sector"]?["id"]) == id);
+            if (sector == null) return false;
+            st.Pay(sector["map_sub_sector"]?["cost"]);
+            locked.Remove(sector);
+            return true;
+        });
+        // GetTaxesInfo -> CityTaxes ("current" = gathered so far)
+        Map(app, "GET", "/v1/user/taxes", (_, st) => st.View(st.Profile["city"]!["taxes"]));
+        // CollectTaxes -> {"coins": collected, "time": the new last_time_taxes}
+        Map(app, "PUT", "/v1/user/taxes/{n}", (_, st) =>
+        {
+            var taxes = st.Profile["city"]!["taxes"]!;
+            var coins = st.TaxesGathered(taxes);
+            st.AddSoft(coins);
+            taxes["last_time_taxes"] = st.Now;
+            return new JsonObject { ["coins"] = coins, ["time"] = st.Now };
+        });
+
+        // ------------------------------------------------------------ buildings
+        // BuildMapObject: x, y, building_id, business_sector_id -> the new map object's id (bare number)
+        Map(app, "POST", "/v1/user/building", (req, st) =>
+        {
+            var model = st.BuildingModel(req.Int("building_id"), 0) ?? throw new GameError(404, "no building type " + req.Str("building_id"));
+            var map = st.Map(req.Int("business_sector_id", 1));
+            st.Pay(model["cost"]);
+            var obj = st.NewMapObject(model, req.Int("x"), req.Int("y"));
+            ((JsonArray)map["map_buildings"]).Add(obj);
+            return GameState.Int(obj["building_map_id"]);
+        });
+        // VerifyBuildingFinished -> BuildingBuildResponce {"model": the map object, ...}
+        Map(app, "GET", "/v1/user/building/{id}", (req, st) =>
+        {
+            var obj = st.FindMapObject(req.Int("id"));
+            if (obj["_build_end"] != null && GameState.Long(obj["_build_end"]) <= st.Now) st.StartConstruction(obj, 0);
+            return Connections(st, new JsonObject { ["model"] = st.View(obj) });
+        });
+        // PUT /v1/user/building/{id}: action = moving (x, y) | upgrade | skip | refresh | upgrade_products (product_id)
+        Map(app, "PUT", "/v1/user/building/{id}", (req, st) =>
+        {
+            var obj = st.FindMapObject(req.Int("id"));
+            var level = GameState.Int(obj["building_level"]);
+            var model = st.BuildingModel(GameState.Int(obj["building_id"]), level);
+            switch (req.Str("action"))
+            {
+                case "moving": // MoveMapObject -> MoveMapObjectResponce
+                    obj["building_position"] = new JsonObject { ["x"] = req.Int("x"), ["y"] = req.Int("y") };
+                    return Connections(st, new JsonObject
+                    {
+                        ["model"] = st.View(obj), ["exit_to_main_road"] = true, ["energy"] = 1, ["happiness_connected"] = 1,
+                        ["happiness_disabled"] = new JsonArray(),
+                    });
+                case "upgrade": // UpgradeMapObject: pays the next level's cost, builds it for its max_construction_time
+                    var next = st.BuildingModel(GameState.Int(obj["building_id"]), level + 1)
+                               ?? throw new GameError(422, "building " + obj["building_id"] + " has no level " + (level + 1));
+                    st.Pay(next["cost"]);
+                    obj["building_level"] = level + 1;
+                    obj.Remove("_upgrade_products");
+                    st.StartConstruction(obj, GameState.Int(next["max_construction_time"]));
+                    return st.View(obj);
+                case "skip": // BuildingSkip: the construction ends now
+                    st.StartConstruction(obj, 0);
+                    return true;
+                case "refresh": // RefreshUpgradeProducts -> [IProductForUpgrade]
+                    return UpgradeProducts(obj, model);
+                case "upgrade_products": // PushUpgradeProduct: hands in the products one upgrade needs
+                    var productId = req.Int("product_id");
+                    var wanted = UpgradeProducts(obj, model).FirstOrDefault(p => GameState.Int(p?["id"]) == productId)
+                                 ?? throw new GameError(422, "building " + obj["building_id"] + " does not want product " + productId);
+                    if (wanted["done"]?.GetValue<bool>() != true)
+                    {
+                        st.AddProduct(productId, -GameState.Int(wanted["count"]));
+                        var done = obj["_upgrade_products"] as JsonArray ?? new JsonArray();
+                        done.Add(productId);
+                        obj["_upgrade_products"] = done;
+                    }
+                    return true;
+                default:
+                    throw new GameError(400, "unknown action '" + req.Str("action") + "'");
+            }
+        });
+        // BuildMapObjects (roads): coordinates = [{"x","y"}...], building_id, business_sector_id -> CreateRoadResponse
+        Map(app, "POST", "/v1/user/road", (req, st) =>
+        {
+            var model = st.BuildingModel(req.Int("building_id"), 0) ?? throw new GameError(404, "no building type " + req.Str("building_id"));
+            var buildings = (JsonArray)st.Map(req.Int("business_sector_id", 1))["map_buildings"];
+            var roads = new JsonArray();
+            foreach (var point in req.Json("coordinates") as JsonArray ?? new JsonArray())
+            {
+                st.Pay(model["cost"]);
+                var road = st.NewMapObject(model, GameState.Int(point?["x"]), GameState.Int(point?["y"]));
+                buildings.Add(road);
+                roads.Add(GameState.Int(road["building_map_id"]));
+            }
+            return Connections(st, new JsonObject
+            {
+                ["roads"] = roads,
+                ["buildings"] = new JsonObject { ["exit_main_road"] = st.BuildingIds(buildings), ["not_exit_main_road"] = new JsonArray() },
+            });
+        });
+        // DeleteRoad: ids = [map ids] -> DeleteRoadResponse
+        Map(app, "GET", "/v1/user/road/extra/{n}", (req, st) =>
+        {
+            JsonArray owner = null;
+            foreach (var id in req.Json("ids") as JsonArray ?? new JsonArray())
+            {
+                var road = st.FindMapObject(GameState.Int(id), out owner);
+                if (GameState.Int(road["building_logic_type"]) != GameState.Road) throw new GameError(422, "map object " + id + " is not a road");
+                owner.Remove(road);
+            }
+            owner ??= new JsonArray();
+            return new JsonObject
+            {
+                ["exit_main_road"] = st.BuildingIds(owner), ["not_exit_main_road"] = new JsonArray(),
+                ["happiness"] = GameState.Int(st.Profile["city"]?["happiness"], 100), ["happiness_disabled"] = new JsonArray(),
+            };
+        });
+
+        // ------------------------------------------------------------ factories
+        // StartProduceGood: building_id (map id), slot_id, product_id -> {"id": packet, "time_left"}
+        Map(app, "POST", "/v1/factory/production", (req, st) =>
+        {
+            var factory = st.FindMapObject(req.Int("building_id"));
+            var model = st.BuildingModel(GameState.Int(factory["building_id"]), GameState.Int(factory["building_level"]));
+            var productId = req.Int("product_id");
+            var rule = (model?["rules"]?["available_producing_goods"] as JsonArray ?? new JsonArray())
+                       .FirstOrDefault(r => GameState.Int(r?["out_coming_good"]) == productId)
+                       ?? throw new GameError(422, "factory " + factory["building_id"] + " does not produce product " + productId);
+            var slots = factory["produce_slot"] as JsonArray ?? new JsonArray();
+            factory["produce_slot"] = slots;
+            var slotId = req.Int("slot_id");
+            if (slots.Any(s => GameState.Int(s?["slot_id"]) == slotId)) throw new GameError(422, "slot " + slotId + " is busy");
+            foreach (var (product, count) in rule["incoming_goods"] as JsonObject ?? new JsonObject())
+                st.AddProduct(int.Parse(product), -GameState.Int(count));
+            var packet = st.Maps.SelectMany(m => m.Buildings).SelectMany(b => b["produce_slot"] as JsonArray ?? new JsonArray())
+                             .Select(s => GameState.Int(s?["id"])).DefaultIfEmpty(0).Max() + 1;
+            var seconds = GameState.Int(rule["producing_time"]);
+            slots.Add(new JsonObject
+            {
+                ["id"] = packet, ["slot_id"] = slotId, ["producing_item"] = rule.DeepClone(), ["boost_crystal"] = 0,
+                ["_end"] = st.Now + seconds,
+            });
+            return new JsonObject { ["id"] = packet, ["time_left"] = seconds };
+        });
+        // VerifyProduceGood: id = packet -> {"time_left"}
+        Map(app, "GET", "/v1/factory/production", (req, st) =>
+            new JsonObject { ["time_left"] = GameState.Long(st.View(FindPacket(st, req.Int("id"), out _))["time_left"]) });
+        // ShipProductFromFactory: the product goes to the warehouse -> {"nano_gems"}; 609 = no such packet (already shipped)
+        Map(app, "PUT", "/v1/factory/warehouse/{id}", (req, st) =>
+        {
+            var packet = FindPacket(st, req.Int("id"), out var slots);
+            if (GameState.Long(packet["_end"]) > st.Now) throw new GameError(422, "packet " + req.Str("id") + " is not produced yet");
+            var item = packet["producing_item"]!;
+            st.AddProduct(GameState.Int(item["out_coming_good"]), Math.Max(1, GameState.Int(item["amount"])));
+            slots.Remove(packet);
+            return new JsonObject { ["nano_gems"] = 0 };
+        });
+
+        // ------------------------------------------------------------ quests and achievements
+        // StartQuest: quest_id -> the quest is in progress
+        Map(app, "POST", "/v1/quest/player-quest", (req, st) => SetQuestState(st, req.Int("quest_id"), GameState.QuestInProgress));
+        // VerifyQuestUnlocked
+        Map(app, "GET", "/v1/quest/player-quest/{id}", (req, st) => st.View(FindQuest(st, req.Int("id"), false)) ?? (JsonNode)false);
+        // VerifyQuestFinished -> the quest is achieved
+        Map(app, "PUT", "/v1/quest/player-quest/{id}", (req, st) => SetQuestState(st, req.Int("id"), GameState.QuestAchieved));
+        // CollectQuest / TakeAchievementAward (type=achieve): gives the awards -> [IAwardAction]
+        Map(app, "PUT", "/v1/quest/player-award/{id}", (req, st) =>
+        {
+            var id = req.Int("id");
+            if (req.Str("type") == "achieve")
+            {
+                var achievement = (st.Balance("achieve").Node as JsonArray ?? new JsonArray())
+                                  .FirstOrDefault(a => GameState.Int(a?["id"]) == id) ?? throw new GameError(404, "no achievement " + id);
+                var completed = st.Player("achievements")["completed"] as JsonArray ?? new JsonArray();
+                st.Player("achievements")["completed"] = completed;
+                var mine = completed.FirstOrDefault(a => GameState.Int(a?["achieve_id"]) == id);
+                if (mine != null && GameState.Int(mine["status"]) == 1) throw new GameError(422, "the award of achievement " + id + " was taken");
+                if (mine == null) completed.Add(mine = new JsonObject { ["achieve_id"] = id });
+                mine["status"] = 1;
+                return st.GiveAwards(achievement["award_actions"]);
+            }
+            var quest = (st.Balance("quest").Node as JsonArray ?? new JsonArray())
+                        .FirstOrDefault(q => GameState.Int(q?["quest_id"]) == id) ?? throw new GameError(404, "no quest " + id);
+            var state = FindQuest(st, id, true);
+            if (GameState.Int(state["status"]) == GameState.QuestCompleted) throw new GameError(422, "quest " + id + " was collected");
+            state["status"] = GameState.QuestCompleted;
+            return st.GiveAwards(quest["award_actions"]);
+        });
+
+        // ------------------------------------------------------------ casino
+        // SpinCasinoRoulette -> the index of the won award (bare number); free once a day, else "cost" premium coins
+        Map(app, "PUT", "/v1/user/casino/{n}", (_, st) =>
+        {
+            var casino = st.Player("casino");
+            var awards = casino["awards"] as JsonArray ?? new JsonArray();
+            if (awards.Count == 0) throw new GameError(422, "the casino has no awards");
+            if (st.Now - GameState.Long(st.Profile["casino_last"]) >= 86400) st.Profile["casino_last"] = st.Now;
+            else st.AddHard(-GameState.Int(casino["cost"]));
+            var spins = GameState.Int(casino["_spins"]);
+            casino["_spins"] = spins + 1;
+            casino["_won"] = spins % awards.Count;
+            return spins % awards.Count;
+        });
+        // ClaimCasinoReward: gives the award won by the last spin
+        Map(app, "POST", "/v1/user/casino", (_, st) =>
+        {
+            var casino = st.Player("casino");
+            if (casino["_won"] == null) throw new GameError(422, "nothing won to claim");
+            var award = ((JsonArray)casino["awards"])[GameState.Int(casino["_won"])]!;
+            casino.AsObject().Remove("_won");
+            var count = GameState.Int(award["count"]);
+            switch (GameState.Int(award["type"])) // CasinoAwardType
+            {
+                case 0: st.AddSoft(count); break;
+                case 1: st.AddHard(count); break;
+                case 2: st.AddGems(count); break;
+                default: if (GameState.Int(award["product_id"], -1) > 0) st.AddProduct(GameState.Int(award["product_id"]), count); break;
+            }
+            return true;
+        });
+    }
+
+    private static JsonArray UpgradeProducts(JsonObject obj, JsonObject model)
+    {
+        var done = (obj["_upgrade_products"] as JsonArray ?? new JsonArray()).Select(p => GameState.Int(p)).ToHashSet();
+        var result = new JsonArray();
+        foreach (var product in model?["products_for_upgrade"] as JsonArray ?? new JsonArray())
+        {
+            var copy = product!.DeepClone();
+            copy["done"] = done.Contains(GameState.Int(product["id"]));
+            result.Add(copy);
+        }
+        return result;
+    }
+
+    private static JsonObject FindPacket(GameState st, int packetId, out JsonArray slots)
+    {
+        foreach (var building in st.Maps.SelectMany(m => m.Buildings))
+            if (building["produce_slot"] is JsonArray list)
+                foreach (var slot in list)
+                    if (GameState.Int(slot?["id"]) == packetId)
+                    {
+                        slots = list;
+                        return (JsonObject)slot;
+                    }
+        throw new GameError(404, "no production packet " + packetId, 609);
+    }
+
+    /// <summary>The player's quest (player/quests "available"); with <paramref name="add"/>, added when the balance has it.</summary>
+    private static JsonObject FindQuest(GameState st, int questId, bool add)
+    {
+        var available = st.Player("quests")["available"] as JsonArray ?? new JsonArray();
+        st.Player("quests")["available"] = available;
+        var quest = available.FirstOrDefault(q => GameState.Int(q?["quest_id"]) == questId) as JsonObject;
+        if (quest != null || !add) return quest;
+        if (!(st.Balance("quest").Node as JsonArray ?? new JsonArray()).Any(q => GameState.Int(q?["quest_id"]) == questId))
+            throw new GameError(404, "no quest " + questId);
+        available.Add(quest = new JsonObject { ["quest_id"] = questId, ["status"] = GameState.QuestInProgress });
+        return quest;
+    }
+
+    private static JsonNode SetQuestState(GameState st, int questId, int status)
+    {
+        var quest = FindQuest(st, questId, true);
+        quest["status"] = status;
+        return st.View(quest);
+    }
+}
