@@ -1,6 +1,10 @@
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
+using AllaVex.GameLogic.Settings.GamePrefs;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Impl;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using Assets.LanraRa.Utilities.DataManager.Models.api;
+using Assets.LanraRa.Utilities.DataManager.Models.impl;
+using Assets.LanraRa.Utilities.Pulls;
 using strange.extensions.context.api;
 using strange.extensions.context.impl;
 using strange.extensions.injector.api;
@@ -28,6 +32,11 @@ namespace AllaVex
 			IBuildSettings buildSettings = new BuildSettings();
 			contextView.GetComponent<AllaVexGameRoot>().BuildSettings.InitBuildSettings(ref buildSettings);
 			injectionBinder.Bind<IBuildSettings>().ToValue(buildSettings);
+
+			// Services
+			injectionBinder.Bind<ILocalDataManager>().To<LocalDataManager>().ToSingleton();
+			injectionBinder.Bind<IGamePrefs>().To<GamePrefs>().ToSingleton();
+			injectionBinder.Bind<IObjectsPull>().Bind<IObjectPullWithLevel>().To<MObjectsPull>();
 
 			// The start sequence: each command reads what the one before loaded.
 			commandBinder.Bind<StartInitApplicationSignal>().InSequence().Once();
