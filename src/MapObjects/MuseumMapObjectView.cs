@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.LanraRa.HelpersClasses.Extensions;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.UI.Views.AttentionData;
 using Assets.Scripts.Engine.UI.Views.WorldSpaceUI;
-using Assets.Scripts.GameLogic.BuildingSystem.Models.api;
-using Assets.Scripts.GameLogic.HelpersLogic.SocialSystem.Models;
 using AllaVex.GameLogic.Achievements;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.PlayerProfile;

@@ -1,7 +1,6 @@
 namespace AllaVex.Engine.UI.Components
 {
     using Assets.LanraRa.Utilities;
-    using Assets.Resources.Game.Scripts.Engine.Views.BuildingSystem.MapObjects;
     using Assets.Scripts.Engine.BuildingSystem.MapObjects;
     using AllaVex.Engine.BuildingSystem.MapObjects;
     using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;

@@ -10,9 +10,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using Assets.Scripts.Engine.ExternalServices;
 using Assets.Scripts.Engine.UI.Views.UpgradePanel;
-using Assets.Scripts.Engine.Configs.FMG;
 using Assets.Scripts.Engine.UI.Extensions;
-using Assets.Scripts.Engine.UI.Common;
 using Assets.Scripts.Engine.UI.Views.Tooltips;
 
 public class BuildingPanelView : UIPanelView

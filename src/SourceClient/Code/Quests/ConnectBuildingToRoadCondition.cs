@@ -1,8 +1,6 @@
 using Assets.LanraRa.Utilities;
-using AllaVex.GameLogic.BuildingSystem.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.GameLogic.UI.ModalPopups.Signals;
 using AllaVex.GameLogic.Utilites;
 using AllaVex.GameLogic.Utilities;
 using strange.extensions.injector.api;

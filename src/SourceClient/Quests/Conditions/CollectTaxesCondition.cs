@@ -1,6 +1,5 @@
 using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.Quests;
-using AllaVex.GameLogic.UI.ModalPopups.Signals;
 using AllaVex.GameLogic.Utilites;
 using AllaVex.GameLogic.Utilities;
 using strange.extensions.injector.api;

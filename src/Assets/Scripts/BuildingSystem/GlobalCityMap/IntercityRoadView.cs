@@ -3,7 +3,6 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using UnityEngine;
 using AllaVex.GameLogic.FX;
 using AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial;
-using AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial.Models.Api;
 
 namespace AllaVex.Engine.BuildingSystem.GlobalCityMap
 {

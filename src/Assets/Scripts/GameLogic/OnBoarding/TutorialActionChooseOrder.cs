@@ -1,4 +1,3 @@
-using Assets.Scripts.Engine.UI.Views.OrderDeskPanel;
 using Assets.Scripts.GameLogic.TutorialSystem.commands;
 using Assets.Scripts.GameLogic.TutorialSystem.impl;
 using strange.extensions.injector.api;

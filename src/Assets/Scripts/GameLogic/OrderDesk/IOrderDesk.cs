@@ -3,8 +3,6 @@ namespace AllaVex.GameLogic.OrderDesk
     using System.Collections.Generic;
     using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
     using AllaVex.GameLogic.PlayerProfile.Models.Api;
-    using AllaVex.GameLogic.ServerCommunication.ServerComunicator.Apis;
-    using Models;
     using Assets.LanraRa.Utilities;
     using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 

@@ -5,8 +5,6 @@ namespace AllaVex.GameLogic.OrderDesk
     using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
     using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
     using AllaVex.GameLogic.PlayerProfile.Models.Api;
-    using AllaVex.GameLogic.ServerCommunication.ServerComunicator.Apis;
-    using Models;
 
     public interface IOrderDesks
     {

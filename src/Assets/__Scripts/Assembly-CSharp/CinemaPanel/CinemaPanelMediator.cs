@@ -4,15 +4,7 @@ using strange.extensions.mediation.impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using Assets.LanraRa.UI.Core.Views;
-using Assets.Scripts.Engine.UI.Views.IncomePanel;
 using Assets.Scripts.Engine.UI.Extensions;
-using AllaVex.Game.Services;
-using AllaVex.Game.ConnectionDependecies;
-using AllaVex.Game.PlayerData;
-using AllaVex.Game.UI;
-using Assets.Scripts.GameLogic.PlayerLevelSystem;
-using AllaVex.Game.UI_Logic.IncomePanel;
-using Assets.Scripts.Engine.UI.Base;
 
 namespace AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.LanraRa.Utilities;
-using Assets.LanraRa.Utilities.Settings.Impl;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using JetBrains.Annotations;
 using Newtonsoft.Json;

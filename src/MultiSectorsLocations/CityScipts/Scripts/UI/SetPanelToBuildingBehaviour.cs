@@ -1,6 +1,5 @@
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.GameManager.Models.api;
-using AllaVex.GameLogic.Encyclopedia;
 using Assets.LanraRa.Utilities;
 using UnityEngine;
 using AllaVex.GameLogic.BuildingSystem.CityMap;

@@ -1,8 +1,6 @@
 using Assets.LanraRa.Utilities;
-using AllaVex.DataProviders;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.GameManager.Models.api;
-using AllaVex.GameLogic.LevelManager.Model.Api;
 using AllaVex.GameLogic.OrderDesk;
 using AllaVex.GameLogic.Orders;
 using AllaVex.GameLogic.Quests;
@@ -10,7 +8,6 @@ using AllaVex.GameLogic.Utilities;
 using AllaVex.GameLogic.Utilites;
 using UnityEngine;
 using strange.extensions.injector.api;
-using AllaVex.Engine.UtilsEngine;
 
 public class OrderDeskConditionWitnSector : Condition, IOrderDeskConditionWitnSector
 {

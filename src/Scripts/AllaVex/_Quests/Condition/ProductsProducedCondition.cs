@@ -3,18 +3,13 @@ using Assets.LanraRa.Utilities;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Agricultural;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Dwelling;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Infrastructure;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.GameManager.Models.api;
-using AllaVex.GameLogic.LevelManager.Model.Api;
-using AllaVex.GameLogic.LevelManager.Views;
 using AllaVex.GameLogic.Quests;
 using AllaVex.GameLogic.Utilities;
 using AllaVex.GameLogic.Utilites;
 using UnityEngine;
 using strange.extensions.injector.api;
-using AllaVex.Engine.UtilsEngine;
 
 public class ProductsProducedCondition : Condition, IProductsProducedCondition
 {

@@ -6,7 +6,6 @@ using AllaVex.GameLogic.Quests;
 using AllaVex.GameLogic.Utilities;
 using AllaVex.GameLogic.Utilites;
 using strange.extensions.injector.api;
-using AllaVex.Engine.UtilsEngine;
 
 public class RepairBuildingCondition : Condition, IRepairBuildingCondition
 {

@@ -8,7 +8,6 @@ using AllaVex.GameLogic.Utilites;
 using UnityEngine;
 using strange.extensions.injector.api;
 using Assets.LanraRa.Utilities;
-using AllaVex.Engine.UtilsEngine;
 
 public class MSectorsOpenedCondition : Condition, ISectorsOpenedCondition
 {

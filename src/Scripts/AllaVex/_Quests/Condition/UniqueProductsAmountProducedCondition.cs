@@ -8,7 +8,6 @@ using UnityEngine;
 using strange.extensions.injector.api;
 using Assets.LanraRa.Utilities;
 using strange.extensions.signal.impl;
-using AllaVex.Engine.UtilsEngine;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 
 public class MUniqueProductsAmountProducedCondition : Condition, IUniqueProductsAmountProducedCondition

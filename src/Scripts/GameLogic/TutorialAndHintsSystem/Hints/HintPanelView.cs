@@ -1,6 +1,5 @@
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
-using Assets.LanraRa.Utilities.Signals;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.GameLogic.Utilites;

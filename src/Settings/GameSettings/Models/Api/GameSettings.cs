@@ -1,9 +1,6 @@
 using Assets.LanraRa.Utilities.DataManager.Models.api;
 using Assets.LanraRa.SoundManager;
 using UnityEngine;
-using Assets.LanraRa.UI.Core.Models.api;
-using Assets.LanraRa.UI.Core.Impl;
-using AllaVex.GameLogic.BuildingSystem.BuildingEvents.Models.api;
 
 namespace AllaVex.GameLogic.Settings.GameSettings.Models.Api
 {

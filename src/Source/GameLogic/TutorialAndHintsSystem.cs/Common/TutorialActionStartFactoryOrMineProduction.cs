@@ -3,7 +3,6 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Factories;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Production;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-using AllaVex.GameLogic.Common.Natives.DebugManager;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Controllers;
 using Assets.LanraRa.Utilities;
 

@@ -1,10 +1,7 @@
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
 using AllaVex.Engine.UI.Extensions.LoaderPanel;
-using AllaVex.Engine.UI.Windows.PopupWindows;
-using AllaVex.GameLogic.Common.Api.EngineCallbacks;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
-using AllaVex.GameLogic.Storages;
 using strange.extensions.command.impl;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.LanraRa.Input.InputController;
 using Assets.Scripts.Engine.BuildingSystem.CityMap;
 using AllaVex.GameLogic.Utilities;
-using AllaVex.Game.Core;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl;
 using strange.extensions.mediation.impl;
 

@@ -1,4 +1,3 @@
-using Assets.Scripts.Engine.BuildingSystem.NonGameBuildings;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;

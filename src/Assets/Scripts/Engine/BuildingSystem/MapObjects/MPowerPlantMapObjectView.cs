@@ -4,14 +4,8 @@ using AllaVex.Engine.BuildingSystem.MapObjects.PowerPlants;
 using AllaVex.GameLogic.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.GameLogic.BuildingSystem.PowerSupplyNetwork;
 using UnityEngine;
-using Assets.Scripts.Models;
-using Assets.Scripts.Engine.Utilities.Color;
 using Assets.LanraRa.UI.Core.Views;
-using View.WorldSpaceUI;
-using Assets.Scripts.Engine.Rendering;
-using AllaVex.Core.Declarations.Graphics;
 
 public class MPowerPlantMapObjectView : Assets.Scripts.Engine.BuildingSystem.MapObjects.AMapBuildingView
 {

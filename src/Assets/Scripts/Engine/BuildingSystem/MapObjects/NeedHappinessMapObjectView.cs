@@ -4,7 +4,6 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects
     using System.Collections.Generic;
 
     using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
-    using Assets.Scripts.Utils;
 
     using UnityEngine;
 

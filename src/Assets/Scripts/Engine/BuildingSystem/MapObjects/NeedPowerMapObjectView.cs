@@ -1,23 +1,11 @@
 using System.Collections.Generic;
-using Assets.LanraRa.Debugging.GizmosView;
-using Assets.LanraRa.Debugging.GizmosView.Initializer;
 using Assets.LanraRa.Utilities;
 using Assets.LanraRa.UI.Core.Views;
 using UnityEngine;
-using Assets.LanraRa.Utilities.Files;
-using Assets.Scripts.Engine.BuildingSystem.AMapBuildings;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
-using Assets.Scripts.Engine.Debugging;
-using Assets.Scripts.Engine.Debugging.Gizmos;
-using Assets.Scripts.Engine.LogicDependeces;
-using Assets.Scripts.Engine.Rendering;
-using Assets.Scripts.Events;
-using Assets.Scripts.Extensions;
-using AllaVex.Engine.UI.Extensions.EnergyDrinks.IdleEnergyBoost;
 using AllaVex.GameLogic.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using strange.extensions.dispatcher.eventdispatcher.api;
-using AllaVex.Core.Declarations.Graphics;
 
 namespace Assets.Scripts.Engine.BuildingSystem.MapObjects
 {

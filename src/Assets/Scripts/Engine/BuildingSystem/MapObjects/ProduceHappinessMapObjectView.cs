@@ -3,7 +3,6 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects
     using System.Collections.Generic;
     
     using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
-    using Assets.Scripts.Utils;
 
     using AllaVex.Engine.BuildingSystem.MapObjects.PowerPlants;
     using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;

@@ -1,6 +1,5 @@
 using AllaVex.Engine.BuildingSystem.MapObjects.PowerPlants;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Base;
 using strange.extensions.signal.impl;
 
 namespace Assets.Scripts.Engine.BuildingSystem.MapObjects

@@ -1,14 +1,11 @@
 using Assets.LanraRa.Utilities.DataManager.Models.api;
-using AllaVex.Engine.UI.UIElements.StaticData;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.LanraRa.UtilitesEngine.InternetChecker.Models.api;
 using Facebook.Unity;
 using AllaVex.GameLogic.StartApplicationSequence.Models.api;
-using SocialServices;
 
 public class GiftCardItemsData : IGiftCardItemsData, IGameBalanceData
 {

@@ -1,4 +1,3 @@
-using Assets.Scripts.GameLogic.TutorialSystem.api;
 using strange.extensions.signal.impl;
 
 namespace Assets.Scripts.GameLogic.TutorialSystem.commands

@@ -1,5 +1,4 @@
 using Assets.Scripts.GameLogic.TutorialSystem.impl;
-using Assets.Scripts.Resources.Scripts.Engine.UI.Core.Mediators.GUI.Tutorial;
 using AllaVex.GameLogic.StartApplicationSequence.Tutorial;
 using UnityEngine;
 

@@ -1,13 +1,10 @@
 using System.Linq;
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.Engine.StartApplicationSequence.Model.Impl;
 using Assets.Scripts.GameLogic.TutorialSystem.commands;
 using Assets.Scripts.GameLogic.TutorialSystem.impl;
-using Assets.Scripts.Resources.Scripts.Engine.UI.Core.Mediators.GUI.Bazaar;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Agricultural;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.StartApplicationSequence.Tutorial;
-using AllaVex.Game.UI;
 using UnityEngine;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 

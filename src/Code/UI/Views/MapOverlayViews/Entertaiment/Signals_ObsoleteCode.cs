@@ -1,6 +1,4 @@
 using Assets.Scripts.Engine.BuildingSystem.CityMap;
-using AllaVex.Engine.BuildingSystem.Energy;
-using AllaVex.Engine.BuildingSystem.Energy.Controllers;
 using AllaVex.Engine.UI.Views.Energy;
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;

@@ -10,7 +10,6 @@ using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.OrderDesk;
 using AllaVex.GameLogic.Orders;
 using AllaVex.GameLogic.Quests;
-using ObjectModel;
 using Assets.LanraRa.UI.Core.Signals;
 using UnityEngine;
 

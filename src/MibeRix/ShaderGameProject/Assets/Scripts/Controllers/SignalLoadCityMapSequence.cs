@@ -1,16 +1,13 @@
 using Assets.Scripts.Engine.BuildingSystem.CityMap;
-using Assets.Scripts.Engine.ResourceSerivce;
 using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
-using AllaVex.GameLogic.BuildingSystem.GlobalCityMap.Models;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl;
 using AllaVex.GameLogic.GameManager.Controllers;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
-using AllaVex.GameLogic.SettingsManager.ConstantsManager.Model;
 using AllaVex.StrangeIoC;
 using strange.extensions.command.impl;
 using strange.extensions.injector.api;

@@ -1,10 +1,4 @@
-using Assets.LanraRa.Model.Utils;
 using Assets.LanraRa.UI.Core.Views;
-using Assets.LanraRa.UtilitesEngine.AssetsBundles.Models.api;
-using Assets.LanraRa.UtilitesEngine.UI.Localization.api;
-using Assets.Scripts_GameLogic.Settings.PlayerInfo.Models.api;
-using AllaVex.GameLogic.AnalyticsSystem.Models.Impl.Amplitude.Events;
-using AllaVex.GameLogic.BuildingSystem.NotifySystem.Models.Impl;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,7 +6,6 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
     using GameLogic.BuildingSystem.CityMap.Controllers;
     using GameLogic.BuildingSystem.CityMap.Models.Api;
     using GameLogic.BuildingSystem.MapObjects.Models.api;
-    using Models;
     using UnityEngine;
 
     public class TutorialActionBuildingFastFinishButtonActivated : TutorialAction

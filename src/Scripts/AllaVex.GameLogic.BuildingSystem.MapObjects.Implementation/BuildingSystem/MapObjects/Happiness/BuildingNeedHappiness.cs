@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using AllaVex.GameLogic.Uninterruptable.Models.Api;
 using strange.extensions.signal.impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.BuildingSystem.Common.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using Newtonsoft.Json;
 using strange.extensions.injector.api;

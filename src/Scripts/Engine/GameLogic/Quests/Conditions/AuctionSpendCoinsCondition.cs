@@ -1,9 +1,7 @@
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Extensions.Trade.signals;
-using AllaVex.Data.Snapshot;
 using AllaVex.GameLogic.Auction;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
-using AllaVex.GameLogic.PlayerProfile.Models.Impl;
 using AllaVex.GameLogic.Utilities;
 using Newtonsoft.Json;
 using strange.extensions.injector.api;

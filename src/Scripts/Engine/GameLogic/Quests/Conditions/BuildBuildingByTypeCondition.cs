@@ -4,11 +4,9 @@ using Newtonsoft.Json;
 using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using strange.extensions.injector.api;
-using AllaVex.Data.Snapshot;
 using strange.extensions.signal.impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.GameManager.Models.api;
-using AllaVex.GameLogic.PlayerProfile.Models.Impl;
 using AllaVex.GameLogic.Utilities;
 using AllaVex.GameLogic.Utilites;
 

@@ -12,7 +12,6 @@ using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.BuildingSystem.CityMap;
 using Assets.Scripts.Engine.UI.Views.Hud;
-using AllaVex.Engine.UI.Extensions.CameraMovemenAround;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 
 namespace AllaVex.Engine.UI.Extensions.Agricultural

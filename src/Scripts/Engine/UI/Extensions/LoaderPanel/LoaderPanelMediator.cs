@@ -1,13 +1,8 @@
 using System.Collections;
 using Assets.Scripts.Engine.UI.Views.Popups;
-using AllaVex.Engine.UI.Extensions.Notifications;
-using Assets.LanraRa.UI.Core.Models.api;
 using Assets.LanraRa.UI.Core.Signals;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.UtilitesEngine;
-using Assets.LanraRa.Utilities.Services;
-using AllaVex.Engine.Localization.Signals;
-using AllaVex.Engine.UiSystem;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.GameManager.Controllers;

@@ -1,6 +1,5 @@
 using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
-using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Impl;
 using strange.extensions.signal.impl;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using Assets.LanraRa.Utilities;
-using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Impl;
 
 namespace AllaVex.GameLogic.BuildingSystem.CityCamera.Controllers
 {

@@ -11,7 +11,6 @@ using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using UnityEngine;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
-using Assets.LanraRa.UtilitesEngine.SoundModule;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl;
 using AllaVex.GameLogic.GameManager.Controllers;
 using Debug = UnityEngine.Debug;

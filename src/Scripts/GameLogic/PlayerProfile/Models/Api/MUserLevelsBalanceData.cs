@@ -5,7 +5,6 @@ using Assets.LanraRa.Utilities.DataManager.Models.api;
 using Assets.LanraRa.Utilities;
 
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
-using AllaVex.GameLogic.PlayerProfile.Models.Impl;
 using AllaVex.GameLogic.Quests;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Models.api;

@@ -7,11 +7,9 @@ using UnityEngine;
 using Assets.LanraRa.Utilities;
 using Assets.LanraRa.Utilities.DataManager;
 using Assets.LanraRa.UtilitesEngine;
-using Assets.LanraRa.UtilitesEngine.Timers;
 
 using strange.extensions.injector.api;
 
-using AllaVex.GameLogic.AudioLod;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Restaurant;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;

@@ -2,7 +2,6 @@ using Assets.LanraRa.Utilities.Pulls;
 using System;
 using System.Collections.Generic;
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.Models.Common.EntityNeed.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl;

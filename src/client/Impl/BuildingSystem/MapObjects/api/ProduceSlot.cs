@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.Models.Common.TimeQueue.Api;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.Crystals.Impl;
 using strange.extensions.signal.impl;

@@ -1,8 +1,6 @@
 using Assets.LanraRa.Utilities.Pulls;
 using strange.extensions.signal.api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using Assets.Scripts.Models.Common.EntityNeed.Api;
-using Assets.Scripts.Utils.CustomTypes;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Factories;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Utils.CustomTypes;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using System.Collections.Generic;
 using Assets.LanraRa.Utilities.Pulls;

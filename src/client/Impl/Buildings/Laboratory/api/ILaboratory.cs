@@ -1,7 +1,5 @@
 using System;
 using Assets.LanraRa.Utilities.Pulls;
-using Assets.Scripts.Models.Common.ProductProcess.Api;
-using Assets.Scripts.Utils.CustomTypes;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.Crystals.Api;
 using AllaVex.GameLogic.Crystals.Impl;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Models.Common.TimeQueue.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 

@@ -2,7 +2,6 @@
 
 using System;
 using Assets.LanraRa.Utilities;
-using Assets.LanraRa.Utilities.Settings.Impl;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;

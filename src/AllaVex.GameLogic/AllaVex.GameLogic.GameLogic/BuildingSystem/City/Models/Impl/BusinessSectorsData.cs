@@ -7,14 +7,12 @@ namespace AllaVex.GameLogic.City.Models.Impl
   using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
   using Assets.LanraRa.Utilities;
   using Assets.LanraRa.Utilities.DataManager.Models.api;
-  using Assets.LanraRa.Utilities.Settings.Impl;
   using BuildingSystem.City.Models.Impl;
   using JetBrains.Annotations;
   using Newtonsoft.Json;
   using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
   using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
   using AllaVex.GameLogic.City.Models.Api;
-  using AllaVex.GameLogic.City.Signals;
   using AllaVex.GameLogic.ServerCommunication.Models.Api;
   using AllaVex.GameLogic.StartApplicationSequence.Models.api;
 

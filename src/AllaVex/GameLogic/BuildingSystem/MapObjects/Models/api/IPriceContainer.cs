@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.Engine.UI.Tutorial;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-using Assets.Scripts.GameLogic.BuildingSystem.Products.Models;
 using Newtonsoft.Json;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api

@@ -1,6 +1,5 @@
 using AllaVex.GameLogic.BuildingSystem.Products;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-using Assets.Scripts.GameLogic.BuildingSystem.Products.Models;
 using Newtonsoft.Json;
 
 using Assets.LanraRa.Utilities;

@@ -1,23 +1,18 @@
 using Assets.LanraRa.Utilities;
 
-using Assets.LanraRa.Utilities.Extensions;
 
 using Newtonsoft.Json;
 
 using AllaVex.GameLogic.Quests;
 
-using AllaVex.GameLogic.ServerCommunication.Models.Commands.GetBalanceData.impl.Quests.Conditions.Niblack;
 
-using AllaVex.GameLogic.ServerCommunication.Models.Commands.GetBalanceData.impl.Quests.Actions;
 
-using AllaVex.GameLogic.ServerCommunication.Models.Commands.GetBalanceData.impl.Quests.Landmark;
 
 
 using System.Collections.Generic;
 
 using Newtonsoft.Json.Serialization;
 
-using AllaVex.GameLogic.ServerCommunication.Models.Commands.GetBalanceData.impl.Quests.Conditions.Philips;
 
 namespace AllaVex.GameLogic.Achievements.impl
 {

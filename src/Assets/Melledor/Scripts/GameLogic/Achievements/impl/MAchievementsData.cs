@@ -6,7 +6,6 @@ using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using Assets.LanraRa.Utilities;
 using Assets.LanraRa.Utilities.DataManager.Models.api;
 using AllaVex.GameLogic.StartApplicationSequence.Models.api;
-using AllaVex.GameLogic.StartApplicationSequence.InitializationFlags.impl;
 using strange.extensions.command.impl;
 
 namespace AllaVex.GameLogic.Achievements.impl

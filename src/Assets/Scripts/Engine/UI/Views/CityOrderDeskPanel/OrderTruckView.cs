@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Assets.LanraRa.UI.Core.Services.Commands;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.Popups.Settings;
-using Assets.Scripts.Util.Commands;
 using JetBrains.Annotations;
 using AllaVex.Engine.UI;
 using AllaVex.GameLogic;
@@ -12,7 +10,6 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.CityOrderDesk;
 using AllaVex.GameLogic.Orders;
-using AllaVex.GameLogic.Orders.Api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using UnityEngine;
 using UnityEngine.UI;

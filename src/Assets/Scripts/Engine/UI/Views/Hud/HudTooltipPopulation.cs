@@ -1,9 +1,6 @@
 using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.Engine.UI.Views.CityHall;
-using Assets.Scripts.Engine.UI.Views.CityHall.Items;
-using Assets.Scripts.Engine.UI.Views.CityHall.Panels;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using UnityEngine;
 using UnityEngine.UI;

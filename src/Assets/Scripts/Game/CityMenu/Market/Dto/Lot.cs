@@ -1,4 +1,3 @@
-using Assets.LanraRa.ServiceLocator;
 using Assets.LanraRa.Utilities;
 using Newtonsoft.Json;
 using AllaVex.GameLogic.BuildingSystem.Products;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using AllaVex.Engine.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.TrafficSystem.Citizens;
-using AllaVex.GameLogic.TrafficSystem.Road;
 using AllaVex.Utils.Services;
 using UnityEngine;
 using UnityEngine.AI;

@@ -1,5 +1,4 @@
 using Assets.LanraRa.UI.Core.Views;
-using Assets.Scripts.Engine.UI.Extensions.MainHUD;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;

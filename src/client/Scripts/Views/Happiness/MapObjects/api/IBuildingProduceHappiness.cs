@@ -1,12 +1,7 @@
 using System.Collections.Generic;
-using Assets.Scripts.Engine.UI.Models.Impl.logic;
 using Assets.Scripts.Engine.UI.Views.AttentionData;
-using Assets.Scripts.Models.Common.UserLevel.Api;
-using Assets.Scripts.Utils.CustomTypes;
 using Assets.LanraRa.Utilities.Pulls;
-using AllaVex.GameLogic.ApplicationManager.UserState;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.Bus.Model;
 using strange.extensions.signal.api;
 using strange.extensions.signal.impl;
 using Assets.LanraRa.Utilities;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Download;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Restaurant.Data;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Restaurant
 {

@@ -4,7 +4,6 @@ using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
 using AllaVex.GameLogic.GameManager.Models.api;
-using AllaVex.GameLogic.StartApplicationSequence.InitializationFlags.impl;
 
 public class LoadUserAchievementsCommand : Command
 {

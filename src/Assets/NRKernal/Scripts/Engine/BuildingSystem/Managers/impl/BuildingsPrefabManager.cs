@@ -4,15 +4,12 @@ using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using AllaVex.Engine.Utilities.AssetBundles.api;
 using AllaVex.Engine.Utilities.AssetBundles.impl;
-using AllaVex.Engine.Utilities.Core.impl;
-using AllaVex.Engine.Utilities.Core.impl.extensions;
 using AllaVex.Engine.UI;
 using AllaVex.Engine.UI.Extensions.LoaderPanel;
 using AllaVex.GameLogic.BuildingSystem;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.City.Models.Api;
-using AllaVex.Game.Extensions.Json;
 using AllaVex.StrangeIoC;
 using strange.extensions.injector.api;
 using System;
@@ -21,7 +18,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Rendering;
-using Assets.Scripts.Engine.CoreLogic.City;
 
 public class BuildingsPrefabManager : AViewMediator, IBuildingsPrefabManager
 {

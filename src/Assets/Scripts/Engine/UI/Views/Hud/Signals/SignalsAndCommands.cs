@@ -1,4 +1,3 @@
-using AllaVex.Engine.Camera.Common;
 using strange.extensions.signal.impl;
 
 namespace Assets.Scripts.Engine.UI.Views.Hud

@@ -1,6 +1,5 @@
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using Newtonsoft.Json;
-using AllaVex.Game.UI;
 using Assets.LanraRa.Utilities.Pulls;
 using UnityEngine;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;

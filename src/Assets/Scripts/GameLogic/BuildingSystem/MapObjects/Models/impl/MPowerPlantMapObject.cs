@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using LanraRa.Sound.Models.Api;
-using AllaVex.Engine.Sound;
 using AllaVex.GameLogic.BuildingSystem.Happiness;
 using AllaVex.GameLogic.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;

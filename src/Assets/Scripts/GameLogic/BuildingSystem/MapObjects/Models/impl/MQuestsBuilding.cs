@@ -1,5 +1,4 @@
 using Assets.Scripts.Engine.UI.Views.AttentionData;
-using Assets.Scripts.Engine.UI.Windows;
 using AllaVex.GameLogic.BuildingSystem.Happiness;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api; 

@@ -1,8 +1,5 @@
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.Engine.UI.Components.Hud.Extensions;
 using Assets.Scripts.Engine.UI.Views.Hud;
-using Assets.Scripts.SeltaTra.Engine.Audio.Controllers;
-using Assets.Scripts.Allavex.GameLogic.PreferencesSystem.Models.api;
 using strange.extensions.signal.impl;
 using TMPro;
 using UnityEngine;

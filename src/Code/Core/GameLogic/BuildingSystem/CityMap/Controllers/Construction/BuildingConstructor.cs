@@ -4,7 +4,6 @@ using Assets.LanraRa.Utilities.Pulls;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
 using AllaVex.Engine.UI;
-using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers.Construction;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
 using UnityEngine;

@@ -3,7 +3,6 @@ using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
-using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers.Construction;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using strange.extensions.injector.api;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using AllaVex.GameLogic.Iap.api;
-using AllaVex.GameLogic.Iap.impl;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using Prime31;

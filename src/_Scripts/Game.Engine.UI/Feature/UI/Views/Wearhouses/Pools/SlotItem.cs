@@ -6,12 +6,9 @@ using AllaVex.Engine.UI.Components;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.Products.Models;
-using AllaVex.GameLogic.ToolTips.Api.Impl;
 using TMPro;
 using UnityEngine;
 using strange.extensions.signal.impl;
-using AllaVex.Game.Balance;
-using AllaVex.GameEngine.CurrencySystem;
 using AllaVex.Engine.Utilities;
 
 public class SlotItem : GameObjectPullable

@@ -1,7 +1,6 @@
 using Assets.LanraRa.SoundManager;
 using Assets.LanraRa.UtilitesEngine;
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.Engine.UI.Model.SectorPopupData;
 using Assets.Scripts.Engine.UI.Views.AttentionData;
 using Assets.Scripts.Engine.UI.Views.WorldSpaceUI;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Controllers;

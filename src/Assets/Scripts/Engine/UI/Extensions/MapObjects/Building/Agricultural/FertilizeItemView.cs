@@ -1,6 +1,4 @@
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.GameData.Localization;
-using AllaVex.GameData;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Enums;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Buildings;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Production;
 using strange.extensions.signal.impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness;

@@ -1,17 +1,10 @@
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
-using Assets.Scripts.GameLogic.BuildingSystem.Models;
-using Assets.Scripts.GameLogic.DataOperations.DataLoader.PlayerProfile.Building;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using Newtonsoft.Json;
 using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using Assets.Scripts.Engine.UI.Views.AttentionData;
-using Assets.Scripts.GameLogic.PlayerProfile.Models.Api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Cost;
-using AllaVex.Engine.UI.Level;
-using Assets.Scripts.Utils.MapUtils.Vector;
-using AllaVex.Engine.UI.Level.UI;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood;

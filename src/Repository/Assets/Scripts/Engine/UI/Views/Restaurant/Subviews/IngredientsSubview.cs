@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Engine.UI.Views.Restaurant.Items;
-using Assets.Scripts.Engine.UI.Views.Restaurant.Utils;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Restaurant.Data;
 using UnityEngine;
 using UnityEngine.EventSystems;

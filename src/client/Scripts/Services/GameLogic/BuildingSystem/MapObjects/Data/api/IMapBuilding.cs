@@ -1,10 +1,7 @@
 using Assets.LanraRa.Utilities.Pulls;
 using System.Collections.Generic;
-using Assets.Scripts.Engine.UI.Models.Impl.logic;
 using Assets.Scripts.Engine.UI.Views.AttentionData;
-using Assets.Scripts.Models.Common.EntityNeed.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.BuildingSystem.ProductsToUnlock.Api;
 using strange.extensions.signal.impl;
 using Assets.LanraRa.Utilities;
 

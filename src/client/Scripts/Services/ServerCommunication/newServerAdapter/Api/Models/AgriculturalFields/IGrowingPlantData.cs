@@ -1,4 +1,3 @@
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl.AgriculturalFields;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl.AgriculturalFields;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.AgriculturalFields

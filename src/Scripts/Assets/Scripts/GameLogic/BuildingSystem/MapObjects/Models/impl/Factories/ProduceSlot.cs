@@ -4,9 +4,6 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using Assets.LanraRa.UtilitesEngine;
-using AllaVex.GameLogic.Server.StrangeIoC.ServerSignals;
-using AllaVex.GameLogic.Server;
-using Assets.LanraRa.UtilitesEngine.Library.Core.Logger;
 using Newtonsoft.Json;
 using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
 

@@ -3,18 +3,14 @@ using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
 using AllaVex.Engine.BuildingSystem.MapObjects;
-using AllaVex.Game.Services.CameraService;
 using AllaVex.GameLogic;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
-using AllaVex.GameLogic.BuildingSystem.CityMap.Highlightings;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.AoeBonus.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness;
-using AllaVex.Engine.GameLogic.BuildingSystem.CityMap.Highlightings;
 using UnityEngine;
 
 namespace Assets.Scripts.Engine.BuildingSystem.CityMap.Highlightings {
