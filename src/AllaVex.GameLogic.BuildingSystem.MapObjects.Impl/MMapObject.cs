@@ -1,15 +1,11 @@
 using System.Collections.Generic;
-using NanoLib.Core.Logging;
-using AllaVex.Game.Data;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.GameManager.Models.api;
-using AllaVex.GameLogic.ServerCommunication.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
-using AllaVex.GameLogic.ServerCommunication.Models.ResponceData;
 using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
 using Newtonsoft.Json;
 using Assets.LanraRa.Utilities;

@@ -3,7 +3,6 @@ using Assets.Scripts.Engine.Analytics.Model.api;
 using Assets.Scripts.Engine.UI.Extensions.Trade.signals;
 using Assets.Scripts.Engine.UI.Views.Bank;
 using Newtonsoft.Json;
-using AllaVex.Engine.BuildingSystem.MapObjects.Models.api;
 using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
 using AllaVex.GameLogic.Auction;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;

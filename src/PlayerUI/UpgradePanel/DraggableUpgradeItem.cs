@@ -99,7 +99,7 @@ public class DraggableUpgradeItem : HoverDraggableItem
             CurrentStatus = isEnough ? DraggableUpgradeItemStatus.ProductEnough : DraggableUpgradeItemStatus.ProductNotEnough;
         }
         
-        SetItem(jProductTextureContainer.GetProductSprite(_currentProductForUpgrade.ProductID));
+        SetItem(jProductTextureContainer.GetProductSprite(_currentProductForUpgrade.ProductID), false);
     }
 
     [SerializeField]

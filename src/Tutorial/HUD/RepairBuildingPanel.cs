@@ -11,6 +11,7 @@ using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem.City.Models;
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
@@ -92,9 +93,9 @@ public class RepairBuildingPanel : UIPanelView
             WillBeAvailableText.gameObject.SetActive(false);
             RepairButton.gameObject.SetActive(true);
             var isAgroAvailable = jPlayerProfile.AvailableBusinessSectors
-                                      .Find(id => id.Value == (int) BusinessSectorID.AGRO) != null;
+                                      .Find(id => id.Value == (int) BusinessSectorsTypes.Farm) != null;
             var isHeavyAvailable = jPlayerProfile.AvailableBusinessSectors
-                                       .Find(id => id.Value == (int) BusinessSectorID.HEAVY) != null;
+                                       .Find(id => id.Value == (int) BusinessSectorsTypes.HeavyIndustry) != null;
 
             if (BuildingToUnlock.ProductsToUnlock == null)
             {
@@ -120,7 +121,7 @@ public class RepairBuildingPanel : UIPanelView
         _productsList = productsList;
         if (!RequirementsContainer.IsInstantiateed)
         {
-            RequirementsContainer.InstaniteContainer(ProductCountCard);
+            RequirementsContainer.InstaniteContainer(ProductCountCard, 0);
         }
 
         RequirementsContainer.ClearCurrentItems();

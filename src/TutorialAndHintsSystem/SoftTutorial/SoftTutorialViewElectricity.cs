@@ -1,23 +1,14 @@
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial {
     using Assets.LanraRa.UI.Core.Views;
     using Assets.LanraRa.Utilities;
-    using Assets.Scripts.Engine.BuildingSystem.Blueprints.Models.Api;
     using Assets.Scripts.Engine.BuildingSystem.MapObjects;
     using Assets.Scripts.Engine.UI.Views.Hud;
     using Assets.Scripts.Engine.UI.Views.UpgradePanel;
-    using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.api.PowerStations;
-    using Assets.Scripts.GameLogic.MenuSystem.Root;
     using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
-    using AllaVex.GameLogic.BuildingSystem.Common;
     using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
     using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
     using AllaVex.GameLogic.MinePanel;
-    using AllaVex.GameLogic.MovingCameraSystem;
     using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
-    using AllaVex.GameLogic.TutorialAndHintsSystem.Common.Replics;
-    using AllaVex.Game.App;
-    using AllaVex.Game.Services;
-    using AllaVex.Player;
     using UnityEngine;
 
     public class SoftTutorialViewElectricity : SoftTutorialView {
@@ -50,7 +41,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial {
                     UIManager.GetPanel<UpgradePanelView>().Hide();
                 };
                 var industrialOrderDesk = FindIndustrialOrderDesk();
-                if (industrialOrderDesk.MapObjectModel.IsLocked) {
+                if (((IMapBuilding) industrialOrderDesk.MapObjectModel).IsLocked) {
                     AddRepairBuildingActions(GetProperPositionForBuilding(industrialOrderDesk.MapObjectModel), BusinessSectorsTypes.HeavyIndustry, FindIndustrialOrderDeskGameObject, FindIndustrialOrderDesk());
                 }
                 AddShowBuildingPanelAction(typeof(OrderDeskPanelView), BusinessSectorsTypes.HeavyIndustry, FindIndustrialOrderDeskGameObject, Vector2.zero, Vector2.zero, PointerMode.Tap, false);

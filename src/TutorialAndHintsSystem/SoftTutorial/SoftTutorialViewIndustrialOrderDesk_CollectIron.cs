@@ -4,10 +4,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial {
     using Assets.Scripts.Engine.BuildingSystem.MapObjects;
     using Assets.Scripts.Engine.UI.Views.Hud;
     using Assets.Scripts.Engine.UI.Views.UpgradePanel;
-    using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Api;
-    using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.api.PowerStations;
     using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
-    using AllaVex.GameLogic.BuildingSystem.Common;
     using AllaVex.GameLogic.BuildingSystem.MapObjects;
     using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
     using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
@@ -15,10 +12,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial {
     using AllaVex.GameLogic.MinePanel;
     using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
     using UnityEngine;
-    using AllaVex.Engine.UI.Utilities;
     using AllaVex.GameLogic.Common;
-    using AllaVex.Game.App;
-    using AllaVex.Game.Services;
 
     public class SoftTutorialViewIndustrialOrderDesk_CollectIron : SoftTutorialView {
         [Inject]

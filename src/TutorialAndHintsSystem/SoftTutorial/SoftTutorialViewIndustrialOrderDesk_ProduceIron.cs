@@ -6,14 +6,12 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial {
     using Assets.Scripts.Engine.UI.Views.Popups;
     using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.api.Mines;
     using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
-    using AllaVex.GameLogic.BuildingSystem.Common;
     using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
     using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
     using AllaVex.GameLogic.MinePanel;
     using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
     using UnityEngine;
     using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
-    using AllaVex.Game.Services;
 
     public class SoftTutorialViewIndustrialOrderDesk_ProduceIron : SoftTutorialView {
         public SoftTutorialViewIndustrialOrderDesk_ProduceIron() {

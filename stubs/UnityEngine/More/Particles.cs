@@ -38,6 +38,8 @@ namespace UnityEngine
         }
 
         private readonly Settings _s = new Settings();
+
+        public uint randomSeed { get; set; }
         private bool _playing;
         private bool _paused;
 

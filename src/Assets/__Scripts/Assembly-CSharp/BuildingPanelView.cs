@@ -9,7 +9,6 @@ using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using Assets.Scripts.Engine.ExternalServices;
-using Assets.Scripts.Engine.UI.Views.UpgradePanel;
 using Assets.Scripts.Engine.UI.Extensions;
 using Assets.Scripts.Engine.UI.Views.Tooltips;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.LanraRa.Utilities;
 using Assets.LanraRa.Utilities.Pulls;
 using Assets.Scripts.Engine.BuildingSystem.CityMap;
-using Assets.Scripts.Engine.BuildingSystem.Environment.Models.API;
 using AllaVex.Engine.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;

@@ -7,14 +7,8 @@ using Assets.LanraRa.Utilities.Pulls;
 using Assets.Scripts.Engine.Analytics;
 using Assets.Scripts.Engine.Analytics.Model;
 using Assets.Scripts.Engine.ExternalServices.Model.api;
-using Assets.Scripts.Engine.UI.Windows;
-using Assets.Scripts.Engine.UI.Windows.BasePopups.PopupsNew.OtherPopups.BusinessPopup.Warehouse.Scripts;
-using Assets.Scripts.Utils;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-using AllaVex.GameLogic.Common.Models.Api;
-using AllaVex.GameLogic.GameManager.Models.Api;
-using AllaVex.GameLogic.GameManager.Services.Api;
 using AllaVex.GameLogic.OrderDesk;
 using AllaVex.GameLogic.Orders;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
@@ -24,8 +18,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
-using Assets.Scripts.Engine.UI.Windows.BasePopups.PopupsNew.OtherPopups.BusinessPopup.Shop.Scripts;
-using Assets.Scripts.Engine.Analytics.SignalArgs;
 
 public class OrderDeskPanelView : UIPanelView
 {

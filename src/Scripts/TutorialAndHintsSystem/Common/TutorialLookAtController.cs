@@ -47,8 +47,9 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
             }
         }
 
-        public virtual void LookAtUIObject(GameObject objectToHighlight, VeilParams param)
+        public virtual void LookAtUIObject(GameObject objectToHighlight, VeilParams param = null)
         {
+            param = param ?? VeilParams.Default;
             ButtonTapArea tapArea = objectToHighlight.GetComponent<ButtonTapArea>();
             _targetHighlight = tapArea != null ? tapArea.AreaRectTransform.gameObject : objectToHighlight;
             _targetVeilParams = param;

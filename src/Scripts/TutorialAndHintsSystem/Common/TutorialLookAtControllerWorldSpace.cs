@@ -18,8 +18,9 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 
         private readonly Vector3[] _corners = new Vector3[4];
 
-        public override void LookAtUIObject(GameObject gameObjectToLook, VeilParams param)
+        public override void LookAtUIObject(GameObject gameObjectToLook, VeilParams param = null)
         {
+            param = param ?? VeilParams.Default;
             SetPos(gameObjectToLook, param);
             base.LookAtUIObject(gameObjectToLook, param);
         }

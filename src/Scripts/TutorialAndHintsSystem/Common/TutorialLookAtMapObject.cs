@@ -13,8 +13,9 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
         public IDebug jDebug { get; set; }
         public RectTransform CanvasRect;
 
-        public override void LookAtUIObject(GameObject objectToHighlight, VeilParams param)
+        public override void LookAtUIObject(GameObject objectToHighlight, VeilParams param = null)
         {
+            param = param ?? VeilParams.Default;
             base.LookAtUIObject(objectToHighlight, param);
             SetPosition(objectToHighlight, param);
         }

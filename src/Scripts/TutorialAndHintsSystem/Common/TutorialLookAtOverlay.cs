@@ -14,8 +14,9 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
         private int _lastScreenWidth;
         private Vector3 _lastGoPosition = Vector3.zero;
 
-        public override void LookAtUIObject(GameObject gameObjectToLook, VeilParams param)
+        public override void LookAtUIObject(GameObject gameObjectToLook, VeilParams param = null)
         {
+            param = param ?? VeilParams.Default;
             SetPos(gameObjectToLook, param);
             base.LookAtUIObject(gameObjectToLook, param);
         }

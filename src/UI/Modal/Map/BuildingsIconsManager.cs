@@ -1,7 +1,6 @@
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using AllaVex.Engine.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.Common.Controllers.Signals;
-using AllaVex.GameLogic.Common.Helpers;
 using AllaVex.StrangeIoC;
 using System.Collections.Generic;
 using UnityEngine;

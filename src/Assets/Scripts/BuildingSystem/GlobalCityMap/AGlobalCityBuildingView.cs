@@ -5,11 +5,10 @@ using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.UI.Views.AttentionData;
 using Assets.Scripts.Engine.UI.Views.UpgradePanel;
 using Assets.Scripts.Engine.UI.Views.WorldSpaceUI;
-using Assets.Scripts.Engine.Utils;
+using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using UnityEngine;
-using Assets.Scripts.Engine.BuildingSystem.MapObjectsMovement;
 
 namespace AllaVex.Engine.BuildingSystem.GlobalCityMap
 {
@@ -135,7 +134,7 @@ namespace AllaVex.Engine.BuildingSystem.GlobalCityMap
             if (MapBuildingModel.IsLocked)
             {
                 RepairBuildingPanel repairPanel = UIManager.GetPanel<RepairBuildingPanel>();
-                repairPanel.Init(MapBuildingModel as IMapObject);
+                repairPanel.Init(MapBuildingModel);
                 repairPanel.Show();
             }
             else

@@ -1,21 +1,15 @@
 using System.Collections.Generic;
 using Assets.LanraRa.Input.InputController;
-using Assets.LanraRa.UI.Core.Models.Enums;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.UI.Extensions;
-using Assets.Scripts.Engine.Utils;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Api;
 using AllaVex.StrangeIoC;
-using Assets.Scripts.Engine.UI.Extensions.SignalCore.Signals;
-using AllaVex.GameLogic.BuildingSystem.Buildings.Enums;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers;
 using AllaVex.GameLogic.BuildingSystem.GlobalCityMap.Controllers;
 using AllaVex.GameLogic.BuildingSystem.GlobalCityMap.Models;
-using AllaVex.GameLogic.InAppBilling.Controllers;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.Engine.UI.Extensions;
@@ -25,7 +19,6 @@ using Assets.LanraRa.UI.Core.Signals;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
 
 using UnityEngine;
-using ILogger = Assets.LanraRa.Utilities.ILogger;
 
 // ReSharper disable once CheckNamespace
 

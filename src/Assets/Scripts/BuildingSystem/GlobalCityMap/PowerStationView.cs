@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using Assets.Scripts.Engine.Utils;
+using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
+using Assets.Scripts.Engine.UI.Views.WorldSpaceUI;
 using Assets.Scripts.Engine.UI.Views.AttentionData;
 using Assets.Scripts.Engine.UI.Views.UpgradePanel;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;

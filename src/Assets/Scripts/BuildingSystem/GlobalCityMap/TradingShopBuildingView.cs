@@ -1,7 +1,6 @@
 using Assets.Scripts.Engine.UI.Views.Trade;
 using Assets.Scripts.Engine.UI.Views.Trade.Items;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers;
-using AllaVex.GameLogic.Common.Enums;
 using UnityEngine;
 
 namespace AllaVex.Engine.BuildingSystem.GlobalCityMap

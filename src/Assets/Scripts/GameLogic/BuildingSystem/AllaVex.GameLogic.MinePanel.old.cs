@@ -14,12 +14,10 @@ using Assets.Scripts.Engine.UI.Components;
 using Assets.Scripts.Engine.UI.Views.Bank;
 using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.Popups.Settings;
-using Assets.Scripts.Engine.UI.Views.Popups.UpgradePanel;
 using Assets.Scripts.Engine.UI.Views.Tooltips;
 using Assets.Scripts.Engine.UI.Views.UpgradePanel;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.api.Mines;
 using AllaVex.Engine.UI;
-using AllaVex.Engine.UI.Extensions.MapObjects.Mines;
 using AllaVex.Engine.UI.Extensions.MapObjects.Warehouse;
 using AllaVex.Engine.UI.Views.ProduceSlotView;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
@@ -30,9 +28,6 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Production;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-using AllaVex.GameLogic.Configs.Models.api;
-using AllaVex.GameLogic.Content;
-using AllaVex.GameLogic.Content.Models.Api;
 using AllaVex.GameLogic.Crystals.Impl;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
@@ -319,7 +314,7 @@ namespace AllaVex.GameLogic.MinePanel
                 {
                     if (slot.TimeToProduce > 0)
                     {
-                        if ((slot.BoostColor == ECrystallColor.UNDEFINED) || (slot.BoostColor == ECrystallColor.CRYSTAL_UNDEFINED))
+                        if ((slot.BoostColor == ECrystallColor.UNDEFINED) || (slot.BoostColor == ECrystallColor.NONE))
                         {
                             return false;
                         }
@@ -695,7 +690,7 @@ namespace AllaVex.GameLogic.MinePanel
         {
             if (_mineObject == null)
             {
-                jDebug.LogError("По неизвестным причинам отсутствует _mineObject объект", frame: new System.Diagnostics.StackFrame(0, fNeedFileInfo: true));
+                jDebug.LogError("По неизвестным причинам отсутствует _mineObject объект", stackFrame: new System.Diagnostics.StackFrame(0, needFileInfo: true));
                 return;
             }
             

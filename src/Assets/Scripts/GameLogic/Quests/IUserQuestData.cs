@@ -3,7 +3,6 @@ namespace AllaVex.GameLogic.Quests
     using System.Collections.Generic;
     using BuildingSystem.City.Models.Api;
     using Assets.LanraRa.Utilities;
-    using StartApplicationSequence.Models.api;
 
     public interface IUserQuestData
     {

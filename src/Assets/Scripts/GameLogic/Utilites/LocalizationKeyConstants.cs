@@ -4,11 +4,8 @@ namespace Assets.Scripts.GameLogic.Utilites
     using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
     using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
     using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-    using AllaVex.GameLogic.QuestsSystem.Models;
-    using AllaVex.GameLogic.QuestsSystem.Views;
 #pragma warning disable
     using AllaVex.GameLogic.Quests;
-    using AllaVex.GameLogic.SoftTutorial.Models;
     using AllaVex.GameLogic.TutorialAndHintsSystem.Hints;
 #pragma warning restore
     using System;
@@ -339,7 +336,14 @@ namespace Assets.Scripts.GameLogic.Utilites
 
             switch (hint.HintType)
             {
-                case HintTypes.TroubleBuilding:
+                // the hints that HintsSystem gives a trouble building
+                case HintType.ShouldConnectBuildingToMainRoad:
+                case HintType.CollectProductPlease:
+                case HintType.WeAreReadyToStartProduction:
+                case HintType.YouNeedElectricity:
+                case HintType.YouAreReadyToCompleteOrder:
+                case HintType.ClaimRewardForAchievement:
+                case HintType.IncreaseWarehouse:
                     var trouble = mapObjectsData.MapObjects.Find(o => o.ObjectTypeID == hint.TroubleBuildingTypeID);
 
                     return string.Format(hintCode, trouble.Name);

@@ -6,38 +6,26 @@ using UnityEngine.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.LanraRa.UI.Core.Components;
-using AllaVex.GameLogic.Services;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
 
 using Assets.Scripts.Engine.ExternalServices.Model.api;
 using Assets.Scripts.Engine.Analytics;
-using Assets.LanraRa.UtilitesEngine.SoundEngine.SignalsRepository;
 using Assets.Scripts.Engine.UI.Extensions;
-using Assets.Scripts.Utils;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.Quests;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 
-using Assets.Scripts.Engine.UI.Views.Shop;
-using Assets.Scripts.Engine.UI.Views.Common;
 
-using Assets.Scripts.Engine.CameraControllerV2;
 
-using Assets.Scripts.Utils.Analytics;
 using Newtonsoft.Json.Linq;
-using AllaVex.Game.Analytics;
 
 using AllaVex.Engine.UI.Extensions;
-using AllaVex.Game.Data;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.Game.Services;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
-using Assets.Scripts.Engine.BuildingSystem.Products.Models.Api;
 
-using Assets.Scripts.Engine.Configs.FMG;
 
 namespace AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.LanraRa.Utilities;
-using Assets.LanraRa.Utilities.Derivatives;
 using Assets.LanraRa.Utilities.Pulls;
 using Assets.LanraRa.UtilitesEngine;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;

@@ -3,10 +3,8 @@
 using System;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.UI.Views.Hud;
-using Assets.Scripts.Ui.Panels.CityView.Dialogs.Building;
 using AllaVex.Engine.UI.Extensions.QuestsBuildingPanel;
 using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
-using AllaVex.Engine.UI.Views.Tutorial;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;

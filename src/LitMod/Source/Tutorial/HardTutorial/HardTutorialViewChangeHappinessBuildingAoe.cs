@@ -74,7 +74,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 
             if (!IsEntertaimentNotHungry())
             {
-                TutorialActionWaitForSeconds waitForSeconds = AddWaitForSecondsAction(2f);
+                TutorialActionWaitForSecond waitForSeconds = AddWaitForSecondsAction(2f);
                 waitForSeconds.OnComplete += delegate
                 {
                     _entertaimentPanelView.Hide();

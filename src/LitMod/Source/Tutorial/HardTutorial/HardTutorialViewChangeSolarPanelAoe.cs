@@ -104,7 +104,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 
             if (!IsMetalBarsNotHungry())
             {
-                TutorialActionWaitForSeconds waitForSeconds = AddWaitForSecondsAction(2f);
+                TutorialActionWaitForSecond waitForSeconds = AddWaitForSecondsAction(2f);
                 waitForSeconds.OnComplete += delegate
                 {
                     _energyPanelView.Hide();

@@ -5,7 +5,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.Utilites;
 using strange.extensions.injector.api;
-using AllaVex.Engine.UtilsEngine;
+using AllaVex.GameLogic.Utilities;
 
 namespace AllaVex.GameLogic.Quests
 {

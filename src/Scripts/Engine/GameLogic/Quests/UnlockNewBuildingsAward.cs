@@ -3,7 +3,6 @@ using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches;
 using strange.extensions.injector.api;
-using AllaVex.Data.Snapshot;
 using AllaVex.GameLogic.Quests;
 using AllaVex.GameLogic.Utilities;
 using UnityEngine;

@@ -111,7 +111,7 @@ namespace Assets.Scripts.Engine.UI.Views.Tooltips
             {
                 orderDesk = jGameManager.CurrentUserCity.GetMapObjectInCityByType(MapObjectintTypes.CityOrderDesk);
             }
-            else if (sectorType != BusinessSectorsTypes.None)
+            else if (sectorType != BusinessSectorsTypes.Unsupported)
             {
                 orderDesk = jGameManager.CurrentUserCity.GetMapObjectInCityByType(MapObjectintTypes.OrderDesk, sectorType.GetBusinessSectorId());
             }
@@ -160,8 +160,7 @@ namespace Assets.Scripts.Engine.UI.Views.Tooltips
         {
             TradingShopBuildingView tradingView = jGameManager.GlobalCityMapView.TradingShopBuildingView;
 
-            jCamera.ZoomTo(tradingView, CameraSwipeMode.Fly, 0.5f, 
-                           convertedCameraCenterPos: false);
+            jCamera.ZoomTo(tradingView, CameraSwipeMode.Fly, 0.5f);
 
             tradingView.OnMapObjectViewTap();
         }
@@ -175,8 +174,7 @@ namespace Assets.Scripts.Engine.UI.Views.Tooltips
 
         private void FocusOnBuilding(IMapObject mapObject)
         {
-            jCamera.ZoomTo(mapObject, CameraSwipeMode.Fly, 0.5f,
-                           convertedCameraCenterPos: false);
+            jCamera.ZoomTo(mapObject, CameraSwipeMode.Fly, 0.5f);
         }
 
         public void ShowTooltip(TooltipData data)

@@ -1,5 +1,4 @@
 using Assets.LanraRa.UtilitesEngine;
-using AllaVex.Engine.UI.UIElements.Trade;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
@@ -14,15 +13,8 @@ using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.Popups.Settings;
 using Assets.Scripts.Engine.UI.Views.Trade;
 using Assets.Scripts.Engine.UI.Views.Trade.Items;
-using Assets.Scripts.GameLogic.BuildingSystem.Common.Signals.Map;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects;
-using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.Api;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
-using AllaVex.Engine.UI.UIElements.Signals;
-using AllaVex.Engine.UI.UIElements.Trade.Items;
-using AllaVex.Engine.UI.UIElements.Trade.Notifications;
-using AllaVex.Engine.UI.UIElements.Trade.Signals;
-using AllaVex.Engine.UI.Extensions.Trade.Notifications;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 
@@ -203,10 +195,10 @@ namespace AllaVex.GameLogic.Auction
                 jPlayerProfile.PlayerResources.BuySoftCurrency(lot.CurrentPrice);
                 jPlayerProfile.PlayerResources.AddProduct(lot.ProductId, lot.Amount);
                 
-                jSignalOnActionWithCurrency.Dispatch(new SoftInfo(CurrencyConsumeActions.TradePurchasing, new Price
+                jSignalOnActionWithCurrency.Dispatch(new SoftInfo(CurrencyConsumeActions.Auction, new Price
                 {
                     SoftPrice = lot.CurrentPrice
-                }));
+                }, lot.Product != null ? lot.Product.ProductName : null));
                 
                 jTradePurchasedSignal.Dispatch(lot);
 

@@ -5,7 +5,6 @@ using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.OrderDesk;
 using AllaVex.GameLogic.Quests;
-using AllaVex.GameLogic.Utilites.DataManager;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
 {

@@ -3,7 +3,6 @@ using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
-using AllaVex.GameLogic.Utilites.DataManager;
 using UnityEngine;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints

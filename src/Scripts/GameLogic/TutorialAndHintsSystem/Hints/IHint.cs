@@ -15,7 +15,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
 
         Id<IMapObjectType> TroubleBuildingTypeID { get; set; }
 
-        Id_IMapObject TroubleBuildingID { get; set; }
+        Id<IMapObject> TroubleBuildingID { get; set; }
 
         Id<IBusinessSector> TargetSector { get; set; }
 

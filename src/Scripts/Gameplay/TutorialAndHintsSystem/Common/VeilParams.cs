@@ -18,6 +18,10 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 				OffsetMax = new Vector2(offsetRight, offsetTop)
 			};
 		}
+		public static VeilParams GetVeilParamWithOffsets(float offset)
+		{
+			return GetVeilParamWithOffsets(offset, offset, offset, offset);
+		}
 		public static VeilParams Default
 		{
 			get

@@ -20,7 +20,7 @@ public class UnlockSectorForConstruction : Condition, IUnlockSectorForConstructi
     {
         get
         {
-            return base.Description.SafeFormat(_currentUnlockedSubSectors, Amount);
+            return LocalizationUtils.SafeFormat(base.Description, _currentUnlockedSubSectors, Amount);
         }
     }
 

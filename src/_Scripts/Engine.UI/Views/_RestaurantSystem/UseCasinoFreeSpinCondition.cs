@@ -20,7 +20,7 @@ namespace AllaVex.GameLogic.Quests
         {
             get
             {
-                return base.Description.SafeFormat(FreeSpinCount, FreeSpinCountToComplete);
+                return LocalizationUtils.SafeFormat(base.Description, FreeSpinCount, FreeSpinCountToComplete);
             }
         }
 

@@ -17,7 +17,7 @@ namespace AllaVex.GameLogic.Quests
 
         public override string Description
         {
-            get { return base.Description.SafeFormat(UserLevelToAchive + 1); }
+            get { return LocalizationUtils.SafeFormat(base.Description, UserLevelToAchive + 1); }
         }
 
         public override void InitServerBalanceData()

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
+using Assets.LanraRa.Utilities;
 using Assets.LanraRa.Utilities.DataManager.Models.api;
 using Newtonsoft.Json;
 using AllaVex.GameLogic.Iap.api;

@@ -7,7 +7,6 @@ using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.Common.Controllers.Signals;
-using AllaVex.GameLogic.GameManager.Controllers.Signals;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
 
 namespace AllaVex.GameLogic.FX {
@@ -178,7 +177,7 @@ public class CloudsController : View {
         if (_rainStartTimer != null)
         {
             _rainStartTimer.CancelTimeout();
-            _rainStartTimer.StartTimeout(Random.Range(_rainTimerIntervalMin, _startRainTimerIntervalMax), OnRainTimerElapsed);
+            _rainStartTimer.StartTimeout(Random.Range(_rainTimerIntervalMin, _startRainTimerIntervalMax), OnRainTimerElapsed, false);
         }
         else
         {

@@ -1,8 +1,5 @@
-using Assets.LanraRa.JsonDotNet.Extensions.UnityStructs.JsonConverters;
 using Assets.LanraRa.Utilities.Sprites;
 using AllaVex.Engine.BuildingSystem.MapObjects;
-using AllaVex.Engine.BuildingSystem.MapObjects.Handlers;
-using AllaVex.Engine.BuildingSystem.MapObjects.Models.Components;
 using AllaVex.GameLogic.BuildingSystem.MapObjects;
 using System.Collections.Generic;
 using strange.extensions.mediation.impl;

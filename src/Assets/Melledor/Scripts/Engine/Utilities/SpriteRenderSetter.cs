@@ -1,8 +1,5 @@
-using Assets.LanraRa.Utilities.Resources;
 using Assets.LanraRa.Utilities.Sprites;
 using AllaVex.Engine.BuildingSystem.MapObjects;
-using AllaVex.Engine.BuildingSystem.MapObjects.Handlers;
-using AllaVex.Engine.BuildingSystem.MapObjects.Models.Components;
 using AllaVex.GameLogic.BuildingSystem.MapObjects;
 using strange.extensions.mediation.impl;
 using UnityEngine;

@@ -2,18 +2,10 @@ using System;
 using System.Collections.Generic;
 using Assets.LanraRa.Utilities;
 using Assets.LanraRa.Utilities.DataManager.Models.api;
-using Assets.LanraRa.Utilities.FilesLoader;
-using Assets.LanraRa.Utilities.Logger;
-using Assets.LanraRa.Utilities.ObjectsJsonSerializer;
-using Assets.LanraRa.Utilities.WebRequests;
-using Assets.Scripts.GameLogic.ServerCommunication.Models.RestObjects.api;
-using AllaVex.Engine.BuildingSystem.AssetBundles.Api;
 using AllaVex.Engine.Utilities.AssetBundles.Impl;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
-using AllaVex.GameLogic.BuildingSystem.Utility;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Models.api;
-using AllaVex.GameLogic.StartApplicationSequence.Models.impl;
 using UnityEngine;
 
 

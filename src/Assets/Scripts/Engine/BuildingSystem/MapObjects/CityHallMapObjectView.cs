@@ -6,7 +6,6 @@ using AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.GameLogic.Settings.Boosters;
 using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
 using UnityEngine;
 

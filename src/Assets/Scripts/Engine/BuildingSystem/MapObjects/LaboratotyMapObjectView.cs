@@ -69,7 +69,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects
                 if (jHardTutorial.IsTutorialCompleted
                     && laboratoryBuilding.Status == ELaboratoryStatus.ReadyToCollect)
                 {
-                    AttentionComponent.ShowIcon(AttentionData.AttentionsTypes.Crystals);
+                    AttentionComponent.ShowIcon(UI.Views.AttentionData.AttentionsTypes.Crystals);
                 }
                 else
                 {

@@ -2,15 +2,8 @@ using System;
 using System.Collections.Generic;
 using Assets.LanraRa.Utilities;
 using Assets.LanraRa.Utilities.DataManager.Models.api;
-using Assets.LanraRa.Utilities.FilesLoader;
-using Assets.LanraRa.Utilities.Logger;
-using Assets.LanraRa.Utilities.ObjectsJsonSerializer;
-using Assets.LanraRa.Utilities.WebRequests;
-using Assets.Scripts.GameLogic.ServerCommunication.Models.RestObjects.api;
-using AllaVex.GameLogic.BuildingSystem.Utility;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Models.api;
-using AllaVex.GameLogic.StartApplicationSequence.Models.impl;
 
 
 public class ResourcesTileMapData : ITileMapData, IGameBalanceData

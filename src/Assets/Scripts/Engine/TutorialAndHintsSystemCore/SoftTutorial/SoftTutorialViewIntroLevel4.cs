@@ -12,8 +12,6 @@ using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.GameLogic.BuildingSystem.Residential.Models.Impl;
-using AllaVex.Game.Databases;
 using UnityEngine;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using Collider = UnityEngine.Collider;

@@ -9,7 +9,6 @@ using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.Orders;
-using AllaVex.GameLogic.Orders.Controllers;
 using AllaVex.GameLogic.OrderDesk;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial;

@@ -33,7 +33,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 
                     break;
                 }
-                case BusinessSectorsTypes.Globus:
+                case BusinessSectorsTypes.Global:
                 {
                     if (MapObjectTypeToRepair == jGameManager.GlobalCityMap.IntercityRoad.ObjectTypeID &&
                         !jGameManager.GlobalCityMap.IntercityRoad.IsLocked) return true;

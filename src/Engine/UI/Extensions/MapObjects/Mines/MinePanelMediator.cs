@@ -84,19 +84,19 @@ namespace Assets.Scripts.Engine.UI.Extensions.MapObjects.Mines {
             jView.Mediator = this;
 
             jSignalMineShipSlot.AddListener((mapId, slotId) => {
-                jView.UpdatePanel();
+                jView.UpdatePanel(null);
             });
 
             jSignalMineSlotUnlocked.AddListener(() => {
-                jView.UpdatePanel();
+                jView.UpdatePanel(null);
             });
 
             jSignalOnMineProduceSlotStarted.AddListener((madId) => {
-                jView.UpdatePanel();
+                jView.UpdatePanel(null);
             });
 
             jSignalOnMineProduceSlotFinished.AddListener((o) => {
-                jView.UpdatePanel();
+                jView.UpdatePanel(null);
             });
 
             jSignalOnSwipeCamera.AddListener(HideWindow);

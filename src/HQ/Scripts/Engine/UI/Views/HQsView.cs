@@ -1,10 +1,8 @@
 namespace Assets.Scripts.Engine.UI.Views
 {
-    using API;
     using Assets.Scripts.Engine.Analytics.Model;
     using strange.extensions.injector.api;
     using strange.extensions.signal.impl;
-    using global::Engine.UI.Signals;
     using GameLogic.BuildingSystem.Products.Models.api;
     using LanraRa.UI.Core.Components;
     using LanraRa.UI.Core.Views;
@@ -12,7 +10,6 @@ namespace Assets.Scripts.Engine.UI.Views
     using AllaVex.Engine.UI.UIAnimations;
     using AllaVex.Engine.UI.Views.BuildingsShopPanel;
     using AllaVex.Engine.UI.Views.HQ;
-    using AllaVex.GameLogic.BuildingSystem.Building;
     using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
     using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
     using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Factories;

@@ -2,7 +2,6 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 {
     using System;
     using System.Collections.Generic;
-    using Assets.LanraRa.UI.Core.Signals.Api;
     using Assets.LanraRa.UI.Core.Views;
     using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
     using strange.extensions.signal.impl;

@@ -1,17 +1,11 @@
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 {
     using System;
-    using Assets.LanraRa.HelpTools.VeilCanvasController;
-    using Assets.LanraRa.Model.Utils;
-    using Assets.LanraRa.UI.UGUI.TagText;
     using Assets.LanraRa.Utilities;
-    using Assets.LanraRa.Utilities.Extensions;
     using Assets.LanraRa.UtilitesEngine;
     using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
     using Assets.Scripts.Engine.BuildingSystem.CityMap;
     using Assets.Scripts.Engine.BuildingSystem.MapObjects;
-    using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components.TrainingProcess;
-    using Assets.Scripts.Engine.BuildingSystem.MapObjects.Factories;
     using GameLogic.BuildingSystem.City.Models.Api;
     using GameLogic.BuildingSystem.CityCamera.Models.Api;
     using GameLogic.BuildingSystem.MapObjects.Models.api;
@@ -55,9 +49,9 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
             return false;
         }
 
-        public OnActivate OnActivate;
-        public OnComplete OnComplete;
-        public OnActivateCompleted OnActivateCompleted;
+        public Action OnActivate;
+        public Action OnComplete;
+        public Action OnActivateCompleted;
 
         #endregion
 
@@ -187,7 +181,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
         /// <summary>
         /// Set camera by data.
         /// </summary>
-        public void SetCamera(Vector2F newCameraPos, float newCameraZoomNormalized, float speed = 2f)
+        public void SetCamera(Vector2F newCameraPos, float newCameraZoomNormalized = 0.1f, float speed = 2f)
         {
             TargetCameraPos = newCameraPos;
             TargetCameraSpeed = speed;
@@ -205,7 +199,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
         /// <param name="blockOtherElements">Is map blocking.</param>
         /// <param name="veilParams">Params to show hightlight</param>
         /// <param name="getObjectToHighlight">The delegate to get object every time interval.</param>
-        public void SetHighlight(GameObject objectToHighlight, bool blockOtherElements, VeilParams veilParams = null, Func<GameObject> getObjectToHighlight = null)
+        public void SetHighlight(GameObject objectToHighlight, bool blockOtherElements = true, VeilParams veilParams = null, Func<GameObject> getObjectToHighlight = null)
         {
             GetObjectToHighlight = getObjectToHighlight;
             ObjectToHighlight = objectToHighlight;
@@ -223,7 +217,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
         /// <param name="objectToHighlight">Object to highlight.</param>
         /// <param name="blockOtherElements">Is block other elements.</param>
         /// <param name="getObjectToHighlight">Delegate to get object every time interval</param>
-        public void SwitchHighlight(GameObject objectToHighlight, bool blockOtherElements, VeilParams veilParams = null, Func<GameObject> getObjectToHighlight = null)
+        public void SwitchHighlight(GameObject objectToHighlight, bool blockOtherElements = true, VeilParams veilParams = null, Func<GameObject> getObjectToHighlight = null)
         {
             HideLookers();
             SetHighlight(objectToHighlight, blockOtherElements, veilParams, getObjectToHighlight);
@@ -233,8 +227,8 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
         /// <summary>
         /// Internal initialisation.
         /// </summary>
-        public void InitExplicit(GameObject objectToHighlight, bool blockOtherElements, VeilParams veilParams,
-            Func<GameObject> getObjectToHighlight)
+        public void InitExplicit(GameObject objectToHighlight, bool blockOtherElements = true, VeilParams veilParams = null,
+            Func<GameObject> getObjectToHighlight = null)
         {
             SetHighlight(objectToHighlight, blockOtherElements, veilParams, getObjectToHighlight);
             IsCompleted = false;

@@ -1,12 +1,11 @@
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 {
+    using GameLogic.BuildingSystem.City.Models.Api;
     using System.Collections.Generic;
     using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
     using Assets.Scripts.Engine.BuildingSystem.CityMap;
     using GameLogic.BuildingSystem.CityMap.Models.Api;
     using GameLogic.BuildingSystem.MapObjects.Models.api;
-    using Interfaces_Only.Api;
-    using Models;
     using AllaVex.Engine.BuildingSystem.MapObjects;
     using UnityEngine;
     using Assets.LanraRa.Utilities;

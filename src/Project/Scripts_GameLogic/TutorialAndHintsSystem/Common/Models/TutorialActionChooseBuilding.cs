@@ -1,6 +1,7 @@
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 {
+    using GameLogic.BuildingSystem.City.Models.Api;
     using System.Collections.Generic;
     using Assets.LanraRa.UI.Core;
     using Assets.LanraRa.Utilities;
@@ -8,7 +9,6 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
     using Assets.Scripts.Engine.BuildingSystem.CityMap;
     using Assets.Scripts.Engine.BuildingSystem.MapObjects;
     using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
-    using GameLogic.AnalyticsSystem.Models.Impl;
     using GameLogic.BuildingSystem.CityMap.Models.Api;
     using GameLogic.BuildingSystem.MapObjects.Api;
     using UnityEngine;

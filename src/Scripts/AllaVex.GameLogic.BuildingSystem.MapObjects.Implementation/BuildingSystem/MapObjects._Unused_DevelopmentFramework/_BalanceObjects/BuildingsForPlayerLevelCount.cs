@@ -7,7 +7,6 @@ using AllaVex.GameLogic.StartApplicationSequence.Models.api;
 using Newtonsoft.Json;
 using strange.extensions.injector.api;
 using UnityEngine;
-using Logger = Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.impl.Logger;
 
 namespace AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches
 {

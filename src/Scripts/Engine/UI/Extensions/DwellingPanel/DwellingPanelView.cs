@@ -11,11 +11,7 @@ using System.Collections;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using Assets.Scripts.Engine.UI.Views.Tooltips;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Generators.Api.response;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Generators.Api;
 using AllaVex.GameLogic.GameManager.Controllers;
-using AllaVex.GameLogic.GameManager.Impl;
-using AllaVex.GameLogic.Statistics.Impl;
 using AllaVex.GameLogic.Upgrade;
 
 public class DwellingPanelView : UIPanelView

@@ -190,7 +190,7 @@ namespace AllaVex.Engine.UI.Extensions.BuildingsShopPanel
             BuildingState = buildingsShopItemData.BuildingState;
             _playerProfile = playerProfile;
             // Геттинг текстуры.
-            _currnetBuildingAtlasSprite = iconsManager.GetBuildingSprite(buildingsShopItemData.MapObjectData.ObjectTypeID);
+            _currnetBuildingAtlasSprite = iconsManager.GetBuildingSprite(buildingsShopItemData.MapObjectData.ObjectTypeID, buildingsShopItemData.MapObjectData.Level);
             // Проверить на размер обьекта.
             bool isSmartScale = buildingsShopItemData.MapObjectData.Dimensions.X <= 2;
             // Обновить активную вкладку.

@@ -18,7 +18,6 @@ using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.BuildingMenu;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Production;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.GameManager.Models.api;
@@ -392,7 +391,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
             return wait;
         }
 
-        protected TutorialActionHowToShowed AddHowToShowAction(GameObject nextButton, OnActivate ShowHowAction) {
+        protected TutorialActionHowToShowed AddHowToShowAction(GameObject nextButton, Action ShowHowAction) {
             var howToShowAction = jInjectionBinder.GetInstance<TutorialActionHowToShowed>();           
             howToShowAction.Init(nextButton, true, new VeilParams { PointerMode = PointerMode.Invisible });
             howToShowAction.OnActivate += ShowHowAction;
@@ -574,7 +573,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
             return showPanel;
         }
 
-        protected TutorialActionShowPanel AddShowBuildingPanelAction(Type panelType, BusinessSectorsTypes sectorId, Func<GameObject> findFunc, Vector2 offsetMax, Vector2 offsetMin, PointerMode pointerMode = PointerMode.Tap, bool isForAttention = false) {
+        protected TutorialActionShowPanel AddShowBuildingPanelAction(Type panelType, BusinessSectorsTypes sectorId, Func<GameObject> findFunc, Vector2 offsetMax = default(Vector2), Vector2 offsetMin = default(Vector2), PointerMode pointerMode = PointerMode.Tap, bool isForAttention = false) {
             if (!Enum.IsDefined(typeof(PointerMode), pointerMode))
                 throw new InvalidEnumArgumentException("pointerMode", (int)pointerMode, typeof(PointerMode));
             

@@ -8,5 +8,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api
         Dictionary<int, int> SkipData { get; set; }
 
         int GetNearesSkipPrice(float time);
+
+        string DataHash { get; set; }
     }
 }

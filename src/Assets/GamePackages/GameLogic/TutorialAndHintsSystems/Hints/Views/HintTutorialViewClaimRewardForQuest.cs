@@ -6,10 +6,7 @@ using strange.extensions.mediation.impl;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using ActionClaimQuestAward = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionClaimQuestAward;
 using ActionShowPanel = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionShowPanel;
-using AllaVex.Game.UI;
-using Client.ObjectController;
 using UnityEngine;
-using AllaVex.GameLogic.TutorialAndHintsSystem.Hints.TutorialViewSharedControls;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
 {

@@ -70,7 +70,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
 
         private GameObject FindTargetMapObject()
         {
-            IMapView mapView = jGameManager.GetMapView(_hint.TargetSector);
+            Assets.Scripts.Engine.BuildingSystem.CityMap.CityMapView mapView = jGameManager.GetMapView(_hint.TargetSector);
             return mapView.GetMapObjectById(_hint.TroubleBuildingID).gameObject;
         }
     }

@@ -1,10 +1,7 @@
 using System;
-using AllaVex.Engine.UI.Views.WorldCanvasView;
 using strange.extensions.mediation.impl;
 using Assets.Scripts.Engine.UI.Views.Warehouse;
 using Assets.LanraRa.Input.InputController;
-using AllaVex.Game.UI;
-using AllaVex.GameLogic.TutorialAndHintsSystem.Hints.TutorialViewSharedControls;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using ActionShowPanel = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionShowPanel;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using AllaVex.Game.Services.ProfileManager.Api;
 using Assets.LanraRa.UI.Core.Signals;
 using Assets.LanraRa.UI.Core.Views;
 using AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel;

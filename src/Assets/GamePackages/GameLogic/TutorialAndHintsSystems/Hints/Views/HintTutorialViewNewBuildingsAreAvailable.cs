@@ -1,5 +1,4 @@
 using System;
-using AllaVex.Game.UI;
 using AllaVex.Engine.UI.Views.BuildingsShopPanel;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using ActionShowPanel = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionShowPanel;

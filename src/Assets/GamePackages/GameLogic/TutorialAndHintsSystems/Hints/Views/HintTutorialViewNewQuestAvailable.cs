@@ -4,10 +4,7 @@ using AllaVex.Engine.UI.Extensions.QuestPanel;
 using strange.extensions.mediation.impl;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using ActionShowPanel = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionShowPanel;
-using AllaVex.Game.UI;
-using Client.ObjectController;
 using UnityEngine;
-using AllaVex.GameLogic.TutorialAndHintsSystem.Hints.TutorialViewSharedControls;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
 {

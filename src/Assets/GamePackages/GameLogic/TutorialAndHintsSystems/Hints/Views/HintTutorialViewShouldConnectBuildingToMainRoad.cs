@@ -1,26 +1,17 @@
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
-using AllaVex.Game.UI;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Core;
-using AllaVex.Game.Environment.InputController.Signals;
-using AllaVex.GameLogic.BuildingSystem.RoadSystemMapObjects;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
-using AllaVex.Engine.UI.Views.Environment;
-using AllaVex.Engine.UI.Views.WorldCanvasView;
 using strange.extensions.signal.impl;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using System;
 using Assets.LanraRa.Utilities;
 using AllaVex.GameLogic.BuildingSystem;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models;
-using AllaVex.GameLogic.TutorialAndHintsSystem.Hints.TutorialViewSharedControls;
 using UnityEngine;
 using UnityEngine.UI;
 using ActionShowPanel = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionShowPanel;
 using ActionPressButton = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionPressButton;
 using ActionOpenCreateObjectsPanel = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionPressButton;
-using ActionSellRoad = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionSellRoad;
-using ActionPressAddRoad = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionPressAddRoad;
 using ActionConnectRoadToBuilding = AllaVex.GameLogic.TutorialAndHintsSystem.Common.TutorialActionConnectRoadToBuilding;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
@@ -163,7 +154,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
 
         private GameObject FindTargetMapObject()
         {
-            IMapView mapView = jGameManager.GetMapView(_hint.TargetSector);
+            Assets.Scripts.Engine.BuildingSystem.CityMap.CityMapView mapView = jGameManager.GetMapView(_hint.TargetSector);
             return mapView.GetMapObjectById(_hint.TroubleBuildingID).gameObject;
         }
 

@@ -1,7 +1,6 @@
 using AllaVex.Engine.UI.Extensions.QuestsBuildingPanel;
 using AllaVex.Engine.UI.Views.Casino;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
-using AllaVex.GameLogic.GameManager.Api;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using UnityEngine;
 using Assets.LanraRa.UI.Core.Views;

@@ -1,3 +1,5 @@
+using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
+
 namespace Assets.Scripts.Engine.Analytics.Model.api
 {
     public interface INanoAnalytics {

@@ -3,13 +3,11 @@ using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
-using Assets.Scripts.Utilities.GameConstants;
 using AllaVex.Engine.BuildingSystem.MapObjects;
 using AllaVex.Engine.UI.Views.Energy;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.AreaSystem;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 
 using UnityEngine;
@@ -129,7 +127,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.CityMap.Highlightings
                     powerPlant.MapPosition.ToVector2();
                 var powerOffset =
                     powerPlantPos +
-                    powerPlant.AoeLayoutType.GetAoeOffsetPosition2(powerPlant.Dimensions.ToVector2(),
+                    AoeUtlitis.GetAoeOffsetPosition2(powerPlant.AoeLayoutType, powerPlant.Dimensions.ToVector2(),
                         new Vector2(powerPlant.PowerAreaX, powerPlant.PowerAreaY));
                 var powerRadiusX = Mathf.Floor(powerPlant.Dimensions.X * 0.5f + powerPlant.PowerAreaX);
                 var powerRadiusY = Mathf.Floor(powerPlant.Dimensions.Y * 0.5f + powerPlant.PowerAreaY);

@@ -11,7 +11,6 @@ using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.api.Mines;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 
 
-using NanoLib.Services.InputService;
 
 using AllaVex.Engine.BuildingSystem.MapObjects;
 using AllaVex.Engine.UI.Components;
@@ -25,7 +24,6 @@ using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
-using AllaVex.GameLogic.PlayerProfile.Models.Impl;
 using strange.extensions.injector.api;
 
 using UnityEngine;
@@ -169,7 +167,7 @@ public class ReadyProductItem : UIPanelView, IPullableObject, IPointerClickHandl
         MapObjectView = mapObjectView;
         _itemContainer = itemContainer;
 
-        _playerResources = playerResources as PlayerResources;
+        _playerResources = playerResources;
 
         if (MapObjectView != null)
         {
@@ -230,7 +228,7 @@ public class ReadyProductItem : UIPanelView, IPullableObject, IPointerClickHandl
         new Vector3(0.1f, -2.1f, 0.0f),
         new Vector3(-0.6f, -1.4f, 0.0f),
     };
-    private PlayerResources _playerResources;
+    private IPlayerResources _playerResources;
     private IProductTextureContainer _productTextureContainer;
 
     private Vector3 SetProductItemPosition()

@@ -3,23 +3,16 @@ using Assets.LanraRa.UI.Core.Components;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.Analytics.Model;
 using AllaVex.Engine.UI.UIAnimations;
-using AllaVex.Game.Achivments;
 using AllaVex.GameLogic.Achievements;
-using AllaVex.GameLogic.Achievements.Impl;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.GeneratorsLocalConfig.Api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.GeneratorsLocalConfig.Commands;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.GameLogic.DailyBonuse;
 using AllaVex.GameLogic.GameManager.Controllers;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.Quests;
-using AllaVex.GameLogic.RewardUi.Api;
 using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
-using AllaVex.Network.Base;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -67,7 +60,7 @@ namespace AllaVex.Engine.UI.Extensions.AchievementPanel
 
         public void LoadAchievments()
         {
-            _achivementsItemsContainer.InstaniteContainer(_itemPrefab);
+            _achivementsItemsContainer.InstaniteContainer(_itemPrefab, 0);
 
             _achivementsItemsContainer.ClearCurrentItems();
 

@@ -219,7 +219,7 @@ namespace AllaVex.Engine.UI.Extensions.QuestsBuildingPanel
 		{
 			if(!_conditionContainer.IsInstantiateed)
 			{
-				_conditionContainer.InstaniteContainer(_conditionInfoViewTemplate);
+				_conditionContainer.InstaniteContainer(_conditionInfoViewTemplate, 0);
 				_conditionInfoViewTemplate.gameObject.SetActive(false);
 			}
 

@@ -94,7 +94,7 @@ namespace AllaVex.Engine.UI.Extensions.QuestsBuildingPanel
 		{
 			if(!_questContainer.IsInstantiateed)
 			{
-				_questContainer.InstaniteContainer(_questInfoViewTemplate);
+				_questContainer.InstaniteContainer(_questInfoViewTemplate, 0);
 				_questInfoViewTemplate.gameObject.SetActive(false);
 			}
 		}

@@ -9,7 +9,6 @@ using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.CityOrderDesk;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.Orders;
-using AllaVex.GameLogic.Orders.Api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,6 @@
 using Assets.LanraRa.UI.Core.Components;
-using Assets.LanraRa.UI.Core.Foundation.mediatorMapExtension;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.Engine.InitableSystem.BaseSystem.MonoInitables;
 using Assets.Scripts.Engine.UI.Views.Trade.Items;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
@@ -15,11 +13,9 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using Button = Assets.Scripts.Engine.UI.Components.Buttons.Button;
 using Time = UnityEngine.Time;
 using AllaVex.Engine.UI.Components;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
-using AllaVex.Game.UI.Views.Factory;
 
 namespace AllaVex.Engine.UI.Views.FactoryPanelView
 {

@@ -14,7 +14,6 @@ using AllaVex.Engine.UI.Views.BuildingsShopPanel;
 using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
 using AllaVex.Engine.UI.UIAnimations;
 using AllaVex.Engine.UI.Extensions.AchievementPanel;
-using AllaVex.Engine.UI.Extensions.BuildingShop;
 using AllaVex.Engine.UI.Extensions.FriendListPanel;
 using AllaVex.Engine.UI.Extensions.MapObjects.Warehouse;
 using AllaVex.Engine.UI.Extensions.NotificationsPanel;
@@ -22,9 +21,8 @@ using AllaVex.Engine.UI.Extensions.QuestPanel;
 using AllaVex.Engine.UI.Extensions.Trade;
 using AllaVex.Engine.UI.Views.SettingsPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
-using AllaVex.GameLogic.BuildingSystem.CityMap.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers;
-using AllaVex.GameLogic.BuildingSystem.CityMap.Models.api;
+using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.Happiness;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches;
@@ -411,8 +409,8 @@ namespace Assets.Scripts.Engine.UI.Views.Hud
                 _achievemntNotification.Value = achivements;
 
                 jHintsSystem.CityBuildingsCount = cityBuildingsCount;
-                jHintsSystem.HeavyBuildingsCount = !jSectorStatusUtil.IsSectorLocked((Id<IBusinessSector>)BusinessSectorsTypes.HeavyIndustry) ? heavyBuildingsCount : 0;
-                jHintsSystem.FarmBuildingsCount = !jSectorStatusUtil.IsSectorLocked((Id<IBusinessSector>)BusinessSectorsTypes.Farm) ? farmBuildingsCount : 0;
+                jHintsSystem.HeavyBuildingsCount = !jSectorStatusUtil.IsSectorLocked(BusinessSectorsTypes.HeavyIndustry.GetBusinessSectorId()) ? heavyBuildingsCount : 0;
+                jHintsSystem.FarmBuildingsCount = !jSectorStatusUtil.IsSectorLocked(BusinessSectorsTypes.Farm.GetBusinessSectorId()) ? farmBuildingsCount : 0;
             }
         }
 

@@ -8,7 +8,6 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Restaurant;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Restaurant.Data;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
-using AllaVex.Strange.Controls;
 using UnityEngine;
 using Assets.LanraRa.SoundManager;
 

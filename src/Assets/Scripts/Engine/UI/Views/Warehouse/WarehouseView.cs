@@ -4,7 +4,6 @@ using System.Linq;
 using Assets.LanraRa.UI.Core.Components;
 using Assets.LanraRa.UI.Core.Signals;
 using Assets.LanraRa.UI.Core.Views;
-using Assets.LanraRa.UI.UIAnimations;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Bank;
 using Assets.Scripts.Engine.UI.Views.Tooltips;

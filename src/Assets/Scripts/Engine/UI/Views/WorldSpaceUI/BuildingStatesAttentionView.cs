@@ -13,7 +13,6 @@ using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
-using AllaVex.Core;
 
 using AllaVex.Engine.UI.Extensions.Trade;
 using AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel;
@@ -21,13 +20,7 @@ using AllaVex.Engine.UI.Extensions.HeadQuarterPanel;
 using AllaVex.GameLogic.Orders;
 using AllaVex.Engine.UI.Extensions.AchievementPanel;
 using AllaVex.Engine.UI.Extensions;
-using AllaVex.GameLogic.BuildingSystem.CityMap.Components;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.DwellingHouse;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Production;
-using Assets.Engine.UI.Views.SupplyFoodAttentionIcon;
-using AllaVex.GameLogic.BuildingSystem.SplineMapObjects.Api;
-using AllaVex.GameLogic.BuildingSystem.SplineMapObjects.SplineRoads.Models.Api;
 
 namespace AllaVex.Engine.UI.Views.WorldSpaceUI
 {

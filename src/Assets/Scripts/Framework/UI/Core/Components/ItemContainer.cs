@@ -39,6 +39,12 @@ namespace Assets.LanraRa.UI.Core.Components
             }
         }
 
+        /// <summary>Fills the pool from the prefab with <see cref="Count"/> items made ahead.</summary>
+        public void InstaniteContainer(IPullableObject prefab)
+        {
+            InstaniteContainer(prefab, Count);
+        }
+
         public void InstaniteContainer(IPullableObject prefab, int count)
         {
             if(!(prefab is Component))

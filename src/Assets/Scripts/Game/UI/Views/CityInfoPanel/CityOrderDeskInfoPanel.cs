@@ -173,7 +173,7 @@ namespace Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel
 		public void OnLoadButtonClick()
 		{
 			float x = 0;
-			Vector3 correctToBoxPosition = new Vector3(x, _currentTruckSlotView.BoxTransform.sizeDelta.y, 0);
+			Vector3 correctToBoxPosition = new Vector3(x, ((RectTransform)_currentTruckSlotView.BoxTransform).sizeDelta.y, 0);
 			var price = new Dictionary<Id<Product>, int> { { _currentTruckSlotView.CurrentTruckSlot.ProductTypeID, _currentTruckSlotView.CurrentTruckSlot.ProductsNeed } };
 
 			jStartUIObjectAnimationSignal.Dispatch(Camera.main.ScreenToWorldPoint(transform.position), FlyDestinationType.SoftCoins, null, _currentTruckSlotView.CurrentTruckSlot.CoinsReward.ToString());

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.Engine.BuildingSystem.City.Surface.UI.Views;
-using Assets.Scripts.Engine.UI.Presenters.Commands;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.CityOrderDesk;
 using AllaVex.GameLogic.Common.Controllers.Signals;

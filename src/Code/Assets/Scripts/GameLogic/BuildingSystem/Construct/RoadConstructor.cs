@@ -89,7 +89,7 @@ namespace AllaVex.GameLogic.BuildingSystem
                 return false;
 
             _isCameraSwiped = false;
-            var mapObject = MapObjectsGenerator.GetMapObjectModel(id);
+            var mapObject = MapObjectsGenerator.GetMapObjectModel(id, 0);
             MapId = new Id<IMapObject>(MapId.Value - 1);
             mapObject.MapID = MapId;
             mapObject.SectorId = businesSectorID;
@@ -100,7 +100,7 @@ namespace AllaVex.GameLogic.BuildingSystem
             if (position == Vector3F.Zero)
             {
                 IsCreateRoad = true;
-                jSignalStartRoadCreation.Dispatch();
+                jSignalStartRoadCreation.Dispatch(0);
                 _isNewTouch = false;
 
                 return true;
@@ -345,7 +345,7 @@ namespace AllaVex.GameLogic.BuildingSystem
             if(!CheckForCreateRoad(map, position))
                 return; 
 
-            var generatedModel = MapObjectsGenerator.GetMapObjectModel((Id<IMapObjectType>)SelectedModel.ObjectTypeID.Value);
+            var generatedModel = MapObjectsGenerator.GetMapObjectModel((Id<IMapObjectType>)SelectedModel.ObjectTypeID.Value, 0);
             ///<summary>Each new created road will have Id less then previous</summary>
             MapId = new Id<IMapObject>(MapId.Value - 1);
             generatedModel.MapID = MapId;

@@ -1,12 +1,10 @@
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.ExternalServices.Model.api;
-using Assets.Scripts.Engine.UI.Views.Common;
 using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.Popups.Settings;
 using AllaVex.Engine.BuildingSystem.MapObjects;
 using AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel;
-using AllaVex.Engine.UI.Views.CommonItems.ResourcePlane;
 using AllaVex.Engine.UI.Views.FoodSupply;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;

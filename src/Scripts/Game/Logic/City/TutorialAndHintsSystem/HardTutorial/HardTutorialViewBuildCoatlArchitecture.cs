@@ -1,40 +1,17 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using AllaVex.GameLogic.BuildingSystem.BuildingMenu.Models;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.GameLogic.InventorySystem.Models;
 using AllaVex.GameLogic.MinePanel;
-using AllaVex.GameLogic.QuestSystem.Quests;
 using AllaVex.Engine.UI.Extensions.QuestsBuildingPanel;
-using AllaVex.UI.Core.Views.Popups.BuyConfirmationPopup;
-using AllaVex.Engine.BuildingSystem.City.Controllers;
-using AllaVex.Engine.BuildingSystem.BuildingMenu.Views;
 using AllaVex.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.UI.Views.Hud;
-using AllaVex.Engine.UI.Views.Notification;
-using AllaVex.Engine.UI.Views.Replica;
-using AllaVex.Engine.UI.Views.Signals.MapHighlights;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
-using AllaVex.Engine.UI.Views.WorldSpaceUI.Controladers;
-using AllaVex.Engine.Utilites;
-using Assets.Scripts.Engine.UI.Views.DailyReward;
 using Assets.Scripts.Engine.UI.Views.Popups;
-using Assets.Scripts.Game.Logic.BuildingSystem.BuildingMenu.Models;
-using Assets.Scripts.Game.Logic.BuildingSystem.City.Models.Impl;
-using AllaVex.GameLogic.QuestSystem.Requesters.BuySomethingWithCurrencyRequester;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
-using AllaVex.GameLogic.TutorialAndHintsSystem.Hints.Views;
-using AllaVex.GameLogic.UserInput.InputTrigger;
-using AllaVex.UI.Views.BuildingMenu.Controllers.Scroll;
-using AllaVex.UI.Views.GuiControllers.Lookers;
-using Assets.Scripts.Engine.UI.Views.Popups.ResourcesOutOfStockPopup;
-using Assets.Scripts.UI.Views.DailyReward;
-using Assets.Scripts.Utilites;
-using Assets.Scripts.Utilites.AssetBundles;
 
 namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 {
@@ -131,7 +108,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 
             base.OnTutorialStepStarted(stepType, onComplete);
 
-            TutorialActionWaitForSeconds action = AddWaitForSecondsAction(1.0f);
+            TutorialActionWaitForSecond action = AddWaitForSecondsAction(1.0f);
             action.SetCamera(TutorialConst.CityHallCameraPos, 0.5f, 2f);
 
             HudView hudView = Assets.LanraRa.UI.Core.Views.UIManager.GetPanel<HudView>();

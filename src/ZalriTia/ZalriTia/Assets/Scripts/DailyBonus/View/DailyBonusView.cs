@@ -1,6 +1,5 @@
 using System.Collections;
 
-using Assets.Scripts.Engine.UI.Animation.StartUIObjectAnimation;
 using Assets.Scripts.GameLogic.DailyBonus.Api;
 using Assets.Scripts.GameLogic.DailyBonus.Impl;
 using AllaVex.GameLogic.Common.Controllers.Signals;
@@ -56,7 +55,7 @@ namespace Assets.Scripts.Engine.UI.Views.DailyBonus
         {
             base.Awake();
             if (!_dailyBonusesContainer.IsInstantiateed)
-                _dailyBonusesContainer.InstaniteContainer(_dailyBonusItemPrefab);
+                _dailyBonusesContainer.InstaniteContainer(_dailyBonusItemPrefab, 0);
         }
 
         private void OnDisable()

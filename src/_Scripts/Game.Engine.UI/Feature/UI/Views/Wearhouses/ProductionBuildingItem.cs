@@ -7,7 +7,6 @@ using Assets.Scripts.Engine.UI.Views.Tooltips;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 using AllaVex.Engine.UI.Components;
 using AllaVex.Engine.Utilities;
-using AllaVex.GameLogic.Bonuses.Impl;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.api.Mines;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Production;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
@@ -16,9 +15,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using AllaVex.GameLogic.BuildingSystem.Products.Models;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl.Factories;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
-using AllaVex.Game.Balance;
 using strange.extensions.signal.impl;
 
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
@@ -191,7 +188,7 @@ public class ProductionBuildingItem : GameObjectPullable
         _skipData = skipData;
         _productsData = productsData;
         CurrentMapObject = mapObject;
-        _currnetBuildingAtlasSprite = buildingsIconsManager.GetBuildingSprite(mapObject.ObjectTypeID);
+        _currnetBuildingAtlasSprite = buildingsIconsManager.GetBuildingSprite(mapObject.ObjectTypeID, mapObject.Level);
 
         Deselect();
         _activeBuildingImage.Image = _unactiveBuildingImage.Image = _currnetBuildingAtlasSprite;

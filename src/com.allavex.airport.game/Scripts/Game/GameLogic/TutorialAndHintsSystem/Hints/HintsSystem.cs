@@ -545,8 +545,8 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
                                 {
 
                                     MapObjectintTypes orderdeskClassicID = orderSlotKeyVal.Value.ParentOrderDeskBusinessSectorID.Value == 1
-                                            ? MapObjectintTypes.OrderDesk2
-                                            : MapObjectintTypes.OrderDesk1;
+                                            ? MapObjectintTypes.CityOrderDesk
+                                            : MapObjectintTypes.OrderDesk;
 
                                     IMapObject mapObject = jGameManager.CurrentUserCity
                                         .GetBusinessSectorById(orderSlotKeyVal.Value.ParentOrderDeskBusinessSectorID)

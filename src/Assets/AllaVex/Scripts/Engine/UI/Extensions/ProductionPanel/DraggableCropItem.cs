@@ -6,9 +6,7 @@ using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Assets.LanraRa.Utilities.Pulls;
-using AllaVex.GameLogic.BuildingSystem.ConnectorSystem.SpecialConnectors.Tractors;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
-using AllaVex.GameLogic.BuildingSystem.Crops.Models.Api;
 
 // ReSharper disable once CheckNamespace
 public class DraggableCropItem : DraggableProductItem

@@ -13,7 +13,6 @@ using Assets.LanraRa.Utilities.Pulls;
 using Assets.Scripts.Engine.Analytics;
 using Assets.Scripts.Engine.UI.Extensions.ProductionPanel;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
-using Assets.Scripts.GameLogic.HintSystem.GeneratedHints.PurchaseResourcesHint.Models;
 
 public class DraggableProductItem : HoverDraggableItem
 {

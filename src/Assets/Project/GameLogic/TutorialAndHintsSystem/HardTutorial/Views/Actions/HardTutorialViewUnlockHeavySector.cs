@@ -3,10 +3,8 @@ using System.Linq;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.Analytics;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
-using Assets.Scripts.Engine.MetaGame.Resources.api;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.Engine.UI.Views.Popups;
-using AllaVex.Engine.UI.Views.Hot;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
@@ -33,7 +31,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 			var hudView = UIManager.GetPanel<HudView>();
 			
 			var showPanel = jInjectionBinder.GetInstance<TutorialActionShowPanel>();
-			showPanel.Init(FindDwellingGameObject, needCollider: true);
+			showPanel.Init(FindDwellingGameObject, blockOtherElements: true);
 			showPanel.TargetPanelType = typeof (UpgradeWithProductsPanelView);
 			showPanel.NeedDisableBuildingsColliders = true;
 			showPanel.OnActivate += delegate
@@ -46,7 +44,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 			};
 			showPanel.PermittedColliderBuilding = FindDwelling();
 			showPanel.IsLookerCollidersActive = false;
-			showPanel.SetCamera(GetProperPositionForBuilding(FindDwelling().MapObjectModel), followTime: 2);
+			showPanel.SetCamera(GetProperPositionForBuilding(FindDwelling().MapObjectModel), speed: 2);
 			ActionsToDoList.Add(showPanel);
 
 			var method = AddOnlyReplicAction("TUTORIAL_REPLIC_NOT_ENOUGH_RESOURCES", ReplicCharacter.Girl, ReplicPosition.Left, CharacterExpression.LookAt, true);
@@ -112,7 +110,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 					var tutorialActionPressButton = AddPressButtonAction(UIManager.GetPanel<Engine.UI.Views.NotEnoughtResourcesPanel.NotEnoughtResourcesPanel>().BuyButton, true, false, veilParams);
 					tutorialActionPressButton.VeilParams = veilParams;
 					var tutorialActionUnlockHeavySector = jInjectionBinder.GetInstance<TutorialActionRepairBuildingAction>();
-					tutorialActionUnlockHeavySector.Init(UIManager.GetPanel<BuyPopupView>().YesButton.gameObject, needCollider: true, veilParams:veilParams);
+					tutorialActionUnlockHeavySector.Init(UIManager.GetPanel<BuyPopupView>().YesButton.gameObject, blockOtherElements: true, veilParams:veilParams);
 					tutorialActionUnlockHeavySector.MapObjectTypeToRepair = jGameManager.GlobalCityMap.IntercityRoad.ObjectTypeID;
 
 					ActionsToDoList.Add(tutorialActionUnlockHeavySector);

@@ -1,7 +1,6 @@
 using System;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
-using AllaVex.Engine.UI.Views.Hot;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
@@ -32,18 +31,18 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 				var dwellingPanelView = UIManager.GetPanel<DwellingPanelView>();
 				
 				var showDwellingPanelAction = jInjectionBinder.GetInstance<TutorialActionShowPanel>();
-				showDwellingPanelAction.Init(FindDwellingGameObject, needCollider: true);
+				showDwellingPanelAction.Init(FindDwellingGameObject, blockOtherElements: true);
 				showDwellingPanelAction.TargetPanelType = typeof(DwellingPanelView);
 				showDwellingPanelAction.NeedDisableBuildingsColliders = true;
 				showDwellingPanelAction.IsNeedToLockSwipe = true;
 				showDwellingPanelAction.PermittedColliderBuilding = FindDwelling();
 				showDwellingPanelAction.IsLookerCollidersActive = true;
-				showDwellingPanelAction.SetCamera(GetProperPositionForBuilding(FindDwelling().MapObjectModel), followTime: 2);
+				showDwellingPanelAction.SetCamera(GetProperPositionForBuilding(FindDwelling().MapObjectModel), speed: 2);
 
 				ActionsToDoList.Add(showDwellingPanelAction);
 
 				var showUpgradeWithPanelAction = jInjectionBinder.GetInstance<TutorialActionShowPanel>();
-				showUpgradeWithPanelAction.Init(dwellingPanelView.UpgradeButton.gameObject, needCollider: true, veilParams: VeilParams.GetVeilParamWithOffsets(-0.1f, -0.1f, -0.1f, -0.1f));
+				showUpgradeWithPanelAction.Init(dwellingPanelView.UpgradeButton.gameObject, blockOtherElements: true, veilParams: VeilParams.GetVeilParamWithOffsets(-0.1f, -0.1f, -0.1f, -0.1f));
 				showUpgradeWithPanelAction.TargetPanelType = typeof (UpgradeWithProductsPanelView);
 				showUpgradeWithPanelAction.NeedDisableBuildingsColliders = true;
 				showUpgradeWithPanelAction.IsNeedToLockSwipe = true;
@@ -62,7 +61,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 				if (!minePanel.Visible)
 				{
 					var showMinePanel = jInjectionBinder.GetInstance<TutorialActionShowPanel>();
-					showMinePanel.Init(FindMineGameObject, needCollider: true);
+					showMinePanel.Init(FindMineGameObject, blockOtherElements: true);
 					showMinePanel.OnActivate += delegate
 					{
 						minePanel.CollectProductsOnShow = false;
@@ -74,7 +73,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 					showMinePanel.IsNeedToLockSwipe = true;
 					showMinePanel.MapObjectView = mine;
 					showMinePanel.SetReplic("TUTORIAL_REPLIC_I_AM_ALWAYS_HERE", ReplicCharacter.Engineer, ReplicPosition.Left, CharacterExpression.LookAt, false);
-					showMinePanel.SetCamera(GetProperPositionForBuilding(mine.MapObjectModel), followTime: 2);
+					showMinePanel.SetCamera(GetProperPositionForBuilding(mine.MapObjectModel), speed: 2);
 					ActionsToDoList.Add(showMinePanel);
 				}
 

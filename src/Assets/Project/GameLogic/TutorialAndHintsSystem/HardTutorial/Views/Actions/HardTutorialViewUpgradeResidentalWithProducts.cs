@@ -3,7 +3,6 @@ using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.Analytics;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.UI.Views.Hud;
-using AllaVex.Engine.UI.Views.Hot;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
@@ -28,7 +27,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 			var hudView = UIManager.GetPanel<HudView>();
 			
 			var showUpgradePanelAction = jInjectionBinder.GetInstance<TutorialActionShowPanel>();
-			showUpgradePanelAction.Init(FindDwellingGameObject, needCollider: true);
+			showUpgradePanelAction.Init(FindDwellingGameObject, blockOtherElements: true);
 			showUpgradePanelAction.TargetPanelType = typeof(UpgradeWithProductsPanelView);
 			showUpgradePanelAction.NeedDisableBuildingsColliders = true;
 			showUpgradePanelAction.PermittedColliderBuilding = FindDwelling();
@@ -42,7 +41,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 			{
 				hudView.SetButtonsAndTogglesEnabled(true);
 			};
-			showUpgradePanelAction.SetCamera(GetProperPositionForBuilding(FindDwelling().MapObjectModel), followTime: 2);
+			showUpgradePanelAction.SetCamera(GetProperPositionForBuilding(FindDwelling().MapObjectModel), speed: 2);
 			ActionsToDoList.Add(showUpgradePanelAction);
 			AddUpgradeBuildingActions();
 			ActionCompletedCallback();

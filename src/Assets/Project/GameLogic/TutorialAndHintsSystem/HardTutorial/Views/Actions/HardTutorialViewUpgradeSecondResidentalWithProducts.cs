@@ -23,14 +23,14 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 			base.OnTutorialStepStarted(stepType, onComplete);
 
 			var showUpgradeAction = jInjectionBinder.GetInstance<TutorialActionShowPanel>();
-			showUpgradeAction.Init(FindDwellingGameObject, needCollider: true);
+			showUpgradeAction.Init(FindDwellingGameObject, blockOtherElements: true);
 			showUpgradeAction.TargetPanelType = typeof(UpgradeWithProductsPanelView);
 			showUpgradeAction.NeedDisableBuildingsColliders = true;
 			showUpgradeAction.IsNeedToLockSwipe = true;
 			showUpgradeAction.SetReplic("TUTORIAL_REPLIC_YOU_COLECTED_ALL", ReplicCharacter.Girl, ReplicPosition.Left, CharacterExpression.Idle, false);
 			showUpgradeAction.PermittedColliderBuilding = FindDwelling();
 			showUpgradeAction.IsLookerCollidersActive = true;
-			showUpgradeAction.SetCamera(GetProperPositionForBuilding(FindDwelling().MapObjectModel), followTime: 2);
+			showUpgradeAction.SetCamera(GetProperPositionForBuilding(FindDwelling().MapObjectModel), speed: 2);
 			ActionsToDoList.Add(showUpgradeAction);
 			AddUpgradeBuildingActions();
 			ActionCompletedCallback();

@@ -3,7 +3,6 @@ using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.Analytics;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.UI.Views.Hud;
-using AllaVex.Engine.UI.Views.Hot;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
@@ -28,11 +27,11 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 
 			var heavySector = FindMine();
 			var actionMethod = AddOnlyReplicAction("TUTORIAL_REPLIC_DONT_FORGET_ABOUT_INDUSTRIAL", ReplicCharacter.Engineer, ReplicPosition.Left, CharacterExpression.LookAt, true);
-			actionMethod.SetCamera(GetProperPositionForBuilding(heavySector.MapObjectModel), followTime: 2);
+			actionMethod.SetCamera(GetProperPositionForBuilding(heavySector.MapObjectModel), speed: 2);
 			AddOnlyReplicAction("TUTORIAL_REPLIC_YOU_HAVE_ALL", ReplicCharacter.Engineer, ReplicPosition.Left, CharacterExpression.Cool, true);
 			
 			var showDwellingPanelAction = jInjectionBinder.GetInstance<TutorialActionShowPanel>();
-			showDwellingPanelAction.Init(FindDwellingGameObject, needCollider: true);
+			showDwellingPanelAction.Init(FindDwellingGameObject, blockOtherElements: true);
 			showDwellingPanelAction.TargetPanelType = typeof(DwellingPanelView);
 			showDwellingPanelAction.NeedDisableBuildingsColliders = true;
 			showDwellingPanelAction.OnActivate += delegate
@@ -45,14 +44,14 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 			};
 			showDwellingPanelAction.PermittedColliderBuilding = FindDwelling();
 			showDwellingPanelAction.IsLookerCollidersActive = false;
-			showDwellingPanelAction.SetCamera(GetProperPositionForBuilding(FindDwelling().MapObjectModel), followTime: 2);
+			showDwellingPanelAction.SetCamera(GetProperPositionForBuilding(FindDwelling().MapObjectModel), speed: 2);
 			ActionsToDoList.Add(showDwellingPanelAction);
 
 
 			var dwellingView = UIManager.GetPanel<DwellingPanelView>();
 			
 			var showUpgradePanelAction = jInjectionBinder.GetInstance<TutorialActionShowPanel>();
-			showUpgradePanelAction.Init(dwellingView.UpgradeButton.gameObject, needCollider: true, veilParams:VeilParams.GetVeilParamWithOffsets(-0.1f, -0.1f, -0.1f, -0.1f));
+			showUpgradePanelAction.Init(dwellingView.UpgradeButton.gameObject, blockOtherElements: true, veilParams:VeilParams.GetVeilParamWithOffsets(-0.1f, -0.1f, -0.1f, -0.1f));
 			showUpgradePanelAction.TargetPanelType = typeof(UpgradeWithProductsPanelView);
 			showUpgradePanelAction.NeedDisableBuildingsColliders = true;
 			showUpgradePanelAction.OnActivate += delegate

@@ -1,15 +1,10 @@
 using System;
 using Assets.LanraRa.Utilities;
-using Assets.LanraRa.UtilitesEngine.Syncronization.api;
-using AllaVex.GameLogic.BuildingSystem.Models.api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-using AllaVex.GameLogic.BuildingSystem.Production.Data.popups;
-using AllaVex.GameLogic.BuildingSystem.Production.Data.view;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.GameManager.Models.api;
-using AllaVex.GameLogic.PlayerProfile.Controllers;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.ServerCommunication.Controllers;
 using AllaVex.GameLogic.Utilities;
@@ -21,7 +16,6 @@ using UnityEngine.UI;
 
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 
-using AcceptSpendCancelPopupSignal = AllaVex.GameLogic.Common.Controllers.Signals.AcceptSpendCancelPopupSignal;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.Engine.UI.UIAnimations;
 using System.Collections.Generic;

@@ -131,7 +131,7 @@ namespace Assets.Scripts.Engine.UI.Views.Trade.Items
         {
             CreateLotSignal.Dispatch(this);
         }
-        public void WaitForServer(bool isWait)
+        public void WaitForServer(bool isWait = true)
         {
             if (isWait)
             {

@@ -4,8 +4,6 @@ using Assets.Scripts.Engine.UI.Views.Popups.Settings;
 using Assets.Scripts.Engine.UI.Views.Trade.Items;
 using AllaVex.GameLogic.Auction;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-using AllaVex.GameLogic.Helpers;
-using AllaVex.GameLogic.ProductionSystem.Profile;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using System.Collections.Generic;
 using UnityEngine;
@@ -101,7 +99,7 @@ namespace Assets.Scripts.Engine.UI.Views.Trade.Tabs
                 {
                     auctionItemCard.WaitForServer(false);
                 
-                    if (result != AuctionActionResult.Success)
+                    if (result != AuctionActionResult.Done)
                     {
                         if (result == AuctionActionResult.Cancel)
                         {
@@ -127,7 +125,7 @@ namespace Assets.Scripts.Engine.UI.Views.Trade.Tabs
                                   {
                                       auctionItemCard.WaitForServer(false);
                 
-                                      if (result != AuctionActionResult.Success)
+                                      if (result != AuctionActionResult.Done)
                                       {
                                           if (result == AuctionActionResult.Cancel)
                                           {
@@ -246,7 +244,7 @@ namespace Assets.Scripts.Engine.UI.Views.Trade.Tabs
             {
                 item.WaitForServer(false);
 
-                if (result != AuctionActionResult.Success)
+                if (result != AuctionActionResult.Done)
                 {
                     return;
                 }

@@ -4,7 +4,6 @@ using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.Trade.Items;
 using AllaVex.Engine.UI.Views.Shared.Filters;
 using AllaVex.GameLogic.Auction;
-using AllaVex.GameLogic.Helpers;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -98,9 +97,9 @@ namespace Assets.Scripts.Engine.UI.Views.Trade.Tabs
         {
             jAuctionData.BuyoutLot(obj.CurrentLot, result =>
             {
-                if (result == AuctionActionResult.Success || result == AuctionActionResult.ItemWasPurchasedByAnotherPlayer)
+                if (result == AuctionActionResult.Done || result == AuctionActionResult.ItemWasPurchasedByAnotherPlayer)
                 {
-                    if (result == AuctionActionResult.Success)
+                    if (result == AuctionActionResult.Done)
                     {
                         jStartUIObjectAnimationSignal.Dispatch(Camera.main.ScreenToWorldPoint(obj.ItemImage.transform.position),
                                                                FlyDestinationType.Warehouse, obj.ItemImage.sprite,

@@ -1,12 +1,10 @@
 using System;
-using NanoLib.Core.Logging;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.Crystals.Api;
 using AllaVex.GameLogic.Crystals.Impl;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
-using AllaVex.GameLogic.TutorialAndHintsSystem.BalloonHint;
 using Newtonsoft.Json;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.Analytics;

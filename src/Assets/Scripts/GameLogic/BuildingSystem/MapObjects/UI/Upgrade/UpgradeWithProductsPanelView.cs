@@ -8,7 +8,6 @@ using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 using AllaVex.Engine.UI.Components;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Api.Types;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using TMPro;
 using UnityEngine;

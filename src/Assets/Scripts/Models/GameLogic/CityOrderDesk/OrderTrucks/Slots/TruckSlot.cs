@@ -3,7 +3,6 @@ using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using Newtonsoft.Json;
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.Orders;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;

@@ -53,7 +53,7 @@ namespace AllaVex.Engine.UI.Views.FoodSupply
         public void SetModel(ISupplyFoodMapBuilding supplyFoodMapBuilding)
         {
             SupplyFoodMapBuilding = supplyFoodMapBuilding;
-            if (SupplyFoodMapBuilding.AoeLayoutType == AoeLayout.None)
+            if (SupplyFoodMapBuilding.AoeLayoutType == AoeLayout.Center)
             {
                 SupplyFoodMapBuilding.SwitchAoeLayout(AoeLayout.BottomLeft);
             }

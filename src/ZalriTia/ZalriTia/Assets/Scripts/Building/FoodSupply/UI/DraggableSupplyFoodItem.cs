@@ -133,7 +133,7 @@ namespace AllaVex.GameLogic.FoodSupply
                 _productCounterBack.sprite = _isProductsEnough ? _productsEnoughCounterSprite : _productsNotEnoughCounterSprite;
             }
 
-            SetItem(jProductTextureContainer.GetProductSprite(_supplyFoodSlotItem.ProductID));
+            SetItem(jProductTextureContainer.GetProductSprite(_supplyFoodSlotItem.ProductID), false);
         }
 
         public override void OnBeginDrag(PointerEventData eventData)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.LanraRa.Utilities.Pulls;
-using Assets.Scripts.Models.Common.EntityNeed.Api;
 using Assets.Scripts.Services.Common.TimerUtils.api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;

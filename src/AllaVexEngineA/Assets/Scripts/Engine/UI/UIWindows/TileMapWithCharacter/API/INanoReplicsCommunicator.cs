@@ -7,4 +7,8 @@ public enum ReplicCharacter
     Farmer = 1,
 
     Girl = 2,
+
+    FatMan = 3,
+
+    Nerd = 4,
 }

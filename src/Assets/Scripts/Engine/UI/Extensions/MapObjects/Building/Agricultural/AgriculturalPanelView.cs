@@ -1,18 +1,15 @@
 using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.SoundManager;
-using Assets.LanraRa.UtilitesEngine.CustomDebugging.Implementations;
 using Assets.LanraRa.UtilitesEngine.CustomDebugging.Models.api;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.Popups.Settings;
 using Assets.Scripts.Engine.UI.Views.Tooltips;
-using Assets.Scripts.GameData.Content;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 using AllaVex.Engine.BuildingSystem.MapObjects;
 using AllaVex.Engine.UI.Extensions.MapObjects.Warehouse;
 using AllaVex.Engine.UI.Views.BuildingsShopPanel;
-using AllaVex.GameData;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Agricultural;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
@@ -108,7 +105,7 @@ namespace AllaVex.Engine.UI.Extensions.Agricultural
         {
             switch (field.CurrentState)
             {
-                case AgriculturalFieldState.None:
+                case AgriculturalFieldState.Empty:
                     return AgriculturalMode.Growing;
                 case AgriculturalFieldState.Progress3:
                     return AgriculturalMode.Harvesting;
@@ -373,7 +370,7 @@ namespace AllaVex.Engine.UI.Extensions.Agricultural
 
             switch (_fieldModel.CurrentState)
             {
-                case AgriculturalFieldState.None:
+                case AgriculturalFieldState.Empty:
                     FillProducts();
                     break;
                 case AgriculturalFieldState.Progress3:
@@ -406,7 +403,7 @@ namespace AllaVex.Engine.UI.Extensions.Agricultural
 
             switch (_fieldModel.CurrentState)
             {
-                case AgriculturalFieldState.None:
+                case AgriculturalFieldState.Empty:
                     FillProducts();
                     break;
                 case AgriculturalFieldState.Progress3:

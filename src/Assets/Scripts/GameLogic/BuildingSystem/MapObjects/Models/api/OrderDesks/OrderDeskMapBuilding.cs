@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl;
-using AllaVex.GameLogic.NavigatorSystem.Models.api;
+using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using Assets.Scripts.Engine.UI.Views.AttentionData;
 using AllaVex.GameLogic.GameManager;
 using AllaVex.GameLogic.OrderDesk;

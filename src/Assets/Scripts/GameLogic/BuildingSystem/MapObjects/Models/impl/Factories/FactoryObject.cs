@@ -7,7 +7,6 @@ using Assets.Scripts.Engine.Analytics.Extensions.CurrencyInfo;
 using Assets.Scripts.Engine.Analytics.Model;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
-using Assets.Scripts.Utils;
 using Newtonsoft.Json;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
@@ -496,7 +495,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl.Factories
               });
 
             jPlayerProfile.PlayerResources.AddProduct(slot.ItemDataIsProducing.OutcomingProducts, slot.ItemDataIsProducing.Amount);
-            jPlayerProfile.CurrentLevelData.AddExperience(jProductsData.GetProduct(slot.ItemDataIsProducing.OutcomingProducts).ExperienceUp * slot.ItemDataIsProducing.Amount);
+            jPlayerProfile.CurrentLevelData.AddExperience(jProductsData.GetProduct(slot.ItemDataIsProducing.OutcomingProducts).ExperienceUp * slot.ItemDataIsProducing.Amount, true);
             var productId = slot.ItemDataIsProducing.OutcomingProducts;
             var productionCount = slot.ItemDataIsProducing.Amount;
 
@@ -588,7 +587,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl.Factories
 
             jPlayerProfile.PlayerResources.BuyHardCurrency(price);
             jSignalFactorySlotUnlocked.Dispatch();
-            jSignalOnActionWithCurrency.Dispatch(new HardInfo(CurrencyConsumeActions.BuySlot, new Price() { HardPrice = price }, Name));
+            jSignalOnActionWithCurrency.Dispatch(new HardInfo(CurrencyConsumeActions.SlotUnlock, new Price() { HardPrice = price }, Name));
         }
 
         public int GetSlotPrice()

@@ -472,7 +472,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl.Mines
             jPlayerProfile.PlayerResources.AddProduct(curSlot.ItemDataIsProducing.OutcomingProducts, curSlot.ItemDataIsProducing.Amount);
             Debug.Log("Продукт " + curSlot.ItemDataIsProducing.OutcomingProducts.Value + " собран. Всего продукта: " + jPlayerProfile.PlayerResources.GetProductCount(curSlot.ItemDataIsProducing.OutcomingProducts));
 
-            jPlayerProfile.CurrentLevelData.AddExperience(jProductsData.GetProduct(curSlot.ItemDataIsProducing.OutcomingProducts).ExperienceUp * curSlot.ItemDataIsProducing.Amount);
+            jPlayerProfile.CurrentLevelData.AddExperience(jProductsData.GetProduct(curSlot.ItemDataIsProducing.OutcomingProducts).ExperienceUp * curSlot.ItemDataIsProducing.Amount, true);
             Id<Product> productId = curSlot.ItemDataIsProducing.OutcomingProducts;
             int amount = curSlot.ItemDataIsProducing.Amount;
 
@@ -552,7 +552,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl.Mines
 
             jPlayerProfile.PlayerResources.BuyHardCurrency(produceSlot.UnlockPremiumPrice);
             jSignalMineSlotUnlocked.Dispatch();
-            jSignalOnActionWithCurrency.Dispatch(new HardInfo(CurrencyConsumeActions.SLOT_OPEN, new Price { HardPrice = produceSlot.UnlockPremiumPrice }, Name));
+            jSignalOnActionWithCurrency.Dispatch(new HardInfo(CurrencyConsumeActions.SlotUnlock, new Price { HardPrice = produceSlot.UnlockPremiumPrice }, Name));
         }
         public override void MoveMapObjectVerificated(MoveMapObjectResponce result)
         {

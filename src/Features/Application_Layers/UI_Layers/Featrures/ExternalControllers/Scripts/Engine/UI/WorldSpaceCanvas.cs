@@ -5,16 +5,12 @@ using Assets.LanraRa.Utilities;
 using Assets.LanraRa.Utilities.Pulls;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
-using Assets.Scripts.Engine.MovingSystem;
 using Assets.Scripts.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.Engine.UI.Components;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.GameLogic.ht.Scripts.CitizenContaiment.mediators;
-using AllaVex.Scripts;
-using AllaVex.UI_Layers.ExternalControllers.Scripts.Engine.UI.Views.WorldSpaceUI;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 

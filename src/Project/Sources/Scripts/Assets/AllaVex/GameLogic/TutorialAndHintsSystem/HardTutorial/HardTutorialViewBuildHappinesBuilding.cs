@@ -58,7 +58,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
             var showBuildingsShop = AddPressBuildingsShopAction(BusinessSectorsTypes.Town, BuildingsCategories.Entertaiment,
                 hudView.ButtonCity, string.Empty, ReplicCharacter.Girl, ReplicPosition.Left,
                 CharacterExpression.Idle);
-            showBuildingsShop.SetCamera((TutorialConst.ParkPos + GetSectorOffset(BusinessSectorsTypes.Town)), cameraMoveTime: 2f);
+            showBuildingsShop.SetCamera((TutorialConst.ParkPos + GetSectorOffset(BusinessSectorsTypes.Town)), speed: 2f);
             showBuildingsShop.OnActivate += () =>
             {
                 hudView.SetButtonsAndTogglesEnabled(false);

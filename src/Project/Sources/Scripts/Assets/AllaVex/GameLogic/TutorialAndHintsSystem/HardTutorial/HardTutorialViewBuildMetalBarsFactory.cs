@@ -23,7 +23,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
             var showBuildingsShop = AddPressBuildingsShopAction(BusinessSectorsTypes.HeavyIndustry, BuildingsCategories.Metal,
                 hudView.ButtonIndustrial, string.Empty, ReplicCharacter.Girl, ReplicPosition.Left,
                 CharacterExpression.Idle);
-            showBuildingsShop.SetCamera((TutorialConst.MetalBarsFactoryPos + GetSectorOffset(BusinessSectorsTypes.HeavyIndustry)), cameraMoveTime: 2f);
+            showBuildingsShop.SetCamera((TutorialConst.MetalBarsFactoryPos + GetSectorOffset(BusinessSectorsTypes.HeavyIndustry)), speed: 2f);
             showBuildingsShop.OnActivate += () =>
             {
                 minePanel.CollectProductsOnShow = false;

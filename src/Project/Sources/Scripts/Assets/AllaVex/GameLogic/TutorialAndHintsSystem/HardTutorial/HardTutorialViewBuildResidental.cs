@@ -22,7 +22,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
             var showBuildingsShop = AddPressBuildingsShopAction(BusinessSectorsTypes.Town, BuildingsCategories.Residential,
                 hudView.ButtonCity, "TUTORIAL_REPLIC_CONSTRUCT_RESIDENTAL", ReplicCharacter.Girl, ReplicPosition.Left,
                 CharacterExpression.Idle);
-            showBuildingsShop.SetCamera(TutorialConst.ResidentialCameraPos, cameraMoveTime: 2f);
+            showBuildingsShop.SetCamera(TutorialConst.ResidentialCameraPos, speed: 2f);
             showBuildingsShop.OnActivate += () =>
             {
                 hudView.SetButtonsAndTogglesEnabled(false);

@@ -29,7 +29,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
             var showBuildingsShop = AddPressBuildingsShopAction(BusinessSectorsTypes.Town, BuildingsCategories.Residential,
                 hudView.ButtonCity, "TUTORIAL_REPLIC_LETS_BUILD_ANOTHER_ONE", ReplicCharacter.Girl, ReplicPosition.Left,
                 CharacterExpression.Idle);
-            showBuildingsShop.SetCamera(TutorialConst.SecondResidentialCameraPos, cameraMoveTime: 2f);
+            showBuildingsShop.SetCamera(TutorialConst.SecondResidentialCameraPos, speed: 2f);
             showBuildingsShop.IsLookerCollidersActive = false;
             showBuildingsShop.NeedDisableBuildingsColliders = true;
             showBuildingsShop.OnActivate += () =>

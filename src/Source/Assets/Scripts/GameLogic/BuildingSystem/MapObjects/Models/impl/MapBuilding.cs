@@ -14,20 +14,14 @@ using AllaVex.GameLogic.Quests;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers;
 using AllaVex.GameLogic.GameManager.Models.api;
-using IInventionModel = AllaVex.GameLogic.Inventions.Models.api.IInventionModel;
 using UnityEngine.Assertions;
 using strange.extensions.context.api;
 using UnityEngine;
 using UnityEngine.Events;
 using strange.extensions.signal.impl;
-using Debug = AllaVex.Engine.UI.Console.Debug;
 using strange.framework.api;
-using Assets.Scripts.Engine.UI.Signals;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
-using AllaVex.Game.Services.ShortTermEvents;
-using AllaVex.GameLogic.Common.Impl;
-using AllaVex.GameLogic.Quests.Impl;
 using AllaVex.GameLogic.Utilities;
 using Assets.Scripts.Engine.UI.Extensions;
 using Assets.Scripts.Engine.UI.Views.AttentionData;
@@ -270,7 +264,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
             jServerCommunicator.BuildingSkip(GetMapIDString, () => { });
             jPlayerProfile.PlayerResources.BuyHardCurrency(CurrentSkipPrice);
             var skipPrice = CurrentSkipPrice;
-            jSignalOnActionWithCurrency.Dispatch(new HardInfo(CurrencyConsumeActions.BuildingSkip, new Price() {HardPrice = skipPrice}, Name));
+            jSignalOnActionWithCurrency.Dispatch(new HardInfo(CurrencyConsumeActions.SkipBuilding, new Price() {HardPrice = skipPrice}, Name));
 
             IsSkipped = true;
             if (BuildTimer != null)

@@ -1,18 +1,13 @@
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
-using NanoLib.Services.InputService;
 using AllaVex.Engine.UI.Extensions;
-using AllaVex.Engine.UI.Extensions.BuildingPanel;
-using AllaVex.Engine.UI.Extensions.Fly;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Building;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.FoodSupply;
-using AllaVex.GameLogic.InputService;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 
 public class FoodSupplyPanelMediator : BuildingPanelMediator
