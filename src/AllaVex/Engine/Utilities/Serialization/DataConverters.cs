@@ -8,11 +8,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using UnityEngine;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.api.OrderDesks;
-using Assets.Scripts.GameLogic.BuildingSystem.Decorations.Api;
-using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Api;
-using AllaVex.GameLogic.Optimisation;
 
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Factories;
 using AllaVex.GameLogic.CityOrderDesk;
 
 
@@ -84,7 +80,7 @@ public class SerializationConverters
 			ObjectCreationHandling = ObjectCreationHandling.Replace
 		};
 
-		settings.Converters.AddRange(Converters);
+		settings.Converters = new List<JsonConverter>(Converters);
 
 		return settings;
 	}

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.LanraRa.JsonDotNet.Extensions.UnityStructs.JsonConverters;
-using Assets.LanraRa.Utilities.Resources;
 
 namespace AllaVex.Engine.Utilities
 {
@@ -161,6 +159,30 @@ namespace AllaVex.Engine.Utilities
             else
             {
                 base.OnPopulateMesh(toFill);
+            }
+        }
+
+        /// <summary>
+        /// The bounding rectangle of the points (the mesh's vertices or uv): the lowest and the highest x and y.
+        /// </summary>
+        static void GetRect(Vector3[] points, out Vector2 min, out Vector2 max)
+        {
+            GetRect(points.Select(point => (Vector2)point).ToArray(), out min, out max);
+        }
+
+        static void GetRect(Vector2[] points, out Vector2 min, out Vector2 max)
+        {
+            if (points.Length == 0)
+            {
+                min = max = Vector2.zero;
+                return;
+            }
+
+            min = max = points[0];
+            for (int i = 1; i < points.Length; i++)
+            {
+                min = Vector2.Min(min, points[i]);
+                max = Vector2.Max(max, points[i]);
             }
         }
 

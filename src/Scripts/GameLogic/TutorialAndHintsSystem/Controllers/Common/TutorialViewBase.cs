@@ -49,9 +49,12 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
         [Inject] public ITutorialViewSharedControls jTutorialViewSharedControls { get; set; }
         [Inject] public IWorldSpaceCanvas jWorldSpaceCanvas { get; set; }
         [Inject] public Assets.LanraRa.UI.Core.Signals.SignalOnShownPanel jSignalOnShownPanel { get; set; }
+        [Inject] public Assets.LanraRa.UI.Core.Signals.SignalOnEnabledPanel jSignalOnEnabledPanel { get; set; }
         [Inject] public SignalOnMapObjectBuildFinished jSignalOnMapObjectBuildFinished { get; set; }
         protected List<TutorialAction> ActionsToDoList { get; set; }
         protected int CurrentAction { get; set; }
+        // replic actions that don't wait for the player's tap: their replic stays on screen during the next action
+        private readonly HashSet<TutorialAction> _replicsNotWaitedFor = new HashSet<TutorialAction>();
 
         protected abstract void AllActionsCompletedCheck();
 
@@ -81,7 +84,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
 
             if (localActionToDo.IsReplicEnable) {
                 jTutorialViewSharedControls.ReplicsController.SaySomeText(localActionToDo.CharacterToShow , localActionToDo.ReplicText, localActionToDo.ReplicPosition, localActionToDo.CharacterExpression, localActionToDo.HasReplicDarkness);
-            } else {
+            } else if (CurrentAction == 0 || !_replicsNotWaitedFor.Contains(ActionsToDoList[CurrentAction - 1])) {
                 jTutorialViewSharedControls.ReplicsController.HideReplic();
             }
         }
@@ -217,10 +220,14 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
         }
 
         protected TutorialActionMessage AddOnlyReplicAction(string localizationId, ReplicCharacter replicCharacter, ReplicPosition position = ReplicPosition.Left,
-                                                            CharacterExpression characterExpression = CharacterExpression.LookAt, bool useDarkness = true) {
+                                                            CharacterExpression characterExpression = CharacterExpression.LookAt, bool useDarkness = true, bool waitUntilFinish = true) {
             var replicToShowAction = jInjectionBinder.GetInstance<TutorialActionMessage>();
             replicToShowAction.InitExplicit(null, false, new VeilParams { PointerMode = PointerMode.Invisible });
             replicToShowAction.SetReplic(localizationId, replicCharacter, position, characterExpression, useDarkness);
+            if (!waitUntilFinish) { // completes as soon as the replic is shown, which stays up under the next action
+                replicToShowAction.SetDependencyWithAction(() => true);
+                _replicsNotWaitedFor.Add(replicToShowAction);
+            }
             ActionsToDoList.Add(replicToShowAction);
             return replicToShowAction;
         }
@@ -453,14 +460,14 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
                                                  DragTargetObject = upgradeView.DragReceiver.gameObject
                 };
                 foreach (var upgradeItem in upgradeView.UpgradeItems) {
-                    if (upgradeItem.CurrentStatus == DraggableUpgradeItemStatus.ProductsNotReached || upgradeItem.CurrentStatus == DraggableUpgradeItemStatus.Loaded) 
+                    if (upgradeItem.CurrentStatus == DraggableUpgradeItemStatus.Empty || upgradeItem.CurrentStatus == DraggableUpgradeItemStatus.Loaded) 
                         continue;
 
                     var actionFillUpgradeProduct = jInjectionBinder.GetInstance<TutorialActionFillUpgradeProduct>();
                     actionFillUpgradeProduct.Init(upgradeItem.transform.parent.gameObject, true, veilParams);
                     actionFillUpgradeProduct.IsNeedToLockSwipe = true;
                     actionFillUpgradeProduct.NeedDisableBuildingsColliders = true;
-                    if (upgradeItem.CurrentStatus == DraggableUpgradeItemStatus.ProductsNotEnought) {
+                    if (upgradeItem.CurrentStatus == DraggableUpgradeItemStatus.ProductNotEnough) {
                         actionFillUpgradeProduct.OnActivate += () => {
                             bool notEnoughPanelShowedOnce = false;
                             if (jSignalOnShownPanel == null) {
@@ -573,7 +580,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
             return showPanel;
         }
 
-        protected TutorialActionShowPanel AddShowBuildingPanelAction(Type panelType, BusinessSectorsTypes sectorId, Func<GameObject> findFunc, Vector2 offsetMax = default(Vector2), Vector2 offsetMin = default(Vector2), PointerMode pointerMode = PointerMode.Tap, bool isForAttention = false) {
+        protected TutorialActionShowPanel AddShowBuildingPanelAction(Type panelType, BusinessSectorsTypes sectorId, Func<GameObject> findFunc, Vector2 offsetMax = default(Vector2), Vector2 offsetMin = default(Vector2), PointerMode pointerMode = PointerMode.Tap, bool isForAttention = false, bool waitUntilFinish = true) {
             if (!Enum.IsDefined(typeof(PointerMode), pointerMode))
                 throw new InvalidEnumArgumentException("pointerMode", (int)pointerMode, typeof(PointerMode));
             
@@ -593,6 +600,15 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
             showBuildingPanelAction.OnComplete += () => {
                 hudView.SetButtonsAndTogglesEnabled(true);
             };
+            if (!waitUntilFinish) { // completes as soon as the panel opens, not when its show effect has finished
+                Action<UIPanelView> onPanelEnabled = null;
+                onPanelEnabled = panel => {
+                    if (panel.GetType() != panelType) return;
+                    jSignalOnEnabledPanel.RemoveListener(onPanelEnabled);
+                    showBuildingPanelAction.DoCompleteAction();
+                };
+                showBuildingPanelAction.OnActivateCompleted += () => jSignalOnEnabledPanel.AddListener(onPanelEnabled);
+            }
 
             if (mapObjectView != null && mapObjectView.MapObjectModel.SectorId != BusinessSectorsTypes.Global.GetBusinessSectorId()) {
                 showBuildingPanelAction.SetCamera(GetProperPositionForBuilding(showBuildingPanelAction.MapObjectView.MapObjectModel),0f, 2f);

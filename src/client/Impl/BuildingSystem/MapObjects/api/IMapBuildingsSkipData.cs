@@ -8,7 +8,5 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api
         Dictionary<int, int> SkipData { get; set; }
 
         int GetNearesSkipPrice(float time);
-
-        string DataHash { get; set; }
     }
 }

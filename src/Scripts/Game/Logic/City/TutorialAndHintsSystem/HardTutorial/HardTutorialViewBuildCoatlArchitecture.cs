@@ -38,7 +38,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
             };
 
             TutorialActionPressButton pressButtonAction = jInjectionBinder.GetInstance<TutorialActionPressButton>();
-            pressButtonAction.Init(null, isNeedShowFingerAnimation:true);
+            pressButtonAction.Init((GameObject)null, veilParams: new VeilParams { PointerMode = PointerMode.Tap });
             pressButtonAction.IsLookerCollidersActive = false;
             pressButtonAction.OnActivate += () =>
             {
@@ -288,7 +288,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
             };
 
             TutorialActionPressButton pressButtonAction = jInjectionBinder.GetInstance<TutorialActionPressButton>();
-            pressButtonAction.Init(null, isNeedShowFingerAnimation: true);
+            pressButtonAction.Init((GameObject)null, veilParams: new VeilParams { PointerMode = PointerMode.Tap });
             pressButtonAction.IsLookerCollidersActive = true;
             pressButtonAction.OnActivateCompleted += () =>
             {

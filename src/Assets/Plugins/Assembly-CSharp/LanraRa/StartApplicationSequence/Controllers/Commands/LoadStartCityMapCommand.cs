@@ -57,7 +57,7 @@ namespace AllaVex.GameLogic.StartApplicationSequence.Controllers.Commands
       }
       this.jDebug.LogCommandRetrainRelease("Load City Global", true);
       this.jSignalOnCityMapLoaded.AddListener(new System.Action<Id<IPlayerProfile>, IUserCity, ICityMap>(this.OnLoadMap));
-      this.jGameManager.LoadCurrentUserCityMapSector(this.jPlayerProfile.UserCity.Id, new Id<IBusinessSector>(1L));
+      this.jGameManager.LoadCurrentUserCityMapSector(this.jPlayerProfile.UserCity.Id, new Id<IBusinessSector>(1));
     }
 
     private void OnLoadMap(Id<IPlayerProfile> profileId, IUserCity currentCity, ICityMap currentCityMap)

@@ -1,20 +1,11 @@
 using Assets.LanraRa.Utilities.Pulls;
-using AllaVex.Engine.Analytics;
-using AllaVex.Engine.Journal;
 using Assets.LanraRa.UI.Core;
-using AllaVex.GameLogic.BuildingSystem.FactoryIntegration;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.MapObjectState;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Model.api.Custom;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
-using AllaVex.GameLogic.BuildingSystem.Products.Impl;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
-using AllaVex.GameLogic.Resources.Utilities;
 using AllaVex.Engine.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.Crystals.Impl;
 
-using AllaVex.GameLogic.TimeUtils;
 using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
-using AllaVex.GameLogic.UniqueResource;
 using strange.extensions.signal.impl;
 using System;
 using TMPro;

@@ -54,6 +54,12 @@ namespace Assets.Scripts.Engine.UI.Views.Trade.Items
             get { return _productImage; }
         }
 
+        /// <summary>The count as the card shows it ("5", "3/5"; empty when it shows none), e.g. for the flying reward.</summary>
+        public string CountItemsString
+        {
+            get { return _countText != null && _countText.gameObject.activeSelf ? _countText.text : string.Empty; }
+        }
+
         public bool IsSelected
         {
             get { return _isSelected; }

@@ -33,7 +33,7 @@ namespace AllaVex.GameLogic.GameManager.Controllers
         public override void Execute()
         {
             Retain();
-            jDebug.LogCommandRetrainRelease(this);
+            jDebug.LogCommandRetrainRelease(this, true);
             jSignalOnInitMapObjectsGenerator.AddListener(OnInitMapObjectsGeneratorCallback);
             jInitMapObjectsGenerator.Dispatch(jCommandInData.BusinessSectorId);
         }
