@@ -505,6 +505,11 @@ public static class GameServerHost
             return st.GiveAwards(quest["award_actions"]);
         });
 
+        // ------------------------------------------------------------ trade
+        // CheckSelledProducts (AuctionData's timer after the start): how many of the player's lots were sold (status 5), a bare number
+        Map(app, "GET", "/v1/trade/player-market/{n}", (_, st) =>
+            (st.Player("trade-lots") as JsonArray ?? new JsonArray()).Count(lot => GameState.Int(lot?["status"]) == 5));
+
         // ------------------------------------------------------------ casino
         // SpinCasinoRoulette -> the index of the won award (bare number); free once a day, else "cost" premium coins
         Map(app, "PUT", "/v1/user/casino/{n}", (_, st) =>

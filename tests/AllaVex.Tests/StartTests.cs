@@ -1,5 +1,13 @@
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.GameManager.Models.api;
+using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using AllaVex.GameServer;
+using Assets.LanraRa.Utilities;
+using Assets.Scripts.Engine.UI.Views.Popups;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -7,20 +15,75 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
+	[Collection("GameServer")]
 	public class StartTests
 	{
+		private readonly GameServerFixture _server;
+
+		public StartTests(GameServerFixture server)
+		{
+			_server = server;
+			_server.State.Reset();
+			PlayerLoopHost.Reset();
+		}
+
+		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
+
+		/// <summary>The first scene's root; true once the start sequence has dispatched FinishApplicationInitSignal.</summary>
+		private static bool Start()
+		{
+			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
+			var finished = false;
+			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
+			return PlayerLoopHost.RunUntil(() => finished, 60);
+		}
+
 		[Fact]
 		public void TheRootMakesTheContextThatBindsAndLaunchesTheStartSequence()
 		{
-			PlayerLoopHost.Reset();
 			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
 			var dispatched = 0;
-			AllaVexGameContext.InjectionBinder.GetInstance<StartInitApplicationSignal>().AddListener(() => dispatched++);
+			Get<StartInitApplicationSignal>().AddListener(() => dispatched++);
 
 			PlayerLoopHost.Frame(0.02f);
 
 			Assert.Equal(1, dispatched);
-			Assert.Equal("http://127.0.0.1:5055", AllaVexGameContext.InjectionBinder.GetInstance<IBuildSettings>().ServerAddress);
+			Assert.Equal(GameServerFixture.Url, Get<IBuildSettings>().ServerAddress);
+		}
+
+		[Fact]
+		public void TheStartSequenceLoadsTheProfileAndTheCityFromTheServer()
+		{
+			Assert.True(Start(), "FinishApplicationInitSignal within 60 s");
+
+			var profile = Get<IPlayerProfile>();
+			var stored = _server.State.Profile;
+			Assert.True(Get<IServerCommunicator>().IsAuthorized);
+			Assert.Equal(GameState.Int(stored["id"]), profile.Id.Value);
+			Assert.Equal(GameState.Int(stored["nano_coins"]), profile.PlayerResources.SoftCurrency);
+			Assert.Equal(GameState.Int(stored["premium_coins"]), profile.PlayerResources.HardCurrency);
+			Assert.Equal((string)stored["city"]["name"], profile.UserCity.CityName);
+
+			var town = Get<IGameManager>().GetMap(new Id<IBusinessSector>(1));
+			Assert.NotNull(town);
+			var storedIds = _server.State.Map(1)["map_buildings"].AsArray().Select(b => GameState.Int(b["building_map_id"])).OrderBy(i => i);
+			Assert.Equal(storedIds, town.MapObjects.Select(o => o.MapID.Value).OrderBy(i => i));
+			Assert.NotNull(Get<IGameManager>().GlobalCityMap.TradingMarketBuilding);
+		}
+
+		[Fact]
+		public void AFailedRequestShowsTheErrorPopupOfTheServerCommunicator()
+		{
+			Assert.True(Start());
+			var profile = Get<IPlayerProfile>();
+			var popup = AllaVexGameContext.InjectionBinder.GetInstance<IPopupManager>() as PopupsManager;
+
+			// the player has no farm map: the stand-in answers 404
+			Get<IServerCommunicator>().LoadBusinessSectroMap(profile.UserCity.Id, profile.Id, new Id<IBusinessSector>(5), (city, map, user, sector) => { });
+			Assert.True(PlayerLoopHost.RunUntil(() => popup.Get<PopupView>().Visible, 10));
+
+			var texts = popup.Get<PopupView>().GetComponentsInChildren<TextMeshProUGUI>(true).Select(t => t.text).ToList();
+			Assert.Contains(texts, t => t != null && t.Contains("404"));
 		}
 	}
 }

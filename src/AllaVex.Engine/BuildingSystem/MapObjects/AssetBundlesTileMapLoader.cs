@@ -67,6 +67,15 @@ public class AssetBundlesTileMapLoader : IAsyncTileMapLoader
 
         this.loadedBundles[bundleData.path] = bundle;
 
+        if (bundle == null)
+        {
+            // the tile's bundle failed to download: the quad stays without its texture (kept as loaded, not retried)
+            bundleData.callback(bundleData.path, null);
+            _isCurrentlyLoading--;
+            LoadQueueBundle();
+            yield break;
+        }
+
         var names = bundle.GetAllAssetNames();
         AssetBundleRequest asycnRequest = bundle.LoadAssetAsync(names[0]);
         bundle.LoadAllAssetsAsync();

@@ -288,6 +288,7 @@ namespace Assets.LanraRa.SoundManager
 
         public SoundPlayObject PlaySfx(AudioClip clip, bool loop, float volume, float pitch = 1f)
         {
+            if (clip == null) return null; // a sound not in the build (LoadSfx found none) is not played
             var obj = _soundsPlayerPull.GetInstance() as SoundPlayObject;
             if (obj == null) return null;
             obj.SignalOnClipPlayFinished.AddListener(OnSfxFinished);

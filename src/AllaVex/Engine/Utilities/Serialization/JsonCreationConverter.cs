@@ -6,7 +6,9 @@ namespace AllaVex.Engine.Utilities.Serialization
 {
 	/// <summary>
 	/// Reads a JSON object into an instance that <see cref="Create"/> makes (e.g. the implementation bound to an interface),
-	/// filling its members from the JSON. Writing is left to the serializer.
+	/// filling its members from the JSON. Writing is left to the serializer. It reads <typeparamref name="T"/> and every type
+	/// that is a <typeparamref name="T"/>: the callers deserialize into a model's own type (data.GetType()) and get the
+	/// bound instance (the balance data's singleton) filled.
 	/// </summary>
 	public abstract class JsonCreationConverter<T> : JsonConverter
 	{
@@ -14,7 +16,7 @@ namespace AllaVex.Engine.Utilities.Serialization
 
 		public override bool CanConvert(Type objectType)
 		{
-			return objectType == typeof(T);
+			return typeof(T).IsAssignableFrom(objectType);
 		}
 
 		public override bool CanWrite

@@ -181,6 +181,8 @@ namespace AllaVex.GameLogic.Common.Controllers.Commands
         void OnFailedLoadBundle(string url)
         {
             Debug.LogError("Failed load bundle: " + url, false, null);
+            // without the common bundle the map objects go on without its atlases
+            LoadMapObjects();
         }
 
         void LoadMapObjects()

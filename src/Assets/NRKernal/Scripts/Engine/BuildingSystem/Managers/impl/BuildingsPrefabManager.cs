@@ -182,6 +182,7 @@ public class BuildingsPrefabManager : AViewMediator, IBuildingsPrefabManager
         }
         jSignalPreloaderRegisterDownloadingAssets.Dispatch(newAssetsCount, false);
         loader.LoadQueue();
+        CheckAllMapObjectsLoaded();
     }
 
     private void OnLoadBundleCallback(string url, AssetBundle bundle)
@@ -234,7 +235,13 @@ public class BuildingsPrefabManager : AViewMediator, IBuildingsPrefabManager
         ProcessPrefabsData(levelsObjects, bundleObjectId);
 
         _callbackCount--;
-        if (_callbackCount <= 0)
+        CheckAllMapObjectsLoaded();
+    }
+
+    /// <summary>Every bundle of the map objects loaded, failed or had none ("?v0"): the prefabs are ready.</summary>
+    private void CheckAllMapObjectsLoaded()
+    {
+        if (_callbackCount <= 0 && !IsLoadedPrefabs)
         {
             jSignalOnBuildingsPrefabManagerLoaded.Dispatch();
             this.IsLoadedPrefabs = true;
@@ -307,6 +314,7 @@ public class BuildingsPrefabManager : AViewMediator, IBuildingsPrefabManager
         jSignalUpdatePreloaderLoadedAsset.Dispatch();
         Debug.LogError("Bundle load Failed " + obj);
         _callbackCount--;
+        CheckAllMapObjectsLoaded();
     }
 
     private List<Id<IMapObjectType>> GetMapObjectTypes(Id<IBusinessSector> sector)

@@ -1,0 +1,320 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using AllaVex.Engine.BuildingSystem.CityCamera;
+using AllaVex.Engine.BuildingSystem.GlobalCityMap;
+using AllaVex.Engine.BuildingSystem.MapObjects;
+using AllaVex.Engine.EnviromentMap;
+using AllaVex.Engine.UI;
+using AllaVex.Engine.UI.Components;
+using AllaVex.Engine.UI.Extensions.LoaderPanel;
+using AllaVex.Engine.UI.UIAnimations;
+using AllaVex.Engine.UI.Views.WorldSpaceUI;
+using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.UI.Widgets.SpecialObject;
+using AllaVex.Utils.Services;
+using Assets.LanraRa.SoundManager;
+using Assets.LanraRa.UI.Core.Components;
+using Assets.LanraRa.UI.Core.Views;
+using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
+using Assets.Scripts.Engine.ExternalServices.Model.api;
+using Assets.Scripts.Engine.UI.Views.Popups;
+using strange.extensions.injector.api;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+
+namespace AllaVex
+{
+	/// <summary>
+	/// The objects of the game's first scene that the start touches, as plain GameObjects under the root (no scene
+	/// file exists): the UI manager with its containers, the popups, the loader panel, the camera, the sound manager,
+	/// the ads, the map objects' look, the canvas over the map, the terrain, the global city's map and the managers of
+	/// the map objects; the prefabs they clone lie in an inactive holder (assets: blank, no art). The scene's objects are
+	/// made inactive, bound in the context, then activated: then they awake, and the views among them meet their
+	/// mediators, as the scene's objects do when it loads. Serialized fields the scene would set are set here.
+	/// </summary>
+	public class AllaVexGameScene
+	{
+		/// <summary>The components the canvas's prefabs carry beside their own (those their scripts get).</summary>
+		private static readonly Dictionary<Type, Type[]> CanvasPrefabParts = new Dictionary<Type, Type[]>
+		{
+			{ typeof(WorkInProgressEffect), new[] { typeof(Animator), typeof(MapObjectLooker) } },
+			{ typeof(BuildingSatisfactionChangeEffect), new[] { typeof(ParticleSystemRenderer) } },
+			{ typeof(SubSectorUnlockEffect), new[] { typeof(SubSectorLooker) } },
+			{ typeof(BuildingStatesAttentionView), new[] { typeof(CanvasGroup), typeof(Image) } },
+			{ typeof(SubSectorUI), new[] { typeof(MeshRenderer), typeof(TooltipSettings) } },
+			{ typeof(NonPlayableBuildUI), new[] { typeof(NonPlayableBuildingLooker), typeof(TooltipSettings) } },
+			{ typeof(HintOverObjectUI), new[] { typeof(MapObjectLooker), typeof(SubSectorLooker), typeof(TooltipSettings) } },
+			{ typeof(AoeHiglightParticle), new[] { typeof(MapObjectLooker) } },
+			{ typeof(MapObjectLooker), new[] { typeof(MeshFilter) } },
+		};
+
+		private readonly GameObject _holder;
+		private readonly GameObject _prefabs;
+
+		public UIManager UIManager { get; }
+		public PopupsManager PopupsManager { get; }
+		public LoaderPanelView LoaderPanel { get; }
+		public CameraView Camera { get; }
+		public SoundManager SoundManager { get; }
+		public FyberWrapper AdsWrapper { get; }
+		public UnityMapObjectsGenerator MapObjectsGenerator { get; }
+		public MapObjectDependencies MapObjectDependencies { get; }
+		public BuildingsPrefabManager BuildingsPrefabManager { get; }
+		public RoutineRunner RoutineRunner { get; }
+		public GlobalMapObjectViewSettings ViewSettings { get; }
+		public WorldSpaceCanvas WorldSpaceCanvas { get; }
+		public EnviromentMapController EnviromentMap { get; }
+		public GlobalCityMapView GlobalCityMap { get; }
+
+		public AllaVexGameScene(GameObject root)
+		{
+			_holder = new GameObject("Scene");
+			_holder.SetActive(false);
+			_holder.transform.SetParent(root.transform, false);
+
+			// the prefabs the scene's objects clone: assets, not in the scene (they never awake; their clones do)
+			_prefabs = new GameObject("Prefabs");
+			_prefabs.SetActive(false);
+			_prefabs.transform.SetParent(root.transform, false);
+
+			// UI: the manager of the panels, the popups, the loader panel (its clouds answer ShowPreloaderSignal)
+			var ui = Child("UI", _holder);
+			UIManager = Child("UIManager", ui).AddComponent<UIManager>();
+			var hidden = Child("HiddenPanels", UIManager.gameObject);
+			var visible = Child("VisiblePanels", UIManager.gameObject);
+			var fade = Child("FadeBackground", UIManager.gameObject).AddComponent<FadeOuterUIButton>();
+			SetField(fade, "_gradientFadeImage", fade.gameObject.AddComponent<Image>());
+			fade.gameObject.SetActive(false);
+			SetField(UIManager, "_hiddenPanelsContainer", hidden.transform);
+			SetField(UIManager, "_visiblePanelsContainer", visible.transform);
+			SetField(UIManager, "_fadeBackgroundButton", fade);
+			SetField(UIManager, "_overlayCanvas", Child("OverlayCanvas", ui));
+
+			PopupsManager = Child("Popups", ui).AddComponent<PopupsManager>();
+			var popup = Child("Popup", hidden);
+			popup.SetActive(false);
+			var popupView = popup.AddComponent<PopupView>();
+			FillReferences(popupView, 1);
+			SetField(PopupsManager, "_popupList", new List<BasePopupView> { popupView });
+
+			LoaderPanel = Child("LoaderPanel", hidden).AddComponent<LoaderPanelView>();
+			var loader = LoaderPanel.gameObject;
+			LoaderPanel.FillImage = Child("Progress", loader).AddComponent<HorizontalProgressBar>();
+			LoaderPanel.Percent = Child("Percent", loader).AddComponent<TextMeshProUGUI>();
+			LoaderPanel.TipsText = Child("Tips", loader).AddComponent<TextMeshProUGUI>();
+			LoaderPanel.PreloaderHolder = Child("Preloader", loader);
+			LoaderPanel.CloudAnimation = Child("Clouds", loader).AddComponent<PreloaderCloudAnimation>();
+			LoaderPanel.CloudAnimation.Clouds = LoaderPanel.CloudAnimation.gameObject.AddComponent<CanvasGroup>();
+			LoaderPanel.LogoImage = Child("Logo", loader).AddComponent<Image>();
+			LoaderPanel.LoadingLabel = Child("Loading", loader);
+			LoaderPanel.DownloadingLabel = Child("Downloading", loader);
+			LoaderPanel.DownloadingLabel.SetActive(false);
+			LoaderPanel.DownloadingText = Child("DownloadingText", LoaderPanel.DownloadingLabel).AddComponent<TextMeshProUGUI>();
+			LoaderPanel.BackgroundImage = Child("Background", loader).AddComponent<Image>();
+
+			// the city camera
+			var cameraObject = Child("Main Camera", _holder);
+			cameraObject.tag = "MainCamera";
+			cameraObject.AddComponent<Camera>();
+			cameraObject.transform.position = new Vector3(20f, 30f, -10f);
+			cameraObject.transform.eulerAngles = new Vector3(45f, 45f, 0f);
+			cameraObject.GetComponent<Camera>().orthographicSize = 5f;
+			Camera = cameraObject.AddComponent<CameraView>();
+			var bounds = Child("CameraBounds", cameraObject).AddComponent<CameraBounds>();
+			bounds.Min = new Vector2(-10f, -10f);
+			bounds.Max = new Vector2(50f, 50f);
+			Camera.CameraBounds = bounds;
+			Camera.CloudAnimation = Child("CloudAnimation", cameraObject).AddComponent<CanvasObjectFlyEffect>();
+			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f });
+
+			// services that live on the scene
+			SoundManager = Child("SoundManager", _holder).AddComponent<SoundManager>();
+			SoundManager.SoundsMixer = new AudioMixer();
+			var soundPlayer = Child("SoundPlayObject", _prefabs);
+			soundPlayer.AddComponent<AudioSource>();
+			SoundManager.SoundPlayObjectPrefab = soundPlayer.AddComponent<SoundPlayObject>();
+			SoundManager.BackgroundMusicPlaylists.Add(new SoundManager.LevelPlaylist { LevelName = "City", Playlist = new List<AudioClip> { null } });
+			ViewSettings = Child("MapObjectViewSettings", _holder).AddComponent<GlobalMapObjectViewSettings>();
+			AdsWrapper = Child("Ads", _holder).AddComponent<FyberWrapper>();
+			RoutineRunner = Child("RoutineRunner", _holder).AddComponent<RoutineRunner>();
+
+			// the canvas over the map: its item containers and the prefabs they clone (blank: no art)
+			WorldSpaceCanvas = Child("WorldSpaceCanvas", _holder).AddComponent<WorldSpaceCanvas>();
+			foreach (var field in typeof(WorldSpaceCanvas).GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (typeof(ItemContainer).IsAssignableFrom(field.FieldType))
+				{
+					var container = (ItemContainer)Child(field.Name, WorldSpaceCanvas.gameObject).AddComponent(field.FieldType);
+					container.Container = container.transform;
+					field.SetValue(WorldSpaceCanvas, container);
+				}
+				else if (typeof(Component).IsAssignableFrom(field.FieldType))
+				{
+					var prefab = Child(field.Name, _prefabs);
+					Type[] parts;
+					if (CanvasPrefabParts.TryGetValue(field.FieldType, out parts))
+					{
+						foreach (var part in parts)
+						{
+							prefab.AddComponent(part);
+						}
+					}
+					var component = prefab.GetComponent(field.FieldType) ?? prefab.AddComponent(field.FieldType);
+					FillReferences(component, 2);
+					field.SetValue(WorldSpaceCanvas, component);
+				}
+			}
+
+			// the terrain under the map: quads of tiles (their bundles)
+			EnviromentMap = Child("EnviromentMap", _holder).AddComponent<EnviromentMapController>();
+			var quadPrefab = Child("MapQuad", _prefabs);
+			quadPrefab.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
+			EnviromentMap.MapQuadPrefab = quadPrefab.AddComponent<MapQuad>();
+			EnviromentMap.Settings = new EnviromentMapController.SectorMapSettings
+			{
+				SectorId = 1, Size = new Vector2(40f, 40f), MinDepth = 1, MaxDepth = 2, MinHorizontalQuads = 2, MinVerticalQuads = 2,
+				MapProps = new List<GameObject>()
+			};
+
+			// the global city's map and its six buildings (set on the map when the global map is loaded)
+			GlobalCityMap = Child("GlobalCityMap", _holder).AddComponent<GlobalCityMapView>();
+			SetField(GlobalCityMap, "_powerStationView", GlobalBuilding<PowerStationView>("PowerStation"));
+			SetField(GlobalCityMap, "_casinoBuildingView", GlobalBuilding<CasinoBuildingView>("Casino"));
+			SetField(GlobalCityMap, "_burgerBuildingView", GlobalBuilding<BurgerBuildingView>("Burger"));
+			SetField(GlobalCityMap, "_tradingShopBuildingView", GlobalBuilding<TradingShopBuildingView>("TradingShop"));
+			SetField(GlobalCityMap, "_tradingMarketBuildingView", GlobalBuilding<TradingMarketBuildingView>("TradingMarket"));
+			SetField(GlobalCityMap, "_intercityRoadView", GlobalBuilding<IntercityRoadView>("IntercityRoad"));
+
+			// the map objects: models and views (prefabs of the bundles), their atlases
+			var mapObjects = Child("MapObjects", _holder);
+			MapObjectsGenerator = Child("MapObjectsGenerator", mapObjects).AddComponent<UnityMapObjectsGenerator>();
+			MapObjectDependencies = Child("MapObjectDependencies", mapObjects).AddComponent<MapObjectDependencies>();
+			BuildingsPrefabManager = Child("BuildingsPrefabManager", mapObjects).AddComponent<BuildingsPrefabManager>();
+
+			foreach (var holder in new[] { _holder, _prefabs })
+			{
+				foreach (var component in holder.GetComponentsInChildren<MonoBehaviour>(true))
+				{
+					InitSerializedCollections(component);
+				}
+			}
+		}
+
+		/// <summary>Binds the interfaces to the scene's components (the views are injected when they awake).</summary>
+		public void Bind(IInjectionBinder binder)
+		{
+			binder.Bind<IUIManager>().ToValue(UIManager).ToInject(false);
+			binder.Bind<IPopupManager>().ToValue(PopupsManager).ToInject(false);
+			binder.Bind<IWorldSpaceCanvas>().ToValue(WorldSpaceCanvas).ToInject(false);
+			binder.Bind<ISoundManager>().ToValue(SoundManager).ToInject(false);
+			binder.Bind<IAdsWrapper>().ToValue(AdsWrapper);
+			binder.Bind<IRoutineRunner>().ToValue(RoutineRunner);
+			binder.Bind<IMapObjectsGenerator>().ToValue(MapObjectsGenerator).ToInject(false);
+			binder.Bind<IMapObjectDependencies>().ToValue(MapObjectDependencies);
+			binder.Bind<IGlobalMapObjectViewSettings>().ToValue(ViewSettings);
+			binder.Bind<IEnviromentMapController>().ToValue(EnviromentMap).ToInject(false);
+			binder.Bind<IBuildingsPrefabManager>().ToValue(BuildingsPrefabManager).ToInject(false);
+		}
+
+		/// <summary>The scene's objects awake (Awake, OnEnable; Start on the next frame).</summary>
+		public void Activate()
+		{
+			_holder.SetActive(true);
+		}
+
+		private T GlobalBuilding<T>(string name) where T : AGlobalCityBuildingView
+		{
+			var building = Child(name, GlobalCityMap.gameObject);
+			building.AddComponent<BoxCollider>();
+			return building.AddComponent<T>();
+		}
+
+		private static GameObject Child(string name, GameObject parent)
+		{
+			var child = new GameObject(name);
+			child.transform.SetParent(parent.transform, false);
+			return child;
+		}
+
+		/// <summary>Unity's deserialization leaves no serialized list or array null: an empty one where the scene sets none.</summary>
+		private static void InitSerializedCollections(MonoBehaviour component)
+		{
+			for (var type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+			{
+				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					var serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+					if (!serialized || field.IsInitOnly || field.GetValue(component) != null)
+					{
+						continue;
+					}
+
+					if (field.FieldType.IsArray)
+					{
+						field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+					}
+					else if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						field.SetValue(component, Activator.CreateInstance(field.FieldType));
+					}
+				}
+			}
+		}
+
+		/// <summary>A blank prefab as the scene holds it: its serialized references to objects and components of its own
+		/// (children) set, to <paramref name="depth"/> levels.</summary>
+		private static void FillReferences(Component component, int depth)
+		{
+			if (depth <= 0)
+			{
+				return;
+			}
+
+			for (var type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+			{
+				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				{
+					var serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+					if (!serialized || field.IsInitOnly || field.GetValue(component) as UnityEngine.Object != null)
+					{
+						continue;
+					}
+
+					if (field.FieldType == typeof(GameObject))
+					{
+						field.SetValue(component, Child(field.Name, component.gameObject));
+					}
+					else if (field.FieldType == typeof(Transform))
+					{
+						field.SetValue(component, Child(field.Name, component.gameObject).transform);
+					}
+					else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+					{
+						var child = Child(field.Name, component.gameObject).AddComponent(field.FieldType);
+						FillReferences(child, depth - 1);
+						field.SetValue(component, child);
+					}
+				}
+			}
+		}
+
+		/// <summary>Sets a serialized private field, as the scene's data would.</summary>
+		private static void SetField(object target, string field, object value)
+		{
+			for (var type = target.GetType(); type != null; type = type.BaseType)
+			{
+				var info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+				if (info != null)
+				{
+					info.SetValue(target, value);
+					return;
+				}
+			}
+			throw new MissingFieldException(target.GetType().Name, field);
+		}
+	}
+}

@@ -1,0 +1,122 @@
+namespace Assets.LanraRa.Input.InputController
+{
+    using System;
+    using strange.extensions.signal.impl;
+    using UnityEngine;
+    using UnityEngine.EventSystems;
+    using UnityInput = UnityEngine.Input;
+
+    /// <summary>
+    /// Reads the pointer (the mouse, as in the editor; the first touch on a device) each frame for the input layer
+    /// checker: touch down, the touch going on, its release, swipes (the move since the last frame) and pinches
+    /// (the mouse wheel). A touch released without a swipe is a tap (OnTapSignal: its duration, the object under it).
+    /// </summary>
+    public class InputController : IInputController
+    {
+        /// <summary>Screen pixels a touch may move and still count as a tap.</summary>
+        private const float SwipeThreshold = 10f;
+
+        private readonly Signal<float, GameObject> _onTapSignal = new Signal<float, GameObject>();
+
+        private bool _isTouching;
+        private bool _swipeHappened;
+        private bool _isOverUi;
+        private DateTime _touchStartTime = DateTime.MaxValue;
+        private Vector3 _touchStartPosition;
+        private Vector3 _lastPosition;
+
+        public Vector3 CurrentTouchPosition { get; private set; }
+
+        public Signal<float, GameObject> OnTapSignal
+        {
+            get { return _onTapSignal; }
+        }
+
+        public void CheckForTouch(Action<DateTime, bool, bool> onTouch)
+        {
+            if (_isTouching && UnityInput.GetMouseButton(0))
+            {
+                onTouch(_touchStartTime, _swipeHappened, _isOverUi);
+            }
+        }
+
+        public void CheckForTouchDown(Action<Vector3, bool> onTouchDown)
+        {
+            if (!UnityInput.GetMouseButtonDown(0))
+            {
+                return;
+            }
+
+            _isTouching = true;
+            _swipeHappened = false;
+            _touchStartTime = DateTime.Now;
+            _touchStartPosition = _lastPosition = CurrentTouchPosition = UnityInput.mousePosition;
+            _isOverUi = EventSystem.current != null && EventSystem.current.IsPointerOverGameObject();
+            onTouchDown(CurrentTouchPosition, _isOverUi);
+        }
+
+        public void CheckForTouchRelease(Action onTouchRelease)
+        {
+            if (!_isTouching || !UnityInput.GetMouseButtonUp(0))
+            {
+                return;
+            }
+
+            _isTouching = false;
+            onTouchRelease();
+
+            if (!_swipeHappened && !_isOverUi)
+            {
+                var duration = (float)(DateTime.Now - _touchStartTime).TotalSeconds;
+                _onTapSignal.Dispatch(duration, ObjectUnder(CurrentTouchPosition));
+            }
+
+            _touchStartTime = DateTime.MaxValue;
+        }
+
+        public void CalculatePinch(Action<float> onPinch)
+        {
+            var wheel = UnityInput.mouseScrollDelta.y;
+            if (Math.Abs(wheel) > float.Epsilon)
+            {
+                onPinch(wheel);
+            }
+        }
+
+        public void CalculateSwipe(Action<Vector3, Vector3, bool> onSwipe)
+        {
+            if (!_isTouching || !UnityInput.GetMouseButton(0))
+            {
+                return;
+            }
+
+            CurrentTouchPosition = UnityInput.mousePosition;
+            if (!_swipeHappened && (CurrentTouchPosition - _touchStartPosition).magnitude < SwipeThreshold)
+            {
+                return;
+            }
+
+            _swipeHappened = true;
+            var delta = CurrentTouchPosition - _lastPosition;
+            _lastPosition = CurrentTouchPosition;
+            onSwipe(CurrentTouchPosition, new Vector3(-delta.x, 0f, -delta.y), true);
+        }
+
+        public void OnMapMovedUnderTouch()
+        {
+            _swipeHappened = true;
+        }
+
+        private static GameObject ObjectUnder(Vector3 screenPosition)
+        {
+            var camera = Camera.main;
+            if (camera == null)
+            {
+                return null;
+            }
+
+            RaycastHit hit;
+            return Physics.Raycast(camera.ScreenPointToRay(screenPosition), out hit) ? hit.collider.gameObject : null;
+        }
+    }
+}
