@@ -233,6 +233,8 @@ namespace AllaVex
 			injectionBinder.Bind<ISocialNetworkCommunicator>().To<FacebookSocialNetworkCommunicator>().ToSingleton()
 				.ToName(SocialNetworkCommunicatorTypes.Secondary);
 			injectionBinder.Bind<IInGameNotificationsManager>().To<InGameNotificationsManager>().ToSingleton();
+			injectionBinder.Bind<Assets.Scripts.Engine.ExternalServices.Model.api.IPlayerSupportWrapper>()
+				.To<Assets.Scripts.Engine.ExternalServices.Model.api.EditorPlayerSupportWrapper>().ToSingleton();
 
 			injectionBinder.Bind<IInputController>().To<InputController>().ToSingleton();
 			injectionBinder.Bind<IObjectsPull>().Bind<IObjectPullWithLevel>().To<MObjectsPull>();
@@ -464,6 +466,42 @@ namespace AllaVex
 			{
 				injectionBinder.Bind(actionType);
 			}
+
+			// StartTutorialCommand (a new player): the hard tutorial's steps in StepType's order; each step command waits
+			// until its view reports the player's action done (or skips a step already passed); then the tutorial ends
+			commandBinder.Bind<StartTutorialSignal>()
+				.To<StepCommandBuildRoadForCityHall>()
+				.To<StepCommandMoveWarehouseToRoad>()
+				.To<StepCommandBuildResidental>()
+				.To<StepCommandFastFinishBuildResidental>()
+				.To<StepCommandUpgradeResidentalWithProducts>()
+				.To<StepCommandBuildSecondResidental>()
+				.To<StepCommandFastFinishBuildSecondResidental>()
+				.To<StepCommandCollectTaxes>()
+				.To<StepCommandBuildHappinesBuilding>()
+				.To<StepCommandFastFinishBuildHappinesBuilding>()
+				.To<StepCommandChangeHappinessBuildingAoe>()
+				.To<StepCommandCollectRewardsForFirstGoal>()
+				.To<StepCommandBuildThirdResidental>()
+				.To<StepCommandFastFinishBuildThirdResidental>()
+				.To<StepCommandUpgradeThirdResidentalToFirstLevel>()
+				.To<StepCommandUnlockHeavySector>()
+				.To<StepCommandProduceIron>()
+				.To<StepCommandCollectIron>()
+				.To<StepCommandUpgradeSecondResidentalWithProducts>()
+				.To<StepCommandUnlockSecondSlotInMine>()
+				.To<StepCommandProduceTwoIron>()
+				.To<StepCommandCollectTwoIron>()
+				.To<StepCommandBuildMetalBarsFactory>()
+				.To<StepCommandFastFinishBuildMetalBarsFactory>()
+				.To<StepCommandChangeSolarPanelAoe>()
+				.To<StepCommandStartProduceMetalBar>()
+				.To<StepCommandCollectMetalbar>()
+				.To<StepCommandUpgradeThirdResidental>()
+				.To<StepCommandCongrats>()
+				.To<StepCommandCongratsTwo>()
+				.To<FinishTutorialCommand>()
+				.InSequence();
 		}
 
 		/// <summary>The commands: the start sequence, the city map load sequence, and the commands they dispatch.</summary>

@@ -20,6 +20,7 @@ using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
 using Assets.Scripts.Engine.ExternalServices.Model.api;
 using Assets.Scripts.Engine.UI.Views.Popups;
+using Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPopup;
 using strange.extensions.injector.api;
 using TMPro;
 using UnityEngine;
@@ -57,6 +58,7 @@ namespace AllaVex
 
 		public UIManager UIManager { get; }
 		public PopupsManager PopupsManager { get; }
+		private readonly List<UIPanelView> _awakeAtStart = new List<UIPanelView>();
 		public LoaderPanelView LoaderPanel { get; }
 		public CameraView Camera { get; }
 		public SoundManager SoundManager { get; }
@@ -99,7 +101,35 @@ namespace AllaVex
 			popup.SetActive(false);
 			var popupView = popup.AddComponent<PopupView>();
 			FillReferences(popupView, 1);
-			SetField(PopupsManager, "_popupList", new List<BasePopupView> { popupView });
+			var popups = new List<BasePopupView> { popupView };
+			SetField(PopupsManager, "_popupList", popups);
+			popups.Add(Panel<ConfirmPopupView>("ConfirmPopup", hidden));
+
+			// UI panels: the nano gems popup (the UI manager shows it when gems drop)
+			Panel<NanoGemsPopupView>("NanoGemsPopup", hidden);
+
+			// trade, casino, bank: their popups (each its own object); the cinema's and the casino's panels
+			// (these read injected parts when PopupsManager initializes them before showing: they awake with the scene, then hide)
+			_awakeAtStart.Add(Panel<BuyPopupView>("BuyPopup", hidden));
+			_awakeAtStart.Add(Panel<NotEnoughMoneyPopupView>("NotEnoughMoneyPopup", hidden));
+			_awakeAtStart.Add(Panel<CasinoRewardPopupView>("CasinoRewardPopup", hidden));
+			foreach (var awake in _awakeAtStart)
+			{
+				awake.gameObject.SetActive(true);
+				popups.Add((BasePopupView)awake);
+			}
+			var cinemaPanel = Panel<AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel.CinemaPanelView>("CinemaPanel", hidden);
+			cinemaPanel.gameObject.SetActive(true); // its Show reads the injected tutorial before it activates: it awakes with the scene
+			_awakeAtStart.Add(cinemaPanel);
+			var casinoPanel = Panel<AllaVex.Engine.UI.Views.Casino.CasinoPanelView>("CasinoPanel", hidden);
+			var wheelItems = new List<Image>();
+			for (var i = 0; i < 8; i++)
+			{
+				wheelItems.Add(Child("Item" + i, casinoPanel.gameObject).AddComponent<Image>());
+			}
+			SetField(casinoPanel, "_items", wheelItems);
+			SetField(casinoPanel, "_spinStartingCurve", new AnimationCurve());
+			SetField(casinoPanel, "_spinStoppingCurve", new AnimationCurve());
 
 			LoaderPanel = Child("LoaderPanel", hidden).AddComponent<LoaderPanelView>();
 			var loader = LoaderPanel.gameObject;
@@ -180,6 +210,11 @@ namespace AllaVex
 				MapProps = new List<GameObject>()
 			};
 
+			// the town's ground grid (shown while building): a tile map of the city's size in chunks, redrawn when the map is set
+			var gridDrawer = Child("GridDrawer", _holder).AddComponent<GridDrawer>();
+			gridDrawer.Shader = Shader.Find("Unlit/Transparent");
+			SetField(gridDrawer, "_sectorType", AllaVex.GameLogic.BuildingSystem.City.Models.Api.BusinessSectorsTypes.Town);
+
 			// the global city's map and its six buildings (set on the map when the global map is loaded)
 			GlobalCityMap = Child("GlobalCityMap", _holder).AddComponent<GlobalCityMapView>();
 			SetField(GlobalCityMap, "_powerStationView", GlobalBuilding<PowerStationView>("PowerStation"));
@@ -224,6 +259,10 @@ namespace AllaVex
 		public void Activate()
 		{
 			_holder.SetActive(true);
+			foreach (var panel in _awakeAtStart)
+			{
+				panel.Hide();
+			}
 		}
 
 		private T GlobalBuilding<T>(string name) where T : AGlobalCityBuildingView
@@ -231,6 +270,16 @@ namespace AllaVex
 			var building = Child(name, GlobalCityMap.gameObject);
 			building.AddComponent<BoxCollider>();
 			return building.AddComponent<T>();
+		}
+
+		/// <summary>A UI panel of the scene: hidden (inactive) in its container, its serialized parts filled.</summary>
+		private static T Panel<T>(string name, GameObject container) where T : UIPanelView
+		{
+			var panel = Child(name, container);
+			panel.SetActive(false);
+			var view = panel.AddComponent<T>();
+			FillReferences(view, 2);
+			return view;
 		}
 
 		private static GameObject Child(string name, GameObject parent)

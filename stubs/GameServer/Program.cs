@@ -151,6 +151,7 @@ public static class GameServerHost
 
         MapDeclaredRoutes(app, state);
         MapRoutes(app);
+        OrderRoutes.Map(app);
         return app;
     }
 
@@ -276,7 +277,7 @@ public static class GameServerHost
             };
         });
         // LoadUserProfile -> PlayerProfile (its "city" is the IUserCity; the city's maps come by /v1/user/map)
-        Map(app, "GET", "/v1/user", (_, st) => st.View(st.Profile));
+        Map(app, "GET", "/v1/user", (_, st) => DailyBonusOfProfile(st, st.View(st.Profile)));
         // GetServerTime: a bare number, unix seconds
         Map(app, "GET", "/v1/user/0", (_, st) => st.Now);
         // RenameCity
@@ -297,21 +298,25 @@ public static class GameServerHost
             done[req.Int("type").ToString()] = 1;
             return true;
         });
-        // CollectDailyBonus: gives the day's awards (game/daily-bonus.json) -> [IAwardAction]
+        // CollectDailyBonus: gives the day's awards (game/daily-bonus.json) -> [IAwardAction]; once a day, the day after the
+        // last one collected ("daily_bonus_day") while the streak lasts (48 h), else day 1 again; "_daily_bonus_time" = when
         Map(app, "PUT", "/v1/user/daily-bonus/{day}", (req, st) =>
         {
             var day = req.Int("day");
             var bonus = (st.Balance("daily-bonus").Node["days"] as JsonArray ?? new JsonArray())
                         .FirstOrDefault(d => GameState.Int(d?["day"]) == day) ?? throw new GameError(404, "no daily bonus of day " + day);
-            if (GameState.Int(st.Profile["daily_bonus_day"]) >= day) throw new GameError(422, "the bonus of day " + day + " was collected");
+            var since = st.Now - GameState.Long(st.Profile["_daily_bonus_time"], long.MinValue / 2);
+            if (since < DailyBonusDay) throw new GameError(422, "the daily bonus was collected today");
+            var expected = (since < 2 * DailyBonusDay ? GameState.Int(st.Profile["daily_bonus_day"]) : 0) + 1;
+            if (day != expected) throw new GameError(422, "the daily bonus to collect is day " + expected + ", not " + day);
             st.Profile["daily_bonus_day"] = day;
-            st.Profile["daily_bonus_collected_at"] = 1;
+            st.Profile["_daily_bonus_time"] = st.Now;
             return st.GiveAwards(bonus["award-actions"]);
         });
 
         // ------------------------------------------------------------ city: maps, sub-sectors, taxes
-        // LoadBusinessSectroMap (ICityMap) / LoadGlobalCityMap (type=0, IGlobalCityMap)
-        Map(app, "GET", "/v1/user/map", (req, st) => st.View(st.Map(req.Int("type"))));
+        // LoadBusinessSectroMap (ICityMap) / LoadGlobalCityMap (type=0, IGlobalCityMap); food supply stations with their supply info
+        Map(app, "GET", "/v1/user/map", (req, st) => OrderRoutes.WithFoodSupply(st, st.View(st.Map(req.Int("type")))));
         // UnlockSubSector: true when unlocked (pays the sub-sector's cost)
         Map(app, "PUT", "/v1/user/locked-sector/{id}", (req, st) =>
         {
@@ -376,7 +381,15 @@ public static class GameServerHost
                     obj.Remove("_upgrade_products");
                     st.StartConstruction(obj, GameState.Int(next["max_construction_time"]));
                     return st.View(obj);
-                case "skip": // BuildingSkip: the construction ends now
+                case "skip": // BuildingSkip: the construction ends now, for the premium coins of the time left (game/skip.json)
+                    var left = GameState.Long(obj["_build_end"]) - st.Now;
+                    if (left > 0)
+                    {
+                        var intervals = (st.Balance("skip").Node["skip_intervals"] as JsonArray ?? new JsonArray())
+                            .OrderBy(i => GameState.Long(i?["time_skip"])).ToList();
+                        var interval = intervals.FirstOrDefault(i => left < GameState.Long(i?["time_skip"])) ?? intervals.LastOrDefault();
+                        st.AddHard(-GameState.Int(interval?["price"]));
+                    }
                     st.StartConstruction(obj, 0);
                     return true;
                 case "refresh": // RefreshUpgradeProducts -> [IProductForUpgrade]
@@ -391,6 +404,14 @@ public static class GameServerHost
                         var done = obj["_upgrade_products"] as JsonArray ?? new JsonArray();
                         done.Add(productId);
                         obj["_upgrade_products"] = done;
+                        // the last product the upgrade asks for: the building goes up a level (products instead of coins)
+                        var nextLevel = st.BuildingModel(GameState.Int(obj["building_id"]), level + 1);
+                        if (nextLevel != null && UpgradeProducts(obj, model).All(p => p?["done"]?.GetValue<bool>() == true))
+                        {
+                            obj["building_level"] = level + 1;
+                            obj.Remove("_upgrade_products");
+                            st.StartConstruction(obj, GameState.Int(nextLevel["max_construction_time"]));
+                        }
                     }
                     return true;
                 default:
@@ -473,6 +494,18 @@ public static class GameServerHost
             slots.Remove(packet);
             return new JsonObject { ["nano_gems"] = 0 };
         });
+        // SkipFactoryProduction: id = map id, slot = slot id; the packet is ready now for premium coins (game/skip by the time left)
+        Map(app, "GET", "/v1/factory/production-skip/extra/{id}", (req, st) =>
+        {
+            var slots = st.FindMapObject(req.Int("id"))["produce_slot"] as JsonArray ?? new JsonArray();
+            var packet = slots.FirstOrDefault(s => GameState.Int(s?["slot_id"]) == req.Int("slot"))
+                         ?? throw new GameError(404, "no production in slot " + req.Str("slot"), 609);
+            var left = GameState.Long(packet["_end"]) - st.Now;
+            if (left <= 0) return false;
+            st.AddHard(-st.SkipPrice(left));
+            packet["_end"] = st.Now;
+            return true;
+        });
 
         // ------------------------------------------------------------ quests and achievements
         // StartQuest: quest_id -> the quest is in progress
@@ -501,6 +534,7 @@ public static class GameServerHost
                         .FirstOrDefault(q => GameState.Int(q?["quest_id"]) == id) ?? throw new GameError(404, "no quest " + id);
             var state = FindQuest(st, id, true);
             if (GameState.Int(state["status"]) == GameState.QuestCompleted) throw new GameError(422, "quest " + id + " was collected");
+            if (GameState.Int(state["status"]) != GameState.QuestAchieved) throw new GameError(422, "quest " + id + " is not achieved yet");
             state["status"] = GameState.QuestCompleted;
             return st.GiveAwards(quest["award_actions"]);
         });
@@ -509,6 +543,103 @@ public static class GameServerHost
         // CheckSelledProducts (AuctionData's timer after the start): how many of the player's lots were sold (status 5), a bare number
         Map(app, "GET", "/v1/trade/player-market/{n}", (_, st) =>
             (st.Player("trade-lots") as JsonArray ?? new JsonArray()).Count(lot => GameState.Int(lot?["status"]) == 5));
+        // LoadShopLots: type = ProductsFilterType (a product category id) -> ShopLots {"levels": {filter: player level
+        // that opens it}, "min-level-market", "shops": the lots of other cities on sale whose product is of that category}
+        Map(app, "GET", "/v1/trade/player-shop", (req, st) =>
+        {
+            var type = req.Int("type", 1);
+            var categories = (st.Balance("product").Node["products"] as JsonArray ?? new JsonArray())
+                .ToDictionary(p => GameState.Int(p?["id"]), p => (p?["product_categories"] as JsonArray ?? new JsonArray()).Select(c => GameState.Int(c)).ToList());
+            var shop = (JsonObject)st.Player("shop-lots");
+            var lots = new JsonArray();
+            foreach (var lot in shop["shops"] as JsonArray ?? new JsonArray())
+                if (GameState.Int(lot?["status"]) == 1 && categories.TryGetValue(GameState.Int(lot?["product_id"]), out var of) && of.Contains(type))
+                    lots.Add(st.View(lot));
+            return new JsonObject
+            {
+                ["levels"] = shop["levels"]?.DeepClone(),
+                ["min-level-market"] = GameState.Int(st.Balance("trade-config").Node["min.level"]),
+                ["shops"] = lots,
+            };
+        });
+        // BuyoutLot: the lot's price leaves, its product arrives; "false" when the lot is no longer on sale
+        Map(app, "PUT", "/v1/trade/player-shop/{id}", (req, st) =>
+        {
+            var id = req.Int("id");
+            var shops = st.Player("shop-lots")["shops"] as JsonArray ?? new JsonArray();
+            var lot = shops.FirstOrDefault(l => GameState.Int(l?["id"]) == id && GameState.Int(l?["status"]) == 1);
+            if (lot == null) return false;
+            st.AddSoft(-GameState.Int(lot["total_price"]));
+            st.AddProduct(GameState.Int(lot["product_id"]), GameState.Int(lot["count"]));
+            shops.Remove(lot);
+            return true;
+        });
+        // CreateLot: city_name, product_id, count, total_price, slot_number -> the new lot (the product leaves the warehouse)
+        Map(app, "POST", "/v1/trade/player-market", (req, st) =>
+        {
+            var lots = (JsonArray)st.Player("trade-lots");
+            var slot = req.Int("slot_number");
+            if (slot < 1 || slot > GameState.Int(st.Profile["max_trade_slots"])) throw new GameError(422, "no trade slot " + slot);
+            if (lots.Any(l => GameState.Int(l?["slot_number"]) == slot)) throw new GameError(422, "trade slot " + slot + " is busy");
+            st.AddProduct(req.Int("product_id"), -req.Int("count"));
+            var all = lots.Concat(st.Player("shop-lots")["shops"] as JsonArray ?? new JsonArray());
+            var lot = new JsonObject
+            {
+                ["id"] = all.Select(l => GameState.Int(l?["id"])).DefaultIfEmpty(0).Max() + 1,
+                ["product_id"] = req.Int("product_id"), ["count"] = req.Int("count"), ["total_price"] = req.Int("total_price"),
+                ["city_name"] = req.Str("city_name"), ["slot_number"] = slot, ["status"] = 1,
+            };
+            lots.Add(lot);
+            return lot.DeepClone();
+        });
+        // CollectLotCoins: a sold lot (status 5) gives its price and leaves its slot -> the lot
+        Map(app, "GET", "/v1/trade/player-market/extra/{id}", (req, st) =>
+        {
+            var lots = (JsonArray)st.Player("trade-lots");
+            var lot = lots.FirstOrDefault(l => GameState.Int(l?["id"]) == req.Int("id")) ?? throw new GameError(404, "no lot " + req.Str("id"));
+            if (GameState.Int(lot["status"]) != 5) throw new GameError(422, "lot " + req.Str("id") + " is not sold");
+            st.AddSoft(GameState.Int(lot["total_price"]));
+            lots.Remove(lot);
+            lot["status"] = 0;
+            return lot;
+        });
+        // CloseLot (price.delete.lot premium coins; type=1: after an ad, free): a lot on sale leaves its slot with its
+        // product (AuctionData.CloseLot gives none back); "false" when it is no longer on sale (sold meanwhile)
+        Map(app, "GET", "/v1/trade/player-shop/extra/{id}", (req, st) =>
+        {
+            var lots = (JsonArray)st.Player("trade-lots");
+            var lot = lots.FirstOrDefault(l => GameState.Int(l?["id"]) == req.Int("id"));
+            if (lot == null || GameState.Int(lot["status"]) != 1) return false;
+            if (req.Str("type") != "1") st.AddHard(-GameState.Int(st.Balance("trade-config").Node["price.delete.lot"]));
+            lots.Remove(lot);
+            return true;
+        });
+        // AddNewTradeSlot: slotNumber = the new count of slots; pays price.slot.start + difference_progression per slot
+        // above slots.default -> {"spend_premium_coins", "current_premium_coins", "max_trade_slots"}
+        Map(app, "PUT", "/v1/trade/player-market/{n}", (req, st) =>
+        {
+            var config = st.Balance("trade-config").Node;
+            var slots = GameState.Int(st.Profile["max_trade_slots"]);
+            if (req.Int("n") != slots + 1) throw new GameError(422, "the next trade slot is " + (slots + 1));
+            var price = GameState.Int(config["price.slot.start"]) + GameState.Int(config["price.slot.difference_progression"]) * (slots - GameState.Int(config["slots.default"]));
+            st.AddHard(-price);
+            st.Profile["max_trade_slots"] = slots + 1;
+            return new JsonObject
+            {
+                ["spend_premium_coins"] = price, ["current_premium_coins"] = GameState.Int(st.Profile["premium_coins"]), ["max_trade_slots"] = slots + 1,
+            };
+        });
+
+        // ------------------------------------------------------------ bank
+        // PurchaseSoftCurrencyBundle: the coin package (game/coin-package) is paid in premium coins and gives its coins
+        Map(app, "PUT", "/v1/user/coin-package/{id}", (req, st) =>
+        {
+            var bundle = (st.Balance("coin-package").Node as JsonArray ?? new JsonArray())
+                         .FirstOrDefault(b => GameState.Int(b?["id"]) == req.Int("id")) ?? throw new GameError(404, "no coin package " + req.Str("id"));
+            st.AddHard(-GameState.Int(bundle["cost_hard"]));
+            st.AddSoft(GameState.Int(bundle["coins"]));
+            return true;
+        });
 
         // ------------------------------------------------------------ casino
         // SpinCasinoRoulette -> the index of the won award (bare number); free once a day, else "cost" premium coins
@@ -554,6 +685,21 @@ public static class GameServerHost
             result.Add(copy);
         }
         return result;
+    }
+
+    private const long DailyBonusDay = 86400;
+
+    /// <summary>The daily bonus of the profile as PlayerProfile reads it: "daily_bonus_collected_at" the seconds since the
+    /// last collection (0 = none), "daily_bonus_day" the days collected before today's (the last one's day less one while it
+    /// is today's, 0 once the streak is lost after 48 h).</summary>
+    private static JsonNode DailyBonusOfProfile(GameState st, JsonNode profile)
+    {
+        if (st.Profile["_daily_bonus_time"] == null) return profile;
+        var since = Math.Max(1, st.Now - GameState.Long(st.Profile["_daily_bonus_time"]));
+        var day = GameState.Int(st.Profile["daily_bonus_day"]);
+        profile["daily_bonus_day"] = since < DailyBonusDay ? day - 1 : since < 2 * DailyBonusDay ? day : 0;
+        profile["daily_bonus_collected_at"] = since < 2 * DailyBonusDay ? since : 0;
+        return profile;
     }
 
     private static JsonObject FindPacket(GameState st, int packetId, out JsonArray slots)

@@ -150,7 +150,31 @@ public sealed class GameState
     public void AddSoft(long amount) => Add("nano_coins", amount, "coins");
     public void AddHard(long amount) => Add("premium_coins", amount, "premium coins");
     public void AddGems(long amount) => Add("nano_gems", amount, "nano gems");
-    public void AddExperience(long amount) => Profile["experience"] = Long(Profile["experience"]) + amount;
+    /// <summary>Adds experience; reaching the experience of the player's level (game/level.json "levels"[level]) levels
+    /// the player up, the rest carrying over, and gives the awards of the level reached (as the client's
+    /// MObjectLevelData counts: at the last level the experience stops at its limit).</summary>
+    public void AddExperience(long amount)
+    {
+        var levels = Balance("level").Node["levels"] as JsonArray ?? new JsonArray();
+        var level = Int(Profile["level"]);
+        var experience = Long(Profile["experience"]) + amount;
+        var reached = new List<JsonNode>();
+        while (level < levels.Count && experience >= Long(levels[level]?["experience"]))
+        {
+            var limit = Long(levels[level]?["experience"]);
+            if (level >= levels.Count - 1)
+            {
+                experience = limit;
+                break;
+            }
+            experience -= limit;
+            level++;
+            reached.Add(levels[level]?["awards"]);
+        }
+        Profile["level"] = level;
+        Profile["experience"] = experience;
+        foreach (var awards in reached) GiveAwards(awards);
+    }
 
     public void AddProduct(int productId, int amount)
     {
@@ -175,6 +199,15 @@ public sealed class GameState
         if (hard) AddHard(-Int(cost["cost_hard"]));
         if (products && cost["cost_resources"] is JsonObject resources)
             foreach (var pair in resources) AddProduct(int.Parse(pair.Key), -Int(pair.Value));
+    }
+
+    /// <summary>The premium coins that skip a wait of <paramref name="seconds"/> (game/skip: the first interval longer than
+    /// the wait, else the last; as MSkipIntervalsData.GetCurrencyForTime).</summary>
+    public int SkipPrice(long seconds)
+    {
+        var intervals = (Balance("skip").Node["skip_intervals"] as JsonArray ?? new JsonArray()).OrderBy(i => Int(i?["time_skip"])).ToList();
+        var interval = intervals.FirstOrDefault(i => seconds < Int(i?["time_skip"])) ?? intervals.LastOrDefault();
+        return Int(interval?["price"]);
     }
 
     /// <summary>Gives the player the award actions ({"action_type", "params":[{"attribute_name":"value_1","value"}]}):

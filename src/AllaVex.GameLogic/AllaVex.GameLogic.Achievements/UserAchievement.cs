@@ -129,6 +129,10 @@ namespace AllaVex.GameLogic.Achievements
           award.Execute();
           jSignalOnActionWithCurrency.Dispatch(CurrencyInfo.GetInfoFromAwardType(award, CurrencyIncomesActions.Achievements, jAchievementsData.GetAchievementByID(BalanceID).Title));
         }
+        if (succesCallback != null)
+        {
+          succesCallback();
+        }
       });
 
       AwardTaken = 1;

@@ -54,6 +54,7 @@ namespace Assets.Scripts.GameLogic.DailyBonus.Impl
             {
                 foreach (var awardActionData in rewards)
                 {
+                    awardActionData.InitServerData();
                     awardActionData.Execute();
                     jSignalOnActionWithCurrency.Dispatch(CurrencyInfo
                         .GetInfoFromAwardType(awardActionData,

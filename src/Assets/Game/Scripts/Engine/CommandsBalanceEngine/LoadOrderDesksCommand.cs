@@ -37,6 +37,7 @@ public class LoadCityOrderDeskCommand : Command
 		
 		if (jPlayerProfile.CurrentLevelData.CurrentLevel > 0)
 		{
+			Retain();
 			jServerCommunicator.LoadCityOrderDesk( jCityOrderDesk, OnCityOrderDeskLoaded);
 		}
 	}
@@ -55,6 +56,7 @@ public class LoadCityOrderDeskCommand : Command
 		}
 
 		jDebug.LogCommandRetrainRelease(nameof(LoadCityOrderDeskCommand),false);
+		Release();
 	}
 }
 
@@ -83,6 +85,7 @@ public class LoadOrderDesksCommand : Command
 	public override void Execute()
 	{
 		jDebug.LogCommandRetrainRelease(nameof(LoadOrderDesksCommand), true);
+		Retain();
 		
 		jServerCommunicator.LoadOrderDesks(jOrderDesks, OnOrderDesksLoaded);
 	}
@@ -93,5 +96,6 @@ public class LoadOrderDesksCommand : Command
 		jOrderDesks = orderDesks;
 
 		jDebug.LogCommandRetrainRelease(nameof(LoadOrderDesksCommand), false);
+		Release();
 	}
 }

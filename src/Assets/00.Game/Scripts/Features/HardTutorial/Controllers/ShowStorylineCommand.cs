@@ -25,10 +25,10 @@ namespace AllaVex.GameLogic.StartApplicationSequence.Controllers.Commands
             {
                 Debug.LogCommandRetrainRelease("ShowStorylineCommand", true);
                 
+                // retained before the storyline starts: its end may come at once (no scenes to play, or skipped)
+                Retain();
                 SignalOnStorylineCompleted.AddOnce(OnStorylineCompleted);
                 SignalStartPlayingStoryline.Dispatch();
-
-                Retain();
             }
             else
             {

@@ -29,6 +29,11 @@ namespace AllaVex.GameLogic.TrafficSystem.Graph
                 return true;
             }
              _visitedVertices.Add(start);
+            // a vertex with no lane leaving it (IGraph.GetEdges: null) is a dead end
+            if (graph.GetEdges(start) == null)
+            {
+                return false;
+            }
             if (Random.value >= 0.5f)
             {
                 IList<TEdge> edges = graph.GetEdges(start);

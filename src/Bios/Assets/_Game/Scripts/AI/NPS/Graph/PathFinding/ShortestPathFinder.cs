@@ -32,7 +32,11 @@ namespace AllaVex.GameLogic.TrafficSystem.Graph
 				}
 				_open.Remove(current);
 				_closed.Add(current);
-				foreach (var edge in graph.GetEdges(current))
+				// a vertex with no lane leaving it (IGraph.GetEdges: null) leads nowhere
+				var edges = graph.GetEdges(current);
+				if (edges == null)
+					continue;
+				foreach (var edge in edges)
 				{
 					var neighbor = edge.End;
 					if (_closed.Contains(neighbor))

@@ -1,0 +1,280 @@
+using System.Text.Json.Nodes;
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers;
+using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.GameManager.Models.api;
+using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.ServerCommunication.Models.Api;
+using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using AllaVex.GameServer;
+using Assets.LanraRa.Input.InputController;
+using Assets.LanraRa.Utilities;
+using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
+using UnityEngine;
+using Xunit;
+
+namespace AllaVex.Tests
+{
+	/// <summary>The city's jobs (issue 6): building, roads, moving, upgrading, sub-sectors, taxes, renaming, the camera.</summary>
+	[Collection("GameServer")]
+	public class CityTests
+	{
+		private const int Dwelling = 142, Road = 1;
+		private readonly GameServerFixture _server;
+
+		public CityTests(GameServerFixture server)
+		{
+			_server = server;
+			_server.State.Reset();
+			PlayerLoopHost.Reset();
+		}
+
+		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
+
+		private static void Start()
+		{
+			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
+			var finished = false;
+			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
+			Assert.True(PlayerLoopHost.RunUntil(() => finished, 60), "FinishApplicationInitSignal within 60 s");
+		}
+
+		private static ICityMap Town => Get<IGameManager>().GetMap(new Id<IBusinessSector>(1));
+		private static IPlayerResources Resources => Get<IPlayerProfile>().PlayerResources;
+		private JsonObject Stored(int mapId) => _server.State.FindMapObject(mapId);
+
+		/// <summary>What the building constructor does when the player confirms a building of the shop on the map.</summary>
+		private static IMapObject Place(int type, int x, int y)
+		{
+			var model = Get<IMapObjectsGenerator>().GetMapObjectModel(new Id<IMapObjectType>(type), 0);
+			model.MapID = new Id<IMapObject>(-1);
+			model.SectorId = new Id<IBusinessSector>(1);
+			Town.MountObject(model, new Vector2F(x, y));
+			return model;
+		}
+
+		[Fact]
+		public void ABuildingOfTheShopIsBuiltOnFreeCellsAndFinishedWhenItsTimeHasPassed()
+		{
+			Start();
+			var coins = Resources.SoftCurrency;
+			var population = Get<ICityPopulation>().GetTotalCityPopulation();
+			var finished = new List<IMapObject>();
+			Get<SignalOnMapObjectBuildFinished>().AddListener(finished.Add);
+
+			var house = Place(Dwelling, 22, 22);
+			Assert.True(PlayerLoopHost.RunUntil(() => house.MapID.Value > 0, 10), "the server's map id");
+
+			var stored = Stored(house.MapID.Value);
+			Assert.Equal(22, GameState.Int(stored["building_position"]["x"]));
+			Assert.Equal(coins - 100, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.Equal(coins - 100, Resources.SoftCurrency);
+			Assert.False(house.IsConstructed);
+			Assert.Same(house, Town.GetMapObjectByPosition(new Vector2F(25, 25)));
+
+			_server.State.AdvanceTime(30);
+			Assert.True(PlayerLoopHost.RunUntil(() => finished.Contains(house) && ((MapBuilding)house).IsVerificated, 40));
+			Assert.True(house.IsConstructed);
+			Assert.Equal(-1, GameState.Int(_server.State.View(stored)["building_build_time"]));
+			Assert.Equal(population + ((IDwellingHouseMapObject)house).MaxPopulation, Get<ICityPopulation>().GetTotalCityPopulation());
+		}
+
+		[Fact]
+		public void ABuildingUnderConstructionIsFinishedAtOnceForPremiumCurrency()
+		{
+			Start();
+			var house = (MapBuilding)Place(Dwelling, 22, 22);
+			Assert.True(PlayerLoopHost.RunUntil(() => house.MapID.Value > 0, 10));
+			var premium = Resources.HardCurrency;
+			var price = house.CurrentSkipPrice;
+			Assert.True(price > 0);
+
+			house.SkipBuilding();
+			Assert.True(PlayerLoopHost.RunUntil(() => house.IsVerificated && house.IsConstructed, 10));
+
+			Assert.Equal(premium - price, Resources.HardCurrency);
+			Assert.Equal(premium - price, GameState.Int(_server.State.Profile["premium_coins"]));
+			Assert.Null(Stored(house.MapID.Value)["_build_end"]);
+		}
+
+		[Fact]
+		public void RoadsAreBuiltAndDeleted()
+		{
+			Start();
+			var coins = Resources.SoftCurrency;
+			var generator = Get<IMapObjectsGenerator>();
+			var roads = Enumerable.Range(0, 3).Select(i =>
+			{
+				var road = generator.GetMapObjectModel(new Id<IMapObjectType>(Road), 0);
+				road.MapID = new Id<IMapObject>(-10 - i);
+				road.SectorId = new Id<IBusinessSector>(1);
+				road.MapPosition = new Vector2F(20 + i, 10);
+				return road;
+			}).ToList();
+
+			Town.MountObjects(roads);
+			Assert.True(PlayerLoopHost.RunUntil(() => roads.All(r => r.MapID.Value > 0), 10));
+			Assert.All(roads, r => Assert.Equal(GameState.Road, GameState.Int(Stored(r.MapID.Value)["building_logic_type"])));
+			Assert.Equal(coins - 30, GameState.Int(_server.State.Profile["nano_coins"]));
+
+			var ids = roads.Select(r => r.MapID).ToList();
+			var deleted = false;
+			Town.DeleteRoad(ids, () => deleted = true, () => { });
+			Assert.True(PlayerLoopHost.RunUntil(() => deleted, 10));
+			Assert.Throws<GameError>(() => Stored(ids[0].Value));
+		}
+
+		[Fact]
+		public void AMapObjectIsMovedAndOneRemoved()
+		{
+			Start();
+			var warehouse = Town.FindMapObject(MapObjectintTypes.Warehouse);
+			var old = warehouse.MapPosition;
+
+			Assert.True(Town.MoveMapObject(old, new Vector2F(25, 12), warehouse.MapID));
+			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["x"]) == 25, 10));
+			Assert.Equal(12, GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["y"]));
+			Assert.Same(warehouse, Town.GetMapObjectByPosition(new Vector2F(26, 13)));
+			Assert.Null(Town.GetMapObjectByPosition(old));
+
+			var removed = new List<IMapObject>();
+			Get<SignalOnMapObjectRemoved>().AddListener(removed.Add);
+			Town.RemoveMapObjectById(warehouse.MapID);
+			Assert.Equal(new[] { warehouse }, removed);
+			Assert.Null(Town.GetMapObjectByPosition(new Vector2F(25, 12)));
+			Assert.DoesNotContain(warehouse, Town.MapObjects);
+		}
+
+		[Fact]
+		public void ABuildingIsUpgradedForTheCoinsOfItsNextLevel()
+		{
+			Start();
+			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
+			var coins = Resources.SoftCurrency;
+
+			Town.UpgradeObject(house.MapID);
+			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(Stored(house.MapID.Value)["building_level"]) == 1, 10));
+			Assert.Equal(1, house.Level);
+			Assert.True(house.IsUpgradingNow);
+			Assert.Equal(coins - 200, Resources.SoftCurrency);
+			Assert.Equal(coins - 200, GameState.Int(_server.State.Profile["nano_coins"]));
+		}
+
+		[Fact]
+		public void TheLastProductHandedInUpgradesTheBuildingWithoutCoins()
+		{
+			_server.State.AddProduct(327, 1);
+			Start();
+			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
+			var coins = Resources.SoftCurrency;
+			var wanted = house.ProductsForUpgrade.Single();
+
+			// UpgradeWithProductsPanelView.PushProduct: the product goes, the server takes it, the map upgrades the building
+			Resources.RemoveProduct(wanted.ProductID, wanted.ProductsCount);
+			var pushed = false;
+			Get<IServerCommunicator>().PushUpgradeProduct(house.GetMapIDString, wanted.ProductID, () => pushed = true);
+			Assert.True(PlayerLoopHost.RunUntil(() => pushed, 10));
+			Town.UpgradeObject(house.MapID, true);
+
+			Assert.Equal(1, house.Level);
+			Assert.Equal(1, GameState.Int(Stored(house.MapID.Value)["building_level"]));
+			Assert.Null((_server.State.Profile["user_products"] as JsonObject)?["327"]);
+			Assert.Equal(coins, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.Equal(coins, Resources.SoftCurrency);
+		}
+
+		[Fact]
+		public void TheCityHallsTaxesAreCollected()
+		{
+			Start();
+			var taxes = Get<IPlayerProfile>().UserCity.CityTaxes;
+			var coins = GameState.Int(_server.State.Profile["nano_coins"]);
+			_server.State.AdvanceTime(3600); // 240 a day: 10 in an hour
+			var collected = -1;
+			taxes.TaxesCollected.AddOnce(c => collected = c);
+
+			taxes.CollectTaxes();
+			Assert.True(PlayerLoopHost.RunUntil(() => collected >= 0, 10));
+
+			Assert.InRange(collected, 10, 11);
+			Assert.Equal(coins + collected, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.Equal(GameState.Int(_server.State.Profile["city"]["taxes"]["last_time_taxes"]), taxes.CollectTaxesLastTime);
+			Assert.Equal(0, taxes.CurrentCoins);
+		}
+
+		[Fact]
+		public void TheCameraMovesAndZoomsWithinTheCitysBounds()
+		{
+			Start();
+			var camera = Get<ICamera>();
+			Assert.NotNull(camera.CameraBounds);
+
+			Get<SignalOnPinch>().Dispatch(1000f);
+			Assert.Equal(camera.MaxZoom, camera.CurrentZoom);
+			Get<SignalOnPinch>().Dispatch(-1000f);
+			Assert.Equal(camera.MinZoom, camera.CurrentZoom);
+
+			Get<SignalCameraSwipe>().Dispatch(new Vector3F(1000f, 0f, 1000f));
+			var far = camera.Position;
+			Get<SignalCameraSwipe>().Dispatch(new Vector3F(1000f, 0f, 1000f));
+			Assert.Equal(far, camera.Position);
+			Assert.InRange(far.X, -1000f, camera.CameraBounds.Max.x);
+			Get<SignalCameraSwipe>().Dispatch(new Vector3F(-1000f, 0f, -1000f));
+			Assert.InRange(camera.Position.X, camera.CameraBounds.Min.x - 50f, far.X - 1f);
+			PlayerLoopHost.Frame(0.02f);
+			Assert.Equal(camera.Position.X, UnityEngine.Camera.main.transform.position.x, 2);
+		}
+
+		[Fact]
+		public void ALockedSubSectorIsUnlockedForItsPrice()
+		{
+			Start();
+			var locked = Town.SubSectors.LockedSectors.Single().SubSector;
+			var coins = Resources.SoftCurrency;
+			var unlocked = (bool?)null;
+
+			Get<IServerCommunicator>().UnlockSubSector(Get<IPlayerProfile>().UserCity.Id, locked.Id, r => unlocked = r);
+			Assert.True(PlayerLoopHost.RunUntil(() => unlocked != null, 10));
+
+			Assert.True(unlocked);
+			Assert.Empty((JsonArray)_server.State.Player("locked-sectors")["locked_sectors"]);
+			Assert.Equal(coins - 500, GameState.Int(_server.State.Profile["nano_coins"]));
+		}
+
+		[Fact]
+		public void ABuildingOnOccupiedCellsOrWithoutTheMoneyIsRefused()
+		{
+			Start();
+			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
+			var hall = Town.FindMapObject(MapObjectintTypes.CityHall);
+			var house = Get<IMapObjectsGenerator>().GetMapObjectModel(new Id<IMapObjectType>(Dwelling), 0);
+			house.MapID = new Id<IMapObject>(-1);
+			house.SectorId = new Id<IBusinessSector>(1);
+			var ignore = new List<IMapObject> { house };
+
+			// the confirm button is enabled only where the area is free: not on the city hall, not in a locked sub-sector
+			var onHall = new Vector2F(hall.MapPosition.X + 1, hall.MapPosition.Y + 1);
+			Assert.False(Town.CityGrid.AreaIsFree(onHall, house.Dimensions, ignore));
+			Assert.False(Town.CityGrid.AreaIsFree(new Vector2F(31, 31), house.Dimensions, ignore));
+			Assert.True(Town.CityGrid.AreaIsFree(new Vector2F(22, 22), house.Dimensions, ignore));
+			Assert.ThrowsAny<Exception>(() => Town.MountObject(house, onHall));
+			PlayerLoopHost.Advance(1f);
+			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
+
+			// too little money: the shop does not let it be bought, and the server refuses it too
+			_server.State.Profile["nano_coins"] = 50;
+			Resources.BuyItem(new Price { SoftPrice = Resources.SoftCurrency - 50, PriceType = PriceType.OnlySoft });
+			Assert.False(Resources.IsEnoughtForBuy(((MapBuilding)house).Price));
+			var answered = false;
+			Get<IServerCommunicator>().BuildMapObject(new Id<IBusinessSector>(1), house.ObjectTypeID, new Vector2F(22, 22), id => answered = true);
+			PlayerLoopHost.Advance(2f);
+			Assert.False(answered);
+			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
+			Assert.Equal(50, GameState.Int(_server.State.Profile["nano_coins"]));
+		}
+	}
+}

@@ -1,0 +1,413 @@
+using System.Reflection;
+using System.Text.Json.Nodes;
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood;
+using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
+using AllaVex.GameLogic.CityOrderDesk;
+using AllaVex.GameLogic.GameManager.Models.api;
+using AllaVex.GameLogic.OrderDesk;
+using AllaVex.GameLogic.Orders;
+using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using AllaVex.GameServer;
+using Assets.LanraRa.UtilitesEngine;
+using Assets.LanraRa.Utilities;
+using UnityEngine;
+using Xunit;
+
+namespace AllaVex.Tests
+{
+	/// <summary>Orders: the sectors' order desks, the city order desk's trucks, the food supply stations (issue 8).</summary>
+	[Collection("GameServer")]
+	public class OrdersTests
+	{
+		private const int Industry = 3, StationMapId = 30, HouseMapId = 3;
+		private static readonly Id<Product> Ore = new Id<Product>(157), Coal = new Id<Product>(145), Bars = new Id<Product>(327);
+
+		private readonly GameServerFixture _server;
+
+		public OrdersTests(GameServerFixture server)
+		{
+			_server = server;
+			_server.State.Reset();
+			PlayerLoopHost.Reset();
+		}
+
+		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
+
+		private static bool Start()
+		{
+			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
+			var finished = false;
+			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
+			if (!PlayerLoopHost.RunUntil(() => finished, 60)) return false;
+			// the start's reloads (the sectors' update after the city map loads the order desks again) answered
+			PlayerLoopHost.RunUntil(() => false, 0.5f);
+			return true;
+		}
+
+		private static IPlayerResources Resources => Get<IPlayerProfile>().PlayerResources;
+		private static IOrderDesk Desk => Get<IOrderDesks>().GetOrderDesk(new Id<IBusinessSector>(Industry));
+		private JsonNode Stored(string doc) => _server.State.Player(doc);
+		private JsonNode StoredSlot(int position) => Stored("order-desks")["sectors"]![Industry.ToString()]!["orders"]![position.ToString()];
+		private JsonNode StoredTruck(int id) => Stored("city-order-desk")["orders"]![id.ToString()];
+		private int StoredProduct(Id<Product> product) => GameState.Int(_server.State.Profile["user_products"]![product.Value.ToString()]);
+		private int StoredInt(string field) => GameState.Int(_server.State.Profile[field]);
+
+		/// <summary>That many seconds pass for the server and for the game's timers (RealTimeTimer reads the wall clock
+		/// through TimeOptimizator, whose start moves back), then frames run.</summary>
+		private void PassTime(int seconds)
+		{
+			_server.State.AdvanceTime(seconds);
+			var start = typeof(TimeOptimizator).GetField("_startTime", BindingFlags.NonPublic | BindingFlags.Static)!;
+			start.SetValue(null, ((DateTime)start.GetValue(null)!).AddSeconds(-seconds));
+			PlayerLoopHost.Run(0.5f);
+		}
+
+		// ------------------------------------------------------------ order desk
+
+		[Fact]
+		public void TheOrderDeskShowsItsOrdersAndAnOrderIsCompletedWithItsProducts()
+		{
+			Assert.True(Start());
+			var slot = Desk.OrderSlotsDictionary[1];
+			Assert.Equal(3, Desk.OrderSlotsDictionary.Count);
+			Assert.Equal(Ore.Value, slot.ProductOrderItems.Single().ProductID);
+			Assert.Equal(3, slot.ProductOrderItems.Single().Count);
+			Assert.Equal(40, slot.Awards.Coins);
+			Assert.False(slot.IsWaitingNewOrder);
+			IOrderSlot sent = null;
+			Get<SignalOnSectorsOrderSended>().AddListener((s, sector) => sent = s);
+			var produced = 0;
+			Get<SignalOnOrderProduced>().AddListener(_ => produced++);
+
+			Desk.CompleteOrder(slot.OrderID); // OrderInfoPopup.OnSendOrderButtonClick
+			Assert.True(PlayerLoopHost.RunUntil(() => sent != null, 10));
+
+			Assert.Equal(1, produced);
+			Assert.Equal(7, Resources.GetProductCount(Ore));
+			Assert.Equal(1040, Resources.SoftCurrency);
+			Assert.Equal(6, Get<IPlayerProfile>().CurrentLevelData.CurrentExp);
+			Assert.Equal(7, StoredProduct(Ore));
+			Assert.Equal(1040, StoredInt("nano_coins"));
+			Assert.Equal(6, StoredInt("experience"));
+			// the slot waits for its next order, on the server and in the game
+			Assert.Empty(StoredSlot(1)!["products"]!.AsArray());
+			Assert.True(GameState.Long(StoredSlot(1)!["time_next_order"]) > _server.State.Now);
+			Assert.True(Desk.OrderSlotsDictionary[1].IsWaitingNewOrder);
+			Assert.InRange(Desk.OrderSlotsDictionary[1].TimeToNextOrder, 590, 600);
+		}
+
+		[Fact]
+		public void AnOrderIsRejectedAndTheWaitingForTheNextOneSkipped()
+		{
+			Assert.True(Start());
+			Id<IBusinessSector> rejectedIn = null;
+			Get<SignalOnOrderRejected>().AddListener((s, sector) => rejectedIn = sector);
+
+			Desk.RejectOrder(Desk.OrderSlotsDictionary[2].OrderID);
+			Assert.True(PlayerLoopHost.RunUntil(() => rejectedIn != null, 10));
+
+			Assert.Equal(Industry, rejectedIn.Value);
+			Assert.Equal(5, Resources.GetProductCount(Coal)); // nothing handed in
+			Assert.Equal(5, StoredProduct(Coal));
+			Assert.Empty(StoredSlot(2)!["products"]!.AsArray());
+			var waiting = Desk.OrderSlotsDictionary[2];
+			Assert.True(waiting.IsWaitingNewOrder);
+
+			Id<IOrderSlot> ready = null;
+			Get<SignalOnOrderReady>().AddListener(id => ready = id);
+			Desk.SkipOrderWaiting(waiting.OrderID);
+			Assert.True(PlayerLoopHost.RunUntil(() => ready != null, 10));
+
+			Assert.Equal(waiting.OrderID, ready);
+			Assert.Equal(45, Resources.HardCurrency); // skip_price 5
+			Assert.Equal(45, StoredInt("premium_coins"));
+			var next = Desk.OrderSlotsDictionary[2]; // the sector's next order (_orders[0])
+			Assert.False(next.IsWaitingNewOrder);
+			Assert.Equal(Coal.Value, next.ProductOrderItems.Single().ProductID);
+			Assert.Equal(waiting.OrderID, next.OrderID);
+		}
+
+		[Fact]
+		public void AnOrderWithoutItsProductsIsRefused()
+		{
+			Assert.True(Start());
+			var slot = Desk.OrderSlotsDictionary[3]; // 1 x 327: the player has none
+			Assert.False(slot.IsResourcesEnoughForComplete);
+			var sent = 0;
+			Get<SignalOnSectorsOrderSended>().AddListener((s, sector) => sent++);
+
+			Desk.CompleteOrder(slot.OrderID);
+			PlayerLoopHost.Advance(1);
+
+			Assert.Equal(0, sent);
+			Assert.Equal(slot.OrderID, Desk.OrderSlotsDictionary[3].OrderID);
+			Assert.False(Desk.OrderSlotsDictionary[3].IsWaitingNewOrder);
+			Assert.Equal(1000, Resources.SoftCurrency);
+			Assert.Equal(3, GameState.Int(StoredSlot(3)!["id"]));
+			Assert.Single(StoredSlot(3)!["products"]!.AsArray());
+			Assert.Equal(1000, StoredInt("nano_coins"));
+		}
+
+		[Fact]
+		public void AWaitingSlotCannotBeSkippedWithoutEnoughPremiumCoinsAndGetsItsOrderWhenTheTimeIsOver()
+		{
+			_server.State.Profile["premium_coins"] = 3;
+			Assert.True(Start());
+			var rejected = false;
+			Get<SignalOnOrderRejected>().AddListener((s, sector) => rejected = true);
+			Desk.RejectOrder(Desk.OrderSlotsDictionary[1].OrderID);
+			Assert.True(PlayerLoopHost.RunUntil(() => rejected, 10));
+			var waiting = Desk.OrderSlotsDictionary[1];
+			var skipped = false;
+			Get<SignalOnSkipOrderWaiting>().AddListener(_ => skipped = true);
+
+			Desk.SkipOrderWaiting(waiting.OrderID); // 3 < skip_price 5
+			PlayerLoopHost.Advance(1);
+
+			Assert.False(skipped);
+			Assert.Equal(3, Resources.HardCurrency);
+			Assert.Equal(3, StoredInt("premium_coins"));
+			Assert.True(Desk.OrderSlotsDictionary[1].IsWaitingNewOrder);
+
+			Id<IOrderSlot> ready = null;
+			Get<SignalOnOrderReady>().AddListener(id => ready = id);
+			PassTime(601);
+			Assert.True(PlayerLoopHost.RunUntil(() => ready != null, 10));
+			Assert.False(Desk.OrderSlotsDictionary[1].IsWaitingNewOrder);
+			Assert.Single(StoredSlot(1)!["products"]!.AsArray());
+		}
+
+		// ------------------------------------------------------------ city order desk: trucks
+
+		private static IOrderTruck Truck(int id) => Get<ICityOrderDesk>().OrderTrucks[id];
+
+		/// <summary>TruckSlotView.OnLoadButtonClick, slot after slot: the last one loaded sends the truck.</summary>
+		private static void LoadAndSend(IOrderTruck truck)
+		{
+			IOrderTruck sent = null;
+			Get<SignalOnCityOrderSended>().AddListener(t => sent = t);
+			foreach (var slot in truck.TruckSlots)
+			{
+				var loaded = false;
+				slot.Load(() => loaded = true);
+				Assert.True(PlayerLoopHost.RunUntil(() => loaded, 10));
+			}
+			Assert.True(PlayerLoopHost.RunUntil(() => sent != null, 10));
+			Assert.Same(truck, sent);
+		}
+
+		[Fact]
+		public void ATrucksSlotsAreLoadedAndTheTruckIsSent()
+		{
+			Assert.True(Start());
+			var truck = Truck(1);
+			Assert.Equal(TruckStatus.Standby, truck.CurrentStatus);
+			Assert.Equal(2, truck.TruckSlots.Count);
+
+			LoadAndSend(truck);
+
+			Assert.All(truck.TruckSlots, s => Assert.True(s.IsLoaded));
+			Assert.Equal(TruckStatus.InTrip, truck.CurrentStatus);
+			Assert.InRange(truck.TripTime, 595, 600);
+			Assert.Equal(8, Resources.GetProductCount(Ore));
+			Assert.Equal(4, Resources.GetProductCount(Coal));
+			Assert.Equal(1015, Resources.SoftCurrency);
+			Assert.Equal(8, StoredProduct(Ore));
+			Assert.Equal(4, StoredProduct(Coal));
+			Assert.Equal(1015, StoredInt("nano_coins"));
+			Assert.Equal(1, GameState.Int(StoredTruck(1)!["status"]));
+			Assert.All(StoredTruck(1)!["products"]!.AsArray(), s => Assert.Equal(1, GameState.Int(s!["status"])));
+		}
+
+		[Fact]
+		public void ATrucksTripIsSkippedAndItsAwardTaken()
+		{
+			Assert.True(Start());
+			var truck = Truck(1);
+			LoadAndSend(truck);
+			var finished = -1;
+			Get<SignalOnOrderTruckTripFinished>().AddListener(position => finished = position);
+
+			// OrderTruckView.OnSkipTruckWaitingButtonClick, the purchase confirmed
+			var price = Get<ISkipIntervalsData>().GetCurrencyForTime((int)truck.TripTime);
+			Resources.BuyItem(new Price { PriceType = PriceType.OnlyHard, HardPrice = price });
+			truck.SkipOrderWaiting(() => { });
+			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(StoredTruck(1)!["status"]) == 2, 10));
+
+			Assert.Equal(1, finished);
+			Assert.Equal(TruckStatus.ReturnedWithReward, truck.CurrentStatus);
+			Assert.Equal(45, Resources.HardCurrency); // 600 s: 5 (game/skip)
+			Assert.Equal(45, StoredInt("premium_coins"));
+
+			var taken = false;
+			Get<SignalOnCityOrderAwardTaken>().AddListener(() => taken = true);
+			truck.TakeReward(Bars); // TruckSlotView.OnTakeAwardClick
+			Assert.True(PlayerLoopHost.RunUntil(() => taken, 10));
+
+			Assert.Equal(2, Resources.GetProductCount(Bars));
+			Assert.Equal(2, StoredProduct(Bars));
+			Assert.Empty(truck.Rewards);
+			// the truck's next order waits at the desk
+			Assert.Equal(0, GameState.Int(StoredTruck(1)!["status"]));
+			Assert.Equal(Coal.Value, GameState.Int(StoredTruck(1)!["products"]![0]!["product_id"]));
+		}
+
+		[Fact]
+		public void ALockedCarIsUnlockedForPremiumCoins()
+		{
+			Assert.True(Start());
+			var truck = Truck(2);
+			Assert.Equal(TruckStatus.Locked, truck.CurrentStatus);
+			Assert.Equal(10, truck.UnlockPremiumPrice);
+			Id<IOrderTruck> unlocked = null;
+			Get<SignalOnTruckUnlocked>().AddListener(id => unlocked = id);
+
+			truck.UnlockCar(); // OrderTruckView.OnBuyCarButtonClick, the purchase confirmed
+			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(StoredTruck(2)!["status"]) == 0, 10));
+
+			Assert.Equal(truck.ID, unlocked);
+			Assert.Equal(TruckStatus.Standby, truck.CurrentStatus);
+			Assert.Equal(40, Resources.HardCurrency);
+			Assert.Equal(40, StoredInt("premium_coins"));
+		}
+
+		[Fact]
+		public void ACarIsNotUnlockedWithoutEnoughPremiumCoinsAndASentTruckComesBackWhenItsTripIsOver()
+		{
+			_server.State.Profile["premium_coins"] = 5;
+			Assert.True(Start());
+			var unlocked = false;
+			Get<SignalOnTruckUnlocked>().AddListener(_ => unlocked = true);
+
+			Truck(2).UnlockCar(); // 5 < 10
+			PlayerLoopHost.Advance(1);
+
+			Assert.False(unlocked);
+			Assert.Equal(TruckStatus.Locked, Truck(2).CurrentStatus);
+			Assert.Equal(5, Resources.HardCurrency);
+			Assert.Equal(5, GameState.Int(StoredTruck(2)!["status"]));
+			Assert.Equal(5, StoredInt("premium_coins"));
+
+			var truck = Truck(1);
+			LoadAndSend(truck);
+			var finished = -1;
+			Get<SignalOnOrderTruckTripFinished>().AddListener(position => finished = position);
+			PassTime(601);
+
+			Assert.Equal(1, finished);
+			Assert.Equal(TruckStatus.ReturnedWithReward, truck.CurrentStatus);
+			var taken = false;
+			Get<SignalOnCityOrderAwardTaken>().AddListener(() => taken = true);
+			truck.TakeReward(Bars); // the server counts it back too
+			Assert.True(PlayerLoopHost.RunUntil(() => taken, 10));
+			Assert.Equal(2, StoredProduct(Bars));
+		}
+
+		// ------------------------------------------------------------ food supply
+
+		private static ISupplyFoodMapBuilding Station =>
+			(ISupplyFoodMapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(StationMapId));
+
+		private static IDwellingHouseMapObject House =>
+			(IDwellingHouseMapObject)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(HouseMapId));
+
+		/// <summary>FoodSupplyPanelView.PushProduct (a product dropped on the station): the slot's products leave the
+		/// warehouse and the service pushes them; true once the server's answer is in.</summary>
+		private static bool Push(ISupplyFoodSlotItem slot)
+		{
+			var pushed = false;
+			Get<SignalOnSupplyProductPushed>().AddOnce(_ => pushed = true);
+			slot.IsLoaded = true;
+			Resources.RemoveProduct(slot.ProductID, slot.ProductsCount);
+			Get<IFoodSupplyService>().PushProduct(slot.SlotID, Station.MapID);
+			return PlayerLoopHost.RunUntil(() => pushed, 10);
+		}
+
+		[Fact]
+		public void ProductsArePushedIntoAFoodSupplyStationAndTheHousesItCoversAreSupplied()
+		{
+			Assert.True(Start());
+			var info = Station.FoodSupplyInfo;
+			Assert.Equal(SupplyFoodInfoStatus.Standby, info.Status);
+			Assert.Equal(2, info.SupplyFoodSlotItems.Count);
+			Assert.Equal(HouseMapId, Station.CoveredBuildings.Single().BuildingId.Value);
+
+			Assert.True(Push(info.SupplyFoodSlotItems[0]));
+
+			info = Station.FoodSupplyInfo; // the server's answer
+			Assert.Equal(SupplyFoodInfoStatus.SupplyLaunched, info.Status);
+			Assert.True(info.SupplyFoodSlotItems[0].IsLoaded);
+			Assert.False(info.SupplyFoodSlotItems[1].IsLoaded);
+			Assert.Equal(8, Resources.GetProductCount(Ore));
+			Assert.Equal(8, StoredProduct(Ore));
+			var stored = Stored("food-supply")["supply_infos"]![StationMapId.ToString()]!;
+			Assert.Equal(1, GameState.Int(stored["status"]));
+			Assert.Equal(GameState.Long(stored["time_off"]), info.TimeOff);
+			Assert.InRange(info.TimeOff - _server.State.Now, 295, 300); // max_timer 600 / 2 slots
+
+			// the covered house is supplied until the supply ends
+			var booster = House.Boosters.Single();
+			Assert.Equal(StationMapId, booster.FoodSupplyBuildingId.Value);
+			Assert.Equal(info.TimeOff, booster.EndTime);
+			Assert.Contains(House.FoodSupplyBuildings, id => id.Value == StationMapId);
+			Assert.Equal(info.TimeOff, GameState.Long(_server.State.FindMapObject(HouseMapId)["food_building"]![0]!["end"]));
+		}
+
+		[Fact]
+		public void AFoodSupplyIsReadyWhenItsTimeIsOverAndItsRewardIsClaimed()
+		{
+			Assert.True(Start());
+			Assert.True(Push(Station.FoodSupplyInfo.SupplyFoodSlotItems[0]));
+			Assert.True(Push(Station.FoodSupplyInfo.SupplyFoodSlotItems[1]));
+			Assert.InRange(Station.FoodSupplyInfo.TimeOff - _server.State.Now, 595, 600);
+			var ready = false;
+			Get<SignalOnSupplyReadyForReward>().AddListener(() => ready = true);
+
+			PassTime(601);
+
+			Assert.True(ready);
+			Assert.Equal(SupplyFoodInfoStatus.ReadyToCollectReward, Station.FoodSupplyInfo.Status);
+			ISupplyFoodMapBuilding claimed = null;
+			Get<SignalOnSupplyRewardClaimed>().AddListener(b => claimed = b);
+
+			Get<IFoodSupplyService>().ClaimSupplyReward(Station.MapID); // FoodSupplyMapObjectView.ClaimSupplyReward
+			Assert.True(PlayerLoopHost.RunUntil(() => claimed != null, 10));
+
+			Assert.Same(Station, claimed);
+			Assert.Equal(SupplyFoodInfoStatus.Standby, Station.FoodSupplyInfo.Status);
+			Assert.All(Station.FoodSupplyInfo.SupplyFoodSlotItems, s => Assert.False(s.IsLoaded));
+			// the reward: the covered house's bank, its supply over
+			Assert.Equal(30, House.Bank);
+			Assert.Empty(House.Boosters);
+			var house = _server.State.FindMapObject(HouseMapId);
+			Assert.Equal(30, GameState.Int(house["bank"]));
+			Assert.Empty(house["food_building"]!.AsArray());
+			Assert.Equal(0, GameState.Int(Stored("food-supply")["supply_infos"]![StationMapId.ToString()]!["status"]));
+		}
+
+		[Fact]
+		public void ASecondPushWhileTheFirstWaitsForTheServerIsDropped()
+		{
+			Assert.True(Start());
+			var slots = Station.FoodSupplyInfo.SupplyFoodSlotItems;
+			var service = Get<IFoodSupplyService>();
+			var pushed = 0;
+			Get<SignalOnSupplyProductPushed>().AddListener(_ => pushed++);
+
+			service.PushProduct(slots[0].SlotID, Station.MapID);
+			service.PushProduct(slots[1].SlotID, Station.MapID);
+			Assert.True(PlayerLoopHost.RunUntil(() => pushed == 1, 10));
+			PlayerLoopHost.Advance(1);
+
+			Assert.Equal(1, pushed);
+			var stored = Stored("food-supply")["supply_infos"]![StationMapId.ToString()]!["products"]!.AsArray();
+			Assert.True(stored[0]!["status"]!.GetValue<bool>());
+			Assert.False(stored[1]!["status"]!.GetValue<bool>());
+			Assert.Equal(5, StoredProduct(Coal));
+		}
+	}
+}

@@ -1,0 +1,177 @@
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
+using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
+using AllaVex.GameLogic.GameManager.Models.api;
+using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using System.Text.Json.Nodes;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Factories;
+using AllaVex.GameServer;
+using System.Reflection;
+using Assets.LanraRa.UtilitesEngine;
+using Assets.LanraRa.Utilities;
+using UnityEngine;
+using Xunit;
+
+namespace AllaVex.Tests
+{
+	/// <summary>Production: factories, mines, agricultural fields, laboratory, warehouse, power plants (issue 7).</summary>
+	[Collection("GameServer")]
+	public class ProductionTests
+	{
+		private const int FactoryMapId = 11; // the metal-bars factory (building 97) of the industry map: 2 x 157 -> 1 x 327 in 60 s
+		private static readonly Id<Product> Ore = new Id<Product>(157), Bars = new Id<Product>(327);
+
+		private readonly GameServerFixture _server;
+
+		public ProductionTests(GameServerFixture server)
+		{
+			_server = server;
+			_server.State.Reset();
+			PlayerLoopHost.Reset();
+		}
+
+		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
+
+		private static bool Start()
+		{
+			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
+			var finished = false;
+			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
+			return PlayerLoopHost.RunUntil(() => finished, 60);
+		}
+
+		private static IPlayerResources Resources => Get<IPlayerProfile>().PlayerResources;
+
+		private static IFactoryObject Factory() =>
+			(IFactoryObject)Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).MapObjects.Single(o => o.MapID.Value == FactoryMapId);
+
+		private int StoredProduct(int id) => GameState.Int(_server.State.Profile["user_products"]?[id.ToString()]);
+
+		private int ServerSlots => (_server.State.FindMapObject(FactoryMapId)["produce_slot"] as JsonArray)?.Count ?? 0;
+
+		/// <summary>That many seconds pass for the server and for the game's timers (RealTimeTimer reads the wall clock
+		/// through TimeOptimizator, whose start moves back), then frames run.</summary>
+		private void PassTime(int seconds)
+		{
+			_server.State.AdvanceTime(seconds);
+			var start = typeof(TimeOptimizator).GetField("_startTime", BindingFlags.NonPublic | BindingFlags.Static)!;
+			start.SetValue(null, ((DateTime)start.GetValue(null)!).AddSeconds(-seconds));
+			Settle();
+		}
+
+		/// <summary>Waits for the requests in flight (the stand-in answers at once; the client reads on the next frames).</summary>
+		private static void Settle() => PlayerLoopHost.Run(0.5f);
+
+		[Fact]
+		public void AFactoryProducesFromItsIngredientsAndTheReadyProductIsCollectedIntoTheWarehouse()
+		{
+			Assert.True(Start());
+			var factory = Factory();
+			var slot = factory.CurrentProduceSlots.First(s => s.IsUnlocked);
+			var ready = 0;
+			Get<ProductReadySignal>().AddListener((s, id) => ready++);
+
+			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId);
+			Settle();
+
+			Assert.Equal(8, Resources.GetProductCount(Ore));
+			Assert.Equal(8, StoredProduct(157));
+			Assert.Equal(1, ServerSlots);
+			Assert.NotEqual(0, slot.Id);
+			Assert.False(slot.IsFinishedProduce);
+
+			PassTime(60);
+			Assert.Equal(1, ready);
+			Assert.True(slot.IsFinishedProduce);
+
+			factory.ShipProduct(slot.Id, null);
+			Settle();
+			Assert.Equal(1, Resources.GetProductCount(Bars));
+			Assert.Equal(1, StoredProduct(327));
+			Assert.Equal(0, ServerSlots);
+			Assert.Null(slot.ItemDataIsProducing);
+		}
+
+		[Fact]
+		public void AFactorysProductionIsSkippedForPremiumCoins()
+		{
+			Assert.True(Start());
+			var factory = Factory();
+			var slot = factory.CurrentProduceSlots.First(s => s.IsUnlocked);
+			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId);
+			Settle();
+			PassTime(10); // 50 s left: game/skip prices a wait under 60 s at 1 premium coin
+			var hard = Resources.HardCurrency;
+
+			factory.SkipSlot(slot.SlotId, null);
+			Settle();
+
+			Assert.True(slot.IsFinishedProduce);
+			Assert.Equal(hard - 1, Resources.HardCurrency);
+			Assert.Equal(hard - 1, GameState.Int(_server.State.Profile["premium_coins"]));
+			factory.ShipProduct(slot.Id, null);
+			Settle();
+			Assert.Equal(1, StoredProduct(327));
+		}
+
+		[Fact]
+		public void TheWarehouseIsUpgradedAndHoldsMore()
+		{
+			Assert.True(Start());
+			var warehouse = (IWarehouseMapObject)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).MapObjects
+				.Single(o => o.MapObjectType == MapObjectintTypes.Warehouse);
+			Assert.Equal(200, Resources.WarehouseCapacity); // game/building.json: the level-0 warehouse's max_capacity
+			var soft = Resources.SoftCurrency;
+
+			warehouse.UpgradeObject();
+			Settle();
+			Assert.Equal(1, GameState.Int(_server.State.FindMapObject(warehouse.MapID.Value)["building_level"]));
+			Assert.Equal(soft - 300, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.Equal(soft - 300, Resources.SoftCurrency);
+			Assert.Equal(200, Resources.WarehouseCapacity);
+
+			PassTime(61); // the upgrade's max_construction_time
+			Assert.True(warehouse.IsConstructed);
+			Assert.Equal(400, Resources.WarehouseCapacity);
+		}
+
+		[Fact]
+		public void TheWarehousesCapacityLimitsWhatCanBeCollected()
+		{
+			Assert.True(Start());
+			Assert.Equal(15, Resources.ProductsCount); // 10 x 157 and 5 x 145 of 200
+			Assert.True(Resources.IsCanPlaceToWarehouse(185));
+			Assert.False(Resources.IsCanPlaceToWarehouse(186));
+
+			Resources.AddProduct(Bars, 185);
+			Assert.True(Resources.IsWarehouseFull);
+			Assert.False(Resources.IsCanPlaceToWarehouse(1));
+		}
+
+		[Fact]
+		public void AFactoryDoesNotStartWithoutEnoughIngredientsNorInABusySlot()
+		{
+			Assert.True(Start());
+			var factory = Factory();
+			var slot = factory.CurrentProduceSlots.First(s => s.IsUnlocked);
+			Resources.RemoveProduct(Ore, 9); // 1 left, the bars need 2
+
+			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId);
+			Settle();
+			Assert.Null(slot.ItemDataIsProducing);
+			Assert.Equal(0, ServerSlots);
+			Assert.Equal(10, StoredProduct(157));
+
+			Resources.AddProduct(Ore, 9);
+			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId);
+			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId); // the only slot is busy now
+			Settle();
+			Assert.Equal(1, ServerSlots);
+			Assert.Equal(8, Resources.GetProductCount(Ore));
+			Assert.Equal(8, StoredProduct(157));
+		}
+	}
+}

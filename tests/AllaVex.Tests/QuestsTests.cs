@@ -1,0 +1,312 @@
+using System.Text.Json.Nodes;
+using AllaVex.GameLogic.Achievements;
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.DevelompentBranches;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
+using AllaVex.GameLogic.Common.Controllers.Signals;
+using AllaVex.GameLogic.GameManager.Models.api;
+using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.Quests;
+using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using AllaVex.GameServer;
+using Assets.LanraRa.Utilities;
+using Assets.Scripts.GameLogic.DailyBonus.Api;
+using UnityEngine;
+using Xunit;
+
+namespace AllaVex.Tests
+{
+	/// <summary>Quests, achievements, the daily bonus and level-up (issue 10).</summary>
+	[Collection("GameServer")]
+	public class QuestsTests
+	{
+		private static readonly Id<IQuest> FirstQuest = new Id<IQuest>(1), SecondQuest = new Id<IQuest>(2);
+
+		private readonly GameServerFixture _server;
+
+		public QuestsTests(GameServerFixture server)
+		{
+			_server = server;
+			_server.State.Reset();
+			PlayerLoopHost.Reset();
+		}
+
+		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
+
+		private static bool Start()
+		{
+			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
+			var finished = false;
+			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
+			return PlayerLoopHost.RunUntil(() => finished, 60);
+		}
+
+		/// <summary>The requests in flight are answered (the client reads the answers on the next frames).</summary>
+		private static void Settle() => PlayerLoopHost.Run(0.5f);
+
+		private static IPlayerProfile Profile => Get<IPlayerProfile>();
+		private static IPlayerResources Resources => Profile.PlayerResources;
+		private static IQuest Quest(Id<IQuest> id) => Get<IUserQuestData>().GetQuestById(id);
+		private JsonObject Stored => _server.State.Profile;
+		private int StoredQuestStatus(int id) =>
+			GameState.Int((_server.State.Player("quests")["available"] as JsonArray)?.FirstOrDefault(q => GameState.Int(q?["quest_id"]) == id)?["status"]);
+
+		/// <summary>The player's quest <paramref name="id"/> as the server keeps it before the start.</summary>
+		private void StoreQuest(int id, int status) =>
+			((JsonArray)_server.State.Player("quests")["available"]).Add(new JsonObject { ["quest_id"] = id, ["status"] = status });
+
+		[Fact]
+		public void AQuestProgressesFromAHouseBuiltItsAwardIsCollectedAndTheNextQuestUnlocks()
+		{
+			Assert.True(Start());
+			var quest = Quest(FirstQuest);
+			Assert.Equal(UserQuestStates.InProgress, quest.QuestState);
+			Assert.Equal(UserQuestStates.Unavailable, Quest(SecondQuest).QuestState);
+			var completed = new List<IAwardAction>();
+			Get<SignalOnQuestCompletedOnServer>().AddListener((q, awards) => completed.AddRange(awards));
+
+			// the player builds the second house the quest asks for
+			var house = Get<IMapObjectsGenerator>().GetMapObjectModel(new Id<IMapObjectType>(142), 0);
+			house.SectorId = new Id<IBusinessSector>(1);
+			house.MapID = new Id<IMapObject>(-1); // the constructor's id until the server's
+			Get<IGameManager>().GetMap(house.SectorId).MountObject(house, new Vector2F(20, 20));
+			Settle();
+			((IMapBuilding)house).SkipBuilding(); // the construction's skip button (its timer runs on the wall clock)
+			Settle();
+			Assert.True(house.IsConstructed);
+			Assert.Equal(UserQuestStates.Achived, quest.QuestState);
+			Assert.Equal(GameState.QuestAchieved, StoredQuestStatus(1));
+
+			// the quest panel's claim button
+			var coins = Resources.SoftCurrency;
+			var experience = Profile.CurrentLevelData.CurrentExp;
+			quest.CollectAward(null);
+			Settle();
+
+			Assert.Equal(UserQuestStates.Completed, quest.QuestState);
+			Assert.Equal(GameState.QuestCompleted, StoredQuestStatus(1));
+			Assert.Equal(new[] { AwardActionTypes.SoftCurrency, AwardActionTypes.Experience }, completed.Select(a => a.AwardType));
+			Assert.Equal(coins + 100, Resources.SoftCurrency);
+			Assert.Equal(experience + 20, Profile.CurrentLevelData.CurrentExp);
+			Assert.Equal(Resources.SoftCurrency, GameState.Int(Stored["nano_coins"]));
+
+			// the next quest, unlocked by the first one done, is started on the server
+			Assert.Equal(UserQuestStates.InProgress, Quest(SecondQuest).QuestState);
+			Assert.Equal(GameState.QuestInProgress, StoredQuestStatus(2));
+		}
+
+		[Fact]
+		public void TheNextQuestProgressesFromAProductProducedAndTaxesCollected()
+		{
+			StoreQuest(2, GameState.QuestInProgress);
+			Assert.True(Start());
+			var quest = Quest(SecondQuest);
+			Assert.Equal(UserQuestStates.InProgress, quest.QuestState);
+			Assert.All(quest.AchiveConditionsStates, c => Assert.False(c.IsAchived));
+
+			// a metal bar produced in the industry's factory and shipped to the warehouse
+			var factory = (IFactoryObject)Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).MapObjects.Single(o => o.MapID.Value == 11);
+			var slot = factory.CurrentProduceSlots.First(s => s.IsUnlocked);
+			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId);
+			Settle();
+			_server.State.AdvanceTime(3600);
+			PlayerLoopHost.Advance(61);
+			factory.ShipProduct(slot.Id, null);
+			Settle();
+			Assert.Single(quest.AchiveConditionsStates, c => c.IsAchived);
+			Assert.Equal(UserQuestStates.InProgress, quest.QuestState);
+
+			// the city hall's taxes of the hour: 10 coins
+			Profile.UserCity.CityTaxes.CollectTaxes();
+			Settle();
+
+			Assert.All(quest.AchiveConditionsStates, c => Assert.True(c.IsAchived));
+			Assert.Equal(UserQuestStates.Achived, quest.QuestState);
+			Assert.Equal(GameState.QuestAchieved, StoredQuestStatus(2));
+		}
+
+		[Fact]
+		public void GainingEnoughExperienceLevelsThePlayerUpWithTheLevelsAwardsAndUnlocksItsBuildings()
+		{
+			StoreQuest(2, GameState.QuestAchieved); // its award: 100 experience, what level 1 needs
+			Assert.True(Start());
+			var levelUps = new List<LevelUpStructure>();
+			var unlocked = new List<int>();
+			Get<UserLevelUpSignal>().AddListener(levelUps.Add);
+			Get<SignalOnBuildingUnlocked>().AddListener(id => unlocked.Add(id.Value));
+			Assert.False(Get<IUserUnlockBuildings>().IsBuildingUnlock(new Id<IMapObjectType>(97), 1));
+			var storedCoins = GameState.Int(Stored["nano_coins"]);
+			var storedPremium = GameState.Int(Stored["premium_coins"]);
+
+			Quest(SecondQuest).CollectAward(null);
+			Settle();
+
+			Assert.Equal(2, Profile.CurrentLevelData.CurrentLevel);
+			Assert.Equal(0, Profile.CurrentLevelData.CurrentExp);
+			Assert.Equal(2, Assert.Single(levelUps).lvlAfterLvlUp);
+			Assert.Equal(new[] { AwardActionTypes.SoftCurrency, AwardActionTypes.PremiumCurrency },
+				Get<IUserLevelsData>().GetLevel(2).awards.Select(a => a.AwardType));
+			// the server levels the player up and gives the level's awards (100 coins, 2 premium coins); no client code gives them
+			// (only LevelUpPanelView shows them and analytics reports them), so the client's coins lag the server's by them
+			Assert.Equal(2, GameState.Int(Stored["level"]));
+			Assert.Equal(0, GameState.Int(Stored["experience"]));
+			Assert.Equal(storedCoins + 100, GameState.Int(Stored["nano_coins"]));
+			Assert.Equal(storedPremium + 2, GameState.Int(Stored["premium_coins"]));
+			// the metal-bars factory's level 1 opens at level 2
+			Assert.Contains(97, unlocked);
+			Assert.True(Get<IUserUnlockBuildings>().IsBuildingUnlock(new Id<IMapObjectType>(97), 1));
+		}
+
+		[Fact]
+		public void AnAchievementProgressesIsEarnedAndItsAwardIsTaken()
+		{
+			StoreQuest(2, GameState.QuestAchieved);
+			Assert.True(Start());
+			var achievements = Get<IUserAchievementsData>();
+			var achievement = achievements.UserAchievements.Single(a => a.BalanceID.Value == 1); // reach level 2: 5 premium coins
+			Assert.False(achievement.IsEarned);
+			var earned = 0;
+			Get<SignalOnUserAchievementUnlocked>().AddListener(a => earned++);
+
+			Quest(SecondQuest).CollectAward(null); // 100 experience: level 2
+			Settle();
+			Assert.True(achievement.IsEarned);
+			Assert.Equal(1, earned);
+			Assert.Equal(1, achievements.UnclaimedAchivementAmount);
+
+			// the achievements panel's claim button
+			var premium = Resources.HardCurrency;
+			var storedPremium = GameState.Int(Stored["premium_coins"]);
+			var taken = false;
+			achievement.TakeAward(() => taken = true, null);
+			Settle();
+
+			Assert.True(taken);
+			Assert.Equal(1, achievement.AwardTaken);
+			Assert.Contains(achievement, achievements.CompletedAchievements);
+			Assert.DoesNotContain(achievement, achievements.UserAchievements);
+			Assert.Equal(premium + 5, Resources.HardCurrency);
+			Assert.Equal(storedPremium + 5, GameState.Int(Stored["premium_coins"]));
+			var stored = Assert.Single((JsonArray)_server.State.Player("achievements")["completed"]);
+			Assert.Equal(1, GameState.Int(stored?["status"]));
+		}
+
+		[Fact]
+		public void TheDaysBonusIsCollectedAndTheNextDayTheNextOneIsOffered()
+		{
+			Assert.True(Start());
+			Assert.Equal(0, Profile.DailyBonusDay);
+			Assert.False(Profile.IsDailyBonusColletedToday);
+			var coins = Resources.SoftCurrency;
+			var collected = false;
+
+			// the daily bonus panel's collect button: the day after the profile's DailyBonusDay
+			Get<IDailyBonusBalanceData>().CollectDailyBonus(Profile.DailyBonusDay + 1, () => collected = true);
+			Settle();
+
+			Assert.True(collected);
+			Assert.Equal(coins + 50, Resources.SoftCurrency);
+			Assert.Equal(Resources.SoftCurrency, GameState.Int(Stored["nano_coins"]));
+			Assert.Equal(1, GameState.Int(Stored["daily_bonus_day"]));
+			Assert.True(Profile.IsDailyBonusColletedToday);
+
+			// the next day the game starts again: day 2 is offered
+			_server.State.AdvanceTime(25 * 3600);
+			PlayerLoopHost.Reset();
+			Assert.True(Start());
+			PlayerLoopHost.Run(1f); // the profile's daily bonus timer ticks (on the wall clock)
+			Assert.Equal(1, Profile.DailyBonusDay);
+			Assert.False(Profile.IsDailyBonusColletedToday);
+			coins = Resources.SoftCurrency;
+			Get<IDailyBonusBalanceData>().CollectDailyBonus(Profile.DailyBonusDay + 1, null);
+			Settle();
+			Assert.Equal(coins + 100, Resources.SoftCurrency);
+			Assert.Equal(2, GameState.Int(Stored["daily_bonus_day"]));
+		}
+
+		[Fact]
+		public void AnUnfinishedQuestsAwardIsNotClaimedAndTheServerRefusesIt()
+		{
+			Assert.True(Start());
+			var quest = Quest(FirstQuest);
+			var coins = Resources.SoftCurrency;
+
+			quest.CollectAward(null); // the claim of a quest in progress: the quest checks its state, nothing is sent
+			Settle();
+			Assert.Equal(UserQuestStates.InProgress, quest.QuestState);
+			Assert.Equal(GameState.QuestInProgress, StoredQuestStatus(1));
+
+			var answered = false;
+			Get<AllaVex.GameLogic.ServerCommunication.Models.Api.IServerCommunicator>().CollectQuest(FirstQuest, Profile.UserCity.Id, _ => answered = true);
+			Settle();
+			Assert.False(answered);
+			Assert.Equal(GameState.QuestInProgress, StoredQuestStatus(1));
+			Assert.Equal(coins, Resources.SoftCurrency);
+			Assert.Equal(coins, GameState.Int(Stored["nano_coins"]));
+		}
+
+		[Fact]
+		public void TheDaysBonusIsCollectedOnceADay()
+		{
+			Assert.True(Start());
+			var bonus = Get<IDailyBonusBalanceData>();
+			bonus.CollectDailyBonus(Profile.DailyBonusDay + 1, null);
+			Settle();
+			var coins = Resources.SoftCurrency;
+
+			var collected = false;
+			bonus.CollectDailyBonus(Profile.DailyBonusDay + 1, () => collected = true);
+			Settle();
+
+			Assert.False(collected);
+			Assert.Equal(coins, Resources.SoftCurrency);
+			Assert.Equal(coins, GameState.Int(Stored["nano_coins"]));
+			Assert.Equal(1, GameState.Int(Stored["daily_bonus_day"]));
+		}
+
+		[Fact]
+		public void AnAchievementsAwardIsTakenOnceAndOnlyWhenEarned()
+		{
+			StoreQuest(2, GameState.QuestAchieved);
+			Assert.True(Start());
+			var achievement = Get<IUserAchievementsData>().UserAchievements.Single(a => a.BalanceID.Value == 1);
+			var refused = 0;
+
+			achievement.TakeAward(null, () => refused++); // not earned yet
+			Quest(SecondQuest).CollectAward(null);
+			Settle();
+			achievement.TakeAward(null, () => refused++);
+			Settle();
+			var premium = Resources.HardCurrency;
+			var storedPremium = GameState.Int(Stored["premium_coins"]);
+			achievement.TakeAward(null, () => refused++); // taken already
+			Settle();
+
+			Assert.Equal(2, refused);
+			Assert.Equal(premium, Resources.HardCurrency);
+			Assert.Equal(storedPremium, GameState.Int(Stored["premium_coins"]));
+		}
+
+		[Fact]
+		public void AtTheLastLevelExperienceStopsAtItsLimit()
+		{
+			Stored["level"] = 2; // the last level of the balance: 300 experience
+			Stored["experience"] = 250;
+			StoreQuest(2, GameState.QuestAchieved); // 100 experience
+			Assert.True(Start());
+			var levelUps = 0;
+			Get<UserLevelUpSignal>().AddListener(_ => levelUps++);
+
+			Quest(SecondQuest).CollectAward(null);
+			Settle();
+
+			Assert.Equal(0, levelUps);
+			Assert.Equal(2, Profile.CurrentLevelData.CurrentLevel);
+			Assert.Equal(300, Profile.CurrentLevelData.CurrentExp);
+			Assert.Equal(2, GameState.Int(Stored["level"]));
+			Assert.Equal(300, GameState.Int(Stored["experience"]));
+		}
+	}
+}

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using AllaVex.Engine.Storyline;
+using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
+using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
+using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
+using AllaVex.GameLogic.TutorialAndHintsSystem.Hints;
+using AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial;
+using AllaVex.GameServer;
+using Assets.LanraRa.Utilities;
+using UnityEngine;
+using Xunit;
+
+namespace AllaVex.Tests
+{
+	/// <summary>The hard tutorial of a new player, the soft tutorials, the hints and the storyline. The hard tutorial's
+	/// step views (HardTutorialView*, with TutorialViewSharedControls and the HUD) are not in the scene: where a step's
+	/// view would end the step when the player's actions are done, the test calls the step's completion as the view does.</summary>
+	[Collection("GameServer")]
+	public class TutorialTests
+	{
+		private readonly GameServerFixture _server;
+		private readonly List<(StepType Step, Action Complete)> _started = new List<(StepType, Action)>();
+		private int _storylinePlayed;
+
+		public TutorialTests(GameServerFixture server)
+		{
+			_server = server;
+			_server.State.Reset();
+			PlayerLoopHost.Reset();
+		}
+
+		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
+
+		private int ServerStep => GameState.Int(_server.State.Profile["tutorial_step"]);
+
+		/// <summary>Starts a player at <paramref name="step"/> (the server's tutorial_step); records the steps started
+		/// (SignalOnTutorialStepStarted, what the step views listen to).</summary>
+		private bool Start(int step, bool storylineEnds = false)
+		{
+			_server.State.Profile["tutorial_step"] = step;
+			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
+			var finished = false;
+			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
+			Get<SignalOnTutorialStepStarted>().AddListener((s, complete) => _started.Add((s, complete)));
+			Get<SignalStartPlayingStoryline>().AddListener(() =>
+			{
+				_storylinePlayed++;
+				if (storylineEnds)
+				{
+					// what StorylineManagerView does after its last scene (or its skip button)
+					Get<SignalOnStorylineCompleted>().Dispatch();
+				}
+			});
+			return PlayerLoopHost.RunUntil(() => finished, 60);
+		}
+
+		[Fact]
+		public void ANewPlayersHardTutorialRunsItsStepsInOrderAndReportsEachToTheServer()
+		{
+			Assert.True(Start((int)StepType.BuildRoadForCityHall));
+			var tutorial = Get<IHardTutorial>();
+			var completed = new List<StepType>();
+			Get<SignalOnTutorialStepCompleted>().AddListener(completed.Add);
+
+			Assert.False(tutorial.IsTutorialCompleted);
+			Assert.Equal(StepType.BuildRoadForCityHall, Assert.Single(_started).Step);
+
+			// the player draws the first road: the step's view reports its actions done
+			_started[0].Complete();
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1, 10));
+
+			Assert.Equal(StepType.BuildRoadForCityHall, completed[0]);
+			Assert.Equal((int)StepType.MoveWarehouseToRoad, ServerStep);
+			Assert.Equal(StepType.MoveWarehouseToRoad, tutorial.CurrentStep);
+			Assert.Equal(StepType.MoveWarehouseToRoad, _started[1].Step);
+		}
+
+		[Fact]
+		public void WhileAStepRunsOnlyWhatItApprovesIsAllowed()
+		{
+			Assert.True(Start((int)StepType.BuildRoadForCityHall));
+			var tutorial = Get<IHardTutorial>();
+
+			Assert.True(tutorial.IsRoadApprovedByTutorial(TutorialConst.RoadToCityHall[0]));
+			Assert.False(tutorial.IsRoadApprovedByTutorial(new Vector2F(0, 0)));
+			Assert.True(tutorial.IsBuildingApprovedByTutorial(new Vector2F(0, 0)));
+
+			_started[0].Complete();
+			Assert.True(PlayerLoopHost.RunUntil(() => tutorial.CurrentStep == StepType.MoveWarehouseToRoad, 10));
+
+			// the warehouse may only go to its place; the road is free now
+			Assert.True(tutorial.IsBuildingApprovedByTutorial(TutorialConst.WarehousePos));
+			Assert.False(tutorial.IsBuildingApprovedByTutorial(TutorialConst.WarehousePos + new Vector2F(1, 0)));
+			Assert.True(tutorial.IsRoadApprovedByTutorial(new Vector2F(0, 0)));
+		}
+
+		[Fact]
+		public void APlayerWhoseTutorialIsDoneDoesNotSeeItAgain()
+		{
+			Assert.True(Start((int)StepType.TutorialFinished));
+
+			Assert.True(Get<IHardTutorial>().IsTutorialCompleted);
+			Assert.Empty(_started);
+			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
+		}
+
+		[Fact]
+		public void SkippingTheTutorialEndsItOnTheServer()
+		{
+			Assert.True(Start((int)StepType.BuildResidental));
+			Assert.True(Get<IBuildSettings>().AllowSkipTutorial);
+			var finished = false;
+			Get<SignalOnFinishTutorial>().AddOnce(() => finished = true);
+
+			// TutorialViewSharedControls.SkipTutorial: the step jumps to the end, the current view completes its actions
+			Get<IPlayerProfile>().TutorialStep = StepType.TutorialFinished;
+			Assert.Equal(StepType.BuildResidental, Assert.Single(_started).Step);
+			_started[0].Complete();
+
+			Assert.True(PlayerLoopHost.RunUntil(() => finished, 10));
+			Assert.Single(_started);
+			Assert.True(Get<IHardTutorial>().IsTutorialCompleted);
+			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
+		}
+
+		[Fact]
+		public void TheStorylinePlaysAtStartThenTheTutorialBegins()
+		{
+			Assert.True(Start((int)StepType.Storyline, storylineEnds: true));
+
+			Assert.Equal(1, _storylinePlayed);
+			Assert.True(PlayerLoopHost.RunUntil(() => ServerStep == (int)StepType.InitilizationTutorial, 10));
+			Assert.Equal(StepType.BuildRoadForCityHall, Assert.Single(_started).Step);
+		}
+
+		[Fact]
+		public void ANewPlayerSkipsTheStorylineWhereTheBuildSettingsSaySo()
+		{
+			Assert.True(Start((int)StepType.None));
+
+			Assert.True(Get<IBuildSettings>().SkipStoryline);
+			Assert.Equal(0, _storylinePlayed);
+			Assert.True(PlayerLoopHost.RunUntil(() => ServerStep == (int)StepType.InitilizationTutorial, 10));
+			Assert.Equal(StepType.BuildRoadForCityHall, Assert.Single(_started).Step);
+		}
+
+		[Fact]
+		public void ASoftTutorialsCompletionIsReportedAndItIsNotLaunchedAgain()
+		{
+			Assert.True(Start((int)StepType.TutorialFinished));
+			var profile = Get<IPlayerProfile>();
+			// the developers' builds (AllowSkipTutorial) launch no soft tutorial
+			Assert.False(profile.IsAllowToLaunchSoftTutorial(SoftTutorialType.Casino));
+			Get<IBuildSettings>().AllowSkipTutorial = false;
+			Assert.True(profile.IsAllowToLaunchSoftTutorial(SoftTutorialType.Casino));
+
+			// SoftTutorialView, when its actions are done
+			Get<ISoftTutorial>().SoftTutorialCompleted(SoftTutorialType.Casino);
+			Get<SignalSoftTutorialCompleted>().Dispatch(SoftTutorialType.Casino);
+
+			Assert.True(PlayerLoopHost.RunUntil(() => _server.State.Profile["soft_tutorial"]?[((int)SoftTutorialType.Casino).ToString()] != null, 10));
+			Assert.Equal(1, GameState.Int(_server.State.Profile["soft_tutorial"][((int)SoftTutorialType.Casino).ToString()]));
+			Assert.False(profile.IsAllowToLaunchSoftTutorial(SoftTutorialType.Casino));
+			Assert.True(profile.IsAllowToLaunchSoftTutorial(SoftTutorialType.PlantWheat));
+		}
+
+		[Fact]
+		public void TheHintsSystemPicksAHintOfTheBalanceAndLaunchesIt()
+		{
+			Assert.True(Start((int)StepType.TutorialFinished));
+			var launched = new List<IHint>();
+			Get<SignalLaunchHint>().AddListener((hint, done) =>
+			{
+				launched.Add(hint);
+				done(false);
+			});
+
+			Assert.True(PlayerLoopHost.RunUntil(() => launched.Count > 0, 20));
+			var first = launched[0];
+			Assert.NotNull(first.BalanceData);
+			Assert.Equal(first.HintType, first.BalanceData.HintType);
+			Assert.True(PlayerPrefs.GetInt($"Hint_{first.HintType}_Calls") >= 1);
+		}
+
+		[Fact]
+		public void NoHintShowsWhileTheHardTutorialRuns()
+		{
+			Assert.True(Start((int)StepType.BuildRoadForCityHall));
+			var launched = 0;
+			Get<SignalLaunchHint>().AddListener((hint, done) => launched++);
+
+			PlayerLoopHost.Advance(15);
+
+			Assert.Equal(0, launched);
+			Assert.False(Get<IHintsSystem>().IsSomeHintNowWorking);
+		}
+	}
+}
