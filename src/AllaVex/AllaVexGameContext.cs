@@ -377,6 +377,8 @@ namespace AllaVex
 			injectionBinder.Bind<ISupplyFoodSlotItem>().To<SupplyFoodSlotItem>();
 			injectionBinder.Bind<IObjectLevelData>().To<MObjectLevelData>();
 			injectionBinder.Bind<ICrystallPackData>().To<CrystallPackData>();
+			injectionBinder.Bind<IUserCrystalsResearchResultData>().To<MUserCrystalsResearchResultData>();
+			injectionBinder.Bind<IUserCrystalsCollectResultData>().To<UserCrystalsCollectResultData>();
 
 			// balance records
 			injectionBinder.Bind<IBuildingUnlockData>().To<BuildingUnlockData>();
@@ -522,6 +524,7 @@ namespace AllaVex
 				.To<LoadUserQuestDataCommand>()
 				.To<LoadUserAchievementsCommand>()
 				.To<LoadUserCasinoCommand>()
+				.To<LoadRestaurantConfigCommand>()
 				.To<LoadOrderDesksCommand>()
 				.To<LoadCityOrderDeskCommand>()
 				.To<InitFoodSupplyBuildingsCommand>()

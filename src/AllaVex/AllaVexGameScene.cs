@@ -20,6 +20,9 @@ using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
 using Assets.Scripts.Engine.ExternalServices.Model.api;
 using Assets.Scripts.Engine.UI.Views.Popups;
+using Assets.Scripts.Engine.UI.Views.Restaurant;
+using Assets.Scripts.Engine.UI.Views.Restaurant.Items;
+using Assets.Scripts.Engine.UI.Views.Restaurant.Subviews;
 using Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPopup;
 using strange.extensions.injector.api;
 using TMPro;
@@ -58,6 +61,7 @@ namespace AllaVex
 
 		public UIManager UIManager { get; }
 		public PopupsManager PopupsManager { get; }
+		private readonly RestaurantPanelView _restaurantPanel;
 		private readonly List<UIPanelView> _awakeAtStart = new List<UIPanelView>();
 		public LoaderPanelView LoaderPanel { get; }
 		public CameraView Camera { get; }
@@ -71,6 +75,9 @@ namespace AllaVex
 		public WorldSpaceCanvas WorldSpaceCanvas { get; }
 		public EnviromentMapController EnviromentMap { get; }
 		public GlobalCityMapView GlobalCityMap { get; }
+		public Assets.Scripts.Engine.UI.Views.Hud.HudView Hud { get; }
+		private IInjectionBinder _binder;
+		private readonly List<strange.extensions.mediation.impl.View> _injectedInactive = new List<strange.extensions.mediation.impl.View>();
 
 		public AllaVexGameScene(GameObject root)
 		{
@@ -108,6 +115,39 @@ namespace AllaVex
 			// UI panels: the nano gems popup (the UI manager shows it when gems drop)
 			Panel<NanoGemsPopupView>("NanoGemsPopup", hidden);
 
+			// the HUD, inactive: shown when the start has ended (its Awake and Show read the loaded player); its tooltips lie
+			// under it. The animator of its counters awakes with the scene (it listens from the start's end) and hands the
+			// profile's changes to the HUD.
+			var hud = Child("Hud", hidden);
+			hud.SetActive(false);
+			Hud = hud.AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudView>();
+			SetField(Hud, "_hudHappinessTooltip", Child("_hudHappinessTooltip", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipSatisfaction>());
+			SetField(Hud, "_hudPopulationTooltip", Child("_hudPopulationTooltip", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipPopulation>());
+			FillReferences(Hud, 2);
+			foreach (var tooltip in hud.GetComponentsInChildren<UIPanelView>(true))
+			{
+				FillReferences(tooltip, 2);
+				_injectedInactive.Add(tooltip);
+				tooltip.gameObject.SetActive(false);
+			}
+			foreach (var counter in Hud.GetComponentsInChildren<TextCounterEffect>(true))
+			{
+				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
+			}
+			var hudCounters = Child("HudCounters", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudCountersAnimationView>();
+			SetField(hudCounters, "_hudPanelView", Hud);
+
+			// the tooltips (a message's, a product's): the manager listens from the start; its tooltips (UI rects) are
+			// inactive until one is asked for
+			var tooltipsManager = Child("Tooltips", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Tooltips.TooltipsManager>();
+			FillReferences(tooltipsManager, 2);
+			foreach (Transform tooltip in tooltipsManager.transform)
+			{
+				tooltip.gameObject.AddComponent<RectTransform>();
+				tooltip.gameObject.SetActive(false);
+				_injectedInactive.Add(tooltip.GetComponent<strange.extensions.mediation.impl.View>());
+			}
+
 			// trade, casino, bank: their popups (each its own object); the cinema's and the casino's panels
 			// (these read injected parts when PopupsManager initializes them before showing: they awake with the scene, then hide)
 			_awakeAtStart.Add(Panel<BuyPopupView>("BuyPopup", hidden));
@@ -118,9 +158,25 @@ namespace AllaVex
 				awake.gameObject.SetActive(true);
 				popups.Add((BasePopupView)awake);
 			}
+			var levelUp = Panel<AllaVex.Engine.UI.Views.LevelUpPanel.LevelUpPanelView>("LevelUpPanel", hidden);
+			levelUp.gameObject.SetActive(true); // its mediator listens for the level-up: it awakes with the scene, then hides
+			_awakeAtStart.Add(levelUp);
 			var cinemaPanel = Panel<AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel.CinemaPanelView>("CinemaPanel", hidden);
 			cinemaPanel.gameObject.SetActive(true); // its Show reads the injected tutorial before it activates: it awakes with the scene
 			_awakeAtStart.Add(cinemaPanel);
+			// the friends list: its mediator listens for SignalShowFriendListPanel, so it awakes with the scene, then hides
+			var friendList = Panel<AllaVex.Engine.UI.Extensions.FriendListPanel.FriendListPanelView>("FriendListPanel", hidden);
+			friendList.gameObject.SetActive(true);
+			_awakeAtStart.Add(friendList);
+			// the city's settings panel (with its rename panel): its mediator listens for SignalShowSettingsPanel and renames the
+			// city: it awakes with the scene, then hides
+			var settingsPanel = Panel<AllaVex.Engine.UI.Views.SettingsPanel.SettingsPanelView>("SettingsPanel", hidden);
+			settingsPanel.gameObject.SetActive(true);
+			_awakeAtStart.Add(settingsPanel);
+			// the repair panel of a locked building: Init reads injected parts before Show: it awakes with the scene, then hides
+			var repairPanel = Panel<RepairBuildingPanel>("RepairBuildingPanel", hidden);
+			repairPanel.gameObject.SetActive(true);
+			_awakeAtStart.Add(repairPanel);
 			var casinoPanel = Panel<AllaVex.Engine.UI.Views.Casino.CasinoPanelView>("CasinoPanel", hidden);
 			var wheelItems = new List<Image>();
 			for (var i = 0; i < 8; i++)
@@ -130,6 +186,7 @@ namespace AllaVex
 			SetField(casinoPanel, "_items", wheelItems);
 			SetField(casinoPanel, "_spinStartingCurve", new AnimationCurve());
 			SetField(casinoPanel, "_spinStoppingCurve", new AnimationCurve());
+			_restaurantPanel = RestaurantPanel(hidden);
 
 			LoaderPanel = Child("LoaderPanel", hidden).AddComponent<LoaderPanelView>();
 			var loader = LoaderPanel.gameObject;
@@ -168,8 +225,14 @@ namespace AllaVex
 			soundPlayer.AddComponent<AudioSource>();
 			SoundManager.SoundPlayObjectPrefab = soundPlayer.AddComponent<SoundPlayObject>();
 			SoundManager.BackgroundMusicPlaylists.Add(new SoundManager.LevelPlaylist { LevelName = "City", Playlist = new List<AudioClip> { null } });
+			// the volumes it starts with, and the effects it holds from the start (the others load from Resources: no art loads);
+			// the blank clips are a second long
+			SoundManager.StartMusicVolume = 1f;
+			SoundManager.StartSfxVolume = 1f;
+			SoundManager.PreloadedSfx = new List<AudioClip> { AudioClip.Create("email", 44100, 1, 44100, false) };
 			ViewSettings = Child("MapObjectViewSettings", _holder).AddComponent<GlobalMapObjectViewSettings>();
 			AdsWrapper = Child("Ads", _holder).AddComponent<FyberWrapper>();
+			Child("ApplicationEvents", _holder).AddComponent<AllaVex.GameLogic.GameManager.ApplicationEventsView>(); // OnApplicationPause -> SignalOnApplicationPause
 			RoutineRunner = Child("RoutineRunner", _holder).AddComponent<RoutineRunner>();
 
 			// the canvas over the map: its item containers and the prefabs they clone (blank: no art)
@@ -230,6 +293,7 @@ namespace AllaVex
 			MapObjectDependencies = Child("MapObjectDependencies", mapObjects).AddComponent<MapObjectDependencies>();
 			BuildingsPrefabManager = Child("BuildingsPrefabManager", mapObjects).AddComponent<BuildingsPrefabManager>();
 
+
 			foreach (var holder in new[] { _holder, _prefabs })
 			{
 				foreach (var component in holder.GetComponentsInChildren<MonoBehaviour>(true))
@@ -253,16 +317,29 @@ namespace AllaVex
 			binder.Bind<IGlobalMapObjectViewSettings>().ToValue(ViewSettings);
 			binder.Bind<IEnviromentMapController>().ToValue(EnviromentMap).ToInject(false);
 			binder.Bind<IBuildingsPrefabManager>().ToValue(BuildingsPrefabManager).ToInject(false);
+			_binder = binder;
+			binder.GetInstance<AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals.FinishApplicationInitSignal>()
+				.AddOnce(() => UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>());
 		}
 
 		/// <summary>The scene's objects awake (Awake, OnEnable; Start on the next frame).</summary>
 		public void Activate()
 		{
 			_holder.SetActive(true);
+
+			// the inactive views under the scene's UI (the HUD and its tooltips, the tooltips' manager's tooltips) are
+			// injected as the UI registers, as StrangeIoC injects the views under a view; they awake when they are shown
+			foreach (var view in _injectedInactive)
+			{
+				_binder.injector.Inject(view);
+				view.registeredWithContext = true;
+			}
 			foreach (var panel in _awakeAtStart)
 			{
 				panel.Hide();
 			}
+			// the restaurant panel: hidden without its hide (whose reset reads the restaurant config, loaded at start)
+			_restaurantPanel.gameObject.SetActive(false);
 		}
 
 		private T GlobalBuilding<T>(string name) where T : AGlobalCityBuildingView
@@ -270,6 +347,71 @@ namespace AllaVex
 			var building = Child(name, GlobalCityMap.gameObject);
 			building.AddComponent<BoxCollider>();
 			return building.AddComponent<T>();
+		}
+
+		/// <summary>The restaurant's panel (the burger game): its screens (modes, opponent, game, results) with the items a
+		/// game shows: a mode item for each mode, three burgers to make (their slots take the dragged ingredients) and three
+		/// to show as the task, the opponent's burger, the ingredient container the config's ingredients are laid out from.
+		/// Its mediator listens for SignalShowRestaurantPanel and the config loaded at start, so it awakes with the scene.</summary>
+		private static RestaurantPanelView RestaurantPanel(GameObject container)
+		{
+			var panel = Child("RestaurantPanel", container).AddComponent<RestaurantPanelView>();
+			FillReferences(panel, 5);
+			var choose = panel.GetComponentInChildren<ChooseModeSubview>(true);
+			var modes = new List<ModeItem>();
+			for (var i = 0; i < 3; i++)
+			{
+				modes.Add(Child("Mode" + i, choose.gameObject).AddComponent<ModeItem>());
+				FillReferences(modes[i], 1);
+			}
+			SetField(choose, "_modeItems", modes);
+
+			var game = panel.GameSubview;
+			var task = game.GetComponentInChildren<TaskSubview>(true);
+			var burgers = game.GetComponentInChildren<BurgersSubview>(true);
+			var taskItems = new List<BurgerItem>();
+			var items = new List<BurgerItem>();
+			var slots = new List<BurgerSlot>();
+			for (var i = 0; i < 3; i++)
+			{
+				taskItems.Add(BurgerItem("Task" + i, task.gameObject));
+				var slot = Child("Slot" + i, burgers.gameObject).AddComponent<BurgerSlot>();
+				items.Add(BurgerItem("Burger", slot.gameObject));
+				SetField(slot, "_burgerItem", items[i]);
+				var entered = new UnityEngine.Events.UnityEvent();
+				entered.AddListener(() => burgers.OnPointerEntered(slot));
+				SetField(slot, "_onPointerEntered", entered);
+				FillReferences(slot, 1);
+				slots.Add(slot);
+			}
+			SetField(task, "_burgerItems", taskItems);
+			SetField(burgers, "_burgerItems", items);
+			SetField(burgers, "_burgerSlots", slots);
+			SetField(game.GetComponentInChildren<OpponentSubview>(true), "_burgerItemProgress", BurgerItem("Opponent", game.gameObject));
+
+			// the screens other than the choice of mode are shown as the game goes on
+			panel.GetComponentInChildren<OpponentSearchingSubview>(true).gameObject.SetActive(false);
+			game.gameObject.SetActive(false);
+			panel.GetComponentInChildren<ResultsSubview>(true).gameObject.SetActive(false);
+			return panel;
+		}
+
+		/// <summary>A burger of the restaurant: its parts' prefab and a look (blank) for each ingredient.</summary>
+		private static BurgerItem BurgerItem(string name, GameObject parent)
+		{
+			var item = Child(name, parent).AddComponent<BurgerItem>();
+			FillReferences(item, 2);
+			var looks = new List<BurgerItem.MetaBurgerPart>();
+			foreach (AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Restaurant.Data.IngredientType type in
+			         Enum.GetValues(typeof(AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Restaurant.Data.IngredientType)))
+			{
+				var look = new BurgerItem.MetaBurgerPart();
+				SetField(look, "_ingredientType", type);
+				SetField(look, "_height", 10);
+				looks.Add(look);
+			}
+			SetField(item, "_metaBurgerParts", looks);
+			return item;
 		}
 
 		/// <summary>A UI panel of the scene: hidden (inactive) in its container, its serialized parts filled.</summary>

@@ -88,6 +88,9 @@ public class PushNotificationsManager
     [Inject]
     public IPushNotificationsController jPushNotificationsController { get; set; }
 
+    [Inject]
+    public AllaVex.GameLogic.GameManager.SignalOnApplicationPause jSignalOnApplicationPause { get; set; }
+
     public void Init()
     {
         LoadNotificationsFromJson();
@@ -317,6 +320,16 @@ public class PushNotificationsManager
         jSignalPushProductionStarted.AddListener(StartProduction);
         jSignalPushProductionFinished.AddListener(EndProduction);
         jSignalPushReadyToTaxCollect.AddListener(ReadyToTaxesCollect);
+        jSignalOnApplicationPause.AddListener(OnApplicationPause);
+    }
+
+    /// <summary> The game goes to the background: the pending notifications go to the system; back in the game: they are taken back. </summary>
+    private void OnApplicationPause(bool isPaused)
+    {
+        if (isPaused)
+            FlushNotifications();
+        else
+            ClearRemoteNotifications();
     }
 
     private void StartFlushTimer()

@@ -152,6 +152,9 @@ public static class GameServerHost
         MapDeclaredRoutes(app, state);
         MapRoutes(app);
         OrderRoutes.Map(app);
+        FieldsAndPowerRoutes.Map(app);
+        SocialRoutes.Map(app);
+        NotificationRoutes.Map(app);
         return app;
     }
 
@@ -316,7 +319,7 @@ public static class GameServerHost
 
         // ------------------------------------------------------------ city: maps, sub-sectors, taxes
         // LoadBusinessSectroMap (ICityMap) / LoadGlobalCityMap (type=0, IGlobalCityMap); food supply stations with their supply info
-        Map(app, "GET", "/v1/user/map", (req, st) => OrderRoutes.WithFoodSupply(st, st.View(st.Map(req.Int("type")))));
+        Map(app, "GET", "/v1/user/map", (req, st) => SocialRoutes.MapOf(st, req));
         // UnlockSubSector: true when unlocked (pays the sub-sector's cost)
         Map(app, "PUT", "/v1/user/locked-sector/{id}", (req, st) =>
         {
@@ -354,8 +357,14 @@ public static class GameServerHost
         // VerifyBuildingFinished -> BuildingBuildResponce {"model": the map object, ...}
         Map(app, "GET", "/v1/user/building/{id}", (req, st) =>
         {
-            var obj = st.FindMapObject(req.Int("id"));
+            var obj = st.FindMapObject(req.Int("id"), out var buildings);
             if (obj["_build_end"] != null && GameState.Long(obj["_build_end"]) <= st.Now) st.StartConstruction(obj, 0);
+            // a power plant that stands: the factories and mines of its map it supplies (its "cover_buildings")
+            if (GameState.Int(obj["building_logic_type"]) == FieldsAndPowerRoutes.PowerPlant && obj["_build_end"] == null)
+            {
+                var (enabled, disabled) = FieldsAndPowerRoutes.Supply(st, buildings);
+                return Connections(st, new JsonObject { ["model"] = st.View(obj), ["energy_enabled"] = enabled, ["energy_disabled"] = disabled });
+            }
             return Connections(st, new JsonObject { ["model"] = st.View(obj) });
         });
         // PUT /v1/user/building/{id}: action = moving (x, y) | upgrade | skip | refresh | upgrade_products (product_id)
@@ -417,6 +426,14 @@ public static class GameServerHost
                 default:
                     throw new GameError(400, "unknown action '" + req.Str("action") + "'");
             }
+        });
+        // RepairBuilding: id (map id) of a locked building ("lock") -> true; the building is unlocked (its products the client has paid)
+        Map(app, "POST", "/v1/user/building-repair", (req, st) =>
+        {
+            var obj = st.FindMapObject(req.Int("id"));
+            if (obj["lock"]?.GetValue<bool>() != true) throw new GameError(422, "map object " + req.Str("id") + " is not locked");
+            obj["lock"] = false;
+            return true;
         });
         // BuildMapObjects (roads): coordinates = [{"x","y"}...], building_id, business_sector_id -> CreateRoadResponse
         Map(app, "POST", "/v1/user/road", (req, st) =>
@@ -505,6 +522,72 @@ public static class GameServerHost
             st.AddHard(-st.SkipPrice(left));
             packet["_end"] = st.Now;
             return true;
+        });
+
+        // UnlockFactorySlot (factory or mine): one more production slot for premium coins (a mine's slot_hard_cost, a
+        // factory's slot_hard_cost x the slots it has, as the clients price them) -> the count of slots (bare number);
+        // 611 = no slot left to open
+        Map(app, "PUT", "/v1/user/product/{id}", (req, st) =>
+        {
+            var building = st.FindMapObject(req.Int("id"));
+            var model = st.BuildingModel(GameState.Int(building["building_id"]), GameState.Int(building["building_level"]));
+            var slots = GameState.Int(building["slots_avaible"], 1);
+            if (slots >= GameState.Int(model?["slots_count"], 1)) throw new GameError(422, "no production slot left to open", 611);
+            var price = GameState.Int(model?["rules"]?["slot_hard_cost"]);
+            st.AddHard(-(GameState.Int(building["building_logic_type"]) == GameState.Factory ? price * slots : price));
+            building["slots_avaible"] = slots + 1;
+            return slots + 1;
+        });
+        // BoostSlotWithCrystal: building_id (map id), slot_id, cristal_type (ECrystallColor) -> SlotPack {"slots": the
+        // boosted packets}; the crystal leaves the player. The stand-in's rule: red halves the slot's time left, blue the
+        // time left of every producing slot, green doubles the slot's amount.
+        Map(app, "POST", "/v1/factory/boost-crystal", (req, st) =>
+        {
+            var slots = st.FindMapObject(req.Int("building_id"))["produce_slot"] as JsonArray ?? new JsonArray();
+            var packet = slots.FirstOrDefault(s => GameState.Int(s?["slot_id"]) == req.Int("slot_id"))
+                         ?? throw new GameError(404, "no production in slot " + req.Str("slot_id"), 609);
+            var color = req.Int("cristal_type");
+            st.AddCrystals(color, -1);
+            var boosted = color == 3 ? slots.Where(s => GameState.Long(s?["_end"]) > st.Now).ToList() : new List<JsonNode> { packet };
+            foreach (var slot in boosted)
+            {
+                slot["boost_crystal"] = color;
+                if (color == 2) slot["producing_item"]!["amount"] = 2 * Math.Max(1, GameState.Int(slot["producing_item"]?["amount"]));
+                else slot["_end"] = st.Now + Math.Max(0, GameState.Long(slot["_end"]) - st.Now) / 2;
+            }
+            return new JsonObject { ["slots"] = new JsonArray(boosted.Select(st.View).ToArray()) };
+        });
+
+        // ------------------------------------------------------------ laboratory
+        // StartCrystalResearch: building_id -> {"laboratory": the laboratory}; a research takes the rules' generation_time
+        Map(app, "POST", "/v1/factory/laboratory", (req, st) =>
+        {
+            var lab = st.FindMapObject(req.Int("building_id"));
+            if (lab["_cycle_end"] != null) throw new GameError(422, "the laboratory is researching already");
+            var model = st.BuildingModel(GameState.Int(lab["building_id"]), GameState.Int(lab["building_level"]));
+            lab["_cycle_end"] = st.Now + GameState.Long(model?["rules"]?["generation_time"]);
+            return new JsonObject { ["laboratory"] = st.View(lab) };
+        });
+        // CollectCrystalsInLab: the researched crystal (its colour drawn by the rules' chance_red/green/blue) goes to the
+        // player -> {"crystals": {"type", "count": the player's crystals of that colour now}, "nano_gems"}
+        Map(app, "PUT", "/v1/factory/laboratory/{id}", (req, st) =>
+        {
+            var lab = st.FindMapObject(req.Int("id"));
+            if (lab["_cycle_end"] == null) throw new GameError(422, "the laboratory researches nothing");
+            if (GameState.Long(lab["_cycle_end"]) > st.Now) throw new GameError(422, "the research is not finished");
+            var rules = st.BuildingModel(GameState.Int(lab["building_id"]), GameState.Int(lab["building_level"]))?["rules"];
+            var chances = new[] { "chance_red", "chance_green", "chance_blue" }
+                .Select(c => double.TryParse((string)rules?[c], System.Globalization.NumberStyles.Float,
+                    System.Globalization.CultureInfo.InvariantCulture, out var chance) ? chance : 0).ToArray();
+            var draw = Random.Shared.NextDouble() * chances.Sum();
+            var color = 1;
+            while (color < 3 && (draw -= chances[color - 1]) >= 0) color++;
+            lab.Remove("_cycle_end");
+            lab["time_left_finishing_cycle"] = -1;
+            return new JsonObject
+            {
+                ["crystals"] = new JsonObject { ["type"] = color, ["count"] = st.AddCrystals(color, 1) }, ["nano_gems"] = 0,
+            };
         });
 
         // ------------------------------------------------------------ quests and achievements
@@ -672,6 +755,65 @@ public static class GameServerHost
             }
             return true;
         });
+
+        // ------------------------------------------------------------ restaurant (the burger game)
+        // GetRestaurantGame: the opponent matched for the mode of that level, the burgers, the opponent's times -> RestaurantGame
+        Map(app, "GET", "/v1/challenge/restaurant/{level}", (req, st) =>
+        {
+            var restaurant = st.Player("restaurant");
+            RestaurantMode(st, req.Int("level"));
+            restaurant["_game"] = new JsonObject { ["level"] = req.Int("level"), ["started"] = false };
+            return new JsonObject
+            {
+                ["profiles"] = restaurant["opponent"]?.DeepClone(), ["burgers"] = restaurant["burgers"]?.DeepClone(), ["ai"] = restaurant["ai"]?.DeepClone(),
+            };
+        });
+        // StartRestaurantGame: the game matched starts: its bet is paid, a game's energy is spent
+        Map(app, "PUT", "/v1/challenge/restaurant/{level}", (req, st) =>
+        {
+            var game = st.Player("restaurant")["_game"];
+            if (game == null || GameState.Int(game["level"]) != req.Int("level") || (bool)game["started"]) throw new GameError(422, "no game matched of level " + req.Str("level"));
+            var energy = GameState.Int(st.Profile["burger_energy"]);
+            if (energy <= 0) throw new GameError(422, "no energy for a burger game");
+            st.AddSoft(-GameState.Int(RestaurantMode(st, req.Int("level"))["bet"]));
+            st.Profile["burger_energy"] = energy - 1;
+            game["started"] = true;
+            return true;
+        });
+        // FinishRestaurantGame: events = [{id_i, id_b, time}] the ingredients the player placed, game-type = the level.
+        // The player's burgers are made of the ingredients placed in their order; the opponent's are those its times finish
+        // within the game's time (the last burger never counts, as the client's AI). A draw is the player's (as the client
+        // counts it); a win pays the reward -> true when won
+        Map(app, "POST", "/v1/challenge/restaurant", (req, st) =>
+        {
+            var restaurant = st.Player("restaurant");
+            var game = restaurant["_game"];
+            if (game == null || !(bool)game["started"] || GameState.Int(game["level"]) != req.Int("game-type")) throw new GameError(422, "no burger game started");
+            var config = st.Balance("restaurant").Node;
+            var burgers = ((JsonArray)restaurant["burgers"]).Select(b => ((JsonArray)b["i"]).Select(i => GameState.Int(i)).ToList()).ToList();
+            var ids = ((JsonArray)restaurant["burgers"]).Select(b => GameState.Int(b["id"])).ToList();
+            double Score(List<int> burger) => GameState.Int(config["ingredient_value"]) * (burger.Count + 1)
+                                              * (double)config["burger_size_multiplier"][(burger.Count + 1).ToString()];
+            var ready = new int[burgers.Count];
+            double player = 0, opponent = 0, time = 0;
+            foreach (var e in req.Json("events") as JsonArray ?? new JsonArray())
+            {
+                var b = ids.IndexOf(GameState.Int(e["id_b"]));
+                if (b < 0 || ready[b] == burgers[b].Count || burgers[b][ready[b]] != GameState.Int(e["id_i"])) continue;
+                if (++ready[b] == burgers[b].Count) player += Score(burgers[b]);
+            }
+            for (var b = 0; b < burgers.Count - 1; b++)
+            {
+                time += (double)restaurant["ai"][(burgers[b].Count + 1).ToString()];
+                if (time <= GameState.Int(config["game_time"])) opponent += Score(burgers[b]);
+            }
+            var win = (int)player >= (int)opponent;
+            if (win) st.AddSoft(GameState.Int(RestaurantMode(st, GameState.Int(game["level"]))["reward"]));
+            restaurant[win ? "wins" : "losses"] = GameState.Int(restaurant[win ? "wins" : "losses"]) + 1;
+            restaurant["last"] = new JsonObject { ["score"] = (int)player, ["opponent_score"] = (int)opponent, ["win"] = win };
+            restaurant.AsObject().Remove("_game");
+            return win;
+        });
     }
 
     private static JsonArray UpgradeProducts(JsonObject obj, JsonObject model)
@@ -686,6 +828,11 @@ public static class GameServerHost
         }
         return result;
     }
+
+    /// <summary>The restaurant's mode of <paramref name="level"/> (game/restaurant "types").</summary>
+    private static JsonNode RestaurantMode(GameState st, int level) =>
+        (st.Balance("restaurant").Node["types"] as JsonArray ?? new JsonArray()).FirstOrDefault(m => GameState.Int(m?["level"]) == level)
+        ?? throw new GameError(404, "no restaurant mode of level " + level);
 
     private const long DailyBonusDay = 86400;
 

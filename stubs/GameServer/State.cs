@@ -186,6 +186,20 @@ public sealed class GameState
         if (now + amount == 0) products.Remove(key); else products[key] = now + amount;
     }
 
+    /// <summary>Adds crystals of <paramref name="color"/> (ECrystallColor: 1 red, 2 green, 3 blue) to the profile's
+    /// "crystals" ([{"type","count"}]) -> the player's count of that colour now.</summary>
+    public int AddCrystals(int color, int amount)
+    {
+        var crystals = Profile["crystals"] as JsonArray ?? new JsonArray();
+        Profile["crystals"] = crystals;
+        var pack = crystals.FirstOrDefault(c => Int(c?["type"]) == color);
+        if (pack == null) crystals.Add(pack = new JsonObject { ["type"] = color, ["count"] = 0 });
+        var now = Int(pack["count"]);
+        if (now + amount < 0) throw new GameError(422, "not enough crystals of colour " + color + ": " + now + " < " + -amount);
+        pack["count"] = now + amount;
+        return now + amount;
+    }
+
     /// <summary>Takes a Price ({"cost_soft","cost_hard","cost_resources":{product:count},"cost_type"}) from the player:
     /// soft for cost types 1,4,5,7, hard for 2,4,6,7, products for 3,5,6,7 (as the client's Price reads them).</summary>
     public void Pay(JsonNode cost)
@@ -299,9 +313,9 @@ public sealed class GameState
         }
     }
 
-    /// <summary>What the client reads of a stored document: "building_build_time" and "time_left" from the end times
-    /// the stand-in keeps ("_build_end", "_end"; -1 = built, as MMapObject.IsConstructed reads it), the city taxes
-    /// gathered so far, and no "_"-fields.</summary>
+    /// <summary>What the client reads of a stored document: "building_build_time", "time_left" and a laboratory's
+    /// "time_left_finishing_cycle" from the end times the stand-in keeps ("_build_end", "_end", "_cycle_end"; -1 = built,
+    /// as MMapObject.IsConstructed reads it), the city taxes gathered so far, and no "_"-fields.</summary>
     public JsonNode View(JsonNode node)
     {
         switch (node)
@@ -317,6 +331,8 @@ public sealed class GameState
                     result["building_build_time"] = left > 0 ? left : -1;
                 }
                 if (obj["_end"] != null) result["time_left"] = Math.Max(0, Long(obj["_end"]) - Now);
+                if (obj["_cycle_end"] != null) result["time_left_finishing_cycle"] = Math.Max(0, Long(obj["_cycle_end"]) - Now);
+                if (obj["_end"] != null && obj.ContainsKey("done_at")) result["done_at"] = Math.Max(0, Long(obj["_end"]) - Now); // a growing crop
                 if (obj["last_time_taxes"] != null && obj["min_time"] != null) result["current"] = TaxesGathered(obj);
                 return result;
             }

@@ -6,12 +6,14 @@ using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
 using Assets.LanraRa.Input.InputController;
+using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using UnityEngine;
@@ -23,7 +25,7 @@ namespace AllaVex.Tests
 	[Collection("GameServer")]
 	public class CityTests
 	{
-		private const int Dwelling = 142, Road = 1;
+		private const int Dwelling = 142, Road = 1, PowerPlant = 160;
 		private readonly GameServerFixture _server;
 
 		public CityTests(GameServerFixture server)
@@ -112,7 +114,7 @@ namespace AllaVex.Tests
 				var road = generator.GetMapObjectModel(new Id<IMapObjectType>(Road), 0);
 				road.MapID = new Id<IMapObject>(-10 - i);
 				road.SectorId = new Id<IBusinessSector>(1);
-				road.MapPosition = new Vector2F(20 + i, 10);
+				road.MapPosition = new Vector2F(20 + i, 27);
 				return road;
 			}).ToList();
 
@@ -275,6 +277,49 @@ namespace AllaVex.Tests
 			Assert.False(answered);
 			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
 			Assert.Equal(50, GameState.Int(_server.State.Profile["nano_coins"]));
+		}
+
+		[Fact]
+		public void ALockedBuildingIsRepaired()
+		{
+			var stored = _server.State.FindMapObject(2); // the warehouse, locked (as the server sends it) until it is repaired
+			stored["lock"] = true;
+			stored["unlock_products"] = new JsonObject { ["products_heavy"] = new JsonArray(), ["products_farm"] = new JsonArray(), ["products_both"] = new JsonArray() };
+			Start();
+			var warehouse = (MapBuilding)Town.FindMapObject(MapObjectintTypes.Warehouse);
+			Assert.True(warehouse.IsLocked);
+			var repaired = new List<int>();
+			Get<SignalOnBuildingRepaired>().AddListener((type, id) => repaired.Add(id.Value));
+
+			// AMapBuildingView.OnLockedBuildingTap: the repair panel of the building; then its repair button
+			var panel = UIManager.GetPanel<RepairBuildingPanel>();
+			panel.Init(warehouse);
+			panel.Show();
+			panel.OnRepairBuildingButtonClick();
+			Assert.True(PlayerLoopHost.RunUntil(() => repaired.Count > 0, 10));
+
+			Assert.Equal(new[] { warehouse.MapID.Value }, repaired);
+			Assert.False(warehouse.IsLocked);
+			Assert.False(Stored(warehouse.MapID.Value)["lock"].GetValue<bool>());
+		}
+
+		[Fact]
+		public void APowerPlantGivesTheCityEnergyWhenItIsBuilt()
+		{
+			Start();
+			var energy = Get<IEnergyData>();
+			var limit = energy.EnergyLimit;
+			var changes = 0;
+			Get<SignalOnEnergyDataChanged>().AddListener(e => changes++);
+
+			var plant = Place(PowerPlant, 22, 22);
+			Assert.True(PlayerLoopHost.RunUntil(() => plant.MapID.Value > 0, 10));
+			Assert.Equal(limit, energy.EnergyLimit);
+
+			_server.State.AdvanceTime(30);
+			Assert.True(PlayerLoopHost.RunUntil(() => plant.IsConstructed && ((MapBuilding)plant).IsVerificated, 40));
+			Assert.Equal(limit + 1, energy.EnergyLimit);
+			Assert.True(changes > 0);
 		}
 	}
 }

@@ -8,6 +8,11 @@ using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using System.Text.Json.Nodes;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Factories;
+using AllaVex.GameLogic.Common.Controllers.Signals;
+using AllaVex.GameLogic.Crystals.Api;
+using AllaVex.GameLogic.Crystals.Impl;
+using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Controllers;
+using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.api.Mines;
 using AllaVex.GameServer;
 using System.Reflection;
 using Assets.LanraRa.UtilitesEngine;
@@ -22,6 +27,8 @@ namespace AllaVex.Tests
 	public class ProductionTests
 	{
 		private const int FactoryMapId = 11; // the metal-bars factory (building 97) of the industry map: 2 x 157 -> 1 x 327 in 60 s
+		private const int MineMapId = 50; // the iron mine (building 96) of the industry map: 1 x 157 in 40 s, 1 of 2 slots open
+		private const int LaboratoryMapId = 51; // the laboratory (building 150) of the town: a red crystal in 300 s
 		private static readonly Id<Product> Ore = new Id<Product>(157), Bars = new Id<Product>(327);
 
 		private readonly GameServerFixture _server;
@@ -47,6 +54,12 @@ namespace AllaVex.Tests
 
 		private static IFactoryObject Factory() =>
 			(IFactoryObject)Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).MapObjects.Single(o => o.MapID.Value == FactoryMapId);
+
+		private static T MapObject<T>(int sector, int mapId) =>
+			(T)Get<IGameManager>().GetMap(new Id<IBusinessSector>(sector)).MapObjects.Single(o => o.MapID.Value == mapId);
+
+		private int ServerCrystals(ECrystallColor color) => GameState.Int((_server.State.Profile["crystals"] as JsonArray)?
+			.FirstOrDefault(c => GameState.Int(c?["type"]) == (int)color)?["count"]);
 
 		private int StoredProduct(int id) => GameState.Int(_server.State.Profile["user_products"]?[id.ToString()]);
 
@@ -172,6 +185,80 @@ namespace AllaVex.Tests
 			Assert.Equal(1, ServerSlots);
 			Assert.Equal(8, Resources.GetProductCount(Ore));
 			Assert.Equal(8, StoredProduct(157));
+		}
+
+		[Fact]
+		public void AMineProducesIsBoostedWithACrystalAndShipsItsGoods()
+		{
+			Assert.True(Start());
+			var mine = MapObject<IMineObject>(3, MineMapId);
+			var slot = mine.CurrentProduceSlots.First(s => s.IsUnlocked);
+			var shipped = 0;
+			Get<SignalMineShipSlot>().AddListener((mapId, slotId) => shipped++);
+
+			mine.StartProduceGood(mine.AvaliableProducingGoods[0], slot.SlotId);
+			Settle();
+			Assert.NotEqual(0, slot.Id);
+			Assert.Single((JsonArray)_server.State.FindMapObject(MineMapId)["produce_slot"]);
+
+			mine.BoostProduction(slot.SlotId, ECrystallColor.CRYSTAL_GREEN); // the player's one green crystal: twice the amount
+			Settle();
+			Assert.Equal(0, Resources.GetCrystalCount(ECrystallColor.CRYSTAL_GREEN));
+			Assert.Equal(0, ServerCrystals(ECrystallColor.CRYSTAL_GREEN));
+			Assert.Equal(2, slot.ItemDataIsProducing.Amount);
+
+			PassTime(40);
+			Assert.Equal(1, shipped);
+			Assert.True(slot.IsFinishedProduce);
+			mine.ShipProduct(slot.Id, null);
+			Settle();
+			Assert.Equal(12, Resources.GetProductCount(Ore));
+			Assert.Equal(12, StoredProduct(157));
+			Assert.Empty((JsonArray)_server.State.FindMapObject(MineMapId)["produce_slot"]);
+		}
+
+		[Fact]
+		public void AMinesSecondSlotIsUnlockedForPremiumCoins()
+		{
+			Assert.True(Start());
+			var mine = MapObject<IMineObject>(3, MineMapId);
+			var locked = mine.CurrentProduceSlots.Single(s => !s.IsUnlocked);
+			var hard = Resources.HardCurrency;
+			var unlocked = false;
+			Get<SignalMineSlotUnlocked>().AddOnce(() => unlocked = true);
+
+			mine.UnlockSlot(locked);
+			Settle();
+
+			Assert.True(unlocked);
+			Assert.True(locked.IsUnlocked);
+			Assert.Equal(2, mine.AvailableSlotsCount);
+			Assert.Equal(hard - 5, Resources.HardCurrency); // the mine's slot_hard_cost
+			Assert.Equal(hard - 5, GameState.Int(_server.State.Profile["premium_coins"]));
+			Assert.Equal(2, GameState.Int(_server.State.FindMapObject(MineMapId)["slots_avaible"]));
+		}
+
+		[Fact]
+		public void TheLaboratoryResearchesACrystalAndItIsCollected()
+		{
+			Assert.True(Start());
+			var laboratory = MapObject<ILaboratory>(1, LaboratoryMapId);
+			Assert.Equal(ELaboratoryStatus.ReadyToStart, laboratory.Status);
+			IUserCrystalsResearchResultData research = null;
+			var collected = false;
+			Get<SignalOnCrystalCollect>().AddOnce(() => collected = true);
+
+			laboratory.StartCrystalResearch(result => research = result);
+			Settle();
+			Assert.InRange(research.laboratory.CurrentProducingTime, 299, 300); // the rules' generation_time
+
+			PassTime(300);
+			laboratory.CollectCrystalsInLab(result => { });
+
+			Assert.True(PlayerLoopHost.RunUntil(() => collected, 10)); // the requests of the timers that the 300 s set off go first
+			Assert.Equal(1, Resources.GetCrystalCount(ECrystallColor.CRYSTAL_RED)); // chance_red 1
+			Assert.Equal(1, ServerCrystals(ECrystallColor.CRYSTAL_RED));
+			Assert.Equal(ELaboratoryStatus.ReadyToStart, laboratory.Status);
 		}
 	}
 }

@@ -11,6 +11,8 @@ using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.Quests;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
+using AllaVex.Engine.UI.Views.LevelUpPanel;
+using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.GameLogic.DailyBonus.Api;
 using UnityEngine;
@@ -139,6 +141,8 @@ namespace AllaVex.Tests
 			Assert.False(Get<IUserUnlockBuildings>().IsBuildingUnlock(new Id<IMapObjectType>(97), 1));
 			var storedCoins = GameState.Int(Stored["nano_coins"]);
 			var storedPremium = GameState.Int(Stored["premium_coins"]);
+			var coins = Resources.SoftCurrency;
+			var premium = Resources.HardCurrency;
 
 			Quest(SecondQuest).CollectAward(null);
 			Settle();
@@ -148,8 +152,14 @@ namespace AllaVex.Tests
 			Assert.Equal(2, Assert.Single(levelUps).lvlAfterLvlUp);
 			Assert.Equal(new[] { AwardActionTypes.SoftCurrency, AwardActionTypes.PremiumCurrency },
 				Get<IUserLevelsData>().GetLevel(2).awards.Select(a => a.AwardType));
-			// the server levels the player up and gives the level's awards (100 coins, 2 premium coins); no client code gives them
-			// (only LevelUpPanelView shows them and analytics reports them), so the client's coins lag the server's by them
+			// the server levels the player up and gives the level's awards (100 coins, 2 premium coins); the level-up panel
+			// shows them, and its close button gives them to the client's resources
+			var panel = UIManager.GetPanel<LevelUpPanelView>();
+			Assert.True(panel.gameObject.activeSelf);
+			Assert.Equal(2, panel.Level);
+			panel.CloseButton.onClick.Invoke();
+			Assert.Equal(coins + 100, Resources.SoftCurrency);
+			Assert.Equal(premium + 2, Resources.HardCurrency);
 			Assert.Equal(2, GameState.Int(Stored["level"]));
 			Assert.Equal(0, GameState.Int(Stored["experience"]));
 			Assert.Equal(storedCoins + 100, GameState.Int(Stored["nano_coins"]));

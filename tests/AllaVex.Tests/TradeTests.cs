@@ -13,13 +13,18 @@ using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Extensions.Trade.signals;
 using Assets.Scripts.Engine.UI.Views.Popups;
+using Assets.Scripts.Engine.UI.Views.Restaurant;
+using Assets.Scripts.Engine.UI.Views.Restaurant.Items;
+using Assets.Scripts.Engine.UI.Views.Restaurant.Subviews;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Restaurant.Data;
 using Assets.Scripts.Engine.UI.Views.Trade.Items;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>Trade (the shop's lots, the player's own market), the casino and the bank, from the start against the server stand-in.</summary>
+	/// <summary>Trade (the shop's lots, the player's own market), the casino, the restaurant's burger game and the bank, from the start against the server stand-in.</summary>
 	[Collection("GameServer")]
 	public class TradeTests
 	{
@@ -49,6 +54,40 @@ namespace AllaVex.Tests
 		private int Stored(string field) => GameState.Int(Profile[field]);
 		private int StoredProduct(int productId) => GameState.Int(Profile["user_products"]?[productId.ToString()]);
 		private JsonArray MarketLots => (JsonArray)_server.State.Player("trade-lots");
+		private JsonNode Burgers => _server.State.Player("restaurant");
+
+		/// <summary>A burger game as the player plays it: the burger building's tap shows the restaurant, the first mode is
+		/// chosen, the opponent found, the game started; the burgers named are made by dragging their ingredients onto
+		/// them, then the game's time runs out and the server has its result. The results screen.</summary>
+		private ResultsSubview PlayBurgers(params int[] burgerIds)
+		{
+			Get<SignalShowRestaurantPanel>().Dispatch();
+			var panel = UnityEngine.Object.FindObjectOfType<RestaurantPanelView>();
+			Assert.True(panel != null, "the restaurant is shown");
+			panel.GetComponentsInChildren<ModeItem>()[0].OnPlayClick();
+			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency == 1000 - 50, 10), "the opponent is found, the bet taken");
+			panel.GetComponentInChildren<OpponentSearchingSubview>().OnStartClick();
+			Assert.True(PlayerLoopHost.RunUntil(() => panel.GameSubview.gameObject.activeSelf, 10), "the game starts");
+
+			foreach (var id in burgerIds)
+			{
+				foreach (var ingredient in (JsonArray)((JsonArray)Burgers["burgers"]).Single(b => GameState.Int(b["id"]) == id)["i"])
+				{
+					var dragged = panel.GetComponentsInChildren<IngredientContainerView>()
+						.Single(c => c.DraggableIngredient.IngredientType == (IngredientType)GameState.Int(ingredient)).DraggableIngredient;
+					dragged.OnBeginDrag(null);
+					IPointerEnterHandler slot = panel.GetComponentsInChildren<BurgerSlot>().Single(s => s.BurgerItem.BurgerId == id);
+					slot.OnPointerEnter(null);
+					dragged.OnEndDrag(null);
+					PlayerLoopHost.Advance(0.5f);
+				}
+			}
+			PlayerLoopHost.Advance(30f);
+			Assert.True(PlayerLoopHost.RunUntil(() => Burgers["last"] != null, 10), "the server has the game's result");
+			var results = panel.GetComponentInChildren<ResultsSubview>(true);
+			Assert.True(PlayerLoopHost.RunUntil(() => results.gameObject.activeSelf, 5), "the results are shown");
+			return results;
+		}
 
 		/// <summary>The shop tab's UpdateUserAuctionData: the lots of a product filter, as the panel lists them.</summary>
 		private static List<ILot> LoadShop(ProductsFilterType filter)
@@ -227,6 +266,42 @@ namespace AllaVex.Tests
 			Assert.Equal(1000 + 100, Stored("nano_coins"));
 			Assert.Equal(50, Stored("premium_coins"));
 			Assert.True(PlayerLoopHost.RunUntil(() => !casino.FreeSpinButton.gameObject.activeSelf, 10), "the next free spin waits a day");
+		}
+
+		[Fact]
+		public void TheBurgerGameIsWonByMakingMoreThanTheOpponentAndItsRewardCollected()
+		{
+			Assert.True(Start());
+			var condition = Get<IWinBurgerGameCondition>();
+			condition.TargetCountOfWins = 1;
+			condition.StartEvaluateCondition();
+
+			var results = PlayBurgers(1, 2, 3);
+
+			Assert.True(condition.IsAchived, "the win is counted");
+			Assert.Equal((250, 125, true), (GameState.Int(Burgers["last"]["score"]), GameState.Int(Burgers["last"]["opponent_score"]), (bool)Burgers["last"]["win"]));
+			Assert.Equal(1, GameState.Int(Burgers["wins"]));
+			Assert.Equal((1000 - 50 + 120, 4), (Stored("nano_coins"), Stored("burger_energy")));
+			results.OnCollectRewardClick();
+			Assert.Equal((1000 - 50 + 120, 4), (Resources.SoftCurrency, Get<IPlayerProfile>().BurgersEnergy));
+		}
+
+		[Fact]
+		public void TheBurgerGameIsLostByMakingLessThanTheOpponentAndTheBetIsGone()
+		{
+			Assert.True(Start());
+			var condition = Get<IWinBurgerGameCondition>();
+			condition.TargetCountOfWins = 1;
+			condition.StartEvaluateCondition();
+
+			var results = PlayBurgers(1);
+
+			Assert.False(condition.IsAchived);
+			Assert.Equal((45, 125, false), (GameState.Int(Burgers["last"]["score"]), GameState.Int(Burgers["last"]["opponent_score"]), (bool)Burgers["last"]["win"]));
+			Assert.Equal((0, 1), (GameState.Int(Burgers["wins"]), GameState.Int(Burgers["losses"])));
+			Assert.Equal((1000 - 50, 4), (Stored("nano_coins"), Stored("burger_energy")));
+			results.OnCollectRewardClick();
+			Assert.Equal((1000 - 50, 4), (Resources.SoftCurrency, Get<IPlayerProfile>().BurgersEnergy));
 		}
 
 		[Fact]

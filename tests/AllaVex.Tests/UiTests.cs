@@ -1,7 +1,20 @@
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.Common.Controllers.Signals;
+using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using Assets.LanraRa.UI.Core.Signals;
 using Assets.LanraRa.UI.Core.Views;
+using Assets.LanraRa.Utilities;
+using Assets.Scripts.Engine.UI.Views.Hud;
+using Assets.Scripts.Engine.UI.Views.Tooltips;
+using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
+using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
+using TMPro;
+using UnityEngine.UI;
 using Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPopup;
 using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.Popups.Settings;
@@ -128,6 +141,72 @@ namespace AllaVex.Tests
 			var bar = canvas.GetConstractionProgressBar();
 			canvas.RemoveConstractionProgressBar(bar);
 			Assert.Same(bar, canvas.GetConstractionProgressBar());
+		}
+
+		private static string Label(Component view, string part) => view.transform.Find(part).GetComponent<TMP_Text>().text;
+
+		[Fact]
+		public void TheHudsCountersFollowTheMoneyPremiumExperienceAndPopulationOfThePlayer()
+		{
+			Assert.True(Start());
+			var hud = UIManager.GetPanel<HudView>();
+			Assert.True(hud.Visible);
+			var profile = Get<IPlayerProfile>();
+			var resources = profile.PlayerResources;
+			var population = Get<ICityPopulation>();
+			var people = population.GetTotalCityPopulation();
+			Assert.Equal(resources.SoftCurrency.ToString(), Label(hud, "_softAmountCurrency"));
+
+			// a house bought for coins on the town's free cells, finished at once for premium: experience and residents
+			var house = Get<IMapObjectsGenerator>().GetMapObjectModel(new Id<IMapObjectType>(142), 0);
+			house.MapID = new Id<IMapObject>(-1);
+			house.SectorId = new Id<IBusinessSector>(1);
+			Get<IGameManager>().GetMap(house.SectorId).MountObject(house, new Vector2F(22, 22));
+			Assert.True(PlayerLoopHost.RunUntil(() => house.MapID.Value > 0, 10));
+			((MapBuilding)house).SkipBuilding();
+			Assert.True(PlayerLoopHost.RunUntil(() => house.IsConstructed && ((MapBuilding)house).IsVerificated, 10));
+			PlayerLoopHost.Advance(1f); // the counters wait for the flying coins, then count
+
+			Assert.Equal(resources.SoftCurrency.ToString(), Label(hud, "_softAmountCurrency"));
+			Assert.Equal(resources.HardCurrency.ToString(), Label(hud, "_hardAmountCurrency"));
+			Assert.Equal(population.GetTotalCityPopulation().ToString(), Label(hud, "_populationAmount"));
+			Assert.True(population.GetTotalCityPopulation() > people);
+			var level = profile.CurrentLevelData;
+			Assert.True(level.CurrentExp > 0);
+			Assert.Equal(level.CurrentExp / (float)level.ObjectUserLevelsesBalanceData.Levels[level.CurrentLevel].Experience,
+				hud.transform.Find("_playerExpProgressBar").GetComponent<Image>().fillAmount);
+		}
+
+		[Fact]
+		public void AProductsTooltipShowsItsDataAndItsGoToLeadsToTheTradingShop()
+		{
+			Assert.True(Start());
+			var product = Get<IProductsData>().GetProduct(new Id<Product>(600)); // a special item the trading shop offers
+			var tooltip = UnityEngine.Object.FindObjectOfType<TooltipsManager>().transform.Find("_specialItemsTooltip");
+			var closed = false;
+			var opened = 0;
+			Get<OnPlayerOpenedPanelSignal>().AddListener(() => opened++);
+
+			Get<SignalOnNeedToShowTooltip>().Dispatch(new TooltipData
+			{
+				Type = TooltipType.ProductItems, ProductItem = product, ProductAmount = 2, OnGoToClickAction = () => closed = true,
+				ItemTransform = (RectTransform)new GameObject("ProductCard", typeof(RectTransform)).transform
+			});
+			Assert.True(tooltip.gameObject.activeSelf);
+			Assert.Equal("Golden Ticket", Label(tooltip, "_tooltipTitle"));
+			Assert.Equal("Buy it at the trading shop.", Label(tooltip, "_tooltipDescription"));
+			Assert.Equal("6", Label(tooltip, "_hardCost")); // 2 lacking at 3 premium each
+
+			// go to: the camera flies to the trading shop, which is tapped (its panel opens), and the tooltip closes
+			tooltip.GetComponent<SpecialItemsTooltip>().OnGoToButtonClick();
+			Assert.True(closed);
+			Assert.False(tooltip.gameObject.activeSelf);
+			Assert.Equal(1, opened);
+			var camera = Get<ICamera>();
+			var ledTo = camera.Position;
+			var shop = Get<IGameManager>().GlobalCityMapView.TradingShopBuildingView.transform.position;
+			camera.SwipeTo(new Vector2F(shop.x, shop.z), CameraSwipeMode.Fly);
+			Assert.Equal(camera.Position, ledTo);
 		}
 	}
 }

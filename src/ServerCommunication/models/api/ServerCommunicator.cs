@@ -198,6 +198,9 @@ delegate (IErrorData errorData) {
             RequestCompleteDelegate onSuccess = delegate (string responseText) {
                 jDebug.Log(responseText);
                 jDebug.LogSuccessServerCommunicatorRequest("restaurant game finished");
+                bool isWin;
+                bool.TryParse(responseText, out isWin);
+                callback(isWin);
             };
 
             Dictionary<string, string> postParams = new Dictionary<string, string> {

@@ -14,7 +14,7 @@ namespace AllaVex.Engine.UI.Views.LevelUpPanel
     /// <summary>
     /// The panel shown when the player reaches a new level (the UI manager queues it behind the panels open then):
     /// the new level and the awards of that level of the balance (<see cref="UserLevel.awards"/>, one
-    /// <see cref="QuestAwardItem"/> an award). Its close button hides it.
+    /// <see cref="QuestAwardItem"/> an award). Its close button takes the awards (the server has given them) and hides it.
     /// </summary>
     public class LevelUpPanelView : UIPanelView
     {
@@ -125,6 +125,11 @@ namespace AllaVex.Engine.UI.Views.LevelUpPanel
 
         public void OnCloseButtonClick()
         {
+            foreach (var award in _awards)
+            {
+                award.Execute();
+            }
+            _awards.Clear();
             Hide();
         }
 

@@ -520,8 +520,8 @@ namespace AllaVex.Engine.UI.Extensions.Agricultural
                         {
                             TryHarvest(agrcultureFieldView);
                         }
-                        else if (GetCurrentMode(field) == AgriculturalMode.Growing
-                            && _currentMode == AgriculturalMode.Growing && !field.IsFertilized)
+                        else if (GetCurrentMode(field) == AgriculturalMode.Fertilize
+                            && _currentMode == AgriculturalMode.Fertilize && !field.IsFertilized)
                         {
                             if (jPlayerProfile.PlayerResources.GetProductCount(field.FertilizerProductId) == 0)
                             {

@@ -1,0 +1,151 @@
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.AgriculturalFields;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl.AgriculturalFields;
+using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
+using AllaVex.GameLogic.GameManager.Models.api;
+using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using AllaVex.GameServer;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using Assets.LanraRa.UtilitesEngine;
+using Assets.LanraRa.Utilities;
+using UnityEngine;
+using Xunit;
+
+namespace AllaVex.Tests
+{
+	/// <summary>Production (issue 7): agricultural fields and power plants, on the industry map of the stand-in's data.</summary>
+	[Collection("GameServer")]
+	public class FieldsAndPowerTests
+	{
+		private const int FieldMapId = 42, PlantMapId = 40, PoweredFactory = 11, UnpoweredFactory = 41;
+		private const int Wheat = 410, Fertilizer = 411; // the field (building 110) grows 1 wheat into 2 in 120 s
+
+		private readonly GameServerFixture _server;
+
+		public FieldsAndPowerTests(GameServerFixture server)
+		{
+			_server = server;
+			_server.State.Reset();
+			PlayerLoopHost.Reset();
+		}
+
+		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
+
+		private static bool Start()
+		{
+			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
+			var finished = false;
+			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
+			return PlayerLoopHost.RunUntil(() => finished, 60);
+		}
+
+		private static IPlayerResources Resources => Get<IPlayerProfile>().PlayerResources;
+
+		private static T MapObject<T>(int mapId) =>
+			(T)Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).MapObjects.Single(o => o.MapID.Value == mapId);
+
+		private JsonNode StoredCrop => _server.State.FindMapObject(FieldMapId)["current_producing_good"];
+
+		private int Stored(int product) => GameState.Int(_server.State.Profile["user_products"]?[product.ToString()]);
+
+		/// <summary>That many seconds pass for the server and for the game's timers (RealTimeTimer reads the wall clock
+		/// through TimeOptimizator, whose start moves back), then frames run.</summary>
+		private void PassTime(int seconds)
+		{
+			_server.State.AdvanceTime(seconds);
+			var start = typeof(TimeOptimizator).GetField("_startTime", BindingFlags.NonPublic | BindingFlags.Static)!;
+			start.SetValue(null, ((DateTime)start.GetValue(null)!).AddSeconds(-seconds));
+			Settle();
+		}
+
+		private static void Settle() => PlayerLoopHost.Run(0.5f);
+
+		/// <summary>The player has <paramref name="count"/> of <paramref name="product"/> when the game starts.</summary>
+		private void Own(int product, int count) => _server.State.AddProduct(product, count);
+
+		[Fact]
+		public void AFieldIsPlantedGrowsAndItsCropIsHarvested()
+		{
+			Own(Wheat, 1);
+			Assert.True(Start());
+			var field = MapObject<IAgriculturalField>(FieldMapId);
+			var ripe = 0;
+			field.OnFinishGrowing.AddListener(p => ripe++);
+
+			field.StartGrowing(field.AvaliablePlants[0]);
+			Settle();
+			Assert.Equal(0, Resources.GetProductCount(new Id<Product>(Wheat)));
+			Assert.Equal(0, Stored(Wheat));
+			Assert.Equal(Wheat, GameState.Int(StoredCrop["product_id"]));
+			Assert.Equal(AgriculturalFieldState.Progress1, field.CurrentState);
+
+			PassTime(120);
+			Assert.Equal(1, ripe);
+			Assert.Equal(AgriculturalFieldState.Progress3, field.CurrentState);
+
+			field.StartHarvesting();
+			Settle();
+			Assert.Equal(AgriculturalFieldState.Empty, field.CurrentState);
+			Assert.Equal(2, Resources.GetProductCount(new Id<Product>(Wheat)));
+			Assert.Equal(2, Stored(Wheat));
+			Assert.Null(StoredCrop);
+		}
+
+		[Fact]
+		public void AGrowingFieldIsFertilizedToHalfItsTimeAndTheRestSkippedForPremiumCoins()
+		{
+			Own(Wheat, 1);
+			Own(Fertilizer, 1);
+			Assert.True(Start());
+			var field = MapObject<IAgriculturalField>(FieldMapId);
+			field.StartGrowing(field.AvaliablePlants[0]);
+			Settle();
+
+			field.FertilizeGrowingTimer();
+			Settle();
+			Assert.True(field.IsFertilized);
+			Assert.InRange(field.GrowingTimeLeft, 55, 60);
+			Assert.Equal(0, Resources.GetProductCount(new Id<Product>(Fertilizer)));
+			Assert.Equal(0, Stored(Fertilizer));
+			Assert.InRange(GameState.Int(_server.State.View(StoredCrop)["done_at"]), 55, 60);
+
+			var hard = Resources.HardCurrency;
+			field.SkipGrowingTimer(1); // what the view's skip asks after its popup: game/skip prices a wait under 60 s at 1
+			Settle();
+			Assert.Equal(AgriculturalFieldState.Progress3, field.CurrentState);
+			Assert.Equal(hard - 1, Resources.HardCurrency);
+			Assert.Equal(hard - 1, GameState.Int(_server.State.Profile["premium_coins"]));
+
+			field.StartHarvesting();
+			Settle();
+			Assert.Equal(2, Stored(Wheat));
+		}
+
+		[Fact]
+		public void APowerPlantSuppliesTheFactoryInItsAreaAndNotTheOneOutside()
+		{
+			Assert.True(Start());
+			var plant = MapObject<IPowerPlantMapObject>(PlantMapId);
+			IFactoryObject near = MapObject<IFactoryObject>(PoweredFactory), far = MapObject<IFactoryObject>(UnpoweredFactory);
+			Assert.True(near.IsEnabledEnergy);
+			Assert.False(far.IsEnabledEnergy);
+
+			plant.SwitchAoeLayout(AoeLayout.BottomRight); // the energy layout panel's toggle: the area lies below right of the plant
+			Settle();
+
+			Assert.True(far.IsEnabledEnergy);
+			Assert.False(near.IsEnabledEnergy);
+			Assert.Equal(new[] { UnpoweredFactory }, plant.CoveredBuildings.Select(i => i.Value));
+			Assert.Equal(new[] { PlantMapId }, far.EnergyCoverBuildings.Select(i => i.Value));
+			Assert.Empty(near.EnergyCoverBuildings);
+			Assert.True(_server.State.FindMapObject(UnpoweredFactory)["energy"]!.GetValue<bool>());
+			Assert.False(_server.State.FindMapObject(PoweredFactory)["energy"]!.GetValue<bool>());
+		}
+	}
+}

@@ -1,0 +1,131 @@
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
+using AllaVex.GameLogic.GameManager.Models.api;
+using AllaVex.GameLogic.InGameNotifications;
+using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.Settings.GameSettings.Models.Api;
+using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using AllaVex.GameServer;
+using Assets.LanraRa.SoundManager;
+using Assets.LanraRa.Utilities;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+namespace AllaVex.Tests
+{
+	/// <summary>Services: push and in-game notifications, sound, localization, settings (issue 13).</summary>
+	[Collection("GameServer")]
+	public class ServicesTests
+	{
+		private readonly GameServerFixture _server;
+
+		public ServicesTests(GameServerFixture server)
+		{
+			_server = server;
+			_server.State.Reset();
+			PlayerLoopHost.Reset();
+		}
+
+		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
+
+		private static GameObject _root;
+
+		private static bool Start()
+		{
+			_root = new GameObject("AllaVexGameRoot");
+			_root.AddComponent<AllaVexGameRoot>();
+			var finished = false;
+			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
+			return PlayerLoopHost.RunUntil(() => finished, 60);
+		}
+
+		private static SoundManager Sound => (SoundManager)Get<ISoundManager>();
+
+		private static float Mixer(string channel)
+		{
+			Sound.SoundsMixer.GetFloat(channel, out var value);
+			return value;
+		}
+
+		[Fact]
+		public void AProductionThatEndsLaterIsScheduledAsALocalPushWhenTheGameGoesToTheBackground()
+		{
+			Assert.True(Start());
+			var factory = (IFactoryObject)Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).MapObjects.Single(o => o.MapID.Value == 11);
+			factory.StartProduceGood(factory.AvaliableProducingGoods[0], factory.CurrentProduceSlots.First(s => s.IsUnlocked).SlotId);
+			PlayerLoopHost.Run(0.5f);
+			var pushes = ((EditorPushNotificationsController)Get<IPushNotificationsController>()).Scheduled;
+			Assert.DoesNotContain(pushes, p => p.AlertTitle == "Production {0} is ready!");
+
+			PlayerLoopHost.SendApplicationPause(true);
+
+			var push = Assert.Single(pushes, p => p.AlertTitle == "Production {0} is ready!");
+			Assert.Contains("Iron Bar", push.AlertBody); // the bars of the metal-bars factory, in 60 s
+			Assert.InRange((push.FireDate - DateTime.Now).TotalSeconds, 50, 61);
+
+			PlayerLoopHost.SendApplicationPause(false); // back in the game: taken back from the system
+			Assert.DoesNotContain(pushes, p => p.AlertTitle == "Production {0} is ready!");
+		}
+
+		[Fact]
+		public void InGameNotificationsLoadFromTheServerWithTheirSoundAndAreRead()
+		{
+			List<IInGameNotification> shown = null;
+			Assert.True(Start());
+			Get<SignalOnRecivedNewInGameNotifications>().AddListener(list => shown = list.ToList());
+			var manager = Get<IInGameNotificationsManager>();
+			Assert.True(PlayerLoopHost.RunUntil(() => manager.InGameNotifications.Count > 0, 5));
+			var mail = Assert.Single(manager.InGameNotifications);
+			Assert.Equal(1, mail.NotificationId.Value);
+			Assert.Equal("Welcome, mayor", ((InGameNotification)mail).Title);
+			Assert.False(mail.IsRead);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<SoundPlayObject>(), s => s.IsPlaying && s.CurrentClip.name == "email");
+
+			manager.UseNotification(Get<IPlayerProfile>().UserCity.Id, mail.NotificationId);
+			Assert.True(PlayerLoopHost.RunUntil(() => manager.InGameNotifications.Count == 0, 5));
+
+			Assert.True(mail.IsRead);
+			Assert.Empty(shown);
+			Assert.True((bool)_server.State.Player("notifications")[0]["is_read"]);
+		}
+
+		[Fact]
+		public void LocalizationTextsAreDownloadedAtTheStartForThePlayersLanguage()
+		{
+			Assert.False(File.Exists(LocalizationMLS.GetLanguageFilePath("en")));
+
+			Assert.True(Start());
+
+			Assert.True(File.Exists(LocalizationMLS.GetLanguageFilePath("en")));
+			Assert.Equal(1, LocalizationMLS.Instance.GetVersion("en"));
+			Assert.Equal("City Hall", LocalizationMLS.Instance.GetText("OBJECT_BUILDING_5"));
+		}
+
+		[Fact]
+		public void TheSettingsMuteEffectsAndMusicAndAreKept()
+		{
+			Assert.True(Start());
+			Assert.False(Sound.IsSfxMuted);
+			Assert.Equal(0f, Mixer("SfxVol"));
+
+			// what the settings panel's toggles do (SettingsToggleChange)
+			Get<IGameSettings>().IsEffectsEnabled = false;
+			Get<IGameSettings>().IsMusicEnabled = false;
+
+			Assert.True(Sound.IsSfxMuted);
+			Assert.True(Sound.IsMusicMuted);
+			Assert.Equal(-80f, Mixer("SfxVol"));
+			Assert.Equal(-80f, Mixer("MusicVol"));
+
+			// the game starts again on the device: the settings are read back
+			UnityEngine.Object.DestroyImmediate(_root);
+			Assert.True(Start());
+			Assert.False(Get<IGameSettings>().IsEffectsEnabled);
+			Assert.False(Get<IGameSettings>().IsMusicEnabled);
+			Assert.True(Get<IGameSettings>().IsPushNotificationsEnabled);
+			Assert.True(Sound.IsSfxMuted);
+			Assert.True(Sound.IsMusicMuted);
+		}
+	}
+}
