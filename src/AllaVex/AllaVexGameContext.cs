@@ -232,6 +232,8 @@ namespace AllaVex
 			injectionBinder.Bind<IIapManager>().To<EditorIapManager>().ToSingleton();
 			injectionBinder.Bind<ISocialNetworkCommunicator>().To<FacebookSocialNetworkCommunicator>().ToSingleton()
 				.ToName(SocialNetworkCommunicatorTypes.Secondary);
+			injectionBinder.Bind<ISocialNetworkCommunicator>().To<FacebookSocialNetworkCommunicator>().ToSingleton()
+				.ToName(SocialNetworkCommunicatorTypes.Primary); // the settings panel, the bank: the only communicator there is
 			injectionBinder.Bind<IInGameNotificationsManager>().To<InGameNotificationsManager>().ToSingleton();
 			injectionBinder.Bind<Assets.Scripts.Engine.ExternalServices.Model.api.IPlayerSupportWrapper>()
 				.To<Assets.Scripts.Engine.ExternalServices.Model.api.EditorPlayerSupportWrapper>().ToSingleton();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using AllaVex.Engine.BuildingSystem.CityCamera;
 using AllaVex.Engine.BuildingSystem.GlobalCityMap;
@@ -12,11 +13,17 @@ using AllaVex.Engine.UI.UIAnimations;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.TrafficSystem;
+using AllaVex.GameLogic.TrafficSystem.Citizens;
+using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
+using AllaVex.GameLogic.TutorialAndHintsSystem.Hints;
 using AllaVex.UI.Widgets.SpecialObject;
 using AllaVex.Utils.Services;
 using Assets.LanraRa.SoundManager;
 using Assets.LanraRa.UI.Core.Components;
 using Assets.LanraRa.UI.Core.Views;
+using Assets.Scripts.Engine.BuildingSystem.CityMap;
+using Assets.Scripts.Engine.BuildingSystem.MapObjects;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
 using Assets.Scripts.Engine.ExternalServices.Model.api;
 using Assets.Scripts.Engine.UI.Views.Popups;
@@ -75,7 +82,11 @@ namespace AllaVex
 		public WorldSpaceCanvas WorldSpaceCanvas { get; }
 		public EnviromentMapController EnviromentMap { get; }
 		public GlobalCityMapView GlobalCityMap { get; }
+		public CityMapView TownMap { get; }
+		public AllaVex.Engine.BuildingSystem.MapObjects.ConstractAnimations.ConstractAnimationsContainer ConstractAnimations { get; }
+		public TrafficManager Traffic { get; }
 		public Assets.Scripts.Engine.UI.Views.Hud.HudView Hud { get; }
+		public TutorialViewSharedControls TutorialControls { get; }
 		private IInjectionBinder _binder;
 		private readonly List<strange.extensions.mediation.impl.View> _injectedInactive = new List<strange.extensions.mediation.impl.View>();
 
@@ -136,6 +147,11 @@ namespace AllaVex
 			}
 			var hudCounters = Child("HudCounters", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudCountersAnimationView>();
 			SetField(hudCounters, "_hudPanelView", Hud);
+			// the hint panel on the HUD (the phone): it awakes with the scene and listens for the hints launched; its go-to
+			// button leads the hint's tutorial view on
+			var hintPanel = Child("HintPanel", ui).AddComponent<HintPanelView>();
+			hintPanel.ViewHud = Hud;
+			FillReferences(hintPanel, 2);
 
 			// the tooltips (a message's, a product's): the manager listens from the start; its tooltips (UI rects) are
 			// inactive until one is asked for
@@ -150,7 +166,8 @@ namespace AllaVex
 
 			// trade, casino, bank: their popups (each its own object); the cinema's and the casino's panels
 			// (these read injected parts when PopupsManager initializes them before showing: they awake with the scene, then hide)
-			_awakeAtStart.Add(Panel<BuyPopupView>("BuyPopup", hidden));
+			var buyPopup = Panel<BuyPopupView>("BuyPopup", hidden);
+			_awakeAtStart.Add(buyPopup);
 			_awakeAtStart.Add(Panel<NotEnoughMoneyPopupView>("NotEnoughMoneyPopup", hidden));
 			_awakeAtStart.Add(Panel<CasinoRewardPopupView>("CasinoRewardPopup", hidden));
 			foreach (var awake in _awakeAtStart)
@@ -171,6 +188,10 @@ namespace AllaVex
 			// the city's settings panel (with its rename panel): its mediator listens for SignalShowSettingsPanel and renames the
 			// city: it awakes with the scene, then hides
 			var settingsPanel = Panel<AllaVex.Engine.UI.Views.SettingsPanel.SettingsPanelView>("SettingsPanel", hidden);
+			foreach (var button in new[] { "_gameButtonEnabled", "_gameButtonDisabled", "_socialButtonEnabled", "_socialButtonDisabled" })
+			{
+				Child("Label", settingsPanel.transform.Find(button).gameObject).AddComponent<TextMeshProUGUI>(); // the sign-in buttons' labels
+			}
 			settingsPanel.gameObject.SetActive(true);
 			_awakeAtStart.Add(settingsPanel);
 			// the repair panel of a locked building: Init reads injected parts before Show: it awakes with the scene, then hides
@@ -218,14 +239,44 @@ namespace AllaVex
 			Camera.CloudAnimation = Child("CloudAnimation", cameraObject).AddComponent<CanvasObjectFlyEffect>();
 			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f });
 
+			// the tutorial's shared controls (the lookers, the blocker, the replics: UI rects, hidden until a tutorial or a
+			// hint leads) and the hints' tutorial views (each leads the player when its hint is launched)
+			var tutorial = Child("Tutorial", ui);
+			TutorialControls = Child("SharedControls", tutorial).AddComponent<TutorialViewSharedControls>();
+			SetField(TutorialControls, "_buyPopupView", buyPopup);
+			SetField(TutorialControls, "_loaderPanel", LoaderPanel);
+			SetField(TutorialControls, "_cloudAnimation", Camera.CloudAnimation);
+			FillReferences(TutorialControls, 4);
+			foreach (var looker in TutorialControls.GetComponentsInChildren<TutorialLookAtController>(true))
+			{
+				looker.gameObject.AddComponent<RectTransform>();
+				SetField(looker, "_pointerSet", PointerSet(looker.gameObject));
+			}
+			foreach (var panel in TutorialControls.GetComponentsInChildren<UIPanelView>(true))
+			{
+				panel.gameObject.SetActive(false);
+			}
+			foreach (var type in typeof(HintTutorialView).Assembly.GetTypes())
+			{
+				if (typeof(HintTutorialView).IsAssignableFrom(type) && !type.IsAbstract)
+				{
+					var hintView = Child(type.Name, tutorial).AddComponent(type);
+					if (hintView is HintTutorialViewLetsWatchVideos videos)
+					{
+						videos.CinemaPanelView = cinemaPanel;
+					}
+					FillReferences(hintView, 1);
+				}
+			}
+
 			// services that live on the scene
 			SoundManager = Child("SoundManager", _holder).AddComponent<SoundManager>();
 			SoundManager.SoundsMixer = new AudioMixer();
 			var soundPlayer = Child("SoundPlayObject", _prefabs);
 			soundPlayer.AddComponent<AudioSource>();
 			SoundManager.SoundPlayObjectPrefab = soundPlayer.AddComponent<SoundPlayObject>();
-			SoundManager.BackgroundMusicPlaylists.Add(new SoundManager.LevelPlaylist { LevelName = "City", Playlist = new List<AudioClip> { null } });
-			// the volumes it starts with, and the effects it holds from the start (the others load from Resources: no art loads);
+			SoundManager.BackgroundMusicPlaylists.Add(new SoundManager.LevelPlaylist { LevelName = "Main", Playlist = new List<AudioClip> { null } });
+			// the volumes it starts with, and the effects it holds from the start (the others load from Resources: blank clips);
 			// the blank clips are a second long
 			SoundManager.StartMusicVolume = 1f;
 			SoundManager.StartSfxVolume = 1f;
@@ -293,6 +344,74 @@ namespace AllaVex
 			MapObjectDependencies = Child("MapObjectDependencies", mapObjects).AddComponent<MapObjectDependencies>();
 			BuildingsPrefabManager = Child("BuildingsPrefabManager", mapObjects).AddComponent<BuildingsPrefabManager>();
 
+			// the town's map: the views of its map objects (a road: the generator's static blank road prefab), and the
+			// traffic on its roads (cars and citizens: blank prefabs; the lane offsets of a road tile's corners)
+			TownMap = Child("TownMap", _holder).AddComponent<CityMapView>();
+			SetField(TownMap, "_sectorType", AllaVex.GameLogic.BuildingSystem.City.Models.Api.BusinessSectorsTypes.Town);
+			TownMap.Props = Child("Props", TownMap.gameObject).AddComponent<SectorEnviromentProps>();
+			TownMap.LockedSubSectorView = Child("LockedSubSector", _prefabs).AddComponent<LockedSubSectorView>();
+			FillReferences(TownMap.LockedSubSectorView, 1);
+			TownMap.LockedSubSectorView.Mesh.gameObject.AddComponent<MeshRenderer>();
+			TownMap.SubSectorBorderGenerator = Child("SubSectorBorders", TownMap.gameObject).AddComponent<LockedSubSectorBorderGenerator>();
+			FillReferences(TownMap.SubSectorBorderGenerator, 1);
+			TownMap.SubSectorsContainer = Child("SubSectors", TownMap.gameObject).transform;
+			// the arrows round a map object being moved (their cell markers: art)
+			Child("Arrows", _holder).AddComponent<Assets.Scripts.Engine.UI.Components.Arrows.ArrowsComponent>().Arrows =
+				new List<AllaVex.Engine.UI.Components.MapObjectCellLoocker>();
+			ConstractAnimations = Child("ConstractAnimations", _holder).AddComponent<AllaVex.Engine.BuildingSystem.MapObjects.ConstractAnimations.ConstractAnimationsContainer>();
+			ConstractAnimations.AnimationViewPrefabs = new List<AllaVex.Engine.BuildingSystem.MapObjects.ConstractAnimations.ConstractAnimationView>();
+			var road = Child("Road", _prefabs);
+			road.AddComponent<BoxCollider>();
+			var roadTile = Child("Tile", road);
+			roadTile.AddComponent<MeshFilter>();
+			roadTile.AddComponent<MeshRenderer>();
+			var roadView = road.AddComponent<RoadMapObjectView>();
+			roadView.ObjectTypeId = new Assets.LanraRa.Utilities.Id<IMapObjectType>(1);
+			roadView.Dimentions = Vector2.one;
+			SetField(roadView, "_roadTileView", roadTile.AddComponent<RoadTileView>());
+			SetField(roadView, "_roadPropsView", Child("Props", road).AddComponent<RoadPropsView>());
+			MapObjectsGenerator.StaticPrefabs = new List<MapObjectView> { roadView };
+
+			Child("TimeOptimizator", _holder).AddComponent<Assets.LanraRa.UtilitesEngine.TimeOptimizator>(); // the frame time they move by
+			Traffic = Child("Traffic", _holder).AddComponent<TrafficManager>();
+			var trafficConfig = ScriptableObject.CreateInstance<TrafficConfig>();
+			var corners = new RoadTileNodeConfig
+			{
+				LeftBottom = new Vector3(0.25f, 0f, 0.25f), RightBottom = new Vector3(0.75f, 0f, 0.25f),
+				LeftTop = new Vector3(0.25f, 0f, 0.75f), RightTop = new Vector3(0.75f, 0f, 0.75f)
+			};
+			SetField(trafficConfig, "_roadTileNodeConfigs", new List<RoadTileNodeConfig>());
+			SetField(trafficConfig, "_defaultRoadTileNodeConfig", corners);
+			SetField(trafficConfig, "_sidewalkTileConfigs", new List<RoadTileNodeConfig>());
+			SetField(trafficConfig, "_defaultSidewalkTileConfig", new RoadTileNodeConfig
+			{
+				LeftBottom = new Vector3(0.1f, 0f, 0.1f), RightBottom = new Vector3(0.9f, 0f, 0.1f),
+				LeftTop = new Vector3(0.1f, 0f, 0.9f), RightTop = new Vector3(0.9f, 0f, 0.9f)
+			});
+			SetField(Traffic, "_trafficConfig", trafficConfig);
+			var car = Child("Car", _prefabs);
+			car.AddComponent<Animation>();
+			var locomotor = car.AddComponent<Locomotor>();
+			FillReferences(locomotor, 1);
+			locomotor.SectorAnimations.Add(new Locomotor.SectorAnimationsData
+			{
+				SectorId = 1, EnterClip = new AnimationClip { name = "EnterTown" }, ExitClip = new AnimationClip { name = "ExitTown" }
+			});
+			var citizen = Child("Citizen", _prefabs);
+			var citizenModel = Child("Model", citizen);
+			citizenModel.AddComponent<MeshFilter>();
+			var model = citizenModel.AddComponent<CitizenModelView>();
+			foreach (var side in new[] { "_leftBottom", "_leftTop", "_rightBottom", "_rightTop" })
+			{
+				SetField(model, side, new CitizenModelView.AnimationData { Meshes = new List<Mesh>() });
+			}
+			var citizenView = citizen.AddComponent<CitizenView>();
+			SetField(citizenView, "_modelView", model);
+			var townTraffic = Child("TownTraffic", Traffic.gameObject).AddComponent<TrafficController>();
+			SetField(townTraffic, "_locomotorPrefabs", new List<Locomotor> { locomotor });
+			SetField(townTraffic, "_citizenPrefabs", new List<CitizenView> { citizenView });
+			SetField(Traffic, "_trafficControllers", new List<TrafficController> { townTraffic });
+
 
 			foreach (var holder in new[] { _holder, _prefabs })
 			{
@@ -317,6 +436,30 @@ namespace AllaVex
 			binder.Bind<IGlobalMapObjectViewSettings>().ToValue(ViewSettings);
 			binder.Bind<IEnviromentMapController>().ToValue(EnviromentMap).ToInject(false);
 			binder.Bind<IBuildingsPrefabManager>().ToValue(BuildingsPrefabManager).ToInject(false);
+			binder.Bind<ITutorialViewSharedControls>().ToValue(TutorialControls).ToInject(false);
+			binder.Bind<ITrafficManager>().ToValue(Traffic).ToInject(false);
+			binder.Bind<AllaVex.Engine.BuildingSystem.MapObjects.ConstractAnimations.IConstractAnimationsContainer>().ToValue(ConstractAnimations).ToInject(false);
+			// the buildings' prefabs come from their bundles (art: none here); the manager's preloaded prefabs hold a blank
+			// view of each map object type of the balance instead, given when it starts loading them
+			var mapObjectsData = binder.GetInstance<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObjectsData>();
+			binder.GetInstance<SignalStartLoadMapObjectPrefabs>().AddOnce(() =>
+			{
+				var blanks = new List<MapObjectView>();
+				var sectors = binder.GetInstance<AllaVex.GameLogic.City.Models.Api.IBusinessSectorsData>().BusinessSectors
+					.Select(sector => sector.BusinessSectorType).ToList();
+				foreach (var type in mapObjectsData.MapObjects.Where(o => o.SectorIds.All(sectors.Contains))
+					.Select(o => o.ObjectTypeID.Value).Distinct())
+				{
+					var blank = Child("MapObject" + type, _prefabs);
+					blank.AddComponent<MeshFilter>();
+					blank.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+					var view = blank.AddComponent<MapObjectView>();
+					view.ObjectTypeId = new Assets.LanraRa.Utilities.Id<IMapObjectType>(type);
+					FillReferences(view, 1);
+					blanks.Add(view);
+				}
+				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
+			});
 			_binder = binder;
 			binder.GetInstance<AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals.FinishApplicationInitSignal>()
 				.AddOnce(() => UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>());
@@ -412,6 +555,19 @@ namespace AllaVex
 			}
 			SetField(item, "_metaBurgerParts", looks);
 			return item;
+		}
+
+		/// <summary>The hand of a tutorial looker (a serialized part of it), its objects under the looker.</summary>
+		private static PointerSet PointerSet(GameObject looker)
+		{
+			var pointer = new PointerSet();
+			SetField(pointer, "_transformBase", Child("PointerBase", looker).transform);
+			SetField(pointer, "_transformStart", Child("PointerStart", looker).transform);
+			SetField(pointer, "_transformTarget", Child("PointerTarget", looker).transform);
+			SetField(pointer, "_hand", Child("Hand", looker));
+			SetField(pointer, "_animation", Child("HandAnimation", looker));
+			SetField(pointer, "_imageHand", Child("HandImage", looker).AddComponent<Image>());
+			return pointer;
 		}
 
 		/// <summary>A UI panel of the scene: hidden (inactive) in its container, its serialized parts filled.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for StrangeIoC (not served by any registry): views and mediators (strange.extensions.mediation.*).
-// A View that awakes finds its context (a ContextView up its parents, else the first context), which injects it and
-// adds, injects and registers the mediators bound to its type; when the view is destroyed its mediators get OnRemove.
+// A View that awakes finds its context (a ContextView up its parents, else the first context), which injects it (and,
+// once, the views under it not registered yet) and adds, injects and registers the mediators bound to its type;
+// when the view is destroyed its mediators get OnRemove.
 using System;
 using System.Collections.Generic;
 using strange.extensions.context.api;
@@ -54,10 +55,10 @@ namespace strange.extensions.mediation.impl
     {
         private bool _requiresContext = true;
         private bool _autoRegister = true;
-        internal IContext registeredContext;
+        [NonSerialized] internal IContext registeredContext;
 
         public virtual bool requiresContext { get => _requiresContext; set => _requiresContext = value; }
-        public bool registeredWithContext { get; set; }
+        [field: NonSerialized] public bool registeredWithContext { get; set; } // not copied by Instantiate
         public virtual bool autoRegisterWithContext { get => _autoRegister; set => _autoRegister = value; }
 
         protected virtual void Awake()
@@ -159,6 +160,7 @@ namespace strange.extensions.mediation.impl
         private readonly InjectionBinder _injectionBinder;
         private readonly Dictionary<Type, MediationBinding> _bindings = new Dictionary<Type, MediationBinding>();
         private readonly Dictionary<object, List<Component>> _mediated = new Dictionary<object, List<Component>>(ReferenceEqualityComparer.Instance);
+        private readonly HashSet<object> _injectedAhead = new HashSet<object>(ReferenceEqualityComparer.Instance);
 
         public MediationBinder(IInjectionBinder injectionBinder)
         {
@@ -191,7 +193,13 @@ namespace strange.extensions.mediation.impl
             if (_mediated.ContainsKey(view)) return;
             var mediators = new List<Component>();
             _mediated[view] = mediators;
-            _injectionBinder.injector.Inject(view);
+            // the views under it that have not registered yet (inactive, not yet awoken) are injected first, once: each
+            // gets its mediators when it awakes itself
+            var children = view.GetComponentsInChildren<View>(true);
+            for (var i = children.Length - 1; i >= 0; i--)
+                if (children[i] != view && !children[i].registeredWithContext && !_mediated.ContainsKey(children[i]) && _injectedAhead.Add(children[i]))
+                    _injectionBinder.injector.Inject(children[i]);
+            if (!_injectedAhead.Remove(view)) _injectionBinder.injector.Inject(view);
 
             // the view's own type first, then its base types
             var mediatorTypes = new List<Type>();

@@ -20,9 +20,10 @@ namespace UnityEngine
         public static string LastOpenedUrl { get; set; }
 
         /// <summary>
-        /// One frame: Time advances (deltaTime × timeScale), then pending Start calls, Update, coroutines (null, WaitForSeconds,
-        /// custom instructions, async operations), due Invoke calls, LateUpdate, WaitForEndOfFrame coroutines, and last the
-        /// objects destroyed during the frame go (OnDisable, OnDestroy). Exceptions are logged and the frame goes on.
+        /// One frame: Time advances (deltaTime × timeScale), then (on the first frame) sceneLoaded of the first scene, pending
+        /// Start calls, Update, coroutines (null, WaitForSeconds, custom instructions, async operations), due Invoke calls,
+        /// LateUpdate, WaitForEndOfFrame coroutines, and last the objects destroyed during the frame go (OnDisable, OnDestroy).
+        /// Exceptions are logged and the frame goes on.
         /// </summary>
         public static void Frame(float deltaTime)
         {
@@ -31,6 +32,7 @@ namespace UnityEngine
             UnityRuntime.InFrame = true;
             try
             {
+                SceneManagement.SceneManager.RaiseFirstSceneLoaded();
                 UnityRuntime.RunStarts();
                 UnityRuntime.RunUpdates(UnityRuntime.Updaters, t => t.Update);
                 UnityRuntime.RunCoroutines(false);
@@ -96,7 +98,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Destroys every live object now (OnDisable/OnDestroy run), drops pending starts, coroutines, invokes and pending
-        /// destroys, the Resources cache, PlayerPrefs and the files in Application.persistentDataPath, and sets Time back to 0.
+        /// destroys, the Resources cache, PlayerPrefs, the files in Application.persistentDataPath and the SceneManager's
+        /// listeners (the next frame raises the first scene's sceneLoaded again), and sets Time back to 0.
         /// </summary>
         public static void Reset()
         {
@@ -119,6 +122,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Application.ClearPersistentData();
             Time.Reset();
+            SceneManagement.SceneManager.Reset();
             QuitRequested = false;
             LastOpenedUrl = null;
         }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine (Unity is not rebuilt): ScriptableObject, TextAsset and Resources. Resources.Load reads
 // AppContext.BaseDirectory/Resources/<path>.json into a ScriptableObject's serialized fields, or <path>.json|.txt|.bytes into
-// a TextAsset; anything else it can't load is null.
+// a TextAsset; an AudioClip has no art: it is a blank clip (ten seconds of silence) named by its path; anything else it
+// can't load is null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -116,6 +117,8 @@ namespace UnityEngine
                 else if (File.Exists(file + ".txt")) asset = new TextAsset(File.ReadAllBytes(file + ".txt"));
                 else if (File.Exists(file + ".bytes")) asset = new TextAsset(File.ReadAllBytes(file + ".bytes"));
             }
+            else if (systemTypeInstance == typeof(AudioClip))
+                asset = AudioClip.Create(Path.GetFileName(path), 10 * 44100, 1, 44100, false);
             if (asset == null) return null;
             asset.name = Path.GetFileName(path);
             s_cache[key] = asset;

@@ -1,4 +1,6 @@
 using System.Text.Json.Nodes;
+using AllaVex.Engine.UI.Extensions.UISignals;
+using AllaVex.Engine.UI.Views.SettingsPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Controllers;
@@ -15,8 +17,10 @@ using AllaVex.GameServer;
 using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
+using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -301,6 +305,29 @@ namespace AllaVex.Tests
 			Assert.Equal(new[] { warehouse.MapID.Value }, repaired);
 			Assert.False(warehouse.IsLocked);
 			Assert.False(Stored(warehouse.MapID.Value)["lock"].GetValue<bool>());
+		}
+
+		[Fact]
+		public void TheCityIsRenamedThroughTheSettingsPanel()
+		{
+			Start();
+			var renamed = 0;
+			Get<OnCityNameChangedOnServerSignal>().AddListener(() => renamed++);
+
+			// the HUD's settings button, the panel's rename button, the name typed, OK
+			UIManager.GetPanel<HudView>().OnSettingButtonClick();
+			var settings = UIManager.GetPanel<SettingsPanelView>();
+			Assert.True(settings.Visible);
+			settings.OnChangeCityNameButtonClick();
+			var rename = settings.GetComponentInChildren<RenameCityPanelView>(true);
+			rename.CityInputField.text = "Nova Vex";
+			Assert.True(rename.OkButton.interactable);
+			rename.OnOkButtonClick();
+			Assert.True(PlayerLoopHost.RunUntil(() => renamed > 0, 10));
+
+			Assert.Equal("Nova Vex", Get<IPlayerProfile>().UserCity.CityName);
+			Assert.Equal("Nova Vex", (string)_server.State.Profile["city"]["name"]);
+			Assert.Contains(settings.GetComponentsInChildren<Text>(true), t => t.text == "Nova Vex");
 		}
 
 		[Fact]

@@ -1,3 +1,4 @@
+using AllaVex.Engine.UI.Views.SettingsPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.GameManager.Models.api;
@@ -7,9 +8,12 @@ using AllaVex.GameLogic.Settings.GameSettings.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
 using Assets.LanraRa.SoundManager;
+using Assets.LanraRa.UI.Core.Views;
+using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.LanraRa.Utilities;
 using System.Text.Json.Nodes;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -46,6 +50,30 @@ namespace AllaVex.Tests
 		{
 			Sound.SoundsMixer.GetFloat(channel, out var value);
 			return value;
+		}
+
+		private static bool MusicPlays() =>
+			UnityEngine.Object.FindObjectsOfType<SoundPlayObject>().Any(s => s.IsPlaying && s.CurrentClip?.name == "CityMusic");
+
+		[Fact]
+		public void TheCityMusicPlaysFromTheStartAndFollowsTheSettingsMusicToggle()
+		{
+			Assert.True(Start());
+			Assert.True(MusicPlays());
+
+			// the HUD's settings button, then the player switches the music toggle off
+			UIManager.GetPanel<HudView>().OnSettingButtonClick();
+			var music = UIManager.GetPanel<SettingsPanelView>().GetComponentsInChildren<SettingsToggleChange>(true)
+				.Single(t => t.ToggleType == SettingsToggleType.Music);
+			music.GetComponentInChildren<Toggle>(true).isOn = false;
+
+			Assert.False(Get<IGameSettings>().IsMusicEnabled);
+			Assert.Equal(-80f, Mixer("MusicVol"));
+			PlayerLoopHost.Advance(11f); // the track plays out muted (ten blank seconds), no next one follows
+			Assert.False(MusicPlays());
+
+			music.GetComponentInChildren<Toggle>(true).isOn = true; // and on again: the music starts again
+			Assert.True(MusicPlays());
 		}
 
 		[Fact]

@@ -187,6 +187,31 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
+		public void ALaunchedHintRingsOnTheHintPanelWhoseGoToLeadsTheHintOn()
+		{
+			Assert.True(Start((int)StepType.TutorialFinished));
+			var panel = UnityEngine.Object.FindObjectOfType<HintPanelView>();
+			var goTo = 0;
+			Get<SignalOnHintGoToButtonClicked>().AddListener(() => goTo++);
+			Assert.True(PlayerLoopHost.RunUntil(() => Get<IHintsSystem>().IsSomeHintNowWorking, 20));
+			PlayerLoopHost.Advance(1); // the hint's view waits for the go-to
+
+			// the phone rings; picked up, it tells the hint (the player's building lacks power) with its go-to
+			Assert.Equal(HintType.YouNeedElectricity, Get<IHintsSystem>().CurrentHint.HintType);
+			Assert.True(panel.GoToButtonEnable);
+			var info = panel.transform.Find("_infoPanel").gameObject;
+			Assert.True(panel.transform.Find("_phoneCallsImage").gameObject.activeSelf);
+			panel.OnPhoneButtonClicked();
+			Assert.True(info.activeSelf);
+
+			panel.OnGoToClicked();
+			PlayerLoopHost.Advance(1);
+			Assert.Equal(1, goTo);
+			Assert.False(info.activeSelf);
+			Assert.True(Get<IHintsSystem>().IsSomeHintNowWorking);
+		}
+
+		[Fact]
 		public void NoHintShowsWhileTheHardTutorialRuns()
 		{
 			Assert.True(Start((int)StepType.BuildRoadForCityHall));

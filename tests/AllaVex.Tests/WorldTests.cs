@@ -10,8 +10,14 @@ using AllaVex.GameLogic.FX;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using AllaVex.GameLogic.TrafficSystem;
+using AllaVex.GameLogic.TrafficSystem.Citizens;
 using AllaVex.GameLogic.TrafficSystem.Graph;
+using System.Reflection;
+using Assets.LanraRa.UI.Core.Views;
+using Assets.Scripts.Engine.UI.Views.Hud;
 using AllaVex.GameServer;
+using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
 using Assets.LanraRa.GeneratedTileMap;
 using Assets.LanraRa.Utilities;
 using UnityEngine;
@@ -160,6 +166,96 @@ namespace AllaVex.Tests
 			Assert.EndsWith("?v" + common[0].AssetBundleVersion, common[0].AssetBundleURL);
 			Assert.True(Get<IBuildingsPrefabManager>().IsLoadedPrefabs);
 		}
+
+		/// <summary>The town's traffic controller (the scene's) and its private graphs, as the cars and citizens use them.</summary>
+		private static TrafficController TownTraffic => ((TrafficManager)Get<ITrafficManager>()).GetTrafficController(Town);
+
+		private static T Graph<T>(string name) =>
+			(T)typeof(TrafficController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(TownTraffic);
+
+		[Fact]
+		public void TheRoadsGraphIsBuiltFromTheTownsRoadsAndFollowsRoadsBuiltAndDeleted()
+		{
+			Assert.True(Start());
+			var roads = Graph<RoadsGraph>("_roadsGraph");
+			var sidewalks = Graph<SidewalkGraph>("_sidewalkGraph");
+			var town = Get<IGameManager>().GetMap(Town);
+			var cells = town.FindAllMapObjects(MapObjectintTypes.Road).Select(r => new Vector2(r.MapPosition.X, r.MapPosition.Y)).ToList();
+
+			// four corners of each road cell; each cell's lanes join its neighbours'
+			Assert.Equal(cells.Count * 4, roads.Vertices.Count());
+			Assert.All(cells, c => Assert.Equal(4, roads.GetVerticesByMapPosition(c).Count));
+			Assert.Equal(cells.Count * 4, sidewalks.Vertices.Count());
+			var lanes = roads.Edges.Count();
+
+			// in road mode (the HUD's road button) the player builds a road of two cells on to the end of the street; the
+			// graphs follow when the mode is turned off, and again after the road is deleted
+			var hud = UIManager.GetPanel<HudView>();
+			var construction = Get<IConstructionController>();
+			hud.OnBuildRoadButtonClick();
+			Assert.True(construction.IsRoadBuildingMode);
+			var generator = Get<IMapObjectsGenerator>();
+			var built = Enumerable.Range(0, 2).Select(i =>
+			{
+				var road = generator.GetMapObjectModel(new Id<IMapObjectType>(1), 0);
+				road.MapID = new Id<IMapObject>(-10 - i);
+				road.SectorId = Town;
+				road.MapPosition = new Vector2F(10, 7 + i);
+				return road;
+			}).ToList();
+			// each tapped cell's road is set on the map (the constructor's tap needs a physics raycast), then mounted
+			built.ForEach(r => Get<SignalOnMapObjectSettedOnMap>().Dispatch(r.MapPosition, r, () => { }));
+			town.MountObjects(built);
+			Assert.True(PlayerLoopHost.RunUntil(() => built.All(r => r.MapID.Value > 0), 10));
+			hud.OnBuildRoadButtonClick();
+			Assert.False(construction.IsBuildModeEnabled);
+			Assert.Equal((cells.Count + 2) * 4, roads.Vertices.Count());
+			Assert.NotNull(roads.GetVerticesByMapPosition(new Vector2(10, 8)));
+			Assert.True(roads.Edges.Count() > lanes);
+			Assert.Equal((cells.Count + 2) * 4, sidewalks.Vertices.Count());
+
+			// in remove mode the player taps the two roads and confirms
+			hud.OnRemoveRoadButtonClick();
+			var view = Get<IGameManager>().GetMapView(Town);
+			built.ForEach(r => Get<SignalOnMapObjectChangedSelect>().Dispatch(view.GetMapObjectById(r.MapID), true));
+			construction.ConfirmChangeObject();
+			Assert.True(PlayerLoopHost.RunUntil(() => !_server.State.Maps.SelectMany(m => m.Buildings).Any(b => GameState.Int(b["building_map_id"]) == built[0].MapID.Value), 10));
+			hud.OnRemoveRoadButtonClick();
+			Assert.Equal(cells.Count * 4, roads.Vertices.Count());
+			Assert.Null(roads.GetVerticesByMapPosition(new Vector2(10, 8)));
+			Assert.Equal(lanes, roads.Edges.Count());
+			Assert.Equal(cells.Count * 4, sidewalks.Vertices.Count());
+		}
+
+		[Fact]
+		public void TheTownsCarsAndCitizensAreSentAlongTheRoadsAndArrive()
+		{
+			Assert.True(Start());
+			var cars = TownTraffic.GetComponentsInChildren<Locomotor>();
+			var citizens = TownTraffic.GetComponentsInChildren<CitizenView>();
+			Assert.NotEmpty(cars);
+			Assert.NotEmpty(citizens);
+
+			// a car drives its way from one road cell to another along the lanes and arrives
+			var car = cars[0];
+			var way = car.CurrentPath.ToList();
+			var destination = car.DestinationNode;
+			Assert.Equal(destination, way.Last());
+			var passed = new List<RoadGraphNode>();
+			Assert.True(PlayerLoopHost.RunUntil(() =>
+			{
+				if (passed.LastOrDefault() != car.CurrentNode) passed.Add(car.CurrentNode);
+				return car.CurrentNode == destination;
+			}, 120));
+			Assert.Equal(way.SkipWhile(n => n != passed[0]), passed);
+
+			// a citizen walks from the sidewalk corner where it stands
+			var citizen = citizens[0].transform;
+			var at = citizen.position;
+			PlayerLoopHost.Advance(2f);
+			Assert.NotEqual(at, citizen.position);
+		}
+
 		/// <summary>A corner of a road tile at a world position, and the one-way lanes between them (as RoadsGraph keeps them).</summary>
 		private sealed class Corner : IVertex
 		{

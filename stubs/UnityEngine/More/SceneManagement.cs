@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine (Unity is not rebuilt): UnityEngine.SceneManagement. There is no scene data: the first
 // scene (the one the host builds, build index 0) is active from the start; loading a scene by name or index makes it
-// the active scene and raises sceneLoaded, and the asynchronous load reports done. Nothing is destroyed or created
-// by a load: a host that wants a fresh start listens to sceneLoaded.
+// the active scene and raises sceneLoaded, and the asynchronous load reports done. The first scene raises sceneLoaded
+// on the first frame, as Unity does after its objects' Awake/OnEnable and before their Start (PlayerLoopHost.Frame).
+// Nothing is destroyed or created by a load: a host that wants a fresh start listens to sceneLoaded.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -59,6 +60,26 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
+
+        private static bool s_firstSceneLoaded;
+
+        /// <summary>sceneLoaded for the first scene, once (PlayerLoopHost.Frame, before the Start calls).</summary>
+        internal static void RaiseFirstSceneLoaded()
+        {
+            if (s_firstSceneLoaded) return;
+            s_firstSceneLoaded = true;
+            try { sceneLoaded?.Invoke(s_active, LoadSceneMode.Single); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+
+        /// <summary>A new start (PlayerLoopHost.Reset): no listeners, the first scene not loaded yet.</summary>
+        internal static void Reset()
+        {
+            sceneLoaded = null;
+            sceneUnloaded = null;
+            activeSceneChanged = null;
+            s_firstSceneLoaded = false;
+        }
 
         public static int sceneCount => s_loaded.Count;
         public static int sceneCountInBuildSettings => 1;

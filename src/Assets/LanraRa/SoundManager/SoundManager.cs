@@ -211,7 +211,10 @@ namespace Assets.LanraRa.SoundManager
         protected virtual void PlayNextBackgroundClip(SoundPlayObject sender)
         {
             if (IsMusicMuted)
+            {
+                _currentPlayingClip = -1; // the music stops for the mute: unmuting starts it again (IsMusicMuted)
                 return;
+            }
 
             var clip = GetNextBackgroundClip();
             _currentPlayingClip = (_currentPlayingClip + 1) % _currentLevelPlaylist.Playlist.Count;
