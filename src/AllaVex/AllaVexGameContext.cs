@@ -273,6 +273,7 @@ namespace AllaVex
 			injectionBinder.Bind<IPlayerProfile>().To<PlayerProfile>().ToSingleton();
 			injectionBinder.Bind<IPlayerResources>().To<PlayerResources>().ToSingleton();
 			injectionBinder.Bind<IUserUnlockBuildings>().To<UserUnlockBuilings>().ToSingleton();
+			injectionBinder.Bind<AllaVex.GameLogic.PlayerProfile.Models.Api.INewShopBuildItem>().To<MNewShopBuildItem>().ToSingleton(); // the buildings new in the shop
 			injectionBinder.Bind<IUserQuestData>().To<UserQuestData>().ToSingleton();
 			injectionBinder.Bind<IUserAchievementsData>().To<MUserAchievementsData>().ToSingleton();
 			injectionBinder.Bind<IUserCasino>().To<UserCasino>().ToSingleton();

@@ -16,6 +16,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.TrafficSystem;
 using AllaVex.GameLogic.TrafficSystem.Citizens;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
+using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Hints;
 using AllaVex.UI.Widgets.SpecialObject;
 using AllaVex.Utils.Services;
@@ -87,6 +88,7 @@ namespace AllaVex
 		public TrafficManager Traffic { get; }
 		public Assets.Scripts.Engine.UI.Views.Hud.HudView Hud { get; }
 		public TutorialViewSharedControls TutorialControls { get; }
+		public BuildingsIconsManager BuildingsIcons { get; }
 		private IInjectionBinder _binder;
 		private readonly List<strange.extensions.mediation.impl.View> _injectedInactive = new List<strange.extensions.mediation.impl.View>();
 
@@ -147,11 +149,40 @@ namespace AllaVex
 			}
 			var hudCounters = Child("HudCounters", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudCountersAnimationView>();
 			SetField(hudCounters, "_hudPanelView", Hud);
+			// the HUD's road buttons (their clicks as the prefab wires them): the road container, the road mode
+			Hud.ButtonRoad.onClick.AddListener(Hud.OnRoadButtonClick);
+			Hud.ButtonRoadAdd.onClick.AddListener(Hud.OnBuildRoadButtonClick);
 			// the hint panel on the HUD (the phone): it awakes with the scene and listens for the hints launched; its go-to
 			// button leads the hint's tutorial view on
 			var hintPanel = Child("HintPanel", ui).AddComponent<HintPanelView>();
 			hintPanel.ViewHud = Hud;
 			FillReferences(hintPanel, 2);
+			// the buildings shop (the HUD's build buttons show it on a sector, a hint's go-to picks its tab): the town's
+			// category tabs (a toggle and its notification each); the icons of its items come from the icons manager
+			var shop = Panel<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView>("BuildingsShopPanel", hidden);
+			shop.transform.Find("_buildingItemPrefab").SetParent(_prefabs.transform, false); // its items' prefab: an asset
+			var townTabs = Child("TownTabs", shop.gameObject).AddComponent<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter>();
+			townTabs.Filters = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter>();
+			foreach (var category in new[] { AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Residential,
+				         AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Energy,
+				         AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Entertaiment })
+			{
+				var tab = Child(category.ToString(), townTabs.gameObject);
+				var notification = Child("Notification", tab).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudNotificationButton>();
+				FillReferences(notification, 1);
+				townTabs.Filters.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter
+				{
+					BuildingsCategory = category, Toggle = tab.AddComponent<Toggle>(), Notification = notification
+				});
+			}
+			shop.SectorDependencieses = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies>
+			{
+				new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies
+				{
+					SectorType = AllaVex.GameLogic.BuildingSystem.City.Models.Api.BusinessSectorsTypes.Town, CategoriesFilter = townTabs
+				}
+			};
+			BuildingsIcons = Child("BuildingsIconsManager", ui).AddComponent<BuildingsIconsManager>();
 
 			// the tooltips (a message's, a product's): the manager listens from the start; its tooltips (UI rects) are
 			// inactive until one is asked for
@@ -208,6 +239,10 @@ namespace AllaVex
 			SetField(casinoPanel, "_spinStartingCurve", new AnimationCurve());
 			SetField(casinoPanel, "_spinStoppingCurve", new AnimationCurve());
 			_restaurantPanel = RestaurantPanel(hidden);
+			// the confirm panel of building and road mode (the hard tutorial's steps lead the player to its build button, the
+			// one the tutorial's shared controls point at); hidden until shown
+			var constractConfirm = Panel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>("ConstractConfirmPanel", hidden);
+			constractConfirm.BuildButton.onClick.AddListener(constractConfirm.OnOkButtonClick);
 
 			LoaderPanel = Child("LoaderPanel", hidden).AddComponent<LoaderPanelView>();
 			var loader = LoaderPanel.gameObject;
@@ -246,7 +281,30 @@ namespace AllaVex
 			SetField(TutorialControls, "_buyPopupView", buyPopup);
 			SetField(TutorialControls, "_loaderPanel", LoaderPanel);
 			SetField(TutorialControls, "_cloudAnimation", Camera.CloudAnimation);
+			SetField(TutorialControls, "_confirmBuildButton", constractConfirm.BuildButton);
 			FillReferences(TutorialControls, 4);
+			// the replics: an anchor of each position, a look (blank picture) and a mouth of each character's expression
+			var replics = TutorialControls.ReplicsController;
+			var anchors = new List<ReplicsController.ReplicAnchor>();
+			foreach (ReplicPosition position in Enum.GetValues(typeof(ReplicPosition)))
+			{
+				anchors.Add(new ReplicsController.ReplicAnchor { PositionType = position, Anchor = Child("Anchor" + position, replics.gameObject).transform });
+			}
+			SetField(replics, "_replicAnchors", anchors);
+			var looks = new List<ReplicsController.CharacterExpressionSpriteMouthPosition>();
+			foreach (ReplicCharacter character in Enum.GetValues(typeof(ReplicCharacter)))
+			{
+				foreach (CharacterExpression expression in Enum.GetValues(typeof(CharacterExpression)))
+				{
+					looks.Add(new ReplicsController.CharacterExpressionSpriteMouthPosition
+					{
+						ReplicCharacter = character, CharacterExpression = expression,
+						Sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero),
+						MouthPosition = Child("Mouth" + character + expression, replics.gameObject).transform
+					});
+				}
+			}
+			SetField(replics, "_characterExpressionsSpritesMouthPositions", looks);
 			foreach (var looker in TutorialControls.GetComponentsInChildren<TutorialLookAtController>(true))
 			{
 				looker.gameObject.AddComponent<RectTransform>();
@@ -267,6 +325,11 @@ namespace AllaVex
 					}
 					FillReferences(hintView, 1);
 				}
+			}
+			// the hard tutorial's step views of the steps a new player starts with (each leads its step when it starts)
+			foreach (var type in new[] { typeof(HardTutorialViewBuildRoadForCityHall), typeof(HardTutorialViewMoveWarehouseToRoad), typeof(HardTutorialViewBuildResidental) })
+			{
+				FillReferences(Child(type.Name, tutorial).AddComponent(type), 1);
 			}
 
 			// services that live on the scene
@@ -437,6 +500,7 @@ namespace AllaVex
 			binder.Bind<IEnviromentMapController>().ToValue(EnviromentMap).ToInject(false);
 			binder.Bind<IBuildingsPrefabManager>().ToValue(BuildingsPrefabManager).ToInject(false);
 			binder.Bind<ITutorialViewSharedControls>().ToValue(TutorialControls).ToInject(false);
+			binder.Bind<IBuildingsIconsManager>().ToValue(BuildingsIcons).ToInject(false);
 			binder.Bind<ITrafficManager>().ToValue(Traffic).ToInject(false);
 			binder.Bind<AllaVex.Engine.BuildingSystem.MapObjects.ConstractAnimations.IConstractAnimationsContainer>().ToValue(ConstractAnimations).ToInject(false);
 			// the buildings' prefabs come from their bundles (art: none here); the manager's preloaded prefabs hold a blank

@@ -129,12 +129,12 @@ public static class FieldsAndPowerRoutes
     private static JsonArray Ids(IEnumerable<int> ids) => new(ids.Select(i => (JsonNode)i).ToArray());
 
     /// <summary>PowerPlantHighlightController: the building's centre lies in the plant's area (its centre moved by the
-    /// layout, half extents floor(size / 2 + distance)).</summary>
-    private static bool Covers(GameState st, JsonObject plant, JsonObject building)
+    /// layout, half extents floor(size / 2 + distance)); an entertainment building's area likewise, by "happiness_distance".</summary>
+    internal static bool Covers(GameState st, JsonObject plant, JsonObject building, string distance = "electricity_distance")
     {
         var model = st.BuildingModel(GameState.Int(plant["building_id"]), GameState.Int(plant["building_level"]));
         float w = GameState.Int(model?["dimensions"]?["x"], 1), h = GameState.Int(model?["dimensions"]?["y"], 1);
-        float ax = GameState.Int(model?["electricity_distance_x"]), ay = GameState.Int(model?["electricity_distance_y"]);
+        float ax = GameState.Int(model?[distance + "_x"]), ay = GameState.Int(model?[distance + "_y"]);
         var (ox, oy) = GameState.Int(plant["aoe_type"]) switch // AoeLayout: Center 0, BottomLeft 1, BottomRight 2, TopLeft 3, TopRight 4
         {
             1 => (ax + w / 2, -ay + h / 2),

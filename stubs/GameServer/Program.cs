@@ -243,17 +243,21 @@ public static class GameServerHost
         });
     }
 
-    /// <summary>The happiness and energy part of the building answers (every building counts as connected).</summary>
-    private static JsonObject Connections(GameState st, JsonObject extra)
+    /// <summary>The happiness and energy part of the building answers (every building counts as connected to energy;
+    /// happiness: Happiness.cs); <paramref name="model"/>: the map object answered as "model", as it is after them.</summary>
+    private static JsonObject Connections(GameState st, JsonObject extra, JsonObject model = null)
     {
+        var (happy, unhappy) = CityHappiness.Update(st);
         var result = new JsonObject
         {
             ["happiness"] = GameState.Int(st.Profile["city"]?["happiness"], 100),
-            ["happiness_enabled"] = new JsonArray(),
+            ["happiness_enabled"] = happy,
+            ["happiness_disabled"] = unhappy,
             ["energy_enabled"] = new JsonArray(),
             ["energy_disabled"] = new JsonArray(),
         };
         foreach (var (key, value) in extra) result[key] = value?.DeepClone();
+        if (model != null) result["model"] = st.View(model);
         return result;
     }
 
@@ -363,9 +367,9 @@ public static class GameServerHost
             if (GameState.Int(obj["building_logic_type"]) == FieldsAndPowerRoutes.PowerPlant && obj["_build_end"] == null)
             {
                 var (enabled, disabled) = FieldsAndPowerRoutes.Supply(st, buildings);
-                return Connections(st, new JsonObject { ["model"] = st.View(obj), ["energy_enabled"] = enabled, ["energy_disabled"] = disabled });
+                return Connections(st, new JsonObject { ["energy_enabled"] = enabled, ["energy_disabled"] = disabled }, obj);
             }
-            return Connections(st, new JsonObject { ["model"] = st.View(obj) });
+            return Connections(st, new JsonObject(), obj);
         });
         // PUT /v1/user/building/{id}: action = moving (x, y) | upgrade | skip | refresh | upgrade_products (product_id)
         Map(app, "PUT", "/v1/user/building/{id}", (req, st) =>
@@ -377,11 +381,7 @@ public static class GameServerHost
             {
                 case "moving": // MoveMapObject -> MoveMapObjectResponce
                     obj["building_position"] = new JsonObject { ["x"] = req.Int("x"), ["y"] = req.Int("y") };
-                    return Connections(st, new JsonObject
-                    {
-                        ["model"] = st.View(obj), ["exit_to_main_road"] = true, ["energy"] = 1, ["happiness_connected"] = 1,
-                        ["happiness_disabled"] = new JsonArray(),
-                    });
+                    return Connections(st, new JsonObject { ["exit_to_main_road"] = true, ["energy"] = 1, ["happiness_connected"] = 1 }, obj);
                 case "upgrade": // UpgradeMapObject: pays the next level's cost, builds it for its max_construction_time
                     var next = st.BuildingModel(GameState.Int(obj["building_id"]), level + 1)
                                ?? throw new GameError(422, "building " + obj["building_id"] + " has no level " + (level + 1));

@@ -8,9 +8,11 @@ using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.ServerCommunication.Controllers;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
@@ -29,7 +31,7 @@ namespace AllaVex.Tests
 	[Collection("GameServer")]
 	public class CityTests
 	{
-		private const int Dwelling = 142, Road = 1, PowerPlant = 160;
+		private const int Dwelling = 142, Road = 1, PowerPlant = 160, Entertainment = 170;
 		private readonly GameServerFixture _server;
 
 		public CityTests(GameServerFixture server)
@@ -347,6 +349,27 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => plant.IsConstructed && ((MapBuilding)plant).IsVerificated, 40));
 			Assert.Equal(limit + 1, energy.EnergyLimit);
 			Assert.True(changes > 0);
+		}
+
+		[Fact]
+		public void AnEntertainmentBuildingMakesTheDwellingsInItsAreaHappy()
+		{
+			Start();
+			var house = (IBuildingNeedHappiness)Town.FindMapObject(MapObjectintTypes.DwellingHouse); // the town's one dwelling
+			Assert.Equal(0, Get<IPlayerProfile>().UserCity.Happiness);
+			var percents = new List<int>();
+			Get<UpdatePopulationSatisfactionSignal>().AddListener(h => percents.Add(h.TotalHappinessPercent));
+
+			var fun = Place(Entertainment, 11, 10); // beside the house; its area (4 cells beyond it, laid out bottom-left) covers it
+			Assert.True(PlayerLoopHost.RunUntil(() => fun.MapID.Value > 0, 10));
+			_server.State.AdvanceTime(30);
+			Assert.True(PlayerLoopHost.RunUntil(() => ((MapBuilding)fun).IsVerificated, 40));
+
+			Assert.Equal(100, Get<IPlayerProfile>().UserCity.Happiness);
+			Assert.Equal(new[] { 100 }, percents);
+			Assert.Equal(100, GameState.Int(_server.State.Profile["city"]["happiness"]));
+			Assert.Equal(new[] { fun.MapID }, house.HappinessCoverBuildings);
+			Assert.True(Stored(house.MapID.Value)["happiness_connected"].GetValue<bool>());
 		}
 	}
 }

@@ -17,8 +17,8 @@ using Xunit;
 namespace AllaVex.Tests
 {
 	/// <summary>The hard tutorial of a new player, the soft tutorials, the hints and the storyline. The hard tutorial's
-	/// step views (HardTutorialView*, with TutorialViewSharedControls and the HUD) are not in the scene: where a step's
-	/// view would end the step when the player's actions are done, the test calls the step's completion as the view does.</summary>
+	/// step views of the first steps (HardTutorialView*) are in the scene and lead their steps, but the player's actions
+	/// they await can't all be done here yet: the test calls the step's completion as the view does when they are done.</summary>
 	[Collection("GameServer")]
 	public class TutorialTests
 	{
@@ -68,8 +68,11 @@ namespace AllaVex.Tests
 
 			Assert.False(tutorial.IsTutorialCompleted);
 			Assert.Equal(StepType.BuildRoadForCityHall, Assert.Single(_started).Step);
+			Assert.IsType<HardTutorialViewBuildRoadForCityHall>(tutorial.CurrentTutorialView);
 
-			// the player draws the first road: the step's view reports its actions done
+			// the step's view (in the scene) leads it: the player would tap the hello away, tap the road buttons, draw the road
+			// and tap build; the road button's pointer blows the test host's memory up (see the report), so the view's
+			// completion is called as the view does when its actions are done
 			_started[0].Complete();
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1, 10));
 
@@ -189,6 +192,11 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ALaunchedHintRingsOnTheHintPanelWhoseGoToLeadsTheHintOn()
 		{
+			// the player's factory without power stands in the town
+			var factory = _server.State.FindMapObject(41, out var industry);
+			industry.Remove(factory);
+			factory["building_position"] = new JsonObject { ["x"] = 28, ["y"] = 28 };
+			_server.State.Map(1)["map_buildings"].AsArray().Add(factory);
 			Assert.True(Start((int)StepType.TutorialFinished));
 			var panel = UnityEngine.Object.FindObjectOfType<HintPanelView>();
 			var goTo = 0;
@@ -198,6 +206,7 @@ namespace AllaVex.Tests
 
 			// the phone rings; picked up, it tells the hint (the player's building lacks power) with its go-to
 			Assert.Equal(HintType.YouNeedElectricity, Get<IHintsSystem>().CurrentHint.HintType);
+			Assert.Equal(41, Get<IHintsSystem>().CurrentHint.TroubleBuildingID.Value);
 			Assert.True(panel.GoToButtonEnable);
 			var info = panel.transform.Find("_infoPanel").gameObject;
 			Assert.True(panel.transform.Find("_phoneCallsImage").gameObject.activeSelf);
@@ -205,10 +214,15 @@ namespace AllaVex.Tests
 			Assert.True(info.activeSelf);
 
 			panel.OnGoToClicked();
-			PlayerLoopHost.Advance(1);
+			PlayerLoopHost.Advance(3);
 			Assert.Equal(1, goTo);
 			Assert.False(info.activeSelf);
 			Assert.True(Get<IHintsSystem>().IsSomeHintNowWorking);
+			// the camera flies to the factory (the ground under the view's centre: its corner past its size, on the town's map)
+			var camera = Camera.main.transform;
+			var ground = camera.position + camera.forward * (camera.position.y / -camera.forward.y);
+			Assert.Equal(32f, ground.x, 1);
+			Assert.Equal(32f, ground.z, 1);
 		}
 
 		[Fact]
