@@ -240,8 +240,10 @@ namespace AllaVex
 			SetField(casinoPanel, "_spinStoppingCurve", new AnimationCurve());
 			_restaurantPanel = RestaurantPanel(hidden);
 			// the confirm panel of building and road mode (the hard tutorial's steps lead the player to its build button, the
-			// one the tutorial's shared controls point at); hidden until shown
+			// one the tutorial's shared controls point at)
 			var constractConfirm = Panel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>("ConstractConfirmPanel", hidden);
+			constractConfirm.gameObject.SetActive(true); // its mediator follows building mode: it awakes with the scene, then hides
+			_awakeAtStart.Add(constractConfirm);
 			constractConfirm.BuildButton.onClick.AddListener(constractConfirm.OnOkButtonClick);
 
 			LoaderPanel = Child("LoaderPanel", hidden).AddComponent<LoaderPanelView>();

@@ -143,7 +143,14 @@ namespace AllaVex.Tests
 			var warehouse = Town.FindMapObject(MapObjectintTypes.Warehouse);
 			var old = warehouse.MapPosition;
 
-			Assert.True(Town.MoveMapObject(old, new Vector2F(25, 12), warehouse.MapID));
+			// the player holds the warehouse (a long tap selects it and turns building mode on), drags it and confirms on the
+			// confirm panel
+			var view = Get<IGameManager>().GetMapView(warehouse.SectorId).GetMapObjectById(warehouse.MapID);
+			Get<SignalOnLongTapMapObjectView>().Dispatch(int.MaxValue, new Vector3F(), view);
+			var drag = view.transform.parent.TransformPoint(new Vector3(26, 0, 13)); // over cell (25, 12), the centre of its 3x3
+			Get<SignalDragObject>().Dispatch(drag);
+			Get<SignalDragObject>().Dispatch(drag);
+			UIManager.GetPanel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>().OnOkButtonClick();
 			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["x"]) == 25, 10));
 			Assert.Equal(12, GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["y"]));
 			Assert.Same(warehouse, Town.GetMapObjectByPosition(new Vector2F(26, 13)));
