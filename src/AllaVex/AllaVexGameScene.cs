@@ -89,8 +89,6 @@ namespace AllaVex
 		public Assets.Scripts.Engine.UI.Views.Hud.HudView Hud { get; }
 		public TutorialViewSharedControls TutorialControls { get; }
 		public BuildingsIconsManager BuildingsIcons { get; }
-		private IInjectionBinder _binder;
-		private readonly List<strange.extensions.mediation.impl.View> _injectedInactive = new List<strange.extensions.mediation.impl.View>();
 
 		public AllaVexGameScene(GameObject root)
 		{
@@ -140,7 +138,6 @@ namespace AllaVex
 			foreach (var tooltip in hud.GetComponentsInChildren<UIPanelView>(true))
 			{
 				FillReferences(tooltip, 2);
-				_injectedInactive.Add(tooltip);
 				tooltip.gameObject.SetActive(false);
 			}
 			foreach (var counter in Hud.GetComponentsInChildren<TextCounterEffect>(true))
@@ -192,7 +189,6 @@ namespace AllaVex
 			{
 				tooltip.gameObject.AddComponent<RectTransform>();
 				tooltip.gameObject.SetActive(false);
-				_injectedInactive.Add(tooltip.GetComponent<strange.extensions.mediation.impl.View>());
 			}
 
 			// trade, casino, bank: their popups (each its own object); the cinema's and the casino's panels
@@ -526,7 +522,6 @@ namespace AllaVex
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
 			});
-			_binder = binder;
 			binder.GetInstance<AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals.FinishApplicationInitSignal>()
 				.AddOnce(() => UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>());
 		}
@@ -535,14 +530,6 @@ namespace AllaVex
 		public void Activate()
 		{
 			_holder.SetActive(true);
-
-			// the inactive views under the scene's UI (the HUD and its tooltips, the tooltips' manager's tooltips) are
-			// injected as the UI registers, as StrangeIoC injects the views under a view; they awake when they are shown
-			foreach (var view in _injectedInactive)
-			{
-				_binder.injector.Inject(view);
-				view.registeredWithContext = true;
-			}
 			foreach (var panel in _awakeAtStart)
 			{
 				panel.Hide();
