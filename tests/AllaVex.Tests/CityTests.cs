@@ -29,26 +29,11 @@ namespace AllaVex.Tests
 {
 	/// <summary>The city's jobs (issue 6): building, roads, moving, upgrading, sub-sectors, taxes, renaming, the camera.</summary>
 	[Collection("GameServer")]
-	public class CityTests
+	public class CityTests : GameTest
 	{
 		private const int Dwelling = 142, Road = 1, PowerPlant = 160, Entertainment = 170;
-		private readonly GameServerFixture _server;
-
-		public CityTests(GameServerFixture server)
+		public CityTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
-		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
-
-		private static void Start()
-		{
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			Assert.True(PlayerLoopHost.RunUntil(() => finished, 60), "FinishApplicationInitSignal within 60 s");
 		}
 
 		private static ICityMap Town => Get<IGameManager>().GetMap(new Id<IBusinessSector>(1));
@@ -68,7 +53,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ABuildingOfTheShopIsBuiltOnFreeCellsAndFinishedWhenItsTimeHasPassed()
 		{
-			Start();
+			Assert.True(Start());
 			var coins = Resources.SoftCurrency;
 			var population = Get<ICityPopulation>().GetTotalCityPopulation();
 			var finished = new List<IMapObject>();
@@ -94,7 +79,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ABuildingUnderConstructionIsFinishedAtOnceForPremiumCurrency()
 		{
-			Start();
+			Assert.True(Start());
 			var house = (MapBuilding)Place(Dwelling, 22, 22);
 			Assert.True(PlayerLoopHost.RunUntil(() => house.MapID.Value > 0, 10));
 			var premium = Resources.HardCurrency;
@@ -112,7 +97,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void RoadsAreBuiltAndDeleted()
 		{
-			Start();
+			Assert.True(Start());
 			var coins = Resources.SoftCurrency;
 			var generator = Get<IMapObjectsGenerator>();
 			var roads = Enumerable.Range(0, 3).Select(i =>
@@ -139,7 +124,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void AMapObjectIsMovedAndOneRemoved()
 		{
-			Start();
+			Assert.True(Start());
 			var warehouse = Town.FindMapObject(MapObjectintTypes.Warehouse);
 			var old = warehouse.MapPosition;
 
@@ -167,7 +152,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ABuildingIsUpgradedForTheCoinsOfItsNextLevel()
 		{
-			Start();
+			Assert.True(Start());
 			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
 			var coins = Resources.SoftCurrency;
 
@@ -183,7 +168,7 @@ namespace AllaVex.Tests
 		public void TheLastProductHandedInUpgradesTheBuildingWithoutCoins()
 		{
 			_server.State.AddProduct(327, 1);
-			Start();
+			Assert.True(Start());
 			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
 			var coins = Resources.SoftCurrency;
 			var wanted = house.ProductsForUpgrade.Single();
@@ -205,7 +190,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void TheCityHallsTaxesAreCollected()
 		{
-			Start();
+			Assert.True(Start());
 			var taxes = Get<IPlayerProfile>().UserCity.CityTaxes;
 			var coins = GameState.Int(_server.State.Profile["nano_coins"]);
 			_server.State.AdvanceTime(3600); // 240 a day: 10 in an hour
@@ -224,7 +209,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void TheCameraMovesAndZoomsWithinTheCitysBounds()
 		{
-			Start();
+			Assert.True(Start());
 			var camera = Get<ICamera>();
 			Assert.NotNull(camera.CameraBounds);
 
@@ -247,7 +232,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ALockedSubSectorIsUnlockedForItsPrice()
 		{
-			Start();
+			Assert.True(Start());
 			var locked = Town.SubSectors.LockedSectors.Single().SubSector;
 			var coins = Resources.SoftCurrency;
 			var unlocked = (bool?)null;
@@ -263,7 +248,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ABuildingOnOccupiedCellsOrWithoutTheMoneyIsRefused()
 		{
-			Start();
+			Assert.True(Start());
 			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
 			var hall = Town.FindMapObject(MapObjectintTypes.CityHall);
 			var house = Get<IMapObjectsGenerator>().GetMapObjectModel(new Id<IMapObjectType>(Dwelling), 0);
@@ -298,7 +283,7 @@ namespace AllaVex.Tests
 			var stored = _server.State.FindMapObject(2); // the warehouse, locked (as the server sends it) until it is repaired
 			stored["lock"] = true;
 			stored["unlock_products"] = new JsonObject { ["products_heavy"] = new JsonArray(), ["products_farm"] = new JsonArray(), ["products_both"] = new JsonArray() };
-			Start();
+			Assert.True(Start());
 			var warehouse = (MapBuilding)Town.FindMapObject(MapObjectintTypes.Warehouse);
 			Assert.True(warehouse.IsLocked);
 			var repaired = new List<int>();
@@ -319,7 +304,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void TheCityIsRenamedThroughTheSettingsPanel()
 		{
-			Start();
+			Assert.True(Start());
 			var renamed = 0;
 			Get<OnCityNameChangedOnServerSignal>().AddListener(() => renamed++);
 
@@ -342,7 +327,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void APowerPlantGivesTheCityEnergyWhenItIsBuilt()
 		{
-			Start();
+			Assert.True(Start());
 			var energy = Get<IEnergyData>();
 			var limit = energy.EnergyLimit;
 			var changes = 0;
@@ -361,7 +346,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void AnEntertainmentBuildingMakesTheDwellingsInItsAreaHappy()
 		{
-			Start();
+			Assert.True(Start());
 			var house = (IBuildingNeedHappiness)Town.FindMapObject(MapObjectintTypes.DwellingHouse); // the town's one dwelling
 			Assert.Equal(0, Get<IPlayerProfile>().UserCity.Happiness);
 			var percents = new List<int>();

@@ -21,28 +21,13 @@ namespace AllaVex.Tests
 {
 	/// <summary>Production (issue 7): agricultural fields and power plants, on the industry map of the stand-in's data.</summary>
 	[Collection("GameServer")]
-	public class FieldsAndPowerTests
+	public class FieldsAndPowerTests : GameTest
 	{
 		private const int FieldMapId = 42, PlantMapId = 40, PoweredFactory = 11, UnpoweredFactory = 41;
 		private const int Wheat = 410, Fertilizer = 411; // the field (building 110) grows 1 wheat into 2 in 120 s
 
-		private readonly GameServerFixture _server;
-
-		public FieldsAndPowerTests(GameServerFixture server)
+		public FieldsAndPowerTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
-		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
-
-		private static bool Start()
-		{
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
 
 		private static IPlayerResources Resources => Get<IPlayerProfile>().PlayerResources;

@@ -1,5 +1,7 @@
+using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
 using Microsoft.AspNetCore.Builder;
+using UnityEngine;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -20,5 +22,32 @@ namespace AllaVex.Tests
 	[CollectionDefinition("GameServer")]
 	public class GameServerCollection : ICollectionFixture<GameServerFixture>
 	{
+	}
+
+	/// <summary>A test of the game against the server stand-in (each class in the "GameServer" collection): every test
+	/// begins with the server's state and the frame loop reset.</summary>
+	public abstract class GameTest
+	{
+		protected readonly GameServerFixture _server;
+
+		protected GameTest(GameServerFixture server)
+		{
+			_server = server;
+			_server.State.Reset();
+			PlayerLoopHost.Reset();
+		}
+
+		protected static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
+
+		/// <summary>The first scene's root (<paramref name="listen"/> runs once its context has bound the game, before the
+		/// first frame); true once the start sequence has dispatched FinishApplicationInitSignal.</summary>
+		protected static bool Start(Action listen = null)
+		{
+			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
+			var finished = false;
+			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
+			listen?.Invoke();
+			return PlayerLoopHost.RunUntil(() => finished, 60);
+		}
 	}
 }

@@ -21,28 +21,18 @@ namespace AllaVex.Tests
 {
 	/// <summary>Orders: the sectors' order desks, the city order desk's trucks, the food supply stations (issue 8).</summary>
 	[Collection("GameServer")]
-	public class OrdersTests
+	public class OrdersTests : GameTest
 	{
 		private const int Industry = 3, StationMapId = 30, HouseMapId = 3;
 		private static readonly Id<Product> Ore = new Id<Product>(157), Coal = new Id<Product>(145), Bars = new Id<Product>(327);
 
-		private readonly GameServerFixture _server;
-
-		public OrdersTests(GameServerFixture server)
+		public OrdersTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
 		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
 
 		private static bool Start()
 		{
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			if (!PlayerLoopHost.RunUntil(() => finished, 60)) return false;
+			if (!GameTest.Start()) return false;
 			// the start's reloads (the sectors' update after the city map loads the order desks again) answered
 			PlayerLoopHost.RunUntil(() => false, 0.5f);
 			return true;

@@ -22,27 +22,12 @@ namespace AllaVex.Tests
 {
 	/// <summary>Quests, achievements, the daily bonus and level-up (issue 10).</summary>
 	[Collection("GameServer")]
-	public class QuestsTests
+	public class QuestsTests : GameTest
 	{
 		private static readonly Id<IQuest> FirstQuest = new Id<IQuest>(1), SecondQuest = new Id<IQuest>(2);
 
-		private readonly GameServerFixture _server;
-
-		public QuestsTests(GameServerFixture server)
+		public QuestsTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
-		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
-
-		private static bool Start()
-		{
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
 
 		/// <summary>The requests in flight are answered (the client reads the answers on the next frames).</summary>

@@ -20,28 +20,10 @@ namespace AllaVex.Tests
 {
 	/// <summary>Services: push and in-game notifications, sound, localization, settings (issue 13).</summary>
 	[Collection("GameServer")]
-	public class ServicesTests
+	public class ServicesTests : GameTest
 	{
-		private readonly GameServerFixture _server;
-
-		public ServicesTests(GameServerFixture server)
+		public ServicesTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
-		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
-
-		private static GameObject _root;
-
-		private static bool Start()
-		{
-			_root = new GameObject("AllaVexGameRoot");
-			_root.AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
 
 		private static SoundManager Sound => (SoundManager)Get<ISoundManager>();
@@ -147,7 +129,7 @@ namespace AllaVex.Tests
 			Assert.Equal(-80f, Mixer("MusicVol"));
 
 			// the game starts again on the device: the settings are read back
-			UnityEngine.Object.DestroyImmediate(_root);
+			UnityEngine.Object.DestroyImmediate(UnityEngine.Object.FindObjectOfType<AllaVexGameRoot>().gameObject);
 			Assert.True(Start());
 			Assert.False(Get<IGameSettings>().IsEffectsEnabled);
 			Assert.False(Get<IGameSettings>().IsMusicEnabled);

@@ -26,27 +26,12 @@ namespace AllaVex.Tests
 	/// <summary>The social part of the services (issue 13): Facebook sign-in, the friends and their cities, gifts and
 	/// asks for help, and the analytics events of the player's actions.</summary>
 	[Collection("GameServer")]
-	public class SocialTests
+	public class SocialTests : GameTest
 	{
 		private const string FriendSocialId = "fb-2";
-		private readonly GameServerFixture _server;
-
-		public SocialTests(GameServerFixture server)
+		public SocialTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
 			DDNA.RecordedEvents.Clear();
-		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
-
-		private static void Start()
-		{
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			Assert.True(PlayerLoopHost.RunUntil(() => finished, 60), "FinishApplicationInitSignal within 60 s");
 		}
 
 		private static ISocialNetworkCommunicator Facebook =>
@@ -68,7 +53,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void SigningInWithFacebookIsTriedAndTheNotSignedInPathRuns()
 		{
-			Start();
+			Assert.True(Start());
 			var results = new List<AuthorizeResult>();
 			Get<SignalOnAuthorizeSocialProfile>().AddListener(results.Add);
 
@@ -90,7 +75,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void TheFriendsCitiesLoadFromTheServerAndAFriendsCityIsVisitedAndLeft()
 		{
-			Start();
+			Assert.True(Start());
 			var manager = Get<IGameManager>();
 			var ownIds = manager.GetMap(new Id<IBusinessSector>(1)).MapObjects.Select(o => o.MapID.Value).OrderBy(i => i).ToList();
 
@@ -129,7 +114,7 @@ namespace AllaVex.Tests
 				["id"] = 60, ["created_at"] = 1700000000, ["is_read"] = false, ["type"] = 4, ["title"] = "A gift", ["message"] = "From a friend",
 				["rules"] = new JsonObject { ["product_id"] = 157, ["count"] = 3 },
 			});
-			Start();
+			Assert.True(Start());
 			var mail = Get<IInGameNotificationsManager>();
 			var resources = Get<IPlayerProfile>().PlayerResources;
 
@@ -160,7 +145,7 @@ namespace AllaVex.Tests
 		public void AnalyticsEventsOfARefusedPurchaseABuildingBuiltAndALevelUpReachTheAnalyticsService()
 		{
 			_server.State.Profile["experience"] = 95;
-			Start();
+			Assert.True(Start());
 			Assert.True(DDNA.Instance.HasStarted);
 			List<DDNA.RecordedEvent> Events(string name) => DDNA.RecordedEvents.Where(e => e.Name == name).ToList();
 

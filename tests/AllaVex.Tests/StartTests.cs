@@ -16,26 +16,10 @@ using Xunit;
 namespace AllaVex.Tests
 {
 	[Collection("GameServer")]
-	public class StartTests
+	public class StartTests : GameTest
 	{
-		private readonly GameServerFixture _server;
-
-		public StartTests(GameServerFixture server)
+		public StartTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
-		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
-
-		/// <summary>The first scene's root; true once the start sequence has dispatched FinishApplicationInitSignal.</summary>
-		private static bool Start()
-		{
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
 
 		[Fact]

@@ -26,25 +26,10 @@ namespace AllaVex.Tests
 {
 	/// <summary>Trade (the shop's lots, the player's own market), the casino, the restaurant's burger game and the bank, from the start against the server stand-in.</summary>
 	[Collection("GameServer")]
-	public class TradeTests
+	public class TradeTests : GameTest
 	{
-		private readonly GameServerFixture _server;
-
-		public TradeTests(GameServerFixture server)
+		public TradeTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
-		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
-
-		private static bool Start()
-		{
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
 
 		private static PopupsManager Popups => (PopupsManager)Get<IPopupManager>();

@@ -20,20 +20,14 @@ namespace AllaVex.Tests
 	/// step views of the first steps (HardTutorialView*) are in the scene and lead their steps, but the player's actions
 	/// they await can't all be done here yet: the test calls the step's completion as the view does when they are done.</summary>
 	[Collection("GameServer")]
-	public class TutorialTests
+	public class TutorialTests : GameTest
 	{
-		private readonly GameServerFixture _server;
 		private readonly List<(StepType Step, Action Complete)> _started = new List<(StepType, Action)>();
 		private int _storylinePlayed;
 
-		public TutorialTests(GameServerFixture server)
+		public TutorialTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
 		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
 
 		private int ServerStep => GameState.Int(_server.State.Profile["tutorial_step"]);
 
@@ -42,20 +36,19 @@ namespace AllaVex.Tests
 		private bool Start(int step, bool storylineEnds = false)
 		{
 			_server.State.Profile["tutorial_step"] = step;
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			Get<SignalOnTutorialStepStarted>().AddListener((s, complete) => _started.Add((s, complete)));
-			Get<SignalStartPlayingStoryline>().AddListener(() =>
+			return Start(() =>
 			{
-				_storylinePlayed++;
-				if (storylineEnds)
+				Get<SignalOnTutorialStepStarted>().AddListener((s, complete) => _started.Add((s, complete)));
+				Get<SignalStartPlayingStoryline>().AddListener(() =>
 				{
-					// what StorylineManagerView does after its last scene (or its skip button)
-					Get<SignalOnStorylineCompleted>().Dispatch();
-				}
+					_storylinePlayed++;
+					if (storylineEnds)
+					{
+						// what StorylineManagerView does after its last scene (or its skip button)
+						Get<SignalOnStorylineCompleted>().Dispatch();
+					}
+				});
 			});
-			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
 
 		[Fact]

@@ -27,25 +27,10 @@ namespace AllaVex.Tests
 {
 	/// <summary>The UI: panels by type, popups and their answers, the canvas over the map.</summary>
 	[Collection("GameServer")]
-	public class UiTests
+	public class UiTests : GameTest
 	{
-		private readonly GameServerFixture _server;
-
-		public UiTests(GameServerFixture server)
+		public UiTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
-		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
-
-		private static bool Start()
-		{
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
 
 		private static PopupsManager Popups => (PopupsManager)Get<IPopupManager>();

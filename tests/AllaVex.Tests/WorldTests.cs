@@ -27,28 +27,13 @@ namespace AllaVex.Tests
 {
 	/// <summary>The world around the city: the global city map, the clouds, the ground grid, the terrain and the bundles, the traffic.</summary>
 	[Collection("GameServer")]
-	public class WorldTests
+	public class WorldTests : GameTest
 	{
 		private static readonly Id<IBusinessSector> Town = BusinessSectorsTypes.Town.GetBusinessSectorId();
 		private static readonly Id<IBusinessSector> Heavy = BusinessSectorsTypes.HeavyIndustry.GetBusinessSectorId();
 
-		private readonly GameServerFixture _server;
-
-		public WorldTests(GameServerFixture server)
+		public WorldTests(GameServerFixture server) : base(server)
 		{
-			_server = server;
-			_server.State.Reset();
-			PlayerLoopHost.Reset();
-		}
-
-		private static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
-
-		private static bool Start()
-		{
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
 
 		private System.Text.Json.Nodes.JsonObject Stored(int sector, int logicType) =>
