@@ -124,9 +124,9 @@ public static class FieldsAndPowerRoutes
         return (enabled, disabled);
     }
 
-    private static int Id(JsonNode building) => GameState.Int(building["building_map_id"]);
+    internal static int Id(JsonNode building) => GameState.Int(building["building_map_id"]);
 
-    private static JsonArray Ids(IEnumerable<int> ids) => new(ids.Select(i => (JsonNode)i).ToArray());
+    internal static JsonArray Ids(IEnumerable<int> ids) => new(ids.Select(i => (JsonNode)i).ToArray());
 
     /// <summary>PowerPlantHighlightController: the building's centre lies in the plant's area (its centre moved by the
     /// layout, half extents floor(size / 2 + distance)); an entertainment building's area likewise, by "happiness_distance".</summary>

@@ -8,6 +8,7 @@
 // HappinessData.OnHappinessInfoArrived states. Worked out again for each building answer (Program.cs Connections: a
 // building finished, moved, roads built).
 using System.Text.Json.Nodes;
+using static AllaVex.GameServer.FieldsAndPowerRoutes;
 
 namespace AllaVex.GameServer;
 
@@ -27,7 +28,7 @@ public static class CityHappiness
         {
             // a new one has the layout of its balance (as the client's model of it)
             producer["aoe_type"] ??= st.BuildingModel(GameState.Int(producer["building_id"]), GameState.Int(producer["building_level"]))?["aoe_type"]?.DeepClone();
-            var now = dwellings.Where(d => FieldsAndPowerRoutes.Covers(st, producer, d, "happiness_distance")).Select(Id).ToHashSet();
+            var now = dwellings.Where(d => Covers(st, producer, d, "happiness_distance")).Select(Id).ToHashSet();
             var before = (producer["cover_buildings"] as JsonArray ?? new JsonArray()).Select(i => GameState.Int(i));
             producer["uncover_buildings"] = Ids(before.Where(i => !now.Contains(i)));
             producer["cover_buildings"] = Ids(now);
@@ -46,8 +47,4 @@ public static class CityHappiness
             : (int)Math.Round(100.0 * dwellings.Count(d => d["happiness_connected"]!.GetValue<bool>()) / dwellings.Count);
         return (enabled, disabled);
     }
-
-    private static int Id(JsonNode building) => GameState.Int(building["building_map_id"]);
-
-    private static JsonArray Ids(IEnumerable<int> ids) => new(ids.Select(i => (JsonNode)i).ToArray());
 }
