@@ -11,6 +11,7 @@ using AllaVex.Engine.UI.Components;
 using AllaVex.Engine.UI.Extensions.LoaderPanel;
 using AllaVex.Engine.UI.UIAnimations;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.TrafficSystem;
@@ -405,17 +406,19 @@ namespace AllaVex
 			MapObjectDependencies = Child("MapObjectDependencies", mapObjects).AddComponent<MapObjectDependencies>();
 			BuildingsPrefabManager = Child("BuildingsPrefabManager", mapObjects).AddComponent<BuildingsPrefabManager>();
 
-			// the town's map: the views of its map objects (a road: the generator's static blank road prefab), and the
-			// traffic on its roads (cars and citizens: blank prefabs; the lane offsets of a road tile's corners)
-			TownMap = Child("TownMap", _holder).AddComponent<CityMapView>();
-			SetField(TownMap, "_sectorType", AllaVex.GameLogic.BuildingSystem.City.Models.Api.BusinessSectorsTypes.Town);
-			TownMap.Props = Child("Props", TownMap.gameObject).AddComponent<SectorEnviromentProps>();
-			TownMap.LockedSubSectorView = Child("LockedSubSector", _prefabs).AddComponent<LockedSubSectorView>();
-			FillReferences(TownMap.LockedSubSectorView, 1);
-			TownMap.LockedSubSectorView.Mesh.gameObject.AddComponent<MeshRenderer>();
-			TownMap.SubSectorBorderGenerator = Child("SubSectorBorders", TownMap.gameObject).AddComponent<LockedSubSectorBorderGenerator>();
-			FillReferences(TownMap.SubSectorBorderGenerator, 1);
-			TownMap.SubSectorsContainer = Child("SubSectors", TownMap.gameObject).transform;
+			// the maps of the business sectors (the town's, the heavy industry's to its north, the farm's to its east): the
+			// views of their map objects (a road: the generator's static blank road prefab); the town's traffic on its roads
+			// (cars and citizens: blank prefabs; the lane offsets of a road tile's corners)
+			var lockedSubSector = Child("LockedSubSector", _prefabs).AddComponent<LockedSubSectorView>();
+			FillReferences(lockedSubSector, 1);
+			lockedSubSector.Mesh.gameObject.AddComponent<MeshRenderer>();
+			TownMap = SectorMap("TownMap", BusinessSectorsTypes.Town, Vector3.zero, lockedSubSector);
+			SectorMap("HeavyIndustryMap", BusinessSectorsTypes.HeavyIndustry, new Vector3(0f, 0f, 50f), lockedSubSector);
+			SectorMap("FarmMap", BusinessSectorsTypes.Farm, new Vector3(50f, 0f, 0f), lockedSubSector);
+			// the ground the constructors' and the input's raycasts hit (layer "Ground"): a plane under all the maps
+			var ground = Child("Ground", _holder);
+			ground.layer = LayerMask.NameToLayer("Ground");
+			ground.AddComponent<BoxCollider>().size = new Vector3(1000f, 0f, 1000f);
 			// the arrows round a map object being moved (their cell markers: art)
 			Child("Arrows", _holder).AddComponent<Assets.Scripts.Engine.UI.Components.Arrows.ArrowsComponent>().Arrows =
 				new List<AllaVex.Engine.UI.Components.MapObjectCellLoocker>();
@@ -631,6 +634,19 @@ namespace AllaVex
 			var view = panel.AddComponent<T>();
 			FillReferences(view, 2);
 			return view;
+		}
+
+		private CityMapView SectorMap(string name, BusinessSectorsTypes sector, Vector3 position, LockedSubSectorView lockedSubSector)
+		{
+			var map = Child(name, _holder).AddComponent<CityMapView>();
+			map.transform.position = position;
+			SetField(map, "_sectorType", sector);
+			map.Props = Child("Props", map.gameObject).AddComponent<SectorEnviromentProps>();
+			map.LockedSubSectorView = lockedSubSector;
+			map.SubSectorBorderGenerator = Child("SubSectorBorders", map.gameObject).AddComponent<LockedSubSectorBorderGenerator>();
+			FillReferences(map.SubSectorBorderGenerator, 1);
+			map.SubSectorsContainer = Child("SubSectors", map.gameObject).transform;
+			return map;
 		}
 
 		private static GameObject Child(string name, GameObject parent)

@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 using AllaVex.Engine.Storyline;
+using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
+using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
@@ -10,15 +15,18 @@ using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Hints;
 using AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial;
 using AllaVex.GameServer;
+using Assets.LanraRa.Input.InputController;
+using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
+using Assets.Scripts.Engine.UI.Views.Hud;
 using UnityEngine;
 using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>The hard tutorial of a new player, the soft tutorials, the hints and the storyline. The hard tutorial's
-	/// step views of the first steps (HardTutorialView*) are in the scene and lead their steps, but the player's actions
-	/// they await can't all be done here yet: the test calls the step's completion as the view does when they are done.</summary>
+	/// <summary>The hard tutorial of a new player, the soft tutorials, the hints and the storyline. The step views of the
+	/// first steps (HardTutorialView*) are in the scene and lead their steps; where a test is not about a step's actions, it
+	/// calls the step's completion as the view does when they are done.</summary>
 	[Collection("GameServer")]
 	public class TutorialTests : GameTest
 	{
@@ -54,22 +62,44 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ANewPlayersHardTutorialRunsItsStepsInOrderAndReportsEachToTheServer()
 		{
+			// a new player's town has no road yet to the city hall's street
+			var path = TutorialConst.RoadToCityHall;
+			var townBuildings = _server.State.Map(1)["map_buildings"].AsArray();
+			static bool On(JsonNode b, Vector2F cell) => GameState.Int(b["building_position"]["x"]) == cell.intX && GameState.Int(b["building_position"]["y"]) == cell.intY;
+			path.ForEach(cell => townBuildings.Remove(townBuildings.First(b => On(b, cell))));
 			Assert.True(Start((int)StepType.BuildRoadForCityHall));
 			var tutorial = Get<IHardTutorial>();
 			var completed = new List<StepType>();
 			Get<SignalOnTutorialStepCompleted>().AddListener(completed.Add);
-
 			Assert.False(tutorial.IsTutorialCompleted);
 			Assert.Equal(StepType.BuildRoadForCityHall, Assert.Single(_started).Step);
 			Assert.IsType<HardTutorialViewBuildRoadForCityHall>(tutorial.CurrentTutorialView);
 
-			// the step's view (in the scene) leads it: the player would tap the hello away, tap the road buttons, draw the road
-			// and tap build; the road button's pointer blows the test host's memory up (see the report), so the view's
-			// completion is called as the view does when its actions are done
-			_started[0].Complete();
+			// the step's view leads the player: the hello (a tap), the HUD's road button, its add button, the road drawn from
+			// the street to the city hall's (a touch on its first cell, a swipe to its last), the confirm panel's build button
+			var controls = Get<ITutorialViewSharedControls>();
+			var hud = UIManager.GetPanel<HudView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
+			PlayerLoopHost.Advance(0.1f);
+			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => hud.AnimationButtonRoad.enabled, 10));
+			hud.ButtonRoad.onClick.Invoke();
+			PlayerLoopHost.Advance(0.1f);
+			hud.ButtonRoadAdd.onClick.Invoke();
+			PlayerLoopHost.Advance(0.1f);
+			var construction = Get<IConstructionController>();
+			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
+			Vector3F Screen(Vector2F cell) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(cell.X + 0.5f, 0f, cell.Y + 0.5f)).ToVector3F();
+			Assert.True(construction.CreateMapObject(construction.SelectedModel.ObjectTypeID, 0, town.SectorID, Screen(path[0])));
+			Get<SignalOnSwipe>().Dispatch(Screen(path[path.Count - 1]));
+			Get<SignalOnReleaseTouch>().Dispatch();
+			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
+			confirm.BuildButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1, 10));
 
 			Assert.Equal(StepType.BuildRoadForCityHall, completed[0]);
+			Assert.All(path, cell => Assert.Contains(_server.State.Map(1)["map_buildings"].AsArray(), b => On(b, cell)));
 			Assert.Equal((int)StepType.MoveWarehouseToRoad, ServerStep);
 			Assert.Equal(StepType.MoveWarehouseToRoad, tutorial.CurrentStep);
 			Assert.Equal(StepType.MoveWarehouseToRoad, _started[1].Step);

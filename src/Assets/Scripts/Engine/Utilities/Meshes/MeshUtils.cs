@@ -191,21 +191,16 @@ namespace Assets.Scripts.Engine.Utilities.Meshes
                 Vector3 outerOffset = centered ? normal * (-thick / 2f) : Vector3.zero;
                 Vector3 innerOffset = centered ? normal * (thick / 2f) : normal * thick;
 
-                float position = 0f;
-                while (position < length)
+                // dash k covers [k * period, k * period + partLength] of the contour's length (counted by k: a float step could stall)
+                for (int k = (int)(distance / period); k * period < distance + length; k++)
                 {
-                    float phase = (distance + position) % period;
-                    if (phase < partLength)
+                    float dashStart = Mathf.Max(k * period, distance) - distance;
+                    float dashEnd = Mathf.Min(k * period + partLength, distance + length) - distance;
+                    if (dashEnd > dashStart)
                     {
-                        float dashEnd = Mathf.Min(length, position + (partLength - phase));
-                        Vector3 from = start + along * position;
+                        Vector3 from = start + along * dashStart;
                         Vector3 to = start + along * dashEnd;
                         metaMesh.AddQuad(from + outerOffset, to + outerOffset, to + innerOffset, from + innerOffset, color);
-                        position = dashEnd;
-                    }
-                    else
-                    {
-                        position = Mathf.Min(length, position + (period - phase));
                     }
                 }
 
