@@ -518,6 +518,7 @@ namespace AllaVex
 					var blank = Child("MapObject" + type, _prefabs);
 					blank.AddComponent<MeshFilter>();
 					blank.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+					blank.AddComponent<MeshCollider>(); // a building's collider: its view gives it its mesh
 					var view = blank.AddComponent<MapObjectView>();
 					view.ObjectTypeId = new Assets.LanraRa.Utilities.Id<IMapObjectType>(type);
 					FillReferences(view, 1);

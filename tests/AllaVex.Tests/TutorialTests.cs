@@ -6,6 +6,7 @@ using AllaVex.Engine.Storyline;
 using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
@@ -62,11 +63,13 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ANewPlayersHardTutorialRunsItsStepsInOrderAndReportsEachToTheServer()
 		{
-			// a new player's town has no road yet to the city hall's street
+			// a new player's town has no road yet to the city hall's street, and its warehouse stands away from the street
 			var path = TutorialConst.RoadToCityHall;
 			var townBuildings = _server.State.Map(1)["map_buildings"].AsArray();
 			static bool On(JsonNode b, Vector2F cell) => GameState.Int(b["building_position"]["x"]) == cell.intX && GameState.Int(b["building_position"]["y"]) == cell.intY;
 			path.ForEach(cell => townBuildings.Remove(townBuildings.First(b => On(b, cell))));
+			var warehouse = _server.State.FindMapObject(2);
+			warehouse["building_position"] = new JsonObject { ["x"] = 22, ["y"] = 22 };
 			Assert.True(Start((int)StepType.BuildRoadForCityHall));
 			var tutorial = Get<IHardTutorial>();
 			var completed = new List<StepType>();
@@ -97,12 +100,27 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
 			confirm.BuildButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1, 10));
-
-			Assert.Equal(StepType.BuildRoadForCityHall, completed[0]);
 			Assert.All(path, cell => Assert.Contains(_server.State.Map(1)["map_buildings"].AsArray(), b => On(b, cell)));
 			Assert.Equal((int)StepType.MoveWarehouseToRoad, ServerStep);
-			Assert.Equal(StepType.MoveWarehouseToRoad, tutorial.CurrentStep);
-			Assert.Equal(StepType.MoveWarehouseToRoad, _started[1].Step);
+
+			// the next step's view: the player holds the warehouse, drags it to its place by the road and confirms
+			Assert.IsType<HardTutorialViewMoveWarehouseToRoad>(tutorial.CurrentTutorialView);
+			PlayerLoopHost.Advance(0.1f);
+			var warehouseView = town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Warehouse).MapID);
+			Get<SignalOnLongTapMapObjectView>().Dispatch(int.MaxValue, new Vector3F(), warehouseView);
+			PlayerLoopHost.Advance(0.1f);
+			var drag = warehouseView.transform.parent.TransformPoint(new Vector3(TutorialConst.WarehousePos.X + 1, 0, TutorialConst.WarehousePos.Y + 1));
+			Get<SignalDragObject>().Dispatch(drag);
+			Get<SignalDragObject>().Dispatch(drag);
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
+			confirm.BuildButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 2, 10));
+
+			Assert.Equal(new[] { StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad }, completed);
+			Assert.True(On(warehouse, TutorialConst.WarehousePos));
+			Assert.Equal((int)StepType.BuildResidental, ServerStep);
+			Assert.Equal(StepType.BuildResidental, tutorial.CurrentStep);
+			Assert.Equal(StepType.BuildResidental, _started[2].Step);
 		}
 
 		[Fact]
