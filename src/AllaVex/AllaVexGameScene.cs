@@ -19,6 +19,7 @@ using AllaVex.GameLogic.TrafficSystem.Citizens;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Hints;
+using AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial;
 using AllaVex.UI.Widgets.SpecialObject;
 using AllaVex.Utils.Services;
 using Assets.LanraRa.SoundManager;
@@ -323,6 +324,14 @@ namespace AllaVex
 						videos.CinemaPanelView = cinemaPanel;
 					}
 					FillReferences(hintView, 1);
+				}
+			}
+			// the soft tutorials' views (each leads its tutorial when it is launched)
+			foreach (var type in typeof(SoftTutorialView).Assembly.GetTypes())
+			{
+				if (typeof(SoftTutorialView).IsAssignableFrom(type) && !type.IsAbstract)
+				{
+					FillReferences(Child(type.Name, tutorial).AddComponent(type), 1);
 				}
 			}
 			// the hard tutorial's step views of the steps a new player starts with (each leads its step when it starts)

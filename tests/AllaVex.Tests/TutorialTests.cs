@@ -10,6 +10,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
+using AllaVex.GameLogic.Settings.GamePrefs;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial;
@@ -193,23 +194,32 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
-		public void ASoftTutorialsCompletionIsReportedAndItIsNotLaunchedAgain()
+		public void ASoftTutorialLaunchedByItsTypeRunsItsCompletionIsReportedAndItIsNotLaunchedAgain()
 		{
 			Assert.True(Start((int)StepType.TutorialFinished));
 			var profile = Get<IPlayerProfile>();
+			var completed = new List<SoftTutorialType>();
+			Get<SignalSoftTutorialCompleted>().AddListener(completed.Add);
+			var casino = ((int)SoftTutorialType.Casino).ToString();
 			// the developers' builds (AllowSkipTutorial) launch no soft tutorial
-			Assert.False(profile.IsAllowToLaunchSoftTutorial(SoftTutorialType.Casino));
+			Get<SignalLaunchSoftTutorial>().Dispatch(SoftTutorialType.Casino, false);
+			PlayerLoopHost.Advance(0.5f);
+			Assert.Empty(completed);
 			Get<IBuildSettings>().AllowSkipTutorial = false;
-			Assert.True(profile.IsAllowToLaunchSoftTutorial(SoftTutorialType.Casino));
 
-			// SoftTutorialView, when its actions are done
-			Get<ISoftTutorial>().SoftTutorialCompleted(SoftTutorialType.Casino);
-			Get<SignalSoftTutorialCompleted>().Dispatch(SoftTutorialType.Casino);
+			// the casino's view (in the scene) leads it from the part the player has reached (its saved step): after the
+			// last part, the tutorial ends once the panels are closed
+			Get<IGamePrefs>().SetInt("SoftTutorialStep.Casino", 4);
+			Get<SignalLaunchSoftTutorial>().Dispatch(SoftTutorialType.Casino, false);
+			Assert.True(PlayerLoopHost.RunUntil(() => _server.State.Profile["soft_tutorial"]?[casino] != null, 10));
 
-			Assert.True(PlayerLoopHost.RunUntil(() => _server.State.Profile["soft_tutorial"]?[((int)SoftTutorialType.Casino).ToString()] != null, 10));
-			Assert.Equal(1, GameState.Int(_server.State.Profile["soft_tutorial"][((int)SoftTutorialType.Casino).ToString()]));
+			Assert.Equal(new[] { SoftTutorialType.Casino }, completed);
+			Assert.Equal(1, GameState.Int(_server.State.Profile["soft_tutorial"][casino]));
 			Assert.False(profile.IsAllowToLaunchSoftTutorial(SoftTutorialType.Casino));
 			Assert.True(profile.IsAllowToLaunchSoftTutorial(SoftTutorialType.PlantWheat));
+			Get<SignalLaunchSoftTutorial>().Dispatch(SoftTutorialType.Casino, false);
+			PlayerLoopHost.Advance(0.5f);
+			Assert.Single(completed);
 		}
 
 		[Fact]
