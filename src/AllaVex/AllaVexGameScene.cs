@@ -148,9 +148,11 @@ namespace AllaVex
 			}
 			var hudCounters = Child("HudCounters", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudCountersAnimationView>();
 			SetField(hudCounters, "_hudPanelView", Hud);
-			// the HUD's road buttons (their clicks as the prefab wires them): the road container, the road mode
+			// the HUD's road and town build buttons (their clicks as the prefab wires them): the road container, the road
+			// mode, the buildings shop on the town
 			Hud.ButtonRoad.onClick.AddListener(Hud.OnRoadButtonClick);
 			Hud.ButtonRoadAdd.onClick.AddListener(Hud.OnBuildRoadButtonClick);
+			Hud.ButtonCity.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.Town));
 			// the hint panel on the HUD (the phone): it awakes with the scene and listens for the hints launched; its go-to
 			// button leads the hint's tutorial view on
 			var hintPanel = Child("HintPanel", ui).AddComponent<HintPanelView>();
@@ -159,7 +161,16 @@ namespace AllaVex
 			// the buildings shop (the HUD's build buttons show it on a sector, a hint's go-to picks its tab): the town's
 			// category tabs (a toggle and its notification each); the icons of its items come from the icons manager
 			var shop = Panel<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView>("BuildingsShopPanel", hidden);
-			shop.transform.Find("_buildingItemPrefab").SetParent(_prefabs.transform, false); // its items' prefab: an asset
+			var shopItem = shop.transform.Find("_buildingItemPrefab");
+			shopItem.SetParent(_prefabs.transform, false); // its items' prefab: an asset (its tabs, price button and their parts)
+			foreach (var part in shopItem.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				FillReferences(part, 1);
+			}
+			shopItem.gameObject.AddComponent<RectTransform>();
+			var shopScroll = shop.transform.Find("_scroll").GetComponent<ScrollRect>(); // the items' row, scrolled to an item
+			shopScroll.viewport = Child("Viewport", shopScroll.gameObject).AddComponent<RectTransform>();
+			SetField(shopItem.GetComponent<AllaVex.Engine.UI.Extensions.BuildingsShopPanel.BuildingItem>(), "_grayscaleMaterial", new Material(Shader.Find("Standard")));
 			var townTabs = Child("TownTabs", shop.gameObject).AddComponent<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter>();
 			townTabs.Filters = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter>();
 			foreach (var category in new[] { AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Residential,
@@ -204,6 +215,8 @@ namespace AllaVex
 				awake.gameObject.SetActive(true);
 				popups.Add((BasePopupView)awake);
 			}
+			shop.gameObject.SetActive(true); // its mediator shows it on the HUD's build buttons: it awakes with the scene, then hides
+			_awakeAtStart.Add(shop);
 			var levelUp = Panel<AllaVex.Engine.UI.Views.LevelUpPanel.LevelUpPanelView>("LevelUpPanel", hidden);
 			levelUp.gameObject.SetActive(true); // its mediator listens for the level-up: it awakes with the scene, then hides
 			_awakeAtStart.Add(levelUp);
@@ -519,6 +532,8 @@ namespace AllaVex
 			binder.GetInstance<SignalStartLoadMapObjectPrefabs>().AddOnce(() =>
 			{
 				var blanks = new List<MapObjectView>();
+				var atlas = new Texture2D(1, 1) { name = "MapObjects" }; // the buildings' sprites (their shop icons): blank
+				MapObjectDependencies.AddAtlas(atlas);
 				var sectors = binder.GetInstance<AllaVex.GameLogic.City.Models.Api.IBusinessSectorsData>().BusinessSectors
 					.Select(sector => sector.BusinessSectorType).ToList();
 				foreach (var type in mapObjectsData.MapObjects.Where(o => o.SectorIds.All(sectors.Contains))
@@ -530,6 +545,8 @@ namespace AllaVex
 					blank.AddComponent<MeshCollider>(); // a building's collider: its view gives it its mesh
 					var view = blank.AddComponent<MapObjectView>();
 					view.ObjectTypeId = new Assets.LanraRa.Utilities.Id<IMapObjectType>(type);
+					view.SpriteName = blank.name;
+					MapObjectDependencies.AddSprite(new Mesh { name = blank.name }, atlas.name);
 					FillReferences(view, 1);
 					blanks.Add(view);
 				}

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using AllaVex.Engine.Storyline;
+using AllaVex.Engine.UI.Extensions.BuildingsShopPanel;
+using AllaVex.Engine.UI.Views.BuildingsShopPanel;
 using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
@@ -22,6 +24,7 @@ using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -118,10 +121,50 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 2, 10));
 
 			Assert.Equal(new[] { StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad }, completed);
-			Assert.True(On(warehouse, TutorialConst.WarehousePos));
+			Assert.True(PlayerLoopHost.RunUntil(() => On(warehouse, TutorialConst.WarehousePos), 10)); // the move's own request
 			Assert.Equal((int)StepType.BuildResidental, ServerStep);
 			Assert.Equal(StepType.BuildResidental, tutorial.CurrentStep);
 			Assert.Equal(StepType.BuildResidental, _started[2].Step);
+		}
+
+		[Fact]
+		public void TheFirstDwellingIsBoughtInTheShopPlacedWhereTheStepMarksAndBuilt()
+		{
+			// the stand-in town's duplex stands away from the place the step marks
+			_server.State.FindMapObject(3)["building_position"] = new JsonObject { ["x"] = 22, ["y"] = 22 };
+			Assert.True(Start((int)StepType.BuildResidental));
+			var completed = new List<StepType>();
+			Get<SignalOnTutorialStepCompleted>().AddListener(completed.Add);
+
+			// the step's view leads: the HUD's town build button (the shop, on its residential tab), the studio's buy button,
+			// the hint (a tap), the studio dragged to its marked place, the confirm panel's build button
+			var hud = UIManager.GetPanel<HudView>();
+			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
+			var controls = Get<ITutorialViewSharedControls>();
+			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
+			PlayerLoopHost.Advance(0.1f);
+			hud.ButtonCity.onClick.Invoke();
+			BuildingItem studio = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (studio = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
+				.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == TutorialConst.StudioID)) != null, 10));
+			PlayerLoopHost.Advance(0.1f);
+			studio.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.1f);
+			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+			PlayerLoopHost.Advance(0.1f);
+			var place = TutorialConst.ResidentalPos;
+			var drag = Get<IGameManager>().CurrentSelectedObjectView.transform.parent.TransformPoint(new Vector3(place.X + 2, 0, place.Y + 2));
+			Get<SignalDragObject>().Dispatch(drag);
+			Get<SignalDragObject>().Dispatch(drag);
+			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
+			confirm.BuildButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1, 10));
+
+			var built = Assert.Single(_server.State.Map(1)["map_buildings"].AsArray(), b => GameState.Int(b["building_id"]) == TutorialConst.StudioID);
+			Assert.Equal((place.intX, place.intY), (GameState.Int(built["building_position"]["x"]), GameState.Int(built["building_position"]["y"])));
+			Assert.True(GameState.Int(built["building_build_time"]) > 0);
+			Assert.Equal((int)StepType.FastFinishBuildResidental, ServerStep);
 		}
 
 		[Fact]
