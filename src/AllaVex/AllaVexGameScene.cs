@@ -288,7 +288,7 @@ namespace AllaVex
 			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f });
 
 			// the tutorial's shared controls (the lookers, the blocker, the replics: UI rects, hidden until a tutorial or a
-			// hint leads) and the hints' tutorial views (each leads the player when its hint is launched)
+			// hint leads), the hints' and the soft tutorials' views (each leads the player when its hint or tutorial is launched)
 			var tutorial = Child("Tutorial", ui);
 			TutorialControls = Child("SharedControls", tutorial).AddComponent<TutorialViewSharedControls>();
 			SetField(TutorialControls, "_buyPopupView", buyPopup);
@@ -329,22 +329,14 @@ namespace AllaVex
 			}
 			foreach (var type in typeof(HintTutorialView).Assembly.GetTypes())
 			{
-				if (typeof(HintTutorialView).IsAssignableFrom(type) && !type.IsAbstract)
+				if ((typeof(HintTutorialView).IsAssignableFrom(type) || typeof(SoftTutorialView).IsAssignableFrom(type)) && !type.IsAbstract)
 				{
-					var hintView = Child(type.Name, tutorial).AddComponent(type);
-					if (hintView is HintTutorialViewLetsWatchVideos videos)
+					var tutorialView = Child(type.Name, tutorial).AddComponent(type);
+					if (tutorialView is HintTutorialViewLetsWatchVideos videos)
 					{
 						videos.CinemaPanelView = cinemaPanel;
 					}
-					FillReferences(hintView, 1);
-				}
-			}
-			// the soft tutorials' views (each leads its tutorial when it is launched)
-			foreach (var type in typeof(SoftTutorialView).Assembly.GetTypes())
-			{
-				if (typeof(SoftTutorialView).IsAssignableFrom(type) && !type.IsAbstract)
-				{
-					FillReferences(Child(type.Name, tutorial).AddComponent(type), 1);
+					FillReferences(tutorialView, 1);
 				}
 			}
 			// the hard tutorial's step views of the steps a new player starts with (each leads its step when it starts)
