@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace DeltaDNA
 {
-    /// <summary>The SDK's MonoBehaviour singleton: Instance finds the one component of type T or creates it on a
+    /// <summary>The SDK's MonoBehaviour singleton: Instance finds the one live component of type T or creates it on a
     /// new GameObject that survives scene loads.</summary>
     public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
@@ -18,6 +18,10 @@ namespace DeltaDNA
         {
             get
             {
+                if (_instance == null)
+                {
+                    _instance = FindObjectOfType<T>();
+                }
                 if (_instance == null)
                 {
                     var go = new GameObject(typeof(T).Name);

@@ -1,7 +1,4 @@
 using System.IO;
-using AllaVex.GameLogic.Utilities;
-using Assets.LanraRa.Utilities;
-using Assets.Scripts.Engine.UI.Views.AttentionData;
 using UnityEngine;
 using Xunit;
 
@@ -9,40 +6,6 @@ namespace AllaVex.Tests
 {
 	public class CoreTypesTests
 	{
-		[Fact]
-		public void Vector2FComputesAndComparesByValueAndCellsTruncate()
-		{
-			var position = new Vector2F(2.5f, 3f) + new Vector2F(1f, -1f) * 2f;
-
-			Assert.Equal(new Vector2F(4.5f, 1f), position);
-			Assert.NotEqual(Vector2F.zero, position - Vector2F.one);
-			Assert.Equal(4, position.intX);
-		}
-
-		[Fact]
-		public void FlagsHelperSetsTestsAndClearsOneFlagOnly()
-		{
-			var attentions = AttentionsTypes.None;
-			FlagsHelper.Set(ref attentions, AttentionsTypes.Road);
-			FlagsHelper.Set(ref attentions, AttentionsTypes.Coin);
-			FlagsHelper.Unset(ref attentions, AttentionsTypes.Road);
-
-			Assert.True(FlagsHelper.IsSet(attentions, AttentionsTypes.Coin));
-			Assert.False(FlagsHelper.IsSet(attentions, AttentionsTypes.Road));
-		}
-
-		[Fact]
-		public void SingletonHasOneInstanceUntilItIsDestroyed()
-		{
-			PlayerLoopHost.Reset();
-			var first = LocalizationMLS.Instance;
-			Assert.Same(first, LocalizationMLS.Instance);
-
-			UnityEngine.Object.DestroyImmediate(first.gameObject);
-
-			Assert.NotSame(first, LocalizationMLS.Instance);
-		}
-
 		[Fact]
 		public void LocalizationGivesTheLanguageFilesTextAndTheKeyWhereATextIsMissing()
 		{

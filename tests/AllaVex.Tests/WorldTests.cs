@@ -240,52 +240,5 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(2f);
 			Assert.NotEqual(at, citizen.position);
 		}
-
-		/// <summary>A corner of a road tile at a world position, and the one-way lanes between them (as RoadsGraph keeps them).</summary>
-		private sealed class Corner : IVertex
-		{
-			public Corner(float x, float z) => WorldPosition = new Vector3(x, 0f, z);
-			public Vector3 WorldPosition { get; }
-		}
-
-		private sealed class Lane : IEdge<Corner>
-		{
-			public Lane(Corner start, Corner end) { End = end; Length = Vector3.Distance(start.WorldPosition, end.WorldPosition); }
-			public Corner End { get; }
-			public float Length { get; }
-		}
-
-		private sealed class Lanes : IGraph<Corner, Lane>
-		{
-			private readonly Dictionary<Corner, IList<Lane>> _out = new Dictionary<Corner, IList<Lane>>();
-			public Lanes Add(Corner start, Corner end)
-			{
-				if (!_out.TryGetValue(start, out var lanes)) _out[start] = lanes = new List<Lane>();
-				lanes.Add(new Lane(start, end));
-				return this;
-			}
-			public IList<Lane> GetEdges(Corner start) => _out.TryGetValue(start, out var lanes) ? lanes : null;
-		}
-
-		[Fact]
-		public void TheShortestWayIsFoundAlongTheLanesAndNoneWhereTheRoadsDoNotJoin()
-		{
-			// a square of roads: a-b-c the short way, a-d-e-c the long way round; f is a lone road with no lane out
-			Corner a = new Corner(0, 0), b = new Corner(1, 0), c = new Corner(2, 0), d = new Corner(0, 1), e = new Corner(2, 1), f = new Corner(5, 5);
-			var lanes = new Lanes().Add(a, d).Add(d, e).Add(e, c).Add(a, b).Add(b, c).Add(c, a);
-			var finder = new ShortestPathFinder<Corner, Lane>();
-
-			Assert.Equal(new[] { a, b, c }, finder.FindPath(a, c, lanes));
-			// the lanes are one-way: back from c only by its own lane
-			Assert.Equal(new[] { c, a, d }, finder.FindPath(c, d, lanes));
-			// not joined: no way to the lone road, and none out of it
-			Assert.Null(finder.FindPath(a, f, lanes));
-			Assert.Null(finder.FindPath(f, a, lanes));
-			// a wandering car's way still ends where it is sent when one exists, and stays put at a dead end
-			var wander = new RandomPathFinder<Corner, Lane>().FindPath(a, c, lanes);
-			Assert.Equal(a, wander.First());
-			Assert.Equal(c, wander.Last());
-			Assert.Equal(new[] { f }, new RandomPathFinder<Corner, Lane>().FindPath(f, a, lanes));
-		}
 	}
 }

@@ -13,8 +13,8 @@ using Assets.LanraRa.Utilities;
 
 public class TutorialViewBuildFirstHQ : TutorialView
 {
-    readonly Id<IMapObjectType> _industrialHQTypeID = new Id<IMapObjectType>(81);
-    readonly Id<IMapObjectType> _agriculturalHQTypeID = new Id<IMapObjectType>(108);
+    readonly Id_IMapObjectType _industrialHQTypeID = new Id_IMapObjectType(81);
+    readonly Id_IMapObjectType _agriculturalHQTypeID = new Id_IMapObjectType(108);
     readonly Vector2F _hqMapPosition = new Vector2F(4, 15);
     
     [Inject]

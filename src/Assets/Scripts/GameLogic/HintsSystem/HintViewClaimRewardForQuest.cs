@@ -15,6 +15,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
+using Zenject;
 
 namespace Assets.Scripts.GameLogic.HintsSystem
 {

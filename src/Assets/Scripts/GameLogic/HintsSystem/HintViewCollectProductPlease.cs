@@ -19,6 +19,7 @@ using AllaVex.GameLogic.ProductionSystem.Api;
 using AllaVex.Engine.UI.Views;
 using AllaVex.GameLogic.Environment;
 using UnityEngine;
+using Zenject;
 using AllaVex.Game.Location.MapObject.Views;
 using AllaVex.Game.Services;
 

@@ -1,4 +1,3 @@
-using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using Assets.LanraRa.UI.Core;
 using Assets.LanraRa.UI.Implemented.Screens;
 using Assets.Scripts.GameLogic.ReplicsSystem.impl;
@@ -12,8 +11,6 @@ using AllaVex.Engine.UI.GamePanel;
 using AllaVex.Engine.UI.Views.BuildingsShopPanel;
 using System;
 using UnityEngine.UI;
-using Assets.LanraRa.Utilities;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace Assets.Scripts.GameLogic.HintsSystem
 {
@@ -52,8 +49,8 @@ namespace Assets.Scripts.GameLogic.HintsSystem
             actionBuildBuilding.Init(ActionCompletedCallback, TutorialViewSharedControls.TutorialLookAtControllerOverlay,
                 null,
                 false, this, VeilParams.Default);
-            actionBuildBuilding.MapObjectTypesNeedToBuild.Add(new Id<IMapObjectType>(134));
-            actionBuildBuilding.MapObjectTypesNeedToBuild.Add(new Id<IMapObjectType>(62));
+            actionBuildBuilding.MapObjectTypesNeedToBuild.Add(new Id_IMapObjectType(134));
+            actionBuildBuilding.MapObjectTypesNeedToBuild.Add(new Id_IMapObjectType(62));
             ActionsToDoList.Add(actionBuildBuilding);
 
 

@@ -1,3 +1,4 @@
+using Assets.Scripts.Engine.UI.Views.OrderDeskPanel;
 using Assets.Scripts.GameLogic.TutorialSystem.commands;
 using Assets.Scripts.GameLogic.TutorialSystem.impl;
 using strange.extensions.injector.api;

@@ -11,7 +11,7 @@ using UnityEngine;
 public class TutorialActionBuildRoadForBuilding : TutorialAction
 {
 
-    public Id<IMapObjectType> TypeObjectNeedToConnectWithGeneralRoad;
+    public Id_IMapObjectType TypeObjectNeedToConnectWithGeneralRoad;
 
     public override bool PreActivateIsCompletedCheck()
     {

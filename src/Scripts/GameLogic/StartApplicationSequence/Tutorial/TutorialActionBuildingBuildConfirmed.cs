@@ -19,7 +19,7 @@ using UnityEngine;
 
 public class TutorialActionBuildingBuildConfirmed : TutorialAction 
 {
-	public List<Id<IMapObjectType>> MapObjectTypesNeedToBuild = new List<Id<IMapObjectType>>();
+	public List<Id_IMapObjectType> MapObjectTypesNeedToBuild = new List<Id_IMapObjectType>();
 
 	public override bool PreActivateIsCompletedCheck()
 	{

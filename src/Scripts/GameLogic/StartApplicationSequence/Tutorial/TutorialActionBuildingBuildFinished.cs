@@ -20,7 +20,7 @@ using UnityEngine;
 
 public class TutorialActionBuildingBuildFinished : TutorialAction
 { 
-	public Id<IMapObjectType> MapObjectTypeNeedToBuild;
+	public Id_IMapObjectType MapObjectTypeNeedToBuild;
 
 	public override bool PreActivateIsCompletedCheck()
 	{

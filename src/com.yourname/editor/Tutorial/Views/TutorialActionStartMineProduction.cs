@@ -55,7 +55,7 @@ public class TutorialActionStartMineProduction : TutorialAction
 		}
 	}
 
-	private void OnProductionStarted(Id<IMapObject> id)
+	private void OnProductionStarted(Id_IMapObject id)
 	{
 		_countCurrentStartedProducingProducts++;
 

@@ -11,7 +11,6 @@ using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using strange.extensions.mediation.impl;
 using UnityEngine;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using Object = UnityEngine.Object;
 
 namespace Assets.Scripts.GameLogic.TutorialSystem.impl
@@ -82,7 +81,7 @@ namespace Assets.Scripts.GameLogic.TutorialSystem.impl
             }
         }
 
-        private void OnProduceSlotStarted(Id<IMapObject> obj)
+        private void OnProduceSlotStarted(Id_IMapObject obj)
         {
             if (PlayerPrefs.GetInt("Boost_Showed") == 1 || jPlayerProfile.PlayerResources.Crystals.Count <= 0)
                 return;

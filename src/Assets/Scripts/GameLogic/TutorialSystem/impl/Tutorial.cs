@@ -21,7 +21,6 @@ using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.impl;
 using UnityEngine;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace Assets.Scripts.GameLogic.TutorialSystem.impl
 {
@@ -129,7 +128,7 @@ namespace Assets.Scripts.GameLogic.TutorialSystem.impl
 				});
 		}
 
-		public GameObject FindObjectInShop(BuildingsShopPanelView buildingsShopPanelView, Id<IMapObjectType> typeToFind)
+		public GameObject FindObjectInShop(BuildingsShopPanelView buildingsShopPanelView, Id_IMapObjectType typeToFind)
 		{
 			foreach (var currentItem in buildingsShopPanelView.BuildingsContainer.CurrentItems)
 			{

@@ -368,12 +368,12 @@ namespace Assets.Scripts.GameLogic.TutorialSystem.impl
             MarkActionCompleted(isCancel);
         }
 
-        private void OnSlotFinished(Id<IMapObject> obj)
+        private void OnSlotFinished(Id_IMapObject obj)
         {
 
             DoCompleteAction();
         }
-        private void OnStudyFinished(Id<IMapObject> obj)
+        private void OnStudyFinished(Id_IMapObject obj)
         {
 
             DoCompleteAction();
@@ -385,7 +385,7 @@ namespace Assets.Scripts.GameLogic.TutorialSystem.impl
                 DoCompleteAction();
         }
 
-        public void OnCropReady(Id<IMapObject> mapID, AgriculturalType type, AgriculturalFieldState fieldState)
+        public void OnCropReady(Id_IMapObject mapID, AgriculturalType type, AgriculturalFieldState fieldState)
         {
             var objectsOfType = jGameManager.CurrentCityMap.FindAllMapObjects(AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.AgriculturalField);
             foreach (var objOfType in objectsOfType)

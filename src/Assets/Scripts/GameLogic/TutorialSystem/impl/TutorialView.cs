@@ -12,7 +12,6 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.Utils;
 using UnityEngine;
 using UnityEngine.UI;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 namespace Assets.Scripts.GameLogic.TutorialSystem.impl
 {
@@ -98,8 +97,8 @@ namespace Assets.Scripts.GameLogic.TutorialSystem.impl
 
         protected void AddBuildBuildingActions(int buildingId, Vector2F mapPosition, Vector2F cameraPosition, int optionalBuildingId = -1)
         {
-            var buildingMapObjectId = new Id<IMapObjectType>(buildingId);
-            Id<IMapObjectType> optionalBuildingMapObjectId = optionalBuildingId == -1 ? null : new Id<IMapObjectType>(optionalBuildingId);
+            var buildingMapObjectId = new Id_IMapObjectType(buildingId);
+            Id_IMapObjectType optionalBuildingMapObjectId = optionalBuildingId == -1 ? null : new Id_IMapObjectType(optionalBuildingId);
             
             var tutorialActionBuildingChossed = jInjectionBinder.GetInstance<TutorialActionBuildingChoosed>();
             tutorialActionBuildingChossed.Init(ActionCompletedCallback, TutorialViewSharedControls.TutorialLookAtControllerOverlay, null, true, this, VeilParams.GetVeilParamWithOffsets(0.03f, 0.05f, 0.03f, 0.05f)
@@ -117,7 +116,7 @@ namespace Assets.Scripts.GameLogic.TutorialSystem.impl
             AddBuildConfirmAndWaitActions(buildingMapObjectId, optionalBuildingMapObjectId);
         }
 
-        protected void AddBuildConfirmAndWaitActions(Id<IMapObjectType> buildingId, Id<IMapObjectType> optionalBuildingId = null)
+        protected void AddBuildConfirmAndWaitActions(Id_IMapObjectType buildingId, Id_IMapObjectType optionalBuildingId = null)
         {
             var tutorialActionBuildingBuildConfirmed = jInjectionBinder.GetInstance<TutorialActionBuildingBuildConfirmed>();
             tutorialActionBuildingBuildConfirmed.Init(ActionCompletedCallback, TutorialViewSharedControls.TutorialLookAtControllerOverlay, TutorialViewSharedControls.ConfirmBuildButton.gameObject, view: this);

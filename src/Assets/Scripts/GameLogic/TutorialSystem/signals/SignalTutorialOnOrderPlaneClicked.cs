@@ -1,3 +1,4 @@
+using Assets.Scripts.GameLogic.TutorialSystem.api;
 using strange.extensions.signal.impl;
 
 namespace Assets.Scripts.GameLogic.TutorialSystem.commands

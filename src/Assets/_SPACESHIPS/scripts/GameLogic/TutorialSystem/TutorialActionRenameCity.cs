@@ -1,5 +1,6 @@
 using Assets.LanraRa.UI.Core;
 using Assets.Scripts.GameLogic.TutorialSystem.impl;
+using Assets.Scripts.Resources.Scripts.Engine.UI.Core.Mediators.GUI.Bazaar;
 using AllaVex.Engine.UI.Extensions.UISignals;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 using Assets.Scripts.GameLogic.TutorialSystem.impl;
+using Assets.Scripts.Resources.Scripts.Engine.UI.Core.Mediators.GUI.Tutorial;
 using AllaVex.GameLogic.StartApplicationSequence.Tutorial;
 using UnityEngine;
 

@@ -1,12 +1,14 @@
 using System.Linq;
 using Assets.LanraRa.Utilities;
+using Assets.Scripts.Engine.StartApplicationSequence.Model.Impl;
 using Assets.Scripts.GameLogic.TutorialSystem.commands;
 using Assets.Scripts.GameLogic.TutorialSystem.impl;
+using Assets.Scripts.Resources.Scripts.Engine.UI.Core.Mediators.GUI.Bazaar;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Agricultural;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.StartApplicationSequence.Tutorial;
+using AllaVex.Game.UI;
 using UnityEngine;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 public class TutorialActionShipProductFromFactory : TutorialAction
 {
@@ -14,7 +16,7 @@ public class TutorialActionShipProductFromFactory : TutorialAction
     [Inject]
     public OnProductProduceAndCollectSignal jOnProductProduceAndCollectSignal { get; set; }
 
-    public Id<IMapObject> BuildingWithReadyProducts;
+    public Id_IMapObject BuildingWithReadyProducts;
 
     public override bool PreActivateIsCompletedCheck()
 	{

@@ -6,7 +6,6 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Factories;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.Game.UI;
 using UnityEngine;
-using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 
 public class TutorialActionStartFactoryProduction : TutorialAction
 {
@@ -16,7 +15,7 @@ public class TutorialActionStartFactoryProduction : TutorialAction
     public SignalOnMineProduceSlotStarted jSignalOnMineProduceSlotStarted { get; set; }
 
     //Target building for production
-    public Id<IMapObject> TargetBuilding;
+    public Id_IMapObject TargetBuilding;
     //Target product
     public Id<Product> Product;
 
@@ -46,7 +45,7 @@ public class TutorialActionStartFactoryProduction : TutorialAction
         jSignalOnMineProduceSlotStarted.AddListener(OnStarted);
     }
 
-	public void OnStarted(Id<IMapObject> mapID)
+	public void OnStarted(Id_IMapObject mapID)
 	{
 		var target = jGameManager.CurrentCityMap.GetMapObject(mapID) as AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Production.IProductionBuilding;
 		if (target != null)

@@ -1,10 +1,13 @@
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.GameLogic.TutorialSystem.commands;
 using Assets.Scripts.GameLogic.TutorialSystem.impl;
+using Assets.Scripts.Resources.Scripts.Engine.UI.Core.Mediators.GUI.Bazaar;
+using Assets.Scripts.Resources.Scripts.Engine.UI.Core.Mediators.GUI.Tutorial;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Controllers.Factories;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Tutorial;
+using AllaVex.Game.UI;
 using UnityEngine;
 
 public class TutorialActionStartHarvestCrops : TutorialAction

@@ -37,7 +37,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
 
         public void InitAnalitics(List<string> testUdids)
         {
-            DDNA.Instance.ClientVersion = jBuildSettings.BuildVersion;
+            Singleton<DDNA>.Instance.ClientVersion = jBuildSettings.BuildVersion;
             if (string.IsNullOrEmpty(jBuildSettings.DeltaDnaDevKey))
             {
                 if (jBuildSettings.AnalyticsType == AnalyticsType.All ||
@@ -49,14 +49,14 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
 
             if (jBuildSettings.EnableLiveAnalitics == true && testUdids.Contains(SystemInfo.deviceUniqueIdentifier) == false)
             {
-                DDNA.Instance.SetLoggingLevel(DeltaDNA.Logger.Level.ERROR);
-                DDNA.Instance.StartSDK(jBuildSettings.DeltaDnaLiveKey, jBuildSettings.CollectDeltaDnaApiUrl,
+                Singleton<DDNA>.Instance.SetLoggingLevel(DeltaDNA.Logger.Level.ERROR);
+                Singleton<DDNA>.Instance.StartSDK(jBuildSettings.DeltaDnaLiveKey, jBuildSettings.CollectDeltaDnaApiUrl,
                     jBuildSettings.EngageDeltaDnaUrl, jPlayerProfile.Id.Value.ToString());
             }
             else
             {
-                DDNA.Instance.SetLoggingLevel(jBuildSettings.EnableAnalyticsDebug ? DeltaDNA.Logger.Level.DEBUG : DeltaDNA.Logger.Level.INFO);
-                DDNA.Instance.StartSDK(jBuildSettings.DeltaDnaDevKey, jBuildSettings.CollectDeltaDnaApiUrl,
+                Singleton<DDNA>.Instance.SetLoggingLevel(jBuildSettings.EnableAnalyticsDebug ? DeltaDNA.Logger.Level.DEBUG : DeltaDNA.Logger.Level.INFO);
+                Singleton<DDNA>.Instance.StartSDK(jBuildSettings.DeltaDnaDevKey, jBuildSettings.CollectDeltaDnaApiUrl,
                     jBuildSettings.EngageDeltaDnaUrl, jPlayerProfile.Id.Value.ToString());
             }
             _isInit = true;
@@ -70,7 +70,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             tran.SetReceipt(eventData.Receipt);
             tran.SetProductId(eventData.ItemId.Value.ToString());
             tran.SetServer("GOOGLE");
-            DDNA.Instance.RecordEvent(tran);
+            Singleton<DDNA>.Instance.RecordEvent(tran);
         }
 
         public void SendEvent(UserProfileEventData eventData)
@@ -82,7 +82,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Transaction tran = new Transaction("SoftBundle", "PURCHASE", 
                 new Product().AddVirtualCurrency(softBundle.Title, "NanoCoins", softBundle.SoftCurrenctyAmount),
                 new Product().AddVirtualCurrency("NanoPremium", "NanoPremium", softBundle.HardCurrencyPrice));
-            DDNA.Instance.RecordEvent(tran);
+            Singleton<DDNA>.Instance.RecordEvent(tran);
         }
 
         public void SendTaxesCollectedEvent(TaxesInfo taxesInfo)
@@ -95,7 +95,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             taxesEvents.AddParam("userLevel", (object)taxesInfo.CurrentPlayerLevel);
             taxesEvents.AddParam("taxesHappinesPercent", (object)taxesInfo.HappinessPercent);
             taxesEvents.AddParam("populationAmount", taxesInfo.PopulationAmount);
-            DDNA.Instance.RecordEvent(taxesEvents);
+            Singleton<DDNA>.Instance.RecordEvent(taxesEvents);
         }
 
         public void SendLevelUpEvent(LevelUpStructure levelUpData, UserLevel level)
@@ -103,7 +103,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Product awardProducts = this.GetAwardProducts(level.awards, "Level Up NanoCoins", "Level Up PremiumCoins", "Level Up NanoGems");
             Reward reward1 = new Reward("LevelUpReward", awardProducts);
             LevelUpEvent levelUpEvent = new LevelUpEvent(levelUpData.lvlAfterLvlUp.ToString(), levelUpData.lvlAfterLvlUp, levelUpData.expAfterLvlUp, reward1);
-            DDNA.Instance.RecordEvent(levelUpEvent);
+            Singleton<DDNA>.Instance.RecordEvent(levelUpEvent);
         }
 
         public void SendUiInteractionEvent(UiIteractionInfo iteractionInfo)
@@ -116,35 +116,35 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             {
                 gameEvent.AddParam("UILocation", iteractionInfo.UiLocation);
             }
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendTutorialStepEvent(StepType step)
         {
             var gameEvent = new GameEvent("tutorialStepCompleted");
             gameEvent.AddParam("tutorialStepName", step.ToString());
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendTutorialStartEvent(StepType step)
         {
             var gameEvent = new GameEvent("tutorialStarted");
             gameEvent.AddParam("tutorialStepName", step.ToString());
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendTutorialCompletedEvent(StepType step)
         {
             var gameEvent = new GameEvent("tutorialCompleted");
             gameEvent.AddParam("tutorialStepName", step.ToString());
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendSoftTutorialCompletedEvent(SoftTutorialType softTutorType)
         {
             var gameEvent = new GameEvent("softTutorialCompleted");
             gameEvent.AddParam("missionName", softTutorType.ToString());
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendLoadStepEven(string step)
@@ -154,7 +154,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             var gameEvent = new GameEvent("loadStep");
             gameEvent.AddParam("loadStepName", step);
 
-           DDNA.Instance.RecordEvent(gameEvent);
+           Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendTradeEvent(AuctionInfo auctionInfo)
@@ -169,17 +169,17 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
                 case AuctionStatus.PURCHASED:
                     Transaction transaction1 = new Transaction("AuctionBuy", "PURCHASE", new Product().AddItem(jProducts.GetProduct((ProductId)auctionInfo.ProductId).ProductName, "Product", auctionInfo.ProductAmount),
                         new Product().AddVirtualCurrency("NanoCoins", "NanoCoins", auctionInfo.ActualBuyoutPrice));
-                    DDNA.Instance.RecordEvent(transaction1);
+                    Singleton<DDNA>.Instance.RecordEvent(transaction1);
                     break;
                 case AuctionStatus.SOLD:
                     Transaction transaction2 = new Transaction("AuctionSell", "SALE", 
                         new Product().AddVirtualCurrency("NanoCoins", "NanoCoins", auctionInfo.ActualBuyoutPrice),
                         new Product().AddItem(jProducts.GetProduct((ProductId)auctionInfo.ProductId).ProductName, "Product", auctionInfo.ProductAmount));
-                    DDNA.Instance.RecordEvent(transaction2);
+                    Singleton<DDNA>.Instance.RecordEvent(transaction2);
                     break;
             }
 
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAddCrystalEvent(CrystalInfo crystalInfo)
@@ -188,7 +188,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("buildingID", crystalInfo.BuildingId);
             gameEvent.AddParam("itemName", crystalInfo.CrystalType);
             gameEvent.AddParam("itemType", "Crystal");
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAcquisitionChannelEvent(ConversionData appsFlyData)
@@ -221,7 +221,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
                 gameEvent.AddParam("afAttrAdsetID", appsFlyData.AdsetId);
             if (appsFlyData.AdId != null)
                 gameEvent.AddParam("afAttrAdID", appsFlyData.AdId);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendStartProductionEvent(ProdactionStartInfo info)
@@ -243,8 +243,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Transaction transaction = new Transaction("Production", "PURCHASE", new Product().AddItem(jProducts.GetProduct((ProductId) info.ProducingItemData.OutcomingProducts.Value).ProductName,
                 "Product", info.ProducingItemData.Amount), products);
 
-            DDNA.Instance.RecordEvent(gameEvent);
-            DDNA.Instance.RecordEvent(transaction);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(transaction);
         }
 
         public void SendBuyMissingProductsEvent(MissingProductsInfo productsInfo)
@@ -256,15 +256,15 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             MissingProductsEvents missingProductsEvents = new MissingProductsEvents(reward1);
             var tran = new Transaction("Production", "PURCHASE", reward, new Product().AddVirtualCurrency("NanoPremium", "NanoPremium", productsInfo.BuyPrice));
 
-            DDNA.Instance.RecordEvent(missingProductsEvents);
-            DDNA.Instance.RecordEvent(tran);
+            Singleton<DDNA>.Instance.RecordEvent(missingProductsEvents);
+            Singleton<DDNA>.Instance.RecordEvent(tran);
         }
 
         public void OnUnlockSectorEvent(string sectorName)
         {
             var gameEvent = new GameEvent("sectorUnlocked");
             gameEvent.AddParam("sectorName", sectorName);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAdClosedEvent(AdClosedInfo adClosedInfo)
@@ -278,7 +278,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("adSdkVersion", adClosedInfo.AdSdkVersion);
             gameEvent.AddParam("adStatus", adClosedInfo.AdStatus);
             gameEvent.AddParam("adType", adClosedInfo.AdType);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAdShowEvent(AdShowInfo adShowInfo)
@@ -289,7 +289,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("adSdkVersion", adShowInfo.AdSdkVersion);
             gameEvent.AddParam("adStatus", adShowInfo.AdStatus);
             gameEvent.AddParam("adType", adShowInfo.AdType);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAdRequestEvent(AdRequestInfo adRequestInfo)
@@ -302,13 +302,13 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("adStatus", adRequestInfo.AdStatus);
             gameEvent.AddParam("adType", adRequestInfo.AdType);
             gameEvent.AddParam("adWaterfallIndex", adRequestInfo.AdWaterfallIndex);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendQuestStartEvent(IQuest quest)
         {
             var gameEvent = new MissionStartedEvent(false, quest.Title, quest.QuestId.Value.ToString());
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendQuestCompletedEvent(IQuest quest, List<IAwardAction> awards)
@@ -316,7 +316,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Product awardProducts = this.GetAwardProducts(awards, "Quest NanoCoins", "Quest PremiumCoins", "Quest NanoGems");
             Reward reward = new Reward("QuestReward", awardProducts);
             var gameEvent = new MissionCompletedEvent(false, quest.Title, quest.QuestId.Value.ToString(), reward);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendAchievementCompletedEvent(AchievementInfo achievementInfo)
@@ -324,7 +324,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Product awardProducts = this.GetAwardProducts(achievementInfo.AchievementRewards, "Achievement NanoCoins", "Achievement PremiumCoins", "Achievement NanoGems");
             Reward reward = new Reward("AchievementReward", awardProducts);
             var gameEvent = new AchievementCompletedEvent(achievementInfo.AchievementName, achievementInfo.AchievementID.ToString(), reward);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendOrderCompletedEvent(OrderDeskInfo orderInfo)
@@ -336,8 +336,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Product product = new Product().AddVirtualCurrency("Order NanoCoins", "NanoCoins", orderInfo.NanoCoinsReward);
             product.AddItem("Reward Exp", "Experience", orderInfo.ExpReward);
             Reward reward2 = new Reward("ProducedOrderRewards", product);
-            DDNA.Instance.RecordEvent(new OrderDeskEvents.OrderCompletedItemsEvent(false, orderInfo.OrderName, orderInfo.OrderId, reward1));
-            DDNA.Instance.RecordEvent(new OrderDeskEvents.OrderCompletedRewardsEvent(false, orderInfo.OrderName, orderInfo.OrderId, reward2));
+            Singleton<DDNA>.Instance.RecordEvent(new OrderDeskEvents.OrderCompletedItemsEvent(false, orderInfo.OrderName, orderInfo.OrderId, reward1));
+            Singleton<DDNA>.Instance.RecordEvent(new OrderDeskEvents.OrderCompletedRewardsEvent(false, orderInfo.OrderName, orderInfo.OrderId, reward2));
         }
 
         public void SendCityOrderCompletedEvent(CityOrderDeskInfo orderInfo)
@@ -353,9 +353,9 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             product.AddVirtualCurrency("Order NanoCoins", "NanoCoins", orderInfo.TruckNanoCoinsReward);
             Reward reward2 = new Reward("ProducedOrderRewards", product);
 
-            DDNA.Instance.RecordEvent(new OrderDeskEvents.CityOrderCompletedItemsEvent(false, 
+            Singleton<DDNA>.Instance.RecordEvent(new OrderDeskEvents.CityOrderCompletedItemsEvent(false, 
                 orderInfo.TruckOrderName, orderInfo.TruckId, reward1));
-            DDNA.Instance.RecordEvent(new OrderDeskEvents.CityOrderCompletedRewardsEvent(false,
+            Singleton<DDNA>.Instance.RecordEvent(new OrderDeskEvents.CityOrderCompletedRewardsEvent(false,
                 orderInfo.TruckOrderName, orderInfo.TruckId, reward2));
         }
 
@@ -365,7 +365,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             Gift gift = new Gift("SentGift", product);
             var gameEvent = new GiftSentEvent(giftSentInfo.GiftName, gift);
             gameEvent.AddParam("recipientID", giftSentInfo.GiftPlayerId);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void GiftReceivedEvent(GiftInfo giftReceivedInfo)
@@ -375,7 +375,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             var gameEvent = new GiftReceivedEvent(giftReceivedInfo.GiftName, gift);
             gameEvent.AddParam("senderID", giftReceivedInfo.GiftPlayerId);
             gameEvent.AddParam("giftAccepted", true);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void OnRequestSendEvent(RequestSendInfo requestInfoData)
@@ -383,7 +383,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             var gameEvent = new GameEvent("requestSent");
             gameEvent.AddParam("requestObject", requestInfoData.RequestType);
             gameEvent.AddParam("productID", jProducts.GetProduct((ProductId)requestInfoData.ProductId).ProductName);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void OnRequestReceivedEvent(RequestReceivedInfo requestInfoData)
@@ -391,7 +391,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             var gameEvent = new GameEvent("requestReceived");
             gameEvent.AddParam("requestObject", requestInfoData.RequestType);
             gameEvent.AddParam("productID", jProducts.GetProduct((ProductId)requestInfoData.ProductId).ProductName);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void InviteSentEvent(InviteInfo inviteSentInfo)
@@ -409,7 +409,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("recipients", (object)tuples);
             gameEvent.AddParam("uniqueTracking", inviteSentInfo.UniqueTracking);
 
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendSocialConnectEvent(SocialConnectInfo socialConnectInfo)
@@ -420,7 +420,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("socID", socialConnectInfo.SocId);
             gameEvent.AddParam("birthYear", socialConnectInfo.BirthYear);
             gameEvent.AddParam("gender", socialConnectInfo.Gender);
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendStartBuildMapObjectEvent(IMapObject mapObject)
@@ -434,8 +434,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("buildingLevel", mapObject.Level);
             Transaction tran = new Transaction("Build Building", "PURCHASE", new Product().AddItem(mapObject.Name, "Building", 1),
                 ((IObjectWithPrice)mapBuilding).Price.ToProduct());
-            DDNA.Instance.RecordEvent(gameEvent);
-            DDNA.Instance.RecordEvent(tran);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(tran);
         }
 
         public void SendCustomEvent(CustomEventData eventData)
@@ -448,7 +448,7 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
                     gameEvent.AddParam(pair.Key, pair.Value);
                 }
             }
-            DDNA.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
         }
 
         public void SendRepairBuildingEvent(IMapBuilding buildingInfo)
@@ -465,8 +465,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             gameEvent.AddParam("buildingID", buildingInfo.ObjectTypeID.ToString());
             gameEvent.AddParam("buildingName", buildingInfo.Name);
             gameEvent.AddParam("buildingLevel", buildingInfo.Level);
-            DDNA.Instance.RecordEvent(gameEvent);
-            DDNA.Instance.RecordEvent(tran);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(tran);
         }
 
         public void SendSkipProductionEvent(SkipProductionInfo itemProductionInfo)
@@ -480,8 +480,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
                 new Product().AddItem(jProducts.GetProduct((ProductId)itemProductionInfo.ProducingItemData.OutcomingProducts.Value).ProductName, "Product", itemProductionInfo.ProducingItemData.Amount),
                 new Product().AddVirtualCurrency("NanoPremium", "NanoPremium", itemProductionInfo.SkipPrice));
 
-            DDNA.Instance.RecordEvent(gameEvent);
-            DDNA.Instance.RecordEvent(tran);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(tran);
         }
 
         public void SendSkipBuildingEvent(SkipBuildingInfo buildingInfo)
@@ -502,8 +502,8 @@ namespace Assets.Scripts.Engine.Analytics.Model.impl
             else tran = new Transaction("Skip Building", "PURCHASE", new Product().AddItem(buildingInfo.BuildingName, "Building", 1),
                     new Product().AddVirtualCurrency("NanoPremium", "NanoPremium",
                         buildingInfo.SkipPrice));
-            DDNA.Instance.RecordEvent(gameEvent);
-            DDNA.Instance.RecordEvent(tran);
+            Singleton<DDNA>.Instance.RecordEvent(gameEvent);
+            Singleton<DDNA>.Instance.RecordEvent(tran);
         }
         
         

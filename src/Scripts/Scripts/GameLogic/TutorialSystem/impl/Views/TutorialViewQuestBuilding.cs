@@ -1,4 +1,3 @@
-using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using System;
 using System.Collections.Generic;
 using Assets.LanraRa.UI.Core.Views;

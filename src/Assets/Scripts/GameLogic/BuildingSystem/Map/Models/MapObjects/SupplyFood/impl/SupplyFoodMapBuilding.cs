@@ -211,4 +211,37 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood
             }
         }
     }
+
+    public class CoveredBuildingInfo
+    {
+        [JsonProperty("building_map_id")]
+        public Id<IMapObject> BuildingId { get; set; }
+
+        [JsonProperty("bank")]
+        public int Bank { get; set; }
+
+        [JsonProperty("bank_per_second")]
+        public float BankPerSecond { get; set; }
+
+        [JsonProperty("food_building")]
+        public List<FoodSupplyBooster> Boosters { get; set; }
+
+        [JsonProperty("food_supply_cover")]
+        public List<Id<IMapObject>> FoodSupplyBuildings { get; set; }
+    }
+
+    public class FoodSupplyBooster
+    {
+        [JsonProperty("id")]
+        public Id<IMapObject> FoodSupplyBuildingId { get; set; }
+
+        [JsonProperty("start")]
+        public long StartTime { get; set; }
+
+        [JsonProperty("end")]
+        public long EndTime { get; set; }
+
+        [JsonIgnore]
+        public long Duration { get { return EndTime - StartTime; } }
+    }
 }
