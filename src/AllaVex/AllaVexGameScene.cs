@@ -14,6 +14,7 @@ using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.Crystals.Impl;
 using AllaVex.GameLogic.TrafficSystem;
 using AllaVex.GameLogic.TrafficSystem.Citizens;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
@@ -389,6 +390,61 @@ namespace AllaVex
 				}
 			}
 
+			// production: the factory's, the mine's and the field's panels (their mediators show them on a tap on their
+			// buildings: they awake with the scene, then hide), the products dragged from them, their slots' prefab (a drop
+			// target each); the ready products' bubbles over the buildings; the warehouse's panel (with its upgrade part),
+			// its full-warehouse popup and the finish-production popup
+			var factoryPanel = Panel<AllaVex.Engine.UI.Views.FactoryPanelView.FactoryPanelView>("FactoryPanel", hidden);
+			factoryPanel.SlotPrefab = ProductionParts(factoryPanel.SlotPrefab, factoryPanel.ChooseCrystalToBoostPanelDraggable2);
+			factoryPanel.DraggableProductItems = Enumerable.Range(0, 4).Select(i => Draggable<DraggableProductItem>("Product" + i, factoryPanel.gameObject)).ToList();
+			factoryPanel.BoostButton.onClick.AddListener(factoryPanel.OnBoostClick);
+			factoryPanel.BuyNewSlotButton.onClick.AddListener(factoryPanel.OnUnlockNewSlotClick);
+			factoryPanel.UpgradeButton.onClick.AddListener(factoryPanel.OnUpgradeFactoryClick);
+			factoryPanel.LeftArrowButton.onClick.AddListener(factoryPanel.OnPreviousFactoryPressed);
+			factoryPanel.RightArrowButton.onClick.AddListener(factoryPanel.OnNextFactoryPressed);
+			factoryPanel.InfoButton.onClick.AddListener(factoryPanel.OnInfoButtonClick);
+			var minePanel = Panel<AllaVex.GameLogic.MinePanel.MinePanelView>("MinePanel", hidden);
+			minePanel.SlotPrefab = ProductionParts(minePanel.SlotPrefab, minePanel.ChooseCrystalToBoostPanelDraggable2);
+			minePanel.DraggableProductItems = Enumerable.Range(0, 4).Select(i => Draggable<DraggableProductItem>("Product" + i, minePanel.gameObject)).ToList();
+			minePanel.BoostButton.onClick.AddListener(minePanel.OnBoostClick);
+			minePanel.BuyNewSlotButton.onClick.AddListener(minePanel.OnUnlockNewSlotClick);
+			minePanel.UpgradeButton.onClick.AddListener(minePanel.OnUpgradeMineClick);
+			minePanel.LeftArrowButton.onClick.AddListener(minePanel.OnPreviousMinePressed);
+			minePanel.RightArrowButton.onClick.AddListener(minePanel.OnNextMinePressed);
+			minePanel.InfoButton.onClick.AddListener(minePanel.OnInfoButtonClick);
+			var fieldPanelObject = Child("AgriculturalPanel", hidden);
+			fieldPanelObject.SetActive(false);
+			var fieldPanel = fieldPanelObject.AddComponent<AllaVex.Engine.UI.Extensions.Agricultural.AgriculturalPanelView>();
+			SetField(fieldPanel, "_draggablePlantItems", new List<DraggableProductItem> { Draggable<DraggableCropItem>("Plant", fieldPanelObject) }); // the balance's one plant
+			SetField(fieldPanel, "_cropItem", Draggable<DraggableCropItem>("Crop", fieldPanelObject));
+			SetField(fieldPanel, "_fertilizeItem", Draggable<DraggableCropItem>("Fertilizer", fieldPanelObject));
+			FillReferences(fieldPanel, 2);
+			fieldPanel.SkipButton.onClick.AddListener(fieldPanel.SkipProduction);
+			foreach (var panel in new UIPanelView[] { factoryPanel, minePanel, fieldPanel })
+			{
+				panel.gameObject.SetActive(true);
+				_awakeAtStart.Add(panel);
+			}
+			var readyProducts = Child("ReadyProducts", WorldSpaceCanvas.gameObject).AddComponent<ReadyProductsIndicator>();
+			FillReferences(readyProducts, 2);
+			readyProducts.ReadyProductItem.gameObject.AddComponent<MapObjectLooker>();
+			readyProducts.ReadyProductItem.RawImageGameObject.AddComponent<Image>();
+			readyProducts.ReadyProductItem.transform.SetParent(_prefabs.transform, false);
+			SetField(WorldSpaceCanvas, "_readyProudctsController", readyProducts);
+			var warehousePanel = Panel<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseView>("WarehousePanel", hidden);
+			var warehouseUpgrade = warehousePanel.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseUpgradeView>(true);
+			FillReferences(warehouseUpgrade, 2);
+			warehousePanel.transform.Find("_resourceItemPrefab").SetParent(_prefabs.transform, false); // its products' cards' prefab: an asset
+			warehouseUpgrade.ButtonUpgrade.onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
+			warehouseUpgrade.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
+			var warehousePopup = Panel<WarehousePopUpView>("WarehousePopUp", hidden);
+			warehousePopup.transform.Find("_confirmButton").gameObject.AddComponent<Button>().onClick.AddListener(warehousePopup.OnConfirmClick);
+			warehousePopup.transform.Find("_cancelButton").gameObject.AddComponent<Button>().onClick.AddListener(warehousePopup.OnCancelClick);
+			warehousePopup.gameObject.SetActive(true); // its Initialize reads injected parts before it shows: it awakes with the scene
+			_awakeAtStart.Add(warehousePopup);
+			popups.Add(warehousePopup);
+			popups.Add(Panel<FinishProductionPopup>("FinishProductionPopup", hidden));
+
 			// the terrain under the map: quads of tiles (their bundles)
 			EnviromentMap = Child("EnviromentMap", _holder).AddComponent<EnviromentMapController>();
 			var quadPrefab = Child("MapQuad", _prefabs);
@@ -544,6 +600,13 @@ namespace AllaVex
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
 			});
+			// the warehouse's panel (no mediator of it in src/): SignalShowWarehousePanel shows it with the city's warehouse
+			binder.GetInstance<AllaVex.Engine.UI.Extensions.MapObjects.Warehouse.SignalShowWarehousePanel>().AddListener(full =>
+			{
+				UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseView>().Warehouse = (AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.IWarehouseMapObject)binder
+					.GetInstance<AllaVex.GameLogic.GameManager.Models.api.IGameManager>().CurrentUserCity.GetMapObjectInCityByType(AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Warehouse);
+				UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseView>();
+			});
 			binder.GetInstance<AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals.FinishApplicationInitSignal>()
 				.AddOnce(() => UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>());
 		}
@@ -643,6 +706,38 @@ namespace AllaVex
 			SetField(pointer, "_animation", Child("HandAnimation", looker));
 			SetField(pointer, "_imageHand", Child("HandImage", looker).AddComponent<Image>());
 			return pointer;
+		}
+
+		/// <summary>The slots' prefab of a production panel (an asset: a layout element, a drop target for the dragged
+		/// products under it), and the crystal boosters of its boost panel (a picture and a colour each).</summary>
+		private AllaVex.Engine.UI.Views.ProduceSlotView.ProduceSlotView ProductionParts(AllaVex.Engine.UI.Views.ProduceSlotView.ProduceSlotView slot, ChooseCrystalToBoostPanelDraggable2 boosters)
+		{
+			slot.transform.SetParent(_prefabs.transform, false);
+			slot.gameObject.AddComponent<LayoutElement>();
+			Child("DragReceiver", slot.gameObject).AddComponent<DragReceiver>();
+			foreach (var color in new[] { ECrystallColor.CRYSTAL_RED, ECrystallColor.CRYSTAL_GREEN, ECrystallColor.CRYSTAL_BLUE })
+			{
+				var booster = boosters.transform.Find("_" + color.ToString().Substring(8).ToLower() + "Booster").GetComponent<DraggableBooster>();
+				booster.gameObject.AddComponent<Image>();
+				SetField(booster, "_crystallColor", color);
+			}
+			return slot;
+		}
+
+		/// <summary>A product the player drags from a production panel, in its place (a UI rect) under the panel: its picture,
+		/// its requirements' panel (a UI rect; its cards' prefab an asset) and its counter.</summary>
+		private T Draggable<T>(string name, GameObject panel) where T : DraggableProductItem
+		{
+			var place = Child(name, panel);
+			place.AddComponent<RectTransform>();
+			var item = Child("Item", place).AddComponent<Image>().gameObject.AddComponent<T>();
+			FillReferences(item, 4);
+			item.RequirmentPanel.gameObject.AddComponent<RectTransform>();
+			item.RequirmentPanel.transform.Find("_requirementsProductsPlane").gameObject.AddComponent<LayoutElement>();
+			var card = item.RequirmentPanel.transform.Find("_itemPrefab");
+			card.gameObject.AddComponent<LayoutElement>();
+			card.SetParent(_prefabs.transform, false);
+			return item;
 		}
 
 		/// <summary>A UI panel of the scene: hidden (inactive) in its container, its serialized parts filled.</summary>

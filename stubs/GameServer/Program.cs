@@ -490,7 +490,10 @@ public static class GameServerHost
                 st.AddProduct(int.Parse(product), -GameState.Int(count));
             var packet = st.Maps.SelectMany(m => m.Buildings).SelectMany(b => b["produce_slot"] as JsonArray ?? new JsonArray())
                              .Select(s => GameState.Int(s?["id"])).DefaultIfEmpty(0).Max() + 1;
-            var seconds = GameState.Int(rule["producing_time"]);
+            // a factory's slots run one after another (the client's queue): a new one ends its time after the last one's end
+            var start = GameState.Int(factory["building_logic_type"]) != GameState.Factory ? st.Now
+                : slots.Select(s => GameState.Long(s?["_end"])).Append(st.Now).Max();
+            var seconds = start - st.Now + GameState.Int(rule["producing_time"]);
             slots.Add(new JsonObject
             {
                 ["id"] = packet, ["slot_id"] = slotId, ["producing_item"] = rule.DeepClone(), ["boost_crystal"] = 0,
@@ -521,6 +524,10 @@ public static class GameServerHost
             if (left <= 0) return false;
             st.AddHard(-st.SkipPrice(left));
             packet["_end"] = st.Now;
+            // a factory's later slots move earlier by the time skipped (the client's queue; a blue crystal's slot runs apart)
+            if (GameState.Int(st.FindMapObject(req.Int("id"))["building_logic_type"]) == GameState.Factory)
+                foreach (var later in slots.Where(s => GameState.Long(s?["_end"]) > st.Now && GameState.Int(s?["boost_crystal"]) != 3))
+                    later["_end"] = GameState.Long(later["_end"]) - left;
             return true;
         });
 

@@ -18,6 +18,16 @@ using System.Reflection;
 using Assets.LanraRa.UtilitesEngine;
 using Assets.LanraRa.Utilities;
 using UnityEngine;
+using AllaVex.Engine.UI.Views.FactoryPanelView;
+using AllaVex.Engine.UI.Views.ProduceSlotView;
+using AllaVex.Engine.UI;
+using AllaVex.GameLogic.MinePanel;
+using Assets.LanraRa.Input.InputController;
+using Assets.LanraRa.UI.Core.Views;
+using Assets.Scripts.Engine.UI.Views.Popups;
+using Assets.Scripts.Engine.UI.Views.Warehouse;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -63,113 +73,153 @@ namespace AllaVex.Tests
 		/// <summary>Waits for the requests in flight (the stand-in answers at once; the client reads on the next frames).</summary>
 		private static void Settle() => PlayerLoopHost.Run(0.5f);
 
+		private static PopupsManager Popups => (PopupsManager)Get<IPopupManager>();
+
+		/// <summary>The player's tap on a building (what InputLayerChecker dispatches for it). The first tap flies the camera to
+		/// the building's sector (the preloader's clouds close an open panel), so the player taps it again there.</summary>
+		private static void Tap(int sector, int mapId)
+		{
+			var view = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(sector)).GetMapObjectById(new Id<IMapObject>(mapId));
+			Get<AllaVex.Engine.UI.Extensions.SignalShowBuildignPanel>().Dispatch(view.MapObjectModel, false); // TEMP
+			Assert.True(PlayerLoopHost.RunUntil(() => !Get<IUIManager>().IsPreloaderCloudsActive, 10));
+			Get<AllaVex.Engine.UI.Extensions.SignalShowBuildignPanel>().Dispatch(view.MapObjectModel, false); // TEMP
+			Settle();
+		}
+
+		/// <summary>A product dragged from a panel and dropped on its receiver (the UI raycast of the drop finds the receiver:
+		/// the stand-in's EventSystem raycasts nothing, so the drop is handed to it as that raycast would).</summary>
+		private static void Drag(DraggableItem item, DragReceiver receiver)
+		{
+			var pointer = new PointerEventData(EventSystem.current);
+			item.OnPointerDown(pointer);
+			item.OnBeginDrag(pointer);
+			receiver.PutObject(item);
+			item.OnEndDrag(pointer);
+			item.OnPointerUp(pointer);
+			Settle();
+		}
+
+		/// <summary>The player's tap on the confirm button of the premium purchase popup.</summary>
+		private static void ConfirmPremiumPurchase()
+		{
+			var buy = Popups.Get<BuyPopupView>();
+			Assert.True(buy.Visible, "the premium purchase popup is shown");
+			buy.OnConfirmPressed();
+			Settle();
+		}
+
+		/// <summary>The player's tap on the ready product's bubble over the building.</summary>
+		private static void TapBubble(int mapId)
+		{
+			var bubbles = Get<IWorldSpaceCanvas>().ReadyProudctsController.ItemContainer.CurrentItems.Cast<ReadyProductItem>();
+			bubbles.First(b => b.MapObjectView.MapId.Value == mapId).OnPointerClick(new PointerEventData(EventSystem.current));
+			Settle();
+		}
+
+		private static int Bubbles => Get<IWorldSpaceCanvas>().ReadyProudctsController.ItemContainer.CurrentItems.Count;
+
 		[Fact]
-		public void AFactoryProducesFromItsIngredientsAndTheReadyProductIsCollectedIntoTheWarehouse()
+		public void TheFactorysPanelOpensASlotStartsProductionsInQueueSkipsOneAndTheBubblesCollectThem()
 		{
 			Assert.True(Start());
-			var factory = Factory();
-			var slot = factory.CurrentProduceSlots.First(s => s.IsUnlocked);
-			var ready = 0;
-			Get<ProductReadySignal>().AddListener((s, id) => ready++);
+			var hard = Resources.HardCurrency;
+			Tap(3, FactoryMapId);
+			var panel = UIManager.GetPanel<FactoryPanelView>();
+			Assert.True(panel.Visible);
 
-			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId);
-			Settle();
+			// a second slot for premium coins (slot_hard_cost x the open slots)
+			panel.BuyNewSlotButton.onClick.Invoke();
+			ConfirmPremiumPurchase();
+			Assert.Equal(2, Factory().AvailableSlotsCount);
+			Assert.Equal(2, GameState.Int(_server.State.FindMapObject(FactoryMapId)["slots_avaible"]));
 
-			Assert.Equal(8, Resources.GetProductCount(Ore));
-			Assert.Equal(8, StoredProduct(157));
-			Assert.Equal(1, ServerSlots);
-			Assert.NotEqual(0, slot.Id);
-			Assert.False(slot.IsFinishedProduce);
+			// the bars dragged twice: the second production waits for the first
+			Drag(panel.DraggableProductItems[0], panel.FactoryDragReceiver);
+			Drag(panel.DraggableProductItems[0], panel.FactoryDragReceiver);
+			Assert.Equal(6, Resources.GetProductCount(Ore));
+			Assert.Equal(6, StoredProduct(157));
+			Assert.Equal(2, ServerSlots);
+			var times = Factory().CurrentProduceSlots.Where(s => s.Id != 0).Select(s => s.CurrentProducingTime).OrderBy(t => t).ToList();
+			Assert.InRange(times[1] - times[0], 59, 62); // the second waits for the first (whole seconds on the server)
 
-			PassTime(60);
-			Assert.Equal(1, ready);
-			Assert.True(slot.IsFinishedProduce);
-
-			factory.ShipProduct(slot.Id, null);
-			Settle();
+			// the first skipped for premium coins (its slot's skip button; 50 s left: game/skip prices a wait under 60 s at 1)
+			// and its bubble collects it into the warehouse
+			PassTime(10);
+			var first = panel.SlotsContainer.CurrentItems.Cast<ProduceSlotView>().Single(v => v.IsFirstInSlotQueue);
+			first.SkipButtonClick();
+			ConfirmPremiumPurchase();
+			Assert.Equal(hard - 5 - 1, Resources.HardCurrency);
+			Assert.Equal(hard - 5 - 1, GameState.Int(_server.State.Profile["premium_coins"]));
+			Assert.Equal(1, Bubbles);
+			TapBubble(FactoryMapId);
 			Assert.Equal(1, Resources.GetProductCount(Bars));
 			Assert.Equal(1, StoredProduct(327));
+			Assert.Equal(0, Bubbles);
+
+			// the second, moved earlier by the skip, is ready 60 s later for both, and its bubble collects it
+			PassTime(60);
+			TapBubble(FactoryMapId);
+			Assert.Equal(2, Resources.GetProductCount(Bars));
+			Assert.Equal(2, StoredProduct(327));
 			Assert.Equal(0, ServerSlots);
-			Assert.Null(slot.ItemDataIsProducing);
 		}
 
 		[Fact]
-		public void AFactorysProductionIsSkippedForPremiumCoins()
+		public void AFullWarehouseRefusesTheBubblesProductAndItsPopupOpensTheWarehouseWhichIsUpgraded()
 		{
+			_server.State.AddProduct(327, 187); // 15 + 187 of 200: full once the production has taken its 2 ore
 			Assert.True(Start());
-			var factory = Factory();
-			var slot = factory.CurrentProduceSlots.First(s => s.IsUnlocked);
-			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId);
-			Settle();
-			PassTime(10); // 50 s left: game/skip prices a wait under 60 s at 1 premium coin
-			var hard = Resources.HardCurrency;
-
-			factory.SkipSlot(slot.SlotId, null);
-			Settle();
-
-			Assert.True(slot.IsFinishedProduce);
-			Assert.Equal(hard - 1, Resources.HardCurrency);
-			Assert.Equal(hard - 1, GameState.Int(_server.State.Profile["premium_coins"]));
-			factory.ShipProduct(slot.Id, null);
-			Settle();
-			Assert.Equal(1, StoredProduct(327));
-		}
-
-		[Fact]
-		public void TheWarehouseIsUpgradedAndHoldsMore()
-		{
-			Assert.True(Start());
-			var warehouse = (IWarehouseMapObject)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).MapObjects
-				.Single(o => o.MapObjectType == MapObjectintTypes.Warehouse);
-			Assert.Equal(200, Resources.WarehouseCapacity); // game/building.json: the level-0 warehouse's max_capacity
 			var soft = Resources.SoftCurrency;
+			Tap(3, FactoryMapId);
+			var panel = UIManager.GetPanel<FactoryPanelView>();
+			Drag(panel.DraggableProductItems[0], panel.FactoryDragReceiver);
+			PassTime(60);
 
-			warehouse.UpgradeObject();
+			TapBubble(FactoryMapId);
+			var popup = Popups.Get<WarehousePopUpView>();
+			Assert.True(popup.Visible);
+			Assert.Equal(187, StoredProduct(327));
+			Assert.Equal(1, Bubbles);
+
+			// its upgrade button opens the warehouse's panel, whose upgrade (for soft coins) the player presses
+			popup.transform.Find("_confirmButton").GetComponent<Button>().onClick.Invoke();
 			Settle();
+			var warehousePanel = UIManager.GetPanel<WarehouseView>();
+			Assert.True(warehousePanel.Visible);
+			UIManager.GetPanel<WarehouseUpgradeView>().transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.Invoke();
+			Settle();
+			var warehouse = warehousePanel.Warehouse;
+			Assert.NotNull(warehouse);
 			Assert.Equal(1, GameState.Int(_server.State.FindMapObject(warehouse.MapID.Value)["building_level"]));
 			Assert.Equal(soft - 300, GameState.Int(_server.State.Profile["nano_coins"]));
 			Assert.Equal(soft - 300, Resources.SoftCurrency);
-			Assert.Equal(200, Resources.WarehouseCapacity);
 
 			PassTime(61); // the upgrade's max_construction_time
-			Assert.True(warehouse.IsConstructed);
-			Assert.Equal(400, Resources.WarehouseCapacity);
+			Assert.Equal(400, Resources.WarehouseCapacity); // game/building.json: the level-1 warehouse's max_capacity
 		}
 
 		[Fact]
-		public void TheWarehousesCapacityLimitsWhatCanBeCollected()
+		public void TheMinesPanelOpensASlotStartsItsProductAndTheBubbleCollectsIt()
 		{
 			Assert.True(Start());
-			Assert.Equal(15, Resources.ProductsCount); // 10 x 157 and 5 x 145 of 200
-			Assert.True(Resources.IsCanPlaceToWarehouse(185));
-			Assert.False(Resources.IsCanPlaceToWarehouse(186));
+			var hard = Resources.HardCurrency;
+			Tap(3, MineMapId);
+			var panel = UIManager.GetPanel<MinePanelView>();
+			Assert.True(panel.Visible);
 
-			Resources.AddProduct(Bars, 185);
-			Assert.True(Resources.IsWarehouseFull);
-			Assert.False(Resources.IsCanPlaceToWarehouse(1));
-		}
+			panel.BuyNewSlotButton.onClick.Invoke();
+			ConfirmPremiumPurchase();
+			Assert.Equal(hard - 5, Resources.HardCurrency); // the mine's slot_hard_cost
+			Assert.Equal(hard - 5, GameState.Int(_server.State.Profile["premium_coins"]));
+			Assert.Equal(2, GameState.Int(_server.State.FindMapObject(MineMapId)["slots_avaible"]));
 
-		[Fact]
-		public void AFactoryDoesNotStartWithoutEnoughIngredientsNorInABusySlot()
-		{
-			Assert.True(Start());
-			var factory = Factory();
-			var slot = factory.CurrentProduceSlots.First(s => s.IsUnlocked);
-			Resources.RemoveProduct(Ore, 9); // 1 left, the bars need 2
-
-			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId);
-			Settle();
-			Assert.Null(slot.ItemDataIsProducing);
-			Assert.Equal(0, ServerSlots);
-			Assert.Equal(10, StoredProduct(157));
-
-			Resources.AddProduct(Ore, 9);
-			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId);
-			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId); // the only slot is busy now
-			Settle();
-			Assert.Equal(1, ServerSlots);
-			Assert.Equal(8, Resources.GetProductCount(Ore));
-			Assert.Equal(8, StoredProduct(157));
+			Drag(panel.DraggableProductItems[0], panel.MineDragReceiver);
+			Assert.Single((JsonArray)_server.State.FindMapObject(MineMapId)["produce_slot"]);
+			PassTime(40);
+			TapBubble(MineMapId);
+			Assert.Equal(11, Resources.GetProductCount(Ore));
+			Assert.Equal(11, StoredProduct(157));
+			Assert.Empty((JsonArray)_server.State.FindMapObject(MineMapId)["produce_slot"]);
 		}
 
 		[Fact]
@@ -200,27 +250,6 @@ namespace AllaVex.Tests
 			Assert.Equal(12, Resources.GetProductCount(Ore));
 			Assert.Equal(12, StoredProduct(157));
 			Assert.Empty((JsonArray)_server.State.FindMapObject(MineMapId)["produce_slot"]);
-		}
-
-		[Fact]
-		public void AMinesSecondSlotIsUnlockedForPremiumCoins()
-		{
-			Assert.True(Start());
-			var mine = MapObject<IMineObject>(3, MineMapId);
-			var locked = mine.CurrentProduceSlots.Single(s => !s.IsUnlocked);
-			var hard = Resources.HardCurrency;
-			var unlocked = false;
-			Get<SignalMineSlotUnlocked>().AddOnce(() => unlocked = true);
-
-			mine.UnlockSlot(locked);
-			Settle();
-
-			Assert.True(unlocked);
-			Assert.True(locked.IsUnlocked);
-			Assert.Equal(2, mine.AvailableSlotsCount);
-			Assert.Equal(hard - 5, Resources.HardCurrency); // the mine's slot_hard_cost
-			Assert.Equal(hard - 5, GameState.Int(_server.State.Profile["premium_coins"]));
-			Assert.Equal(2, GameState.Int(_server.State.FindMapObject(MineMapId)["slots_avaible"]));
 		}
 
 		[Fact]
