@@ -709,12 +709,14 @@ namespace AllaVex
 		}
 
 		/// <summary>The slots' prefab of a production panel (an asset: a layout element, a drop target for the dragged
-		/// products under it), and the crystal boosters of its boost panel (a picture and a colour each).</summary>
+		/// products under it, its skip and collect buttons), and the crystal boosters of its boost panel (a picture and a colour each).</summary>
 		private AllaVex.Engine.UI.Views.ProduceSlotView.ProduceSlotView ProductionParts(AllaVex.Engine.UI.Views.ProduceSlotView.ProduceSlotView slot, ChooseCrystalToBoostPanelDraggable2 boosters)
 		{
 			slot.transform.SetParent(_prefabs.transform, false);
 			slot.gameObject.AddComponent<LayoutElement>();
 			Child("DragReceiver", slot.gameObject).AddComponent<DragReceiver>();
+			slot.SkipButton.onClick.AddListener(slot.SkipButtonClick);
+			slot.CollectButton.onClick.AddListener(slot.CollectButtonClick);
 			foreach (var color in new[] { ECrystallColor.CRYSTAL_RED, ECrystallColor.CRYSTAL_GREEN, ECrystallColor.CRYSTAL_BLUE })
 			{
 				var booster = boosters.transform.Find("_" + color.ToString().Substring(8).ToLower() + "Booster").GetComponent<DraggableBooster>();

@@ -157,6 +157,8 @@ namespace UnityEngine
                     return map.TryGetValue(uo, out Object mapped) ? mapped : uo;
                 case string _:
                     return value;
+                case Delegate call when call.Target is Object target && map.TryGetValue(target, out Object clonedTarget):
+                    return Delegate.CreateDelegate(call.GetType(), clonedTarget, call.Method); // a listener on an object of the clone calls that clone's copy, as Unity's inspector calls do
                 case Array array:
                 {
                     var copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);

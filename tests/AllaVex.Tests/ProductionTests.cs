@@ -146,7 +146,7 @@ namespace AllaVex.Tests
 			// and its bubble collects it into the warehouse
 			PassTime(10);
 			var first = panel.SlotsContainer.CurrentItems.Cast<ProduceSlotView>().Single(v => v.IsFirstInSlotQueue);
-			first.SkipButtonClick();
+			first.SkipButton.onClick.Invoke();
 			ConfirmPremiumPurchase();
 			Assert.Equal(hard - 5 - 1, Resources.HardCurrency);
 			Assert.Equal(hard - 5 - 1, GameState.Int(_server.State.Profile["premium_coins"]));
