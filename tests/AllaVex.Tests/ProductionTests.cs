@@ -128,6 +128,7 @@ namespace AllaVex.Tests
 			Assert.True(panel.Visible);
 
 			// a second slot for premium coins (slot_hard_cost x the open slots)
+			Assert.Equal("5", panel.BuyNewSlotButtonPriceText.text);
 			panel.BuyNewSlotButton.onClick.Invoke();
 			ConfirmPremiumPurchase();
 			Assert.Equal(2, Factory().AvailableSlotsCount);
@@ -186,6 +187,7 @@ namespace AllaVex.Tests
 			Settle();
 			var warehousePanel = UIManager.GetPanel<WarehouseView>();
 			Assert.True(warehousePanel.Visible);
+			Assert.EndsWith(">200</color>/200", warehousePanel.transform.Find("_warehouseCapthity").GetComponent<TMPro.TextMeshProUGUI>().text);
 			UIManager.GetPanel<WarehouseUpgradeView>().transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.Invoke();
 			Settle();
 			var warehouse = warehousePanel.Warehouse;
