@@ -198,6 +198,8 @@ namespace AllaVex.Tests
 
 			PassTime(61); // the upgrade's max_construction_time
 			Assert.Equal(400, Resources.WarehouseCapacity); // game/building.json: the level-1 warehouse's max_capacity
+			TapBubble(FactoryMapId);
+			Assert.Equal(188, StoredProduct(327));
 		}
 
 		[Fact]
