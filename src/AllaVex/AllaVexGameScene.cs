@@ -66,6 +66,26 @@ namespace AllaVex
 			{ typeof(MapObjectLooker), new[] { typeof(MeshFilter) } },
 		};
 
+		/// <summary>The view class each building's prefab carries, by the building's logic type (others: a plain view).</summary>
+		private static readonly Dictionary<AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes, Type> BuildingViews =
+			new Dictionary<AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes, Type>
+		{
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Factory, typeof(FactoryMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Mine, typeof(MineMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Warehouse, typeof(WarehouseBuildingView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.CityHall, typeof(CityHallMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.DwellingHouse, typeof(DwellingMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.AgriculturalField, typeof(AgriculturalFieldView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.SupplyFood, typeof(FoodSupplyMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.PowerPlant, typeof(MPowerPlantMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.EntertainmentBuilding, typeof(EntertaimentMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Cinema, typeof(CinemaBuildingObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.OrderDesk, typeof(OrderDeskMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Laboratory, typeof(LaboratoryMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.CityOrderDesk, typeof(CityOrderDeskMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Museum, typeof(MuseumMapObjectView) },
+		};
+
 		private readonly GameObject _holder;
 		private readonly GameObject _prefabs;
 
@@ -389,6 +409,9 @@ namespace AllaVex
 				}
 			}
 
+			WorldSpaceCanvas.BuildingSatisfactionChangePrefab.DefaultParticleSystem.gameObject.AddComponent<ParticleSystemRenderer>(); // its smiles' renderer
+			WorldSpaceCanvas.BuildingStatesAttentionPrefab.ProductReadyToLoadImage.AddComponent<Image>(); // a supply's product icon
+
 			// the terrain under the map: quads of tiles (their bundles)
 			EnviromentMap = Child("EnviromentMap", _holder).AddComponent<EnviromentMapController>();
 			var quadPrefab = Child("MapQuad", _prefabs);
@@ -418,6 +441,7 @@ namespace AllaVex
 			var mapObjects = Child("MapObjects", _holder);
 			MapObjectsGenerator = Child("MapObjectsGenerator", mapObjects).AddComponent<UnityMapObjectsGenerator>();
 			MapObjectDependencies = Child("MapObjectDependencies", mapObjects).AddComponent<MapObjectDependencies>();
+			SetField(MapObjectDependencies, "_defaultMaterial", new Material(Shader.Find("Standard"))); // a building's look without its atlas
 			BuildingsPrefabManager = Child("BuildingsPrefabManager", mapObjects).AddComponent<BuildingsPrefabManager>();
 
 			// the maps of the business sectors (the town's, the heavy industry's to its north, the farm's to its east): the
@@ -528,18 +552,25 @@ namespace AllaVex
 				MapObjectDependencies.AddAtlas(atlas);
 				var sectors = binder.GetInstance<AllaVex.GameLogic.City.Models.Api.IBusinessSectorsData>().BusinessSectors
 					.Select(sector => sector.BusinessSectorType).ToList();
-				foreach (var type in mapObjectsData.MapObjects.Where(o => o.SectorIds.All(sectors.Contains))
-					.Select(o => o.ObjectTypeID.Value).Distinct())
+				foreach (var building in mapObjectsData.MapObjects.Where(o => o.SectorIds.All(sectors.Contains))
+					.GroupBy(o => o.ObjectTypeID.Value).Select(group => group.First()))
 				{
+					var type = building.ObjectTypeID.Value;
 					var blank = Child("MapObject" + type, _prefabs);
 					blank.AddComponent<MeshFilter>();
 					blank.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
 					blank.AddComponent<MeshCollider>(); // a building's collider: its view gives it its mesh
-					var view = blank.AddComponent<MapObjectView>();
+					Type viewType;
+					var view = (MapObjectView)blank.AddComponent(BuildingViews.TryGetValue(building.MapObjectType, out viewType) ? viewType : typeof(MapObjectView));
 					view.ObjectTypeId = new Assets.LanraRa.Utilities.Id<IMapObjectType>(type);
 					view.SpriteName = blank.name;
 					MapObjectDependencies.AddSprite(new Mesh { name = blank.name }, atlas.name);
 					FillReferences(view, 1);
+					InitSerializedCollections(view);
+					if (view is AgriculturalFieldView)
+					{
+						blank.AddComponent<Animation>(); // a field's growing animations (art: none)
+					}
 					blanks.Add(view);
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
