@@ -227,6 +227,43 @@ namespace AllaVex
 			var friendList = Panel<AllaVex.Engine.UI.Extensions.FriendListPanel.FriendListPanelView>("FriendListPanel", hidden);
 			friendList.gameObject.SetActive(true);
 			_awakeAtStart.Add(friendList);
+			// friends' visits, the world choice, the game's exit and rate-us, the indicators (issue 27). The friend visit panel:
+			// its mediator shows it when a friend's city has loaded, so it awakes with the scene, then hides; its back button
+			// leads home, its arrows scroll the friends (their items' prefab: an asset). The world choice panels: their
+			// mediators listen for their signals. The back key's view shows the exit popup, the rate-us controller the rate-us
+			// popup at its level. The plains of the sectors (the one of the map shown is active). The indicators fly the
+			// citizens and the experience of a finished building to the HUD.
+			var friendVisit = Panel<Assets.Scripts.Engine.UI.Views.FriendVisit.FriendVisitView>("FriendVisitPanel", hidden);
+			friendVisit.transform.Find("_friendItemPrefab").SetParent(_prefabs.transform, false);
+			Child("BackButton", friendVisit.gameObject).AddComponent<Button>().onClick.AddListener(friendVisit.OnBackToHomeClick);
+			friendVisit.transform.Find("_leftArrow").GetComponent<Button>().onClick.AddListener(friendVisit.LeftArrowClick);
+			friendVisit.transform.Find("_rightArrow").GetComponent<Button>().onClick.AddListener(friendVisit.RightArrowClick);
+			foreach (var panel in new UIPanelView[] { friendVisit, Panel<AllaVex.Engine.UI.Extensions.Authorize.CreateWorldView>("CreateWorldPanel", hidden),
+				         Panel<AllaVex.Engine.UI.Extensions.Authorize.SelectWorldView>("SelectWorldPanel", hidden) })
+			{
+				panel.gameObject.SetActive(true);
+				_awakeAtStart.Add(panel);
+			}
+			var exitPopup = Panel<GameExitPopupView>("GameExitPopup", hidden);
+			exitPopup.transform.Find("OkButton").gameObject.AddComponent<Button>().onClick.AddListener(exitPopup.OnConfirmPressed);
+			exitPopup.transform.Find("CancelButton").gameObject.AddComponent<Button>().onClick.AddListener(exitPopup.OnCancelPressed);
+			var rateUsPopup = Panel<RateUsPopupView>("RateUsPopup", hidden);
+			Child("RateButton", rateUsPopup.gameObject).AddComponent<Button>().onClick.AddListener(rateUsPopup.OnRateClick);
+			Child("LaterButton", rateUsPopup.gameObject).AddComponent<Button>().onClick.AddListener(rateUsPopup.OnLaterClick);
+			popups.Add(exitPopup);
+			popups.Add(rateUsPopup);
+			Child("BackButton", ui).AddComponent<BackButtonView>();
+			Child("RateUsController", ui).AddComponent<RateUsController>();
+			var plains = Child("Plains", _holder).AddComponent<PlainsControllerView>();
+			plains.PlainsList = new List<PlainItem>();
+			foreach (var sector in new[] { BusinessSectorsTypes.Town, BusinessSectorsTypes.HeavyIndustry, BusinessSectorsTypes.Farm })
+			{
+				var plain = Child("Plain" + sector, plains.gameObject).AddComponent<PlainItem>();
+				plain.BindedBusinessSectorID = (int)sector;
+				plains.PlainsList.Add(plain);
+			}
+			Child("CitizensIndicator", ui).AddComponent<CitizensIndicator>();
+			Child("ExperienceIndicator", ui).AddComponent<ExperienceIndicator>();
 			// the city's settings panel (with its rename panel): its mediator listens for SignalShowSettingsPanel and renames the
 			// city: it awakes with the scene, then hides
 			var settingsPanel = Panel<AllaVex.Engine.UI.Views.SettingsPanel.SettingsPanelView>("SettingsPanel", hidden);

@@ -18,7 +18,10 @@ using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
 using Assets.LanraRa.Utilities;
 using DDNA = DeltaDNA.DDNA;
+using Assets.Scripts.Engine.UI.Views.FriendVisit;
+using AllaVex.Engine.UI.Extensions.LoaderPanel;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -84,7 +87,9 @@ namespace AllaVex.Tests
 			Assert.Equal(5, friend.friend_level);
 			Assert.Equal("Friendville", friend.playerCity[0].name);
 
-			// FriendListPanelView.VisitFriendCity: the friend's city as a preview
+			// FriendListPanelView.VisitFriendCity (its items need a signed-in player): the friend's city as a preview, once the
+			// start's loader has gone
+			Assert.True(PlayerLoopHost.RunUntil(() => !UIManager.GetPanel<LoaderPanelView>().Visible, 10), "the start's loader hidden");
 			var loaded = 0;
 			Get<SignalOnFinishLoadCityMapSequence>().AddListener(data => loaded++);
 			var city = friend.playerCity[0];
@@ -97,9 +102,12 @@ namespace AllaVex.Tests
 			var storedIds = ((JsonArray)StoredFriend["_maps"]["1"]["map_buildings"]).Select(b => GameState.Int(b["building_map_id"])).OrderBy(i => i);
 			Assert.Equal(storedIds, manager.GetMap(new Id<IBusinessSector>(1)).MapObjects.Select(o => o.MapID.Value).OrderBy(i => i));
 
-			// the friend visit panel's "back home" button
-			manager.BackToTheHome();
+			// the friend visit panel shows over the friend's city; its back button leads home
+			var visit = UIManager.GetPanel<FriendVisitView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => visit.Visible, 10), "the friend visit panel");
+			visit.transform.Find("BackButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => loaded == 2, 30), "the player's city loaded again");
+			Assert.True(PlayerLoopHost.RunUntil(() => !visit.Visible, 10), "the friend visit panel hidden at home");
 			Assert.False(manager.IsFriendMode);
 			Assert.Null(manager.FriendCityInfo);
 			Assert.Equal(ownIds, manager.GetMap(new Id<IBusinessSector>(1)).MapObjects.Select(o => o.MapID.Value).OrderBy(i => i));

@@ -102,12 +102,62 @@ namespace AllaVex.Tests
 			Assert.False(confirm.Visible);
 		}
 
+		/// <summary>Advances the game's time (frames of a second) until the condition holds; false after that many seconds.</summary>
+		private static bool AdvanceUntil(Func<bool> condition, int seconds)
+		{
+			for (var i = 0; i < seconds && !condition(); i++)
+			{
+				PlayerLoopHost.Advance(1f, 1f);
+			}
+			return condition();
+		}
+
 		[Fact]
-		public void APopupTheSceneDoesNotHoldIsRefused()
+		public void TheRateUsPopupComesAtItsLevelAndRatingOpensTheStore()
+		{
+			_server.State.Profile["level"] = 8;
+			Assert.True(Start());
+			var rateUs = Popups.Get<RateUsPopupView>();
+
+			Assert.True(AdvanceUntil(() => rateUs.Visible, 1000), "the rate-us popup within its time");
+			rateUs.transform.Find("RateButton").GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(1f);
+			Assert.False(rateUs.Visible);
+			Assert.Equal("market://details?id=com.example.cityapp", PlayerLoopHost.LastOpenedUrl);
+			Assert.Equal(1, PlayerPrefs.GetInt("is_show_rate_popup"));
+		}
+
+		[Fact]
+		public void TheRateUsPopupWaitsForItsLevel()
+		{
+			_server.State.Profile["level"] = 7;
+			Assert.True(Start());
+			Assert.False(AdvanceUntil(() => Popups.Get<RateUsPopupView>().Visible, 1000));
+		}
+
+		[Fact]
+		public void TheBackKeyAsksWhetherToLeaveTheGameAndLeavesOnOk()
 		{
 			Assert.True(Start());
-			var error = Assert.ThrowsAny<Exception>(() => Get<IPopupManager>().Show(new RateUsPopupSettings()));
-			Assert.Contains("not found", error.Message);
+			var exit = Popups.Get<GameExitPopupView>();
+			void PressBack()
+			{
+				Input.KeyReleased = KeyCode.Escape;
+				PlayerLoopHost.Frame(0.02f);
+				Input.KeyReleased = KeyCode.None;
+			}
+
+			PressBack();
+			Assert.True(exit.Visible);
+			exit.transform.Find("CancelButton").GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(1f);
+			Assert.False(exit.Visible);
+			Assert.False(PlayerLoopHost.QuitRequested);
+
+			PressBack();
+			exit.transform.Find("OkButton").GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(1f);
+			Assert.True(PlayerLoopHost.QuitRequested);
 		}
 
 		[Fact]

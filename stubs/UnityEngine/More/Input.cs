@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine (Unity is not rebuilt): Input and KeyCode. There is no keyboard, mouse or touch screen:
-// nothing is ever pressed, the mouse rests at (0, 0) and there are no touches.
+// nothing is ever pressed (but the key the host releases), the mouse rests at (0, 0) and there are no touches.
 namespace UnityEngine
 {
     public static class Input
@@ -19,7 +19,10 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetKeyUp(KeyCode key) => key == KeyReleased && key != KeyCode.None;
+
+        /// <summary>The key the host releases: GetKeyUp answers true for it while it is set (the host sets it for one frame).</summary>
+        public static KeyCode KeyReleased { get; set; }
         public static bool GetKey(string name) => false;
         public static bool GetKeyDown(string name) => false;
         public static bool GetKeyUp(string name) => false;
