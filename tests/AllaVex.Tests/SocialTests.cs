@@ -60,7 +60,7 @@ namespace AllaVex.Tests
 			var results = new List<AuthorizeResult>();
 			Get<SignalOnAuthorizeSocialProfile>().AddListener(results.Add);
 
-			Get<SignalShowFriendListPanel>().Dispatch(null);
+			UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>().OnFriendsButtonClick(); // the HUD's friends button
 			var panel = UIManager.GetPanel<FriendListPanelView>();
 			Assert.True(panel.Visible);
 			panel.OnAuthorizeButtonClick();
