@@ -147,6 +147,14 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => !mail.InGameNotifications.Contains(received), 10), "the gift taken");
 			Assert.Equal(before + 3, resources.GetProductCount(new Id<Product>(157)));
 			Assert.Equal(10 + 3, GameState.Int(_server.State.Profile["user_products"]["157"]));
+
+			// help asked of the friend again the same day: the server refuses it and its error popup shows
+			mail.SendNotification(help);
+			var error = ((Assets.Scripts.Engine.UI.Views.Popups.PopupsManager)Get<Assets.Scripts.Engine.UI.Views.Popups.IPopupManager>())
+				.Get<Assets.Scripts.Engine.UI.Views.Popups.PopupView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => error.Visible, 10), "the refusal's popup");
+			Assert.EndsWith("422", error.transform.Find("HeaderText").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Equal(2, ((JsonArray)StoredFriend["helps"]).Count);
 		}
 
 		[Fact]
