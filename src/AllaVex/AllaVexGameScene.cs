@@ -264,6 +264,25 @@ namespace AllaVex
 			}
 			Child("CitizensIndicator", ui).AddComponent<CitizensIndicator>();
 			Child("ExperienceIndicator", ui).AddComponent<ExperienceIndicator>();
+			// the nano gems panel (the HUD's gems button opens it, see Bind): the countries' list and the gift cards (their
+			// prefabs: assets); a card's collect button asks for the gift's name and e-mail in the gift confirmation popup,
+			// whose confirm and cancel buttons buy the card or close it
+			var gemsPanel = Panel<Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.NanoGemsPanelView>("NanoGemsPanel", hidden);
+			foreach (var container in gemsPanel.GetComponentsInChildren<ItemContainer>(true))
+			{
+				container.Container = container.transform;
+			}
+			var giftCard = gemsPanel.transform.Find("_cardItemPrefab").GetComponent<Assets.Scripts.Engine.UI.Views.Bank.GiftCardItemView>();
+			giftCard.transform.SetParent(_prefabs.transform, false);
+			giftCard.transform.Find("_collectButton").gameObject.AddComponent<Button>().onClick.AddListener(giftCard.OnPurchaseHandle);
+			var country = gemsPanel.GetComponentInChildren<DropDownListItem>(true);
+			country.transform.SetParent(_prefabs.transform, false);
+			FillReferences(country, 1);
+			country.gameObject.AddComponent<Button>().onClick.AddListener(country.OnSelectThisItem);
+			var giftConfirmation = gemsPanel.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.GiftConfirmationPopUp>(true);
+			giftConfirmation.transform.Find("_confirmButton").GetComponent<Button>().onClick.AddListener(giftConfirmation.OnConfirmButtonClick);
+			Child("CancelButton", giftConfirmation.gameObject).AddComponent<Button>().onClick.AddListener(giftConfirmation.OnCancelButtonClick);
+			giftConfirmation.gameObject.SetActive(false);
 			// the city's settings panel (with its rename panel): its mediator listens for SignalShowSettingsPanel and renames the
 			// city: it awakes with the scene, then hides
 			var settingsPanel = Panel<AllaVex.Engine.UI.Views.SettingsPanel.SettingsPanelView>("SettingsPanel", hidden);
@@ -580,6 +599,11 @@ namespace AllaVex
 					blanks.Add(view);
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
+			});
+			// the HUD's gems button asks the bank for its gems tab: the nano gems panel
+			binder.GetInstance<AllaVex.GameLogic.PlayerProfile.Models.Api.SignalShowBankPanel>().AddListener(tab =>
+			{
+				if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Gems) UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.NanoGemsPanelView>();
 			});
 			binder.GetInstance<AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals.FinishApplicationInitSignal>()
 				.AddOnce(() => UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>());

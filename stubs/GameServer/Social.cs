@@ -1,7 +1,7 @@
 // Stand-in for the AllaVex game server (a game's server is not rebuilt): the social routes. The player's friends who
 // play are data/player/friends.json (by their social network id); gifts and asks for help sent to a friend are kept in
 // the friend's "helps" (type 2 a gift, type 1 an ask for help, as AskFriendData and the friends lists read them);
-// a friend's city (its maps and locked sub-sectors) is served to a visit by the map routes.
+// a friend's city (its maps and locked sub-sectors) is served to a visit by the map routes; gift cards are bought for nano gems.
 using System.Text.Json.Nodes;
 
 namespace AllaVex.GameServer;
@@ -45,6 +45,19 @@ public static class SocialRoutes
                 help["_amount"] = req.Int("amount");
             }
             helps.Add(help);
+            return true;
+        });
+        // PurchaseGiftCard: a gift card (amount in dollars, country, type, for name and email) bought for its price in nano gems
+        // (game/gift-amazon.json); the cards bought are kept in the profile's "_gift_cards"
+        GameServerHost.Map(app, "POST", "/v1/gift/amazon", (req, st) =>
+        {
+            var types = st.Balance("gift-amazon").Node["cardList"]?[req.Str("country") ?? ""] as JsonArray;
+            var gems = types?.ElementAtOrDefault(req.Int("type", -1))?[req.Str("amount") ?? ""]
+                       ?? throw new GameError(404, "no gift card of $" + req.Str("amount") + " in " + req.Str("country"));
+            st.AddGems(-GameState.Long(gems));
+            var cards = st.Profile["_gift_cards"] as JsonArray ?? new JsonArray();
+            st.Profile["_gift_cards"] = cards;
+            cards.Add(new JsonObject { ["amount"] = req.Int("amount"), ["country"] = req.Str("country"), ["type"] = req.Int("type"), ["name"] = req.Str("name"), ["email"] = req.Str("email") });
             return true;
         });
         // LoadSubSectors: the locked sub-sectors of the player's city, or of a friend's city on a visit

@@ -22,6 +22,11 @@ using Assets.Scripts.Engine.UI.Views.FriendVisit;
 using AllaVex.Engine.UI.Extensions.LoaderPanel;
 using UnityEngine;
 using UnityEngine.UI;
+using AllaVex.Engine.UI.Components;
+using Assets.Scripts.Engine.UI.Views.Bank;
+using Assets.Scripts.Engine.UI.Views.Hud;
+using Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel;
+using TMPro;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -60,7 +65,7 @@ namespace AllaVex.Tests
 			var results = new List<AuthorizeResult>();
 			Get<SignalOnAuthorizeSocialProfile>().AddListener(results.Add);
 
-			UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>().OnFriendsButtonClick(); // the HUD's friends button
+			UIManager.GetPanel<HudView>().OnFriendsButtonClick(); // the HUD's friends button
 			var panel = UIManager.GetPanel<FriendListPanelView>();
 			Assert.True(panel.Visible);
 			panel.OnAuthorizeButtonClick();
@@ -155,6 +160,40 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => error.Visible, 10), "the refusal's popup");
 			Assert.EndsWith("422", error.transform.Find("HeaderText").GetComponent<TMPro.TMP_Text>().text);
 			Assert.Equal(2, ((JsonArray)StoredFriend["helps"]).Count);
+		}
+
+		[Fact]
+		public void AGiftCardIsChosenConfirmedWithItsEmailAndPaidInNanoGems()
+		{
+			_server.State.Profile["nano_gems"] = 60;
+			Assert.True(Start());
+			UIManager.GetPanel<HudView>().OnOpenNanoGemsBankButtonClick(); // the HUD's gems button
+			var panel = UIManager.GetPanel<NanoGemsPanelView>();
+			Assert.True(panel.Visible);
+
+			// the country chosen: its cards show; the $5 card (50 gems) is collected
+			panel.GetComponentInChildren<DropDownListItem>(true).GetComponent<Button>().onClick.Invoke();
+			var card = panel.GetComponentsInChildren<GiftCardItemView>(true).Single(c => c.Quantity == "5");
+			Assert.True(card.gameObject.activeSelf);
+			card.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
+			var confirmation = UIManager.GetPanel<GiftConfirmationPopUp>();
+			Assert.True(confirmation.Visible);
+			Assert.Equal("$5", confirmation.transform.Find("_giftQuantityText").GetComponent<TMP_Text>().text);
+			TMP_InputField Input(string field) => confirmation.transform.Find(field).GetComponent<TMP_InputField>();
+			var confirm = confirmation.transform.Find("_confirmButton").GetComponent<Button>();
+
+			// without an e-mail nothing is bought; with it the card is bought for its gems
+			Input("_userNameInput").text = "Ann";
+			confirm.onClick.Invoke();
+			PlayerLoopHost.Advance(1f);
+			Assert.True(confirmation.Visible);
+			Input("_emailInput").text = "ann@example.com";
+			confirm.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => !confirmation.Visible, 10), "the gift card bought");
+			Assert.Equal(10, Get<IPlayerProfile>().PlayerResources.NanoGems);
+			Assert.Equal(10, GameState.Int(_server.State.Profile["nano_gems"]));
+			var bought = _server.State.Profile["_gift_cards"][0];
+			Assert.Equal(("ann@example.com", "Ann", 5, "US"), ((string)bought["email"], (string)bought["name"], GameState.Int(bought["amount"]), (string)bought["country"]));
 		}
 
 		[Fact]
