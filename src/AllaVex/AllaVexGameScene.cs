@@ -247,6 +247,62 @@ namespace AllaVex
 			var friendList = Panel<AllaVex.Engine.UI.Extensions.FriendListPanel.FriendListPanelView>("FriendListPanel", hidden);
 			friendList.gameObject.SetActive(true);
 			_awakeAtStart.Add(friendList);
+			// friends' visits, the world choice, the game's exit and rate-us, the indicators (issue 27). The friend visit panel:
+			// its mediator shows it when a friend's city has loaded, so it awakes with the scene, then hides; its back button
+			// leads home, its arrows scroll the friends (their items' prefab: an asset). The world choice panels: their
+			// mediators listen for their signals. The back key's view shows the exit popup, the rate-us controller the rate-us
+			// popup at its level. The plains of the sectors (the one of the map shown is active). The indicators fly the
+			// citizens and the experience of a finished building to the HUD.
+			var friendVisit = Panel<Assets.Scripts.Engine.UI.Views.FriendVisit.FriendVisitView>("FriendVisitPanel", hidden);
+			friendVisit.transform.Find("_friendItemPrefab").SetParent(_prefabs.transform, false);
+			Child("BackButton", friendVisit.gameObject).AddComponent<Button>().onClick.AddListener(friendVisit.OnBackToHomeClick);
+			friendVisit.transform.Find("_leftArrow").GetComponent<Button>().onClick.AddListener(friendVisit.LeftArrowClick);
+			friendVisit.transform.Find("_rightArrow").GetComponent<Button>().onClick.AddListener(friendVisit.RightArrowClick);
+			foreach (var panel in new UIPanelView[] { friendVisit, Panel<AllaVex.Engine.UI.Extensions.Authorize.CreateWorldView>("CreateWorldPanel", hidden),
+				         Panel<AllaVex.Engine.UI.Extensions.Authorize.SelectWorldView>("SelectWorldPanel", hidden) })
+			{
+				panel.gameObject.SetActive(true);
+				_awakeAtStart.Add(panel);
+			}
+			var exitPopup = Panel<GameExitPopupView>("GameExitPopup", hidden);
+			exitPopup.transform.Find("OkButton").gameObject.AddComponent<Button>().onClick.AddListener(exitPopup.OnConfirmPressed);
+			exitPopup.transform.Find("CancelButton").gameObject.AddComponent<Button>().onClick.AddListener(exitPopup.OnCancelPressed);
+			var rateUsPopup = Panel<RateUsPopupView>("RateUsPopup", hidden);
+			Child("RateButton", rateUsPopup.gameObject).AddComponent<Button>().onClick.AddListener(rateUsPopup.OnRateClick);
+			Child("LaterButton", rateUsPopup.gameObject).AddComponent<Button>().onClick.AddListener(rateUsPopup.OnLaterClick);
+			popups.Add(exitPopup);
+			popups.Add(rateUsPopup);
+			Child("BackButton", ui).AddComponent<BackButtonView>();
+			Child("RateUsController", ui).AddComponent<RateUsController>();
+			var plains = Child("Plains", _holder).AddComponent<PlainsControllerView>();
+			plains.PlainsList = new List<PlainItem>();
+			foreach (var sector in new[] { BusinessSectorsTypes.Town, BusinessSectorsTypes.HeavyIndustry, BusinessSectorsTypes.Farm })
+			{
+				var plain = Child("Plain" + sector, plains.gameObject).AddComponent<PlainItem>();
+				plain.BindedBusinessSectorID = (int)sector;
+				plains.PlainsList.Add(plain);
+			}
+			Child("CitizensIndicator", ui).AddComponent<CitizensIndicator>();
+			Child("ExperienceIndicator", ui).AddComponent<ExperienceIndicator>();
+			// the nano gems panel (the HUD's gems button opens it, see Bind): the countries' list and the gift cards (their
+			// prefabs: assets); a card's collect button asks for the gift's name and e-mail in the gift confirmation popup,
+			// whose confirm and cancel buttons buy the card or close it
+			var gemsPanel = Panel<Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.NanoGemsPanelView>("NanoGemsPanel", hidden);
+			foreach (var container in gemsPanel.GetComponentsInChildren<ItemContainer>(true))
+			{
+				container.Container = container.transform;
+			}
+			var giftCard = gemsPanel.transform.Find("_cardItemPrefab").GetComponent<Assets.Scripts.Engine.UI.Views.Bank.GiftCardItemView>();
+			giftCard.transform.SetParent(_prefabs.transform, false);
+			giftCard.transform.Find("_collectButton").gameObject.AddComponent<Button>().onClick.AddListener(giftCard.OnPurchaseHandle);
+			var country = gemsPanel.GetComponentInChildren<DropDownListItem>(true);
+			country.transform.SetParent(_prefabs.transform, false);
+			FillReferences(country, 1);
+			country.gameObject.AddComponent<Button>().onClick.AddListener(country.OnSelectThisItem);
+			var giftConfirmation = gemsPanel.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.GiftConfirmationPopUp>(true);
+			giftConfirmation.transform.Find("_confirmButton").GetComponent<Button>().onClick.AddListener(giftConfirmation.OnConfirmButtonClick);
+			Child("CancelButton", giftConfirmation.gameObject).AddComponent<Button>().onClick.AddListener(giftConfirmation.OnCancelButtonClick);
+			giftConfirmation.gameObject.SetActive(false);
 			// the city's settings panel (with its rename panel): its mediator listens for SignalShowSettingsPanel and renames the
 			// city: it awakes with the scene, then hides
 			var settingsPanel = Panel<AllaVex.Engine.UI.Views.SettingsPanel.SettingsPanelView>("SettingsPanel", hidden);
@@ -574,6 +630,11 @@ namespace AllaVex
 					blanks.Add(view);
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
+			});
+			// the HUD's gems button asks the bank for its gems tab: the nano gems panel
+			binder.GetInstance<AllaVex.GameLogic.PlayerProfile.Models.Api.SignalShowBankPanel>().AddListener(tab =>
+			{
+				if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Gems) UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.NanoGemsPanelView>();
 			});
 			binder.GetInstance<AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals.FinishApplicationInitSignal>()
 				.AddOnce(() => UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>());
