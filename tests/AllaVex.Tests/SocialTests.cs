@@ -18,7 +18,15 @@ using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
 using Assets.LanraRa.Utilities;
 using DDNA = DeltaDNA.DDNA;
+using Assets.Scripts.Engine.UI.Views.FriendVisit;
+using AllaVex.Engine.UI.Extensions.LoaderPanel;
 using UnityEngine;
+using UnityEngine.UI;
+using AllaVex.Engine.UI.Components;
+using Assets.Scripts.Engine.UI.Views.Bank;
+using Assets.Scripts.Engine.UI.Views.Hud;
+using Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel;
+using TMPro;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -57,7 +65,7 @@ namespace AllaVex.Tests
 			var results = new List<AuthorizeResult>();
 			Get<SignalOnAuthorizeSocialProfile>().AddListener(results.Add);
 
-			Get<SignalShowFriendListPanel>().Dispatch(null);
+			UIManager.GetPanel<HudView>().OnFriendsButtonClick(); // the HUD's friends button
 			var panel = UIManager.GetPanel<FriendListPanelView>();
 			Assert.True(panel.Visible);
 			panel.OnAuthorizeButtonClick();
@@ -84,7 +92,9 @@ namespace AllaVex.Tests
 			Assert.Equal(5, friend.friend_level);
 			Assert.Equal("Friendville", friend.playerCity[0].name);
 
-			// FriendListPanelView.VisitFriendCity: the friend's city as a preview
+			// FriendListPanelView.VisitFriendCity (its items need a signed-in player): the friend's city as a preview, once the
+			// start's loader has gone
+			Assert.True(PlayerLoopHost.RunUntil(() => !UIManager.GetPanel<LoaderPanelView>().Visible, 10), "the start's loader hidden");
 			var loaded = 0;
 			Get<SignalOnFinishLoadCityMapSequence>().AddListener(data => loaded++);
 			var city = friend.playerCity[0];
@@ -97,9 +107,12 @@ namespace AllaVex.Tests
 			var storedIds = ((JsonArray)StoredFriend["_maps"]["1"]["map_buildings"]).Select(b => GameState.Int(b["building_map_id"])).OrderBy(i => i);
 			Assert.Equal(storedIds, manager.GetMap(new Id<IBusinessSector>(1)).MapObjects.Select(o => o.MapID.Value).OrderBy(i => i));
 
-			// the friend visit panel's "back home" button
-			manager.BackToTheHome();
+			// the friend visit panel shows over the friend's city; its back button leads home
+			var visit = UIManager.GetPanel<FriendVisitView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => visit.Visible, 10), "the friend visit panel");
+			visit.transform.Find("BackButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => loaded == 2, 30), "the player's city loaded again");
+			Assert.True(PlayerLoopHost.RunUntil(() => !visit.Visible, 10), "the friend visit panel hidden at home");
 			Assert.False(manager.IsFriendMode);
 			Assert.Null(manager.FriendCityInfo);
 			Assert.Equal(ownIds, manager.GetMap(new Id<IBusinessSector>(1)).MapObjects.Select(o => o.MapID.Value).OrderBy(i => i));
@@ -139,6 +152,48 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => !mail.InGameNotifications.Contains(received), 10), "the gift taken");
 			Assert.Equal(before + 3, resources.GetProductCount(new Id<Product>(157)));
 			Assert.Equal(10 + 3, GameState.Int(_server.State.Profile["user_products"]["157"]));
+
+			// help asked of the friend again the same day: the server refuses it and its error popup shows
+			mail.SendNotification(help);
+			var error = ((Assets.Scripts.Engine.UI.Views.Popups.PopupsManager)Get<Assets.Scripts.Engine.UI.Views.Popups.IPopupManager>())
+				.Get<Assets.Scripts.Engine.UI.Views.Popups.PopupView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => error.Visible, 10), "the refusal's popup");
+			Assert.EndsWith("422", error.transform.Find("HeaderText").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Equal(2, ((JsonArray)StoredFriend["helps"]).Count);
+		}
+
+		[Fact]
+		public void AGiftCardIsChosenConfirmedWithItsEmailAndPaidInNanoGems()
+		{
+			_server.State.Profile["nano_gems"] = 60;
+			Assert.True(Start());
+			UIManager.GetPanel<HudView>().OnOpenNanoGemsBankButtonClick(); // the HUD's gems button
+			var panel = UIManager.GetPanel<NanoGemsPanelView>();
+			Assert.True(panel.Visible);
+
+			// the country chosen: its cards show; the $5 card (50 gems) is collected
+			panel.GetComponentInChildren<DropDownListItem>(true).GetComponent<Button>().onClick.Invoke();
+			var card = panel.GetComponentsInChildren<GiftCardItemView>(true).Single(c => c.Quantity == "5");
+			Assert.True(card.gameObject.activeSelf);
+			card.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
+			var confirmation = UIManager.GetPanel<GiftConfirmationPopUp>();
+			Assert.True(confirmation.Visible);
+			Assert.Equal("$5", confirmation.transform.Find("_giftQuantityText").GetComponent<TMP_Text>().text);
+			TMP_InputField Input(string field) => confirmation.transform.Find(field).GetComponent<TMP_InputField>();
+			var confirm = confirmation.transform.Find("_confirmButton").GetComponent<Button>();
+
+			// without an e-mail nothing is bought; with it the card is bought for its gems
+			Input("_userNameInput").text = "Ann";
+			confirm.onClick.Invoke();
+			PlayerLoopHost.Advance(1f);
+			Assert.True(confirmation.Visible);
+			Input("_emailInput").text = "ann@example.com";
+			confirm.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => !confirmation.Visible, 10), "the gift card bought");
+			Assert.Equal(10, Get<IPlayerProfile>().PlayerResources.NanoGems);
+			Assert.Equal(10, GameState.Int(_server.State.Profile["nano_gems"]));
+			var bought = _server.State.Profile["_gift_cards"][0];
+			Assert.Equal(("ann@example.com", "Ann", 5, "US"), ((string)bought["email"], (string)bought["name"], GameState.Int(bought["amount"]), (string)bought["country"]));
 		}
 
 		[Fact]
