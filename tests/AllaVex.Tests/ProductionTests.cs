@@ -80,9 +80,9 @@ namespace AllaVex.Tests
 		private static void Tap(int sector, int mapId)
 		{
 			var view = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(sector)).GetMapObjectById(new Id<IMapObject>(mapId));
-			Get<AllaVex.Engine.UI.Extensions.SignalShowBuildignPanel>().Dispatch(view.MapObjectModel, false); // TEMP
+			Get<SignalOnMapObjectViewTap>().Dispatch(view);
 			Assert.True(PlayerLoopHost.RunUntil(() => !Get<IUIManager>().IsPreloaderCloudsActive, 10));
-			Get<AllaVex.Engine.UI.Extensions.SignalShowBuildignPanel>().Dispatch(view.MapObjectModel, false); // TEMP
+			Get<SignalOnMapObjectViewTap>().Dispatch(view);
 			Settle();
 		}
 
