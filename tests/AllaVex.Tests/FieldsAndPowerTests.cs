@@ -15,6 +15,11 @@ using System.Text.Json.Nodes;
 using Assets.LanraRa.UtilitesEngine;
 using Assets.LanraRa.Utilities;
 using UnityEngine;
+using AllaVex.Engine.UI;
+using AllaVex.Engine.UI.Extensions.Agricultural;
+using Assets.LanraRa.Input.InputController;
+using Assets.LanraRa.UI.Core.Views;
+using Assets.Scripts.Engine.UI.Views.Popups;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -100,8 +105,16 @@ namespace AllaVex.Tests
 			Assert.Equal(0, Stored(Fertilizer));
 			Assert.InRange(GameState.Int(_server.State.View(StoredCrop)["done_at"]), 55, 60);
 
+			// the rest skipped for premium coins from the field's panel (game/skip prices a wait under 60 s at 1)
+			PassTime(5);
 			var hard = Resources.HardCurrency;
-			field.SkipGrowingTimer(1); // what the view's skip asks after its popup: game/skip prices a wait under 60 s at 1
+			var view = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3)).GetMapObjectById(new Id<IMapObject>(FieldMapId));
+			Get<SignalOnMapObjectViewTap>().Dispatch(view); // the first tap flies the camera to its sector (the clouds close the panel)
+			Assert.True(PlayerLoopHost.RunUntil(() => !Get<IUIManager>().IsPreloaderCloudsActive, 10));
+			Get<SignalOnMapObjectViewTap>().Dispatch(view);
+			Settle();
+			UIManager.GetPanel<AgriculturalPanelView>().SkipButton.onClick.Invoke();
+			((PopupsManager)Get<IPopupManager>()).Get<BuyPopupView>().OnConfirmPressed();
 			Settle();
 			Assert.Equal(AgriculturalFieldState.Progress3, field.CurrentState);
 			Assert.Equal(hard - 1, Resources.HardCurrency);
