@@ -34,6 +34,10 @@ using Assets.Scripts.Engine.UI.Views.Restaurant;
 using Assets.Scripts.Engine.UI.Views.Restaurant.Items;
 using Assets.Scripts.Engine.UI.Views.Restaurant.Subviews;
 using Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPopup;
+using Assets.Scripts.Engine.UI.Views.Bank.Tabs;
+using Assets.Scripts.Engine.UI.Views.Trade;
+using Assets.Scripts.Engine.UI.Views.Trade.Items;
+using Assets.Scripts.Engine.UI.Views.Trade.Tabs;
 using strange.extensions.injector.api;
 using TMPro;
 using UnityEngine;
@@ -250,6 +254,7 @@ namespace AllaVex
 			SetField(casinoPanel, "_spinStartingCurve", new AnimationCurve());
 			SetField(casinoPanel, "_spinStoppingCurve", new AnimationCurve());
 			_restaurantPanel = RestaurantPanel(hidden);
+			OrdersTradeAndBank(hidden, popups); // the order desks', the food supply's, the trade's and the bank's screens
 			// the confirm panel of building and road mode (the hard tutorial's steps lead the player to its build button, the
 			// one the tutorial's shared controls point at)
 			var constractConfirm = Panel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>("ConstractConfirmPanel", hidden);
@@ -544,6 +549,12 @@ namespace AllaVex
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
 			});
+			// the bank: SignalShowBankPanel shows the tab asked for
+			binder.GetInstance<AllaVex.GameLogic.PlayerProfile.Models.Api.SignalShowBankPanel>().AddListener(tab =>
+			{
+				if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Hard) UIManager.ShowPanel<HardTabView>();
+				else if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Soft) UIManager.ShowPanel<SoftTabView>();
+			});
 			binder.GetInstance<AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals.FinishApplicationInitSignal>()
 				.AddOnce(() => UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>());
 		}
@@ -612,6 +623,71 @@ namespace AllaVex
 			game.gameObject.SetActive(false);
 			panel.GetComponentInChildren<ResultsSubview>(true).gameObject.SetActive(false);
 			return panel;
+		}
+
+		/// <summary>The screens of the order desks, the food supply, the trade and the bank (each its parts filled; the items'
+		/// prefabs among the prefabs; the buttons wired as their prefabs wire them).</summary>
+		private void OrdersTradeAndBank(GameObject hidden, List<BasePopupView> popups)
+		{
+			// trade: the trading shop's and market's panel, hidden (its product filters read the loaded player when they awake);
+			// its shop and market tabs share the lots' card prefab, the sale panel and the ad view
+			var trade = Child("TradePanel", hidden).AddComponent<TradeView>();
+			trade.gameObject.SetActive(false);
+			var card = Child("TradeItemCard", _prefabs).AddComponent<TradeItemCard>();
+			FillReferences(card, 3);
+			var shopTab = Child("_shopPanel", trade.gameObject).AddComponent<ShopPanelView>();
+			var marketTab = Child("_marketPanel", trade.gameObject).AddComponent<MarketPanelView>();
+			var tradeAd = Child("_tradeAdView", trade.gameObject).AddComponent<TradeAdView>();
+			var sale = Child("_saleSubView", trade.gameObject).AddComponent<SaleSubView>();
+			SetField(marketTab, "_tradeAdView", tradeAd);
+			SetField(tradeAd, "_shopPanel", shopTab);
+			SetField(tradeAd, "_marketPanel", marketTab);
+			foreach (var tab in new BaseTradePanelView[] { shopTab, marketTab })
+			{
+				SetField(tab, "_itemCardPrefab", card);
+				SetField(tab, "_saleSubView", sale);
+				FillReferences(tab, 3);
+			}
+			SetField(trade, "_shopPanel", shopTab);
+			SetField(trade, "_marketPanel", marketTab);
+			SetField(trade, "_tradeAdView", tradeAd);
+			FillReferences(trade, 2);
+			FillReferences(tradeAd, 1);
+			FillReferences(sale, 3);
+			sale.SaleNewItemCard.transform.SetParent(_prefabs.transform, false);
+			var onSale = card.GetComponentInChildren<DefaultLotView>(true); // the lots' buttons, as the card's prefab wires them
+			Field<Button>(onSale, "_purchaseButton").onClick.AddListener(onSale.OnPurchaseButtonClick);
+			var empty = card.GetComponentInChildren<EmptyLotView>(true);
+			Field<Button>(empty, "_emptySlotButton").onClick.AddListener(empty.OnCreateButtonClick);
+			var newSlot = card.GetComponentInChildren<NewSlotView>(true);
+			Field<Button>(newSlot, "_newSlotButton").onClick.AddListener(newSlot.OnCreateButtonClick);
+			Field<Button>(newSlot, "_newSlotButtonSmall").onClick.AddListener(newSlot.OnCreateButtonClick);
+			var sold = card.GetComponentInChildren<PurchasedLotView>(true);
+			Field<Button>(sold, "_collectButton").onClick.AddListener(sold.OnCollectButtonClick);
+			var selling = card.GetComponentInChildren<SellingLotView>(true);
+			Field<Button>(selling, "_cancelLotButton").onClick.AddListener(selling.OnCancelLotButtonClick);
+			foreach (var part in trade.GetComponentsInChildren<UIPanelView>(true).Where(p => p != trade))
+			{
+				SetField(part, "_panelType", part is BaseTradePanelView ? PanelType.ChildTab : PanelType.Child); // its tabs and popups stay in it
+			}
+			var removeLot = Field<ConfirmTradeItemPopup>(marketTab, "_removeTradeItemView");
+			Field<Button>(removeLot, "_removeByPremButton").onClick.AddListener(removeLot.OnConfirmButtonClick);
+			foreach (var counter in trade.GetComponentsInChildren<TextCounterEffect>(true))
+			{
+				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
+			}
+
+			// the bank's tabs (its window, their holder, is art): the coins for premium coins, the premium coins' packs; their
+			// Show reads injected parts before it activates them: they awake with the scene, then hide
+			var softTab = Panel<SoftTabView>("SoftTab", hidden);
+			var hardTab = Panel<HardTabView>("HardTab", hidden);
+			softTab.gameObject.SetActive(true);
+			hardTab.gameObject.SetActive(true);
+			_awakeAtStart.Add(softTab);
+			_awakeAtStart.Add(hardTab);
+			softTab.ItemPrefab = Child("SoftItem", _prefabs).AddComponent<Assets.Scripts.Engine.UI.Views.Bank.SoftItem>(); // their items' prefabs
+			FillReferences(softTab.ItemPrefab, 1);
+			hardTab.ItemPrefab.transform.SetParent(_prefabs.transform, false);
 		}
 
 		/// <summary>A burger of the restaurant: its parts' prefab and a look (blank) for each ingredient.</summary>
@@ -735,6 +811,12 @@ namespace AllaVex
 					}
 				}
 			}
+		}
+
+		/// <summary>A serialized private field's part (one the scene filled).</summary>
+		private static T Field<T>(object target, string field) where T : class
+		{
+			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 		}
 
 		/// <summary>Sets a serialized private field, as the scene's data would.</summary>

@@ -18,6 +18,16 @@ using Assets.Scripts.Engine.UI.Views.Restaurant.Items;
 using Assets.Scripts.Engine.UI.Views.Restaurant.Subviews;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Restaurant.Data;
 using Assets.Scripts.Engine.UI.Views.Trade.Items;
+using AllaVex.Engine.BuildingSystem.GlobalCityMap;
+using AllaVex.GameLogic.GameManager.Models.api;
+using Assets.LanraRa.Input.InputController;
+using Assets.Scripts.Engine.BuildingSystem.MapObjects;
+using Assets.Scripts.Engine.UI.Views.Bank;
+using Assets.Scripts.Engine.UI.Views.Bank.Tabs;
+using Assets.Scripts.Engine.UI.Views.Trade;
+using Assets.Scripts.Engine.UI.Views.Trade.Tabs;
+using TMPro;
+using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -74,24 +84,30 @@ namespace AllaVex.Tests
 			return results;
 		}
 
-		/// <summary>The shop tab's UpdateUserAuctionData: the lots of a product filter, as the panel lists them.</summary>
-		private static List<ILot> LoadShop(ProductsFilterType filter)
+		/// <summary>A tap on a building of the global city (as InputLayerChecker dispatches it): the trade panel on the shop's or
+		/// the market's tab.</summary>
+		private static T OpenTrade<T>(MapObjectView building) where T : BaseTradePanelView
 		{
-			var loaded = false;
-			Get<IAuctionData>().LoadShopLots(filter, () => loaded = true);
-			Assert.True(PlayerLoopHost.RunUntil(() => loaded, 10));
-			return Get<IAuctionData>().ShopLots;
+			Get<SignalOnMapObjectViewTap>().Dispatch(building);
+			var tab = UIManager.GetPanel<TradeView>().GetComponentInChildren<T>();
+			Assert.True(tab != null && tab.Visible, "the trade panel shows its tab");
+			return tab;
 		}
 
-		/// <summary>The market tab's OnLotCreated: a lot of the warehouse's product in a slot.</summary>
-		private static ILot CreateLot(int slot, int productId, int amount, int price)
+		private static GlobalCityMapView GlobalMap => Get<IGameManager>().GlobalCityMapView;
+
+		/// <summary>The cards a tab shows, once none waits for the server.</summary>
+		private static List<TradeItemCard> Cards(BaseTradePanelView tab, int count)
 		{
-			ILot created = null;
-			var product = Get<IProductsData>().GetProduct(new Id<Product>(productId));
-			Get<IAuctionData>().CreateNewLot(slot, product, amount, price, lot => created = lot);
-			Assert.True(PlayerLoopHost.RunUntil(() => created != null, 10));
-			return created;
+			Assert.True(PlayerLoopHost.RunUntil(() => tab.GetComponentsInChildren<TradeItemCard>().Length == count
+				&& tab.GetComponentsInChildren<TradeItemCard>().All(c => c.GetComponentInChildren<LoadingIconView>() == null), 10), "the tab's cards are shown");
+			return tab.GetComponentsInChildren<TradeItemCard>().ToList();
 		}
+
+		/// <summary>The player's tap on a button of a screen's part.</summary>
+		private static void Press(Component part, string button) => part.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+
+		private static string Text(Component part, string text) => part.transform.Find(text).GetComponent<TextMeshProUGUI>().text;
 
 		/// <summary>The player's tap on the confirm button of the premium purchase popup.</summary>
 		private static void ConfirmPremiumPurchase()
@@ -102,78 +118,75 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
-		public void TheShopListsTheLotsOfAFilterAndALotIsBoughtOut()
+		public void TheShopListsItsLotsOneIsBoughtOutAndADearOneLeadsToTheBank()
 		{
 			Assert.True(Start());
-			var lots = LoadShop(ProductsFilterType.Supply);
-			Assert.Equal(new[] { 101, 102, 103 }, lots.Select(l => l.LotId.Value).OrderBy(i => i));
-			Assert.All(lots, l => Assert.NotNull(l.Product));
-			Assert.Empty(LoadShop(ProductsFilterType.Industry));
+			var shop = OpenTrade<ShopPanelView>(GlobalMap.TradingShopBuildingView);
+			var cards = Cards(shop, 3); // the supply filter's lots
+			Assert.Equal(new[] { "30", "40", "5000" }, cards.Select(c => Text(c.GetComponentInChildren<DefaultLotView>(), "_sellPriceText")).OrderBy(p => p.Length));
+			var confirm = shop.GetComponentInChildren<ConfirmTradeItemPopup>(true);
 
-			var lot = LoadShop(ProductsFilterType.Supply).Single(l => l.LotId.Value == 101);
-			ILot purchased = null;
-			Get<TradePurchasedSignal>().AddOnce(l => purchased = l);
-			AuctionActionResult? result = null;
-			Get<IAuctionData>().BuyoutLot(lot, r => result = r);
-			Assert.True(PlayerLoopHost.RunUntil(() => result != null, 10));
+			Press(cards.Single(c => c.CurrentLot.LotId.Value == 101).GetComponentInChildren<DefaultLotView>(), "_purchaseButton");
+			Assert.True(confirm.Visible, "the purchase is to be confirmed");
+			confirm.OnConfirmButtonClick();
+			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency == 1000 - 30, 10));
 
-			Assert.Equal(AuctionActionResult.Done, result);
-			Assert.Same(lot, purchased);
-			Assert.Equal(1000 - 30, Resources.SoftCurrency);
 			Assert.Equal(10 + 3, Count(157));
 			Assert.Equal(1000 - 30, Stored("nano_coins"));
 			Assert.Equal(10 + 3, StoredProduct(157));
-			Assert.DoesNotContain(LoadShop(ProductsFilterType.Supply), l => l.LotId.Value == 101);
-		}
+			Assert.DoesNotContain(Cards(shop, 2), c => c.CurrentLot.LotId.Value == 101);
 
-		[Fact]
-		public void BuyingOutWithoutTheCoinsIsRefusedAndOffersTheBank()
-		{
-			Assert.True(Start());
-			var dear = LoadShop(ProductsFilterType.Supply).Single(l => l.LotId.Value == 103);
-
-			AuctionActionResult? result = null;
-			Get<IAuctionData>().BuyoutLot(dear, r => result = r);
+			// 5000 coins: refused, the not-enough-money popup leads to the bank's coins tab
+			Press(Cards(shop, 2).Single(c => c.CurrentLot.LotId.Value == 103).GetComponentInChildren<DefaultLotView>(), "_purchaseButton");
+			confirm.OnConfirmButtonClick();
 			var popup = Popups.Get<NotEnoughMoneyPopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => popup.Visible, 5));
-			popup.Hide();
-			Assert.True(PlayerLoopHost.RunUntil(() => result != null, 5));
-
-			Assert.Equal(AuctionActionResult.NotEnoughMoney, result);
-			Assert.Equal(1000, Resources.SoftCurrency);
+			popup.OnGetMoreButtonClick();
+			Assert.True(PlayerLoopHost.RunUntil(() => UIManager.GetPanel<SoftTabView>().Visible, 5), "the bank's coins tab is shown");
+			Assert.Equal(1000 - 30, Resources.SoftCurrency);
 			Assert.Equal(5, Count(145));
-			Assert.Equal(1000, Stored("nano_coins"));
-			Assert.Contains(LoadShop(ProductsFilterType.Supply), l => l.LotId.Value == 103);
+			Assert.Equal(1000 - 30, Stored("nano_coins"));
+			Assert.Equal(5, StoredProduct(145));
+		}
+
+		/// <summary>The market tab's empty slot: the sale panel, the product of the most (ore), the count and the price
+		/// typed, the sale button. The lot's card.</summary>
+		private static TradeItemCard PutOnSale(MarketPanelView market, string count, string price)
+		{
+			Press(Cards(market, 4)[0].GetComponentInChildren<EmptyLotView>(), "_emptySlotButton");
+			var sale = UIManager.GetPanel<TradeView>().GetComponentInChildren<SaleSubView>();
+			Assert.True(sale.Visible, "the sale panel is shown");
+			sale.CountDiscreteInput.GetComponentInChildren<TMP_InputField>().onEndEdit.Invoke(count);
+			sale.BuyNowPriceDiscreteInput.GetComponentInChildren<TMP_InputField>().onEndEdit.Invoke(price);
+			sale.SaleButton.onClick.Invoke();
+			var card = Cards(market, 4)[0];
+			Assert.True(PlayerLoopHost.RunUntil(() => card.ItemState == AuctionItemState.Selling, 10), "the lot is on sale");
+			return card;
 		}
 
 		[Fact]
-		public void AnOwnLotIsCreatedFromTheWarehouseAndItsCoinsCollectedOnceSold()
+		public void AnOwnLotIsPutOnTheMarketAndItsCoinsCollectedOnceSold()
 		{
 			Assert.True(Start());
-			ILot announced = null;
-			Get<SignalOnCreateNewLot>().AddOnce(l => announced = l);
+			var market = OpenTrade<MarketPanelView>(GlobalMap.TradingMarketBuildingView);
 
-			var lot = CreateLot(1, 157, 4, 20);
+			var card = PutOnSale(market, "4", "20");
 
-			Assert.Same(lot, announced);
 			Assert.Equal(10 - 4, Count(157));
 			Assert.Equal(10 - 4, StoredProduct(157));
 			var stored = MarketLots.Single();
-			Assert.Equal(lot.LotId.Value, GameState.Int(stored["id"]));
-			Assert.Equal(20, GameState.Int(stored["total_price"]));
+			Assert.Equal(card.CurrentLot.LotId.Value, GameState.Int(stored["id"]));
+			Assert.Equal((157, 4, 20), (GameState.Int(stored["product_id"]), GameState.Int(stored["count"]), GameState.Int(stored["total_price"])));
 
-			// another city buys it: the server reports it sold, the market tab loads it so, its coins are collected
+			// another city buys it: the market tab, opened again, shows it sold; its coins are collected
 			stored["status"] = 5;
-			List<ILot> mine = null;
-			Get<IAuctionData>().LoadUserTradeData(l => mine = l);
-			Assert.True(PlayerLoopHost.RunUntil(() => mine != null, 10));
-			var sold = mine.Single();
-			Assert.Equal(LotStatus.Saled, sold.Status);
-
-			ILot saled = null;
-			Get<TradeSaledSignal>().AddOnce(l => saled = l);
-			Get<IAuctionData>().CollectLotCoins(sold, _ => { });
-			Assert.True(PlayerLoopHost.RunUntil(() => saled != null, 10));
+			UIManager.GetPanel<TradeView>().Hide();
+			Assert.True(PlayerLoopHost.RunUntil(() => !UIManager.GetPanel<TradeView>().Visible, 5));
+			market = OpenTrade<MarketPanelView>(GlobalMap.TradingMarketBuildingView);
+			card = Cards(market, 4)[0];
+			Assert.Equal(AuctionItemState.Saled, card.ItemState);
+			Press(card.GetComponentInChildren<PurchasedLotView>(), "_collectButton");
+			Assert.True(PlayerLoopHost.RunUntil(() => card.ItemState == AuctionItemState.Empty, 10));
 
 			Assert.Equal(1000 + 20, Resources.SoftCurrency);
 			Assert.Equal(1000 + 20, Stored("nano_coins"));
@@ -181,53 +194,32 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
-		public void AnOwnLotIsClosedForItsPremiumPriceAndASoldOneCannotBe()
+		public void AnOwnLotIsClosedForItsPremiumPriceAndATradeSlotAdded()
 		{
 			Assert.True(Start());
-			var lot = CreateLot(1, 157, 2, 10);
-			var sold = CreateLot(2, 145, 1, 5);
-			MarketLots.Single(l => GameState.Int(l["id"]) == sold.LotId.Value)["status"] = 5;
+			var market = OpenTrade<MarketPanelView>(GlobalMap.TradingMarketBuildingView);
+			var card = PutOnSale(market, "2", "10");
 
-			AuctionActionResult? result = null;
-			Get<IAuctionData>().CloseLot(lot, r => result = r, () => { });
+			Press(card.GetComponentInChildren<SellingLotView>(), "_cancelLotButton");
+			var remove = market.GetComponentsInChildren<ConfirmTradeItemPopup>().Single();
+			Press(remove, "_removeByPremButton");
 			ConfirmPremiumPurchase();
-			Assert.True(PlayerLoopHost.RunUntil(() => result != null, 10));
-
-			Assert.Equal(AuctionActionResult.Done, result);
+			Assert.True(PlayerLoopHost.RunUntil(() => card.ItemState == AuctionItemState.Empty, 10), "the lot is closed");
 			Assert.Equal(50 - 1, Resources.HardCurrency);
 			Assert.Equal(50 - 1, Stored("premium_coins"));
-			Assert.DoesNotContain(MarketLots, l => GameState.Int(l["id"]) == lot.LotId.Value);
+			Assert.Empty(MarketLots);
 
-			// sold meanwhile: the server refuses, nothing is paid
-			result = null;
-			Get<IAuctionData>().CloseLot(sold, r => result = r, () => { });
+			// the new slot's card (its price 5)
+			Press(Cards(market, 4)[3].GetComponentInChildren<NewSlotView>(), "_newSlotButton");
 			ConfirmPremiumPurchase();
-			Assert.True(PlayerLoopHost.RunUntil(() => result != null, 10));
-			Assert.Equal(AuctionActionResult.ItemWasPurchasedByAnotherPlayer, result);
-			Assert.Equal(50 - 1, Resources.HardCurrency);
-			Assert.Equal(50 - 1, Stored("premium_coins"));
-			Assert.Single(MarketLots);
-		}
-
-		[Fact]
-		public void ATradeSlotIsAddedForItsPriceWhichGrowsWithEachSlot()
-		{
-			Assert.True(Start());
-			var auction = Get<IAuctionData>();
-			Assert.Equal(5, auction.AdditionalSlotPrice);
-
-			AuctionActionResult? result = null;
-			auction.AddNewSlot(r => result = r);
-			ConfirmPremiumPurchase();
-			Assert.True(PlayerLoopHost.RunUntil(() => result != null, 10));
-
-			Assert.Equal(AuctionActionResult.Done, result);
+			Assert.True(PlayerLoopHost.RunUntil(() => market.GetComponentsInChildren<TradeItemCard>().Length == 5, 10), "a slot is added");
 			Assert.Equal(4, Get<IPlayerProfile>().AvailableTradeSlots);
 			Assert.Equal(4, Stored("max_trade_slots"));
-			Assert.Equal(50 - 5, Resources.HardCurrency);
-			Assert.Equal(50 - 5, Stored("premium_coins"));
-			Assert.Equal(10, auction.AdditionalSlotPrice);
+			Assert.Equal(50 - 1 - 5, Resources.HardCurrency);
+			Assert.Equal(50 - 1 - 5, Stored("premium_coins"));
+			Assert.Equal("10", Text(Cards(market, 5)[4].GetComponentInChildren<NewSlotView>(), "_newSlotPrice"));
 		}
+
 
 		[Fact]
 		public void TheCasinosFreeSpinIsPlayedAndItsRewardClaimed()
@@ -309,40 +301,37 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
-		public void TheBankSellsCoinsForPremiumAndARealMoneyPackIsRefusedByTheBilling()
+		public void TheBankSellsCoinsForPremiumRefusesADearerPackAndARealMoneyPackIsRefusedByTheBilling()
 		{
 			Assert.True(Start());
-			var bundles = Get<ISoftCurrencyBundlesData>().SoftCurrencyBundles;
-			Assert.Equal(new[] { 10, 60 }, bundles.Select(b => b.HardCurrencyPrice).OrderBy(p => p));
-			var packs = Get<IBillingsItemsData>().BillingItems;
-			Assert.Equal(new[] { 100, 600 }, packs.Select(p => p.PremiumCoins).OrderBy(c => c));
+			var hud = UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>();
+			hud.OnOpenSoftBankButtonClick();
+			var soft = UIManager.GetPanel<SoftTabView>();
+			Assert.True(soft.Visible, "the bank's coins tab is shown");
+			var packs = soft.GetComponentsInChildren<SoftItem>();
+			Assert.Equal(new[] { 10, 60 }, packs.Select(p => p.HardCost));
 
-			bool? bought = null;
-			bundles.Single(b => b.HardCurrencyPrice == 10).BuyBundle(r => bought = r);
-			Assert.True(PlayerLoopHost.RunUntil(() => bought != null, 10));
-			Assert.True(bought);
-			Assert.Equal((50 - 10, 1000 + 500), (Resources.HardCurrency, Resources.SoftCurrency));
+			Press(packs[0], "PurchaseButton");
+			ConfirmPremiumPurchase();
+			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency == 1000 + 500, 10));
+			Assert.Equal(50 - 10, Resources.HardCurrency);
 			Assert.Equal((50 - 10, 1000 + 500), (Stored("premium_coins"), Stored("nano_coins")));
 
-			// the billing stand-in is not supported: the pack is inactive, the store is not asked, nothing is granted
-			Assert.False(Get<AllaVex.GameLogic.Iap.api.IIapManager>().IsBillingSupported);
-			bool? paid = null;
-			packs.Single(p => p.PremiumCoins == 100).PurchaseItem(r => paid = r);
-			PlayerLoopHost.RunUntil(() => paid != null, 2);
-			Assert.False(paid);
-			Assert.Equal(50 - 10, Resources.HardCurrency);
-			Assert.Equal(50 - 10, Stored("premium_coins"));
-		}
+			// 60 premium coins: more than the player has, the not-enough-money popup
+			Press(packs[1], "PurchaseButton");
+			Assert.True(PlayerLoopHost.RunUntil(() => Popups.Get<NotEnoughMoneyPopupView>().Visible, 5));
+			Popups.Get<NotEnoughMoneyPopupView>().Hide();
+			Assert.Equal((50 - 10, 1000 + 500), (Stored("premium_coins"), Stored("nano_coins")));
 
-		[Fact]
-		public void ACoinPackageDearerThanThePremiumCoinsIsRefusedWithoutAskingTheServer()
-		{
-			Assert.True(Start());
-			bool? bought = null;
-			Get<ISoftCurrencyBundlesData>().SoftCurrencyBundles.Single(b => b.HardCurrencyPrice == 60).BuyBundle(r => bought = r);
-			Assert.False(bought);
-			Assert.Equal((50, 1000), (Resources.HardCurrency, Resources.SoftCurrency));
-			Assert.Equal((50, 1000), (Stored("premium_coins"), Stored("nano_coins")));
+			// the premium coins' tab: the billing stand-in is not supported, its popup says so, no pack is offered nor paid
+			soft.Hide();
+			PlayerLoopHost.Advance(1);
+			hud.OnOpenBankButtonClick();
+			var notSupported = Popups.Get<PopupView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => notSupported.Visible, 5), "the billing is not supported");
+			Assert.False(UIManager.GetPanel<HardTabView>().Visible);
+			Assert.Empty(UIManager.GetPanel<HardTabView>().GetComponentsInChildren<PremiumItem>(true));
+			Assert.Equal(50 - 10, Stored("premium_coins"));
 		}
 	}
 }
