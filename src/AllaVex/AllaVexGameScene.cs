@@ -677,6 +677,30 @@ namespace AllaVex
 				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
 			}
 
+			// a sector's order desk (its building's attention shows it): the order boxes (their prefab; a tap on a box selects its
+			// order), the selected order's info with its send button, the video's sub-panel (the panel's child); the popup
+			// of the products an order lacks
+			var desk = Child("OrderDeskPanel", hidden).AddComponent<OrderDeskPanelView>();
+			desk.gameObject.SetActive(false);
+			var deskAd = Child("_orderDeskAdView", desk.gameObject).AddComponent<OrderDeskAdView>();
+			SetField(deskAd, "_orderDeskPanelView", desk);
+			SetField(desk, "_orderDeskAdView", deskAd);
+			FillReferences(desk, 3);
+			FillReferences(deskAd, 1);
+			SetField(deskAd, "_panelType", PanelType.Child);
+			var box = Field<OrderBoxStand>(desk, "_orderBoxStandPrefab");
+			box.transform.SetParent(_prefabs.transform, false);
+			box.gameObject.AddComponent<Button>().onClick.AddListener(box.OnBoxClick);
+			Field<Component>(desk.OrderInfoPopup, "_orderRequirementItemPrefab").transform.SetParent(_prefabs.transform, false);
+			desk.OrderInfoPopup.SendOrderButton.onClick.AddListener(desk.OrderInfoPopup.OnSendOrderButtonClick);
+			Field<Button>(desk, "_watchVideoButton").onClick.AddListener(desk.OnWatchAdButtonClick);
+			var lacking = Panel<AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel.NotEnoughtResourcesPanel>("NotEnoughtResourcesPanel", hidden);
+			Field<Component>(lacking, "_productCountCard").transform.SetParent(_prefabs.transform, false);
+			Field<Component>(lacking, "_container").gameObject.AddComponent<RectTransform>(); // its width is read
+			lacking.gameObject.SetActive(true); // its Initialize reads injected parts before it shows: it awakes with the scene, then hides
+			_awakeAtStart.Add(lacking);
+			popups.Add(lacking);
+
 			// the bank's tabs (its window, their holder, is art): the coins for premium coins, the premium coins' packs; their
 			// Show reads injected parts before it activates them: they awake with the scene, then hide
 			var softTab = Panel<SoftTabView>("SoftTab", hidden);
@@ -789,7 +813,7 @@ namespace AllaVex
 			{
 				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
-					var serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+					var serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsNotSerialized;
 					if (!serialized || field.IsInitOnly || field.GetValue(component) as UnityEngine.Object != null)
 					{
 						continue;

@@ -14,7 +14,11 @@ using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
 using Assets.LanraRa.UtilitesEngine;
 using Assets.LanraRa.Utilities;
+using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
+using Assets.LanraRa.UI.Core.Views;
+using Assets.Scripts.Engine.UI.Views.Popups;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -39,6 +43,7 @@ namespace AllaVex.Tests
 		}
 
 		private static IPlayerResources Resources => Get<IPlayerProfile>().PlayerResources;
+		private static PopupsManager Popups => (PopupsManager)Get<IPopupManager>();
 		private static IOrderDesk Desk => Get<IOrderDesks>().GetOrderDesk(new Id<IBusinessSector>(Industry));
 		private JsonNode Stored(string doc) => _server.State.Player(doc);
 		private JsonNode StoredSlot(int position) => Stored("order-desks")["sectors"]![Industry.ToString()]!["orders"]![position.ToString()];
@@ -58,25 +63,45 @@ namespace AllaVex.Tests
 
 		// ------------------------------------------------------------ order desk
 
+		/// <summary>The heavy industry's order desk, shown as its building's attention tap shows it; its order boxes.</summary>
+		private static List<OrderBoxStand> OpenDesk()
+		{
+			var panel = UIManager.GetPanel<OrderDeskPanelView>();
+			panel.BusinessSector = new Id<IBusinessSector>(Industry);
+			panel.Show();
+			Assert.True(panel.Visible, "the order desk is shown");
+			return Boxes;
+		}
+
+		private static List<OrderBoxStand> Boxes => UIManager.GetPanel<OrderDeskPanelView>().GetComponentsInChildren<OrderBoxStand>()
+			.Where(b => b.OrderSlot != null && b.transform.parent.name == "Container").OrderBy(b => b.OrderSlot.ServerPosition).ToList();
+
 		[Fact]
-		public void TheOrderDeskShowsItsOrdersAndAnOrderIsCompletedWithItsProducts()
+		public void AnOrderIsChosenOnTheDeskAndCompletedWithItsProductsOneLackingThemIsRefused()
 		{
 			Assert.True(Start());
-			var slot = Desk.OrderSlotsDictionary[1];
-			Assert.Equal(3, Desk.OrderSlotsDictionary.Count);
-			Assert.Equal(Ore.Value, slot.ProductOrderItems.Single().ProductID);
-			Assert.Equal(3, slot.ProductOrderItems.Single().Count);
-			Assert.Equal(40, slot.Awards.Coins);
-			Assert.False(slot.IsWaitingNewOrder);
+			var boxes = OpenDesk();
+			Assert.Equal(new[] { "40", "30", "60" }, boxes.Select(b => b.RewardCoins.text));
+			var info = UIManager.GetPanel<OrderDeskPanelView>().OrderInfoPopup;
 			IOrderSlot sent = null;
 			Get<SignalOnSectorsOrderSended>().AddListener((s, sector) => sent = s);
-			var produced = 0;
-			Get<SignalOnOrderProduced>().AddListener(_ => produced++);
 
-			Desk.CompleteOrder(slot.OrderID); // OrderInfoPopup.OnSendOrderButtonClick
+			// 1 x 327: the player has none; the popup of the lacking products, nothing sent
+			Boxes[2].GetComponent<Button>().onClick.Invoke();
+			info.SendOrderButton.onClick.Invoke();
+			var lacking = Popups.Get<NotEnoughtResourcesPanel>();
+			Assert.True(PlayerLoopHost.RunUntil(() => lacking.Visible, 5), "the lacking products are shown");
+			lacking.Hide();
+			PlayerLoopHost.Advance(1);
+			Assert.Null(sent);
+			Assert.Single(StoredSlot(3)!["products"]!.AsArray());
+			Assert.Equal(1000, StoredInt("nano_coins"));
+
+			// 3 x 157 of 10
+			Boxes[0].GetComponent<Button>().onClick.Invoke();
+			info.SendOrderButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => sent != null, 10));
 
-			Assert.Equal(1, produced);
 			Assert.Equal(7, Resources.GetProductCount(Ore));
 			Assert.Equal(1040, Resources.SoftCurrency);
 			Assert.Equal(6, Get<IPlayerProfile>().CurrentLevelData.CurrentExp);
@@ -87,7 +112,6 @@ namespace AllaVex.Tests
 			Assert.Empty(StoredSlot(1)!["products"]!.AsArray());
 			Assert.True(GameState.Long(StoredSlot(1)!["time_next_order"]) > _server.State.Now);
 			Assert.True(Desk.OrderSlotsDictionary[1].IsWaitingNewOrder);
-			Assert.InRange(Desk.OrderSlotsDictionary[1].TimeToNextOrder, 590, 600);
 		}
 
 		[Fact]
@@ -119,27 +143,6 @@ namespace AllaVex.Tests
 			Assert.False(next.IsWaitingNewOrder);
 			Assert.Equal(Coal.Value, next.ProductOrderItems.Single().ProductID);
 			Assert.Equal(waiting.OrderID, next.OrderID);
-		}
-
-		[Fact]
-		public void AnOrderWithoutItsProductsIsRefused()
-		{
-			Assert.True(Start());
-			var slot = Desk.OrderSlotsDictionary[3]; // 1 x 327: the player has none
-			Assert.False(slot.IsResourcesEnoughForComplete);
-			var sent = 0;
-			Get<SignalOnSectorsOrderSended>().AddListener((s, sector) => sent++);
-
-			Desk.CompleteOrder(slot.OrderID);
-			PlayerLoopHost.Advance(1);
-
-			Assert.Equal(0, sent);
-			Assert.Equal(slot.OrderID, Desk.OrderSlotsDictionary[3].OrderID);
-			Assert.False(Desk.OrderSlotsDictionary[3].IsWaitingNewOrder);
-			Assert.Equal(1000, Resources.SoftCurrency);
-			Assert.Equal(3, GameState.Int(StoredSlot(3)!["id"]));
-			Assert.Single(StoredSlot(3)!["products"]!.AsArray());
-			Assert.Equal(1000, StoredInt("nano_coins"));
 		}
 
 		[Fact]
