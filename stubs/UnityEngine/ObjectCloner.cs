@@ -155,8 +155,6 @@ namespace UnityEngine
                     return null;
                 case Object uo:
                     return map.TryGetValue(uo, out Object mapped) ? mapped : uo;
-                case Delegate call: // a listener on a method of an object of the hierarchy calls its clone (Unity's persistent calls)
-                    return call.Target is Object target && map.TryGetValue(target, out Object own) ? Delegate.CreateDelegate(call.GetType(), own, call.Method) : call;
                 case string _:
                     return value;
                 case Delegate call when call.Target is Object target && map.TryGetValue(target, out Object copy):
