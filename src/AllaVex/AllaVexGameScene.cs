@@ -38,6 +38,7 @@ using Assets.Scripts.Engine.UI.Views.Bank.Tabs;
 using Assets.Scripts.Engine.UI.Views.Trade;
 using Assets.Scripts.Engine.UI.Views.Trade.Items;
 using Assets.Scripts.Engine.UI.Views.Trade.Tabs;
+using AllaVex.GameLogic.FoodSupply;
 using strange.extensions.injector.api;
 using TMPro;
 using UnityEngine;
@@ -641,6 +642,7 @@ namespace AllaVex
 			{
 				if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Hard) UIManager.ShowPanel<HardTabView>();
 				else if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Soft) UIManager.ShowPanel<SoftTabView>();
+			});
 			// the HUD's gems button asks the bank for its gems tab: the nano gems panel
 			binder.GetInstance<AllaVex.GameLogic.PlayerProfile.Models.Api.SignalShowBankPanel>().AddListener(tab =>
 			{
@@ -791,6 +793,25 @@ namespace AllaVex
 			lacking.gameObject.SetActive(true); // its Initialize reads injected parts before it shows: it awakes with the scene, then hides
 			_awakeAtStart.Add(lacking);
 			popups.Add(lacking);
+
+			// the food supply station's panel (its mediator shows it on the station's tap: it awakes with the scene, then hides):
+			// an item for each of the station's slots (dragged onto its drag receiver), the claim button
+			var foodSupply = Panel<FoodSupplyPanelView>("FoodSupplyPanel", hidden);
+			var foodItems = new List<DraggableSupplyFoodItem>();
+			for (var i = 0; i < 4; i++)
+			{
+				foodItems.Add(Child("SupplyFoodItem" + i, foodSupply.gameObject).AddComponent<DraggableSupplyFoodItem>());
+				foodItems[i].gameObject.AddComponent<Image>(); // its product's picture
+				FillReferences(foodItems[i], 1);
+			}
+			SetField(foodSupply, "_supplyFoodItems", foodItems);
+			foreach (var (button, click) in new (string, UnityEngine.Events.UnityAction)[] { ("_claimButton", foodSupply.OnClaimRewardButtonClick), ("_watchVideoButton", foodSupply.OnWatchAdButtonClick) })
+			{
+				Field<Button>(foodSupply, button).onClick.AddListener(click);
+				Field<Button>(foodSupply, button).gameObject.AddComponent<Animator>(); // its animator is enabled when the panel shows
+			}
+			foodSupply.gameObject.SetActive(true);
+			_awakeAtStart.Add(foodSupply);
 
 			// the bank's tabs (its window, their holder, is art): the coins for premium coins, the premium coins' packs; their
 			// Show reads injected parts before it activates them: they awake with the scene, then hide

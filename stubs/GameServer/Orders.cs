@@ -116,6 +116,14 @@ public static class OrderRoutes
         });
 
         // ------------------------------------------------------------ food supply stations
+        // SwitchAoeLayout (a station: POST): type = AoeLayout -> MoveMapObjectResponce (the station as Station gives it)
+        GameServerHost.Map(app, "POST", "/v1/user/player-building/{id}", (req, st) =>
+        {
+            var station = st.FindMapObject(req.Int("id"));
+            if (GameState.Int(station["building_logic_type"]) != SupplyFood) throw new GameError(422, "map object " + req.Str("id") + " is not a food supply station");
+            station["aoe_type"] = req.Int("type");
+            return new JsonObject { ["model"] = Station(st, station), ["exit_to_main_road"] = true };
+        });
         // LoadSupplyInfo / ReLoadSupplyInfo -> FoodSupplyInfosResponse {"supply_infos": {map id: ISupplyFoodInfo}}
         GameServerHost.Map(app, "GET", "/v1/user/player-food-supply", (_, st) =>
             new JsonObject { ["supply_infos"] = st.View(SupplyInfos(st)) });
@@ -284,8 +292,10 @@ public static class OrderRoutes
         (station["cover_buildings"] as JsonArray ?? new JsonArray()).Select(c => st.FindMapObject(GameState.Int(c?["building_map_id"])));
 
     /// <summary>The covered houses as CoveredBuildingInfo reads them.</summary>
-    private static JsonArray CoveredInfos(GameState st, JsonObject station) =>
-        new(CoveredHouses(st, station).Select(house => (JsonNode)new JsonObject
+    private static JsonArray CoveredInfos(GameState st, JsonObject station) => HouseInfos(st, CoveredHouses(st, station));
+
+    private static JsonArray HouseInfos(GameState st, IEnumerable<JsonObject> houses) =>
+        new(houses.Select(house => (JsonNode)new JsonObject
         {
             ["building_map_id"] = GameState.Int(house["building_map_id"]),
             ["bank"] = GameState.Int(house["bank"]),
@@ -299,6 +309,37 @@ public static class OrderRoutes
         ["cover_buildings"] = CoveredInfos(st, station),
         ["food_supply_info"] = st.View(info),
     };
+
+    /// <summary>A station that stands, as the client reads it after its construction or a change of its area
+    /// (SupplyFoodMapBuilding.UpdateWithServerModel): the town's dwellings in its area ("distance") it covers now and those
+    /// it covered before, its supply info (a new station's: its balance's "_products" slots, waiting for products).</summary>
+    public static JsonObject Station(GameState st, JsonObject station)
+    {
+        var infos = SupplyInfos(st);
+        var id = FieldsAndPowerRoutes.Id(station);
+        var model = st.BuildingModel(GameState.Int(station["building_id"]), GameState.Int(station["building_level"]));
+        var slotId = infos.Sum(i => SupplySlots(i.Value!).Count);
+        infos[id.ToString()] ??= new JsonObject
+        {
+            ["status"] = SupplyStandby, ["time_off"] = 0, ["_bank_reward"] = model?["_bank_reward"]?.DeepClone(),
+            ["products"] = new JsonArray((model?["_products"] as JsonArray ?? new JsonArray()).Select(p => (JsonNode)new JsonObject
+                { ["id"] = ++slotId, ["product_id"] = p!["product_id"]!.DeepClone(), ["count"] = p["count"]!.DeepClone(), ["status"] = false }).ToArray()),
+        };
+        var before = CoveredHouses(st, station).ToList();
+        var now = (st.Map(1)["map_buildings"] as JsonArray ?? new JsonArray()).OfType<JsonObject>()
+            .Where(b => GameState.Int(b["building_logic_type"]) == CityHappiness.Dwelling && FieldsAndPowerRoutes.Covers(st, station, b, "distance")).ToList();
+        foreach (var house in before.Union(now))
+        {
+            var by = (house["food_supply_cover"] as JsonArray ?? new JsonArray()).Select(i => GameState.Int(i)).Where(i => i != id);
+            house["food_supply_cover"] = FieldsAndPowerRoutes.Ids(now.Contains(house) ? by.Append(id) : by);
+        }
+        station["cover_buildings"] = new JsonArray(now.Select(h => (JsonNode)new JsonObject { ["building_map_id"] = FieldsAndPowerRoutes.Id(h) }).ToArray());
+        var view = (JsonObject)st.View(station);
+        view["cover_buildings"] = HouseInfos(st, now);
+        view["uncover_buildings"] = HouseInfos(st, before.Except(now));
+        view["food_supply_info"] = st.View(infos[id.ToString()]);
+        return view;
+    }
 
     /// <summary>A map as the client reads it: each food supply station with its "food_supply_info" and its covered
     /// houses' bank info (SupplyFoodMapBuilding reads both with the map).</summary>

@@ -369,6 +369,8 @@ public static class GameServerHost
                 var (enabled, disabled) = FieldsAndPowerRoutes.Supply(st, buildings);
                 return Connections(st, new JsonObject { ["energy_enabled"] = enabled, ["energy_disabled"] = disabled }, obj);
             }
+            if (GameState.Int(obj["building_logic_type"]) == OrderRoutes.SupplyFood && obj["_build_end"] == null) // a station that stands
+                return Connections(st, new JsonObject { ["model"] = OrderRoutes.Station(st, obj) });
             return Connections(st, new JsonObject(), obj);
         });
         // PUT /v1/user/building/{id}: action = moving (x, y) | upgrade | skip | refresh | upgrade_products (product_id)

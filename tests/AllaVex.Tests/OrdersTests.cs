@@ -15,6 +15,8 @@ using AllaVex.GameServer;
 using Assets.LanraRa.UtilitesEngine;
 using Assets.LanraRa.Utilities;
 using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
+using AllaVex.GameLogic.FoodSupply;
+using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.UI.Views.Popups;
 using UnityEngine;
@@ -308,15 +310,21 @@ namespace AllaVex.Tests
 		private static IDwellingHouseMapObject House =>
 			(IDwellingHouseMapObject)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(HouseMapId));
 
-		/// <summary>FoodSupplyPanelView.PushProduct (a product dropped on the station): the slot's products leave the
-		/// warehouse and the service pushes them; true once the server's answer is in.</summary>
-		private static bool Push(ISupplyFoodSlotItem slot)
+		/// <summary>The station's tap (as InputLayerChecker dispatches it): its panel.</summary>
+		private static FoodSupplyPanelView TapStation()
+		{
+			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(StationMapId)));
+			var panel = UIManager.GetPanel<FoodSupplyPanelView>();
+			Assert.True(panel.Visible, "the station's panel is shown");
+			return panel;
+		}
+
+		/// <summary>A slot's product item dropped on the station (the panel's drag receiver); true once the server's answer is in.</summary>
+		private static bool Push(FoodSupplyPanelView panel, int slot)
 		{
 			var pushed = false;
 			Get<SignalOnSupplyProductPushed>().AddOnce(_ => pushed = true);
-			slot.IsLoaded = true;
-			Resources.RemoveProduct(slot.ProductID, slot.ProductsCount);
-			Get<IFoodSupplyService>().PushProduct(slot.SlotID, Station.MapID);
+			panel.transform.Find("_dragReceiver").GetComponent<DragReceiver>().PutObject(panel.SupplyFoodItems[slot]);
 			return PlayerLoopHost.RunUntil(() => pushed, 10);
 		}
 
@@ -329,7 +337,7 @@ namespace AllaVex.Tests
 			Assert.Equal(2, info.SupplyFoodSlotItems.Count);
 			Assert.Equal(HouseMapId, Station.CoveredBuildings.Single().BuildingId.Value);
 
-			Assert.True(Push(info.SupplyFoodSlotItems[0]));
+			Assert.True(Push(TapStation(), 0));
 
 			info = Station.FoodSupplyInfo; // the server's answer
 			Assert.Equal(SupplyFoodInfoStatus.SupplyLaunched, info.Status);
@@ -354,8 +362,9 @@ namespace AllaVex.Tests
 		public void AFoodSupplyIsReadyWhenItsTimeIsOverAndItsRewardIsClaimed()
 		{
 			Assert.True(Start());
-			Assert.True(Push(Station.FoodSupplyInfo.SupplyFoodSlotItems[0]));
-			Assert.True(Push(Station.FoodSupplyInfo.SupplyFoodSlotItems[1]));
+			var panel = TapStation();
+			Assert.True(Push(panel, 0));
+			Assert.True(Push(panel, 1));
 			Assert.InRange(Station.FoodSupplyInfo.TimeOff - _server.State.Now, 595, 600);
 			var ready = false;
 			Get<SignalOnSupplyReadyForReward>().AddListener(() => ready = true);
@@ -367,7 +376,7 @@ namespace AllaVex.Tests
 			ISupplyFoodMapBuilding claimed = null;
 			Get<SignalOnSupplyRewardClaimed>().AddListener(b => claimed = b);
 
-			Get<IFoodSupplyService>().ClaimSupplyReward(Station.MapID); // FoodSupplyMapObjectView.ClaimSupplyReward
+			panel.transform.Find("_claimButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => claimed != null, 10));
 
 			Assert.Same(Station, claimed);
