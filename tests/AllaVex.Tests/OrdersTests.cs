@@ -65,12 +65,11 @@ namespace AllaVex.Tests
 
 		// ------------------------------------------------------------ order desk
 
-		/// <summary>The heavy industry's order desk, shown as its building's attention tap shows it; its order boxes.</summary>
+		/// <summary>The heavy industry's order desk, shown by the tap on its building's attention (an order can be completed); its order boxes.</summary>
 		private static List<OrderBoxStand> OpenDesk()
 		{
+			Get<SignalOnSectorsOrderDeskAttentionTap>().Dispatch(new Id<IBusinessSector>(Industry)); // BuildingStatesAttentionView.OnShowFullPopupButtonClick
 			var panel = UIManager.GetPanel<OrderDeskPanelView>();
-			panel.BusinessSector = new Id<IBusinessSector>(Industry);
-			panel.Show();
 			Assert.True(panel.Visible, "the order desk is shown");
 			return Boxes;
 		}

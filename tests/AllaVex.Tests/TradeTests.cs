@@ -285,7 +285,9 @@ namespace AllaVex.Tests
 		public void TheCinemaHasNoVideoToOfferAndGivesNothing()
 		{
 			Assert.True(Start());
-			Get<IUIManager>().ShowPanel<CinemaPanelView>();
+			// the cinema's tap (as InputLayerChecker dispatches it)
+			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(new Id<AllaVex.GameLogic.BuildingSystem.City.Models.Api.IBusinessSector>(1))
+				.GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(62)));
 			var cinema = UIManager.GetPanel<CinemaPanelView>();
 			PlayerLoopHost.Advance(1f);
 
