@@ -813,6 +813,38 @@ namespace AllaVex
 			foodSupply.gameObject.SetActive(true);
 			_awakeAtStart.Add(foodSupply);
 
+			// the city order desk (its mediator shows it on its building's tap: it awakes with the scene, then hides): a view
+			// for each truck with its slots' views (a slot's button), the info of the slot chosen (its load button), the
+			// video's sub-panel (the panel's child); UI rects where their code reads them
+			var cityDesk = Child("CityOrderDeskPanel", hidden).AddComponent<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.CityOrderDeskPanelView>();
+			var trucks = new List<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.OrderTruckView>();
+			for (var i = 0; i < 2; i++)
+			{
+				trucks.Add(Child("Truck" + i, cityDesk.gameObject).AddComponent<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.OrderTruckView>());
+				var truckSlots = new List<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.TruckSlotView>();
+				for (var j = 0; j < 3; j++)
+				{
+					truckSlots.Add(Child("Slot" + j, trucks[i].gameObject).AddComponent<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.TruckSlotView>());
+					truckSlots[j].gameObject.AddComponent<RectTransform>();
+					FillReferences(truckSlots[j], 1);
+					Field<Button>(truckSlots[j], "_slotButton").gameObject.AddComponent<RectTransform>();
+					Field<Animation>(truckSlots[j], "_door").gameObject.AddComponent<RectTransform>();
+					Field<Button>(truckSlots[j], "_slotButton").onClick.AddListener(truckSlots[j].OnOrderButtonClick);
+				}
+				SetField(trucks[i], "_truckSlotViews", truckSlots);
+				FillReferences(trucks[i], 1);
+				Field<Button>(trucks[i], "_skipTripTimeButton").onClick.AddListener(trucks[i].OnSkipTruckWaitingButtonClick);
+			}
+			SetField(cityDesk, "_truckViews", trucks);
+			FillReferences(cityDesk, 2);
+			SetField(Field<Component>(cityDesk, "_cityOrderDeskAdView"), "_panelType", PanelType.Child);
+			cityDesk.InfoPanel.gameObject.AddComponent<RectTransform>();
+			foreach (var counter in cityDesk.GetComponentsInChildren<TextCounterEffect>(true))
+			{
+				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
+			}
+			_awakeAtStart.Add(cityDesk);
+
 			// the bank's tabs (its window, their holder, is art): the coins for premium coins, the premium coins' packs; their
 			// Show reads injected parts before it activates them: they awake with the scene, then hide
 			var softTab = Panel<SoftTabView>("SoftTab", hidden);

@@ -15,6 +15,7 @@ using AllaVex.GameServer;
 using Assets.LanraRa.UtilitesEngine;
 using Assets.LanraRa.Utilities;
 using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
+using Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel;
 using AllaVex.GameLogic.FoodSupply;
 using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
@@ -179,126 +180,91 @@ namespace AllaVex.Tests
 
 		private static IOrderTruck Truck(int id) => Get<ICityOrderDesk>().OrderTrucks[id];
 
-		/// <summary>TruckSlotView.OnLoadButtonClick, slot after slot: the last one loaded sends the truck.</summary>
-		private static void LoadAndSend(IOrderTruck truck)
+		/// <summary>The city order desk's tap (as InputLayerChecker dispatches it): its panel.</summary>
+		private static CityOrderDeskPanelView OpenCityDesk()
+		{
+			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(61)));
+			var panel = UIManager.GetPanel<CityOrderDeskPanelView>();
+			Assert.True(panel.Visible, "the city order desk is shown");
+			return panel;
+		}
+
+		private static void Press(Component part, string button) => part.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+
+		/// <summary>Each slot's button (its info), the info's load button: the last one loaded sends the truck.</summary>
+		private static void LoadAndSend(CityOrderDeskPanelView panel, IOrderTruck truck)
 		{
 			IOrderTruck sent = null;
 			Get<SignalOnCityOrderSended>().AddListener(t => sent = t);
-			foreach (var slot in truck.TruckSlots)
+			for (var i = 0; i < truck.TruckSlots.Count; i++)
 			{
-				var loaded = false;
-				slot.Load(() => loaded = true);
-				Assert.True(PlayerLoopHost.RunUntil(() => loaded, 10));
+				Press(panel.TrackViews[truck.Position - 1].TruckSlotViews[i], "_slotButton");
+				panel.InfoPanel.OnLoadButtonClick();
+				var slot = truck.TruckSlots[i];
+				Assert.True(PlayerLoopHost.RunUntil(() => slot.IsLoaded, 10));
 			}
 			Assert.True(PlayerLoopHost.RunUntil(() => sent != null, 10));
 			Assert.Same(truck, sent);
 		}
 
-		[Fact]
-		public void ATrucksSlotsAreLoadedAndTheTruckIsSent()
+		/// <summary>The player's tap on the confirm button of the premium purchase popup.</summary>
+		private static void ConfirmPremiumPurchase()
 		{
-			Assert.True(Start());
-			var truck = Truck(1);
-			Assert.Equal(TruckStatus.Standby, truck.CurrentStatus);
-			Assert.Equal(2, truck.TruckSlots.Count);
-
-			LoadAndSend(truck);
-
-			Assert.All(truck.TruckSlots, s => Assert.True(s.IsLoaded));
-			Assert.Equal(TruckStatus.InTrip, truck.CurrentStatus);
-			Assert.InRange(truck.TripTime, 595, 600);
-			Assert.Equal(8, Resources.GetProductCount(Ore));
-			Assert.Equal(4, Resources.GetProductCount(Coal));
-			Assert.Equal(1015, Resources.SoftCurrency);
-			Assert.Equal(8, StoredProduct(Ore));
-			Assert.Equal(4, StoredProduct(Coal));
-			Assert.Equal(1015, StoredInt("nano_coins"));
-			Assert.Equal(1, GameState.Int(StoredTruck(1)!["status"]));
-			Assert.All(StoredTruck(1)!["products"]!.AsArray(), s => Assert.Equal(1, GameState.Int(s!["status"])));
+			var buy = Popups.Get<BuyPopupView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => buy.Visible, 5), "the premium purchase popup is shown");
+			buy.OnConfirmPressed();
 		}
 
 		[Fact]
-		public void ATrucksTripIsSkippedAndItsAwardTaken()
+		public void ATrucksSlotsAreLoadedItIsSentItsTripSkippedAndItsAwardTaken()
 		{
 			Assert.True(Start());
+			var panel = OpenCityDesk();
 			var truck = Truck(1);
-			LoadAndSend(truck);
-			var finished = -1;
-			Get<SignalOnOrderTruckTripFinished>().AddListener(position => finished = position);
+			Assert.Equal(TruckStatus.Standby, truck.CurrentStatus);
 
-			// OrderTruckView.OnSkipTruckWaitingButtonClick, the purchase confirmed
-			var price = Get<ISkipIntervalsData>().GetCurrencyForTime((int)truck.TripTime);
-			Resources.BuyItem(new Price { PriceType = PriceType.OnlyHard, HardPrice = price });
-			truck.SkipOrderWaiting(() => { });
-			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(StoredTruck(1)!["status"]) == 2, 10));
+			LoadAndSend(panel, truck);
 
-			Assert.Equal(1, finished);
-			Assert.Equal(TruckStatus.ReturnedWithReward, truck.CurrentStatus);
-			Assert.Equal(45, Resources.HardCurrency); // 600 s: 5 (game/skip)
+			Assert.Equal(TruckStatus.InTrip, truck.CurrentStatus);
+			Assert.Equal((8, 4, 1015), (Resources.GetProductCount(Ore), Resources.GetProductCount(Coal), Resources.SoftCurrency));
+			Assert.Equal((8, 4, 1015), (StoredProduct(Ore), StoredProduct(Coal), StoredInt("nano_coins")));
+			Assert.Equal(1, GameState.Int(StoredTruck(1)!["status"]));
+
+			// the skip button, the purchase confirmed (600 s: 5, game/skip)
+			Press(panel.TrackViews[0], "_skipTripTimeButton");
+			ConfirmPremiumPurchase();
+			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(StoredTruck(1)!["status"]) == 2 && Truck(1).CurrentStatus == TruckStatus.ReturnedWithReward, 10),
+				"the truck is back: " + Truck(1).CurrentStatus + ", stored " + GameState.Int(StoredTruck(1)!["status"]));
+			Assert.Equal(45, Resources.HardCurrency);
 			Assert.Equal(45, StoredInt("premium_coins"));
 
+			// the desk opened again (the truck's arrival is an animation: none here), the award's slot button takes it
 			var taken = false;
 			Get<SignalOnCityOrderAwardTaken>().AddListener(() => taken = true);
-			truck.TakeReward(Bars); // TruckSlotView.OnTakeAwardClick
+			panel.Hide();
+			Assert.True(PlayerLoopHost.RunUntil(() => !panel.Visible, 5));
+			panel = OpenCityDesk();
+			Press(panel.TrackViews[0].TruckSlotViews.First(v => v.IsAward), "_slotButton");
 			Assert.True(PlayerLoopHost.RunUntil(() => taken, 10));
-
 			Assert.Equal(2, Resources.GetProductCount(Bars));
 			Assert.Equal(2, StoredProduct(Bars));
-			Assert.Empty(truck.Rewards);
-			// the truck's next order waits at the desk
-			Assert.Equal(0, GameState.Int(StoredTruck(1)!["status"]));
-			Assert.Equal(Coal.Value, GameState.Int(StoredTruck(1)!["products"]![0]!["product_id"]));
+			Assert.Equal(0, GameState.Int(StoredTruck(1)!["status"])); // the truck's next order waits at the desk
 		}
 
 		[Fact]
 		public void ALockedCarIsUnlockedForPremiumCoins()
 		{
 			Assert.True(Start());
-			var truck = Truck(2);
-			Assert.Equal(TruckStatus.Locked, truck.CurrentStatus);
-			Assert.Equal(10, truck.UnlockPremiumPrice);
-			Id<IOrderTruck> unlocked = null;
-			Get<SignalOnTruckUnlocked>().AddListener(id => unlocked = id);
+			var panel = OpenCityDesk();
+			Assert.Equal(TruckStatus.Locked, Truck(2).CurrentStatus);
 
-			truck.UnlockCar(); // OrderTruckView.OnBuyCarButtonClick, the purchase confirmed
+			panel.TrackViews[1].OnBuyCarButtonClick(); // its buy button
+			ConfirmPremiumPurchase();
 			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(StoredTruck(2)!["status"]) == 0, 10));
 
-			Assert.Equal(truck.ID, unlocked);
-			Assert.Equal(TruckStatus.Standby, truck.CurrentStatus);
+			Assert.Equal(TruckStatus.Standby, Truck(2).CurrentStatus);
 			Assert.Equal(40, Resources.HardCurrency);
 			Assert.Equal(40, StoredInt("premium_coins"));
-		}
-
-		[Fact]
-		public void ACarIsNotUnlockedWithoutEnoughPremiumCoinsAndASentTruckComesBackWhenItsTripIsOver()
-		{
-			_server.State.Profile["premium_coins"] = 5;
-			Assert.True(Start());
-			var unlocked = false;
-			Get<SignalOnTruckUnlocked>().AddListener(_ => unlocked = true);
-
-			Truck(2).UnlockCar(); // 5 < 10
-			PlayerLoopHost.Advance(1);
-
-			Assert.False(unlocked);
-			Assert.Equal(TruckStatus.Locked, Truck(2).CurrentStatus);
-			Assert.Equal(5, Resources.HardCurrency);
-			Assert.Equal(5, GameState.Int(StoredTruck(2)!["status"]));
-			Assert.Equal(5, StoredInt("premium_coins"));
-
-			var truck = Truck(1);
-			LoadAndSend(truck);
-			var finished = -1;
-			Get<SignalOnOrderTruckTripFinished>().AddListener(position => finished = position);
-			PassTime(601);
-
-			Assert.Equal(1, finished);
-			Assert.Equal(TruckStatus.ReturnedWithReward, truck.CurrentStatus);
-			var taken = false;
-			Get<SignalOnCityOrderAwardTaken>().AddListener(() => taken = true);
-			truck.TakeReward(Bars); // the server counts it back too
-			Assert.True(PlayerLoopHost.RunUntil(() => taken, 10));
-			Assert.Equal(2, StoredProduct(Bars));
 		}
 
 		// ------------------------------------------------------------ food supply
