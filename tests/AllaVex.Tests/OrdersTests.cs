@@ -14,7 +14,11 @@ using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
 using Assets.LanraRa.UtilitesEngine;
 using Assets.LanraRa.Utilities;
+using AllaVex.Engine.UI.Extensions.BuildingsShopPanel;
+using AllaVex.Engine.UI.Views.BuildingsShopPanel;
+using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
 using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
+using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel;
 using AllaVex.GameLogic.FoodSupply;
 using Assets.LanraRa.Input.InputController;
@@ -291,6 +295,36 @@ namespace AllaVex.Tests
 			Get<SignalOnSupplyProductPushed>().AddOnce(_ => pushed = true);
 			panel.transform.Find("_dragReceiver").GetComponent<DragReceiver>().PutObject(panel.SupplyFoodItems[slot]);
 			return PlayerLoopHost.RunUntil(() => pushed, 10);
+		}
+
+		[Fact]
+		public void AFoodSupplyStationBoughtInTheShopIsBuiltAndHasItsSlotsAndHouses()
+		{
+			Assert.True(Start());
+			// the HUD's town build button (the shop, on its residential tab), the station's buy button, a drag to its place
+			// beside the house, the confirm panel's build button
+			UIManager.GetPanel<HudView>().ButtonCity.onClick.Invoke();
+			BuildingItem item = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (item = UIManager.GetPanel<BuildingsShopPanelView>().BuildingsContainer.CurrentItems.Cast<BuildingItem>()
+				.FirstOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == 139)) != null, 10), "the station is offered");
+			item.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.1f);
+			var drag = Get<IGameManager>().CurrentSelectedObjectView.transform.parent.TransformPoint(new Vector3(17, 0, 12));
+			Get<SignalDragObject>().Dispatch(drag);
+			Get<SignalDragObject>().Dispatch(drag);
+			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
+			confirm.BuildButton.onClick.Invoke();
+			JsonNode built = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (built = _server.State.Map(1)["map_buildings"]!.AsArray()
+				.FirstOrDefault(b => GameState.Int(b!["building_id"]) == 139 && GameState.Int(b["building_map_id"]) != StationMapId)) != null, 10));
+			var station = (ISupplyFoodMapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(GameState.Int(built!["building_map_id"])));
+
+			PassTime(31); // its construction ends
+			Assert.True(PlayerLoopHost.RunUntil(() => station.FoodSupplyInfo != null, 10), "the station has its supply");
+			Assert.Equal(new[] { (157, 2), (145, 1) }, station.FoodSupplyInfo.SupplyFoodSlotItems.Select(s => (s.ProductID.Value, s.ProductsCount)));
+			Assert.Equal(HouseMapId, station.CoveredBuildings.Single().BuildingId.Value);
+			Assert.NotNull(Stored("food-supply")["supply_infos"]![built["building_map_id"]!.ToString()]);
 		}
 
 		[Fact]
