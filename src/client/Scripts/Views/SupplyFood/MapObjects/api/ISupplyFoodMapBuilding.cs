@@ -21,7 +21,6 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood
 
         List<CoveredBuildingInfo> CoveredBuildings { get; set; }
 
-        [IgnoreDataMember]
         List<CoveredBuildingInfo> UncoveredBuildings { get; set; }
 
         ISupplyFoodInfo FoodSupplyInfo { get; set; }

@@ -200,7 +200,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood
         private void UpdateDwellingHouses(List<CoveredBuildingInfo> buildings)
         {
             var map = jGameManager.GetMap(BusinessSectorsTypes.Town.GetBusinessSectorId());
-            for (int i = 0; buildings != null && i < buildings.Count; i++) // none uncovered: no list
+            for (int i = 0; i < buildings.Count; i++)
             {
                 var info = buildings[i];
                 var building = map.GetMapObjectById(info.BuildingId) as IDwellingHouseMapObject;
