@@ -637,16 +637,12 @@ namespace AllaVex
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
 			});
-			// the bank: SignalShowBankPanel shows the tab asked for
+			// the bank: SignalShowBankPanel shows the tab asked for (the HUD's gems button asks for the nano gems panel)
 			binder.GetInstance<AllaVex.GameLogic.PlayerProfile.Models.Api.SignalShowBankPanel>().AddListener(tab =>
 			{
 				if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Hard) UIManager.ShowPanel<HardTabView>();
 				else if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Soft) UIManager.ShowPanel<SoftTabView>();
-			});
-			// the HUD's gems button asks the bank for its gems tab: the nano gems panel
-			binder.GetInstance<AllaVex.GameLogic.PlayerProfile.Models.Api.SignalShowBankPanel>().AddListener(tab =>
-			{
-				if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Gems) UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.NanoGemsPanelView>();
+				else if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Gems) UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.NanoGemsPanelView>();
 			});
 			binder.GetInstance<AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals.FinishApplicationInitSignal>()
 				.AddOnce(() => UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>());
