@@ -491,6 +491,21 @@ namespace AllaVex
 			SetField(Traffic, "_trafficControllers", new List<TrafficController> { townTraffic });
 
 
+			// the city's screens (issue 21): the HUD's other buttons (their clicks as the prefab wires them: the sectors' build
+			// buttons, the remove-road button on its image's object, the quests button, which has no field), the construction
+			// progress bar's speed-up button, the buy popup's yes button
+			Hud.ButtonAgro.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.Farm));
+			Hud.ButtonIndustrial.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.HeavyIndustry));
+			foreach (var (button, click) in new (string, UnityEngine.Events.UnityAction)[] { ("_removeRoadImage", Hud.OnRemoveRoadButtonClick),
+				         ("_messagesButton", Hud.OnMailButtonClick), ("_settingsButton", Hud.OnSettingButtonClick), ("_friendsButton", Hud.OnFriendsButtonClick),
+				         ("_achievementButton", Hud.OnAchievementsButtonClick), ("QuestsButton", Hud.OnShowQuestPanel) })
+			{
+				(hud.transform.Find(button)?.gameObject ?? Child(button, hud)).AddComponent<Button>().onClick.AddListener(click);
+			}
+			var progressBar = WorldSpaceCanvas.ConstractionProgressBarPrefab;
+			progressBar.SpeedUpButton.GetComponent<Button>().onClick.AddListener(progressBar.OnSpeedUp);
+			buyPopup.YesButton.onClick.AddListener(buyPopup.OnConfirmPressed);
+
 			foreach (var holder in new[] { _holder, _prefabs })
 			{
 				foreach (var component in holder.GetComponentsInChildren<MonoBehaviour>(true))

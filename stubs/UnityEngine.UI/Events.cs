@@ -1,5 +1,6 @@
 // Stand-in for Unity UI (Unity is not rebuilt): UnityEngine.Events — UnityEvent and UnityAction.
-// Listeners are kept in a list and called in the order they were added; there are no persistent (inspector) calls.
+// Listeners are kept in a list and called in the order they were added; there are no persistent (inspector) calls, but a
+// clone's listener of a method of a component in the cloned hierarchy calls the clone's (ObjectCloner), as a persistent call does.
 using System;
 using System.Collections.Generic;
 

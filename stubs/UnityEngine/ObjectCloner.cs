@@ -157,6 +157,8 @@ namespace UnityEngine
                     return map.TryGetValue(uo, out Object mapped) ? mapped : uo;
                 case string _:
                     return value;
+                case Delegate call when call.Target is Object target && map.TryGetValue(target, out Object copy):
+                    return Delegate.CreateDelegate(call.GetType(), copy, call.Method); // a persistent call: to the clone's own component
                 case Array array:
                 {
                     var copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);

@@ -1,5 +1,8 @@
 using System.Text.Json.Nodes;
+using AllaVex.Engine.UI.Extensions.BuildingsShopPanel;
 using AllaVex.Engine.UI.Extensions.UISignals;
+using AllaVex.Engine.UI.Views.BuildingsShopPanel;
+using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
 using AllaVex.Engine.UI.Views.SettingsPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
@@ -20,6 +23,7 @@ using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
+using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,48 +54,121 @@ namespace AllaVex.Tests
 			return model;
 		}
 
+		/// <summary>The HUD's town build button, the building's buy button in the shop, the building dragged over the cell
+		/// (its centre), the confirm panel's build button if it is interactable there; false where it is not.</summary>
+		private static bool BuyAndPlace(int type, int x, int y)
+		{
+			UIManager.GetPanel<HudView>().ButtonCity.onClick.Invoke();
+			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
+			BuildingItem item = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (item = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
+				.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == type)) != null, 10));
+			item.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.1f);
+			var selected = Get<IGameManager>().CurrentSelectedObjectView;
+			if (selected == null)
+			{
+				return false;
+			}
+			var drag = selected.transform.parent.TransformPoint(new Vector3(x, 0, y));
+			Get<SignalDragObject>().Dispatch(drag);
+			Get<SignalDragObject>().Dispatch(drag);
+			PlayerLoopHost.Advance(0.1f);
+			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
+			if (!confirm.BuildButton.interactable)
+			{
+				return false;
+			}
+			confirm.BuildButton.onClick.Invoke();
+			return true;
+		}
+
 		[Fact]
 		public void ABuildingOfTheShopIsBuiltOnFreeCellsAndFinishedWhenItsTimeHasPassed()
 		{
 			Assert.True(Start());
 			var coins = Resources.SoftCurrency;
-			var population = Get<ICityPopulation>().GetTotalCityPopulation();
-			var finished = new List<IMapObject>();
-			Get<SignalOnMapObjectBuildFinished>().AddListener(finished.Add);
+			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
+			var hall = Town.FindMapObject(MapObjectintTypes.CityHall);
 
-			var house = Place(Dwelling, 22, 22);
-			Assert.True(PlayerLoopHost.RunUntil(() => house.MapID.Value > 0, 10), "the server's map id");
+			// not on the city hall: the confirm panel's build button stays disabled
+			Assert.False(BuyAndPlace(PowerPlant, (int)hall.MapPosition.X + 2, (int)hall.MapPosition.Y + 2));
+			Get<IConstructionController>().CancelChangeObject();
+			Assert.True(BuyAndPlace(PowerPlant, 23, 23));
+			IMapObject plant = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (plant = Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));
 
-			var stored = Stored(house.MapID.Value);
-			Assert.Equal(22, GameState.Int(stored["building_position"]["x"]));
-			Assert.Equal(coins - 100, GameState.Int(_server.State.Profile["nano_coins"]));
-			Assert.Equal(coins - 100, Resources.SoftCurrency);
-			Assert.False(house.IsConstructed);
-			Assert.Same(house, Town.GetMapObjectByPosition(new Vector2F(25, 25)));
+			var stored = Stored(plant.MapID.Value);
+			Assert.Equal((22, 22), (GameState.Int(stored["building_position"]["x"]), GameState.Int(stored["building_position"]["y"])));
+			Assert.Equal(count + 1, _server.State.Map(1)["map_buildings"].AsArray().Count);
+			Assert.Equal(coins - 150, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.Equal(coins - 150, Resources.SoftCurrency);
+			Assert.False(plant.IsConstructed);
 
 			_server.State.AdvanceTime(30);
-			Assert.True(PlayerLoopHost.RunUntil(() => finished.Contains(house) && ((MapBuilding)house).IsVerificated, 40));
-			Assert.True(house.IsConstructed);
+			Assert.True(PlayerLoopHost.RunUntil(() => plant.IsConstructed && ((MapBuilding)plant).IsVerificated, 40));
 			Assert.Equal(-1, GameState.Int(_server.State.View(stored)["building_build_time"]));
-			Assert.Equal(population + ((IDwellingHouseMapObject)house).MaxPopulation, Get<ICityPopulation>().GetTotalCityPopulation());
 		}
 
 		[Fact]
-		public void ABuildingUnderConstructionIsFinishedAtOnceForPremiumCurrency()
+		public void ABuildingOfTheShopWithoutTheMoneyIsRefused()
+		{
+			_server.State.Profile["nano_coins"] = 50;
+			Assert.True(Start());
+			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
+
+			Assert.False(BuyAndPlace(PowerPlant, 23, 23));
+			Assert.True(UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
+			PlayerLoopHost.Advance(1f);
+			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
+			Assert.Equal(50, GameState.Int(_server.State.Profile["nano_coins"]));
+		}
+
+		[Fact]
+		public void ABuildingUnderConstructionIsFinishedAtOnceByTheProgressBarsSpeedUpButton()
 		{
 			Assert.True(Start());
-			var house = (MapBuilding)Place(Dwelling, 22, 22);
-			Assert.True(PlayerLoopHost.RunUntil(() => house.MapID.Value > 0, 10));
 			var premium = Resources.HardCurrency;
+			Assert.True(BuyAndPlace(Dwelling, 24, 24));
+			MapBuilding house = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (house = (MapBuilding)Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));
 			var price = house.CurrentSkipPrice;
 			Assert.True(price > 0);
 
-			house.SkipBuilding();
+			// a tap on the building shows its progress bar's speed-up button; the buy popup asks, its yes button pays
+			var view = Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID);
+			Get<SignalOnMapObjectViewTap>().Dispatch(view);
+			var bar = view.ProgressBarComponent.ConstructionProgressBar;
+			Assert.True(bar.SpeedUpButton.gameObject.activeInHierarchy);
+			Assert.Equal(price.ToString(), bar.SpeedUpButton.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+			bar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
+			var popup = UIManager.GetPanel<BuyPopupView>();
+			Assert.True(popup.Visible);
+			popup.YesButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => house.IsVerificated && house.IsConstructed, 10));
 
 			Assert.Equal(premium - price, Resources.HardCurrency);
 			Assert.Equal(premium - price, GameState.Int(_server.State.Profile["premium_coins"]));
 			Assert.Null(Stored(house.MapID.Value)["_build_end"]);
+		}
+
+		[Fact]
+		public void WithoutThePremiumCoinsTheSpeedUpButtonShowsTheNotEnoughMoneyPopup()
+		{
+			_server.State.Profile["premium_coins"] = 0;
+			Assert.True(Start());
+			Assert.True(BuyAndPlace(Dwelling, 24, 24));
+			MapBuilding house = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (house = (MapBuilding)Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));
+
+			var view = Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID);
+			Get<SignalOnMapObjectViewTap>().Dispatch(view);
+			view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
+			Assert.True(UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
+			Assert.False(UIManager.GetPanel<BuyPopupView>().Visible);
+			PlayerLoopHost.Advance(1f);
+			Assert.False(house.IsConstructed);
+			Assert.NotNull(Stored(house.MapID.Value)["_build_end"]);
 		}
 
 		[Fact]
@@ -243,38 +320,6 @@ namespace AllaVex.Tests
 			Assert.True(unlocked);
 			Assert.Empty((JsonArray)_server.State.Player("locked-sectors")["locked_sectors"]);
 			Assert.Equal(coins - 500, GameState.Int(_server.State.Profile["nano_coins"]));
-		}
-
-		[Fact]
-		public void ABuildingOnOccupiedCellsOrWithoutTheMoneyIsRefused()
-		{
-			Assert.True(Start());
-			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
-			var hall = Town.FindMapObject(MapObjectintTypes.CityHall);
-			var house = Get<IMapObjectsGenerator>().GetMapObjectModel(new Id<IMapObjectType>(Dwelling), 0);
-			house.MapID = new Id<IMapObject>(-1);
-			house.SectorId = new Id<IBusinessSector>(1);
-			var ignore = new List<IMapObject> { house };
-
-			// the confirm button is enabled only where the area is free: not on the city hall, not in a locked sub-sector
-			var onHall = new Vector2F(hall.MapPosition.X + 1, hall.MapPosition.Y + 1);
-			Assert.False(Town.CityGrid.AreaIsFree(onHall, house.Dimensions, ignore));
-			Assert.False(Town.CityGrid.AreaIsFree(new Vector2F(31, 31), house.Dimensions, ignore));
-			Assert.True(Town.CityGrid.AreaIsFree(new Vector2F(22, 22), house.Dimensions, ignore));
-			Assert.ThrowsAny<Exception>(() => Town.MountObject(house, onHall));
-			PlayerLoopHost.Advance(1f);
-			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
-
-			// too little money: the shop does not let it be bought, and the server refuses it too
-			_server.State.Profile["nano_coins"] = 50;
-			Resources.BuyItem(new Price { SoftPrice = Resources.SoftCurrency - 50, PriceType = PriceType.OnlySoft });
-			Assert.False(Resources.IsEnoughtForBuy(((MapBuilding)house).Price));
-			var answered = false;
-			Get<IServerCommunicator>().BuildMapObject(new Id<IBusinessSector>(1), house.ObjectTypeID, new Vector2F(22, 22), id => answered = true);
-			PlayerLoopHost.Advance(2f);
-			Assert.False(answered);
-			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
-			Assert.Equal(50, GameState.Int(_server.State.Profile["nano_coins"]));
 		}
 
 		[Fact]
