@@ -172,30 +172,43 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
-		public void RoadsAreBuiltAndDeleted()
+		public void RoadsAreBuiltAndDeletedByTheHudsRoadButtons()
 		{
 			Assert.True(Start());
 			var coins = Resources.SoftCurrency;
-			var generator = Get<IMapObjectsGenerator>();
-			var roads = Enumerable.Range(0, 3).Select(i =>
-			{
-				var road = generator.GetMapObjectModel(new Id<IMapObjectType>(Road), 0);
-				road.MapID = new Id<IMapObject>(-10 - i);
-				road.SectorId = new Id<IBusinessSector>(1);
-				road.MapPosition = new Vector2F(20 + i, 27);
-				return road;
-			}).ToList();
+			var hud = UIManager.GetPanel<HudView>();
+			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
+			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
+			Vector3F Screen(int x, int y) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(x + 0.5f, 0f, y + 0.5f)).ToVector3F();
+			List<JsonNode> Roads(int y) => _server.State.Map(1)["map_buildings"].AsArray()
+				.Where(b => GameState.Int(b["building_position"]["y"]) == y && GameState.Int(b["building_position"]["x"]) < 10).ToList();
 
-			Town.MountObjects(roads);
-			Assert.True(PlayerLoopHost.RunUntil(() => roads.All(r => r.MapID.Value > 0), 10));
-			Assert.All(roads, r => Assert.Equal(GameState.Road, GameState.Int(Stored(r.MapID.Value)["building_logic_type"])));
+			// the road button, its add button, the road drawn from beside the town's street (a touch, a swipe), build
+			hud.ButtonRoad.onClick.Invoke();
+			hud.ButtonRoadAdd.onClick.Invoke();
+			var construction = Get<IConstructionController>();
+			Assert.True(construction.CreateMapObject(construction.SelectedModel.ObjectTypeID, 0, town.SectorID, Screen(9, 3)));
+			Get<SignalOnSwipe>().Dispatch(Screen(7, 3));
+			Get<SignalOnReleaseTouch>().Dispatch();
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
+			confirm.BuildButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => Roads(3).Count == 3, 10));
+			Assert.All(Roads(3), r => Assert.Equal(GameState.Road, GameState.Int(r["building_logic_type"])));
 			Assert.Equal(coins - 30, GameState.Int(_server.State.Profile["nano_coins"]));
+			PlayerLoopHost.Advance(0.5f);
 
-			var ids = roads.Select(r => r.MapID).ToList();
-			var deleted = false;
-			Town.DeleteRoad(ids, () => deleted = true, () => { });
-			Assert.True(PlayerLoopHost.RunUntil(() => deleted, 10));
-			Assert.Throws<GameError>(() => Stored(ids[0].Value));
+			// the remove button: the town's entry (the main road) is not taken; a tap on the new road takes its segment, build
+			var remove = hud.transform.Find("_removeRoadImage").GetComponent<Button>();
+			remove.onClick.Invoke();
+			var entry = town.GetMapObjectByPosition(new Vector2(10, 0));
+			Get<SignalOnMapObjectViewTap>().Dispatch(entry);
+			Assert.False(entry.SelectComponent.IsSelected);
+			Get<SignalOnMapObjectViewTap>().Dispatch(town.GetMapObjectByPosition(new Vector2(8, 3)));
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.Visible && confirm.BuildButton.interactable, 10));
+			confirm.BuildButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => Roads(3).Count == 0, 10));
+			Assert.Null(Town.GetMapObjectByPosition(new Vector2F(8, 3)));
+			Assert.NotNull(Town.GetMapObjectByPosition(new Vector2F(10, 0)));
 		}
 
 		[Fact]
