@@ -505,6 +505,19 @@ namespace AllaVex
 			var progressBar = WorldSpaceCanvas.ConstractionProgressBarPrefab;
 			progressBar.SpeedUpButton.GetComponent<Button>().onClick.AddListener(progressBar.OnSpeedUp);
 			buyPopup.YesButton.onClick.AddListener(buyPopup.OnConfirmPressed);
+			// the repair panel's repair button; the popup of the products too few (repair, the shop): its Initialize reads
+			// injected parts, so it awakes with the scene, then hides; its items' prefab (the repair panel's too) is an asset
+			repairPanel.RepairButton.onClick.AddListener(repairPanel.OnRepairBuildingButtonClick);
+			repairPanel.ProductCountCard.transform.SetParent(_prefabs.transform, false);
+			var notEnough = Panel<AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel.NotEnoughtResourcesPanel>("NotEnoughtResourcesPanel", hidden);
+			var notEnoughItems = notEnough.transform.Find("_container").GetComponent<ItemContainer>();
+			notEnoughItems.gameObject.AddComponent<RectTransform>();
+			notEnough.transform.Find("_productCountCard").SetParent(_prefabs.transform, false);
+			notEnough.BuyButton.onClick.AddListener(notEnough.Buy);
+			notEnough.transform.Find("_tradeButton").GetComponent<Button>().onClick.AddListener(notEnough.OnTradeButtonClick);
+			notEnough.gameObject.SetActive(true);
+			_awakeAtStart.Add(notEnough);
+			popups.Add(notEnough);
 
 			foreach (var holder in new[] { _holder, _prefabs })
 			{

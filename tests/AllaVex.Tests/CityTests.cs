@@ -3,6 +3,7 @@ using AllaVex.Engine.UI.Extensions.BuildingsShopPanel;
 using AllaVex.Engine.UI.Extensions.UISignals;
 using AllaVex.Engine.UI.Views.BuildingsShopPanel;
 using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
+using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
 using AllaVex.Engine.UI.Views.SettingsPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
@@ -335,28 +336,37 @@ namespace AllaVex.Tests
 			Assert.Equal(coins - 500, GameState.Int(_server.State.Profile["nano_coins"]));
 		}
 
-		[Fact]
-		public void ALockedBuildingIsRepaired()
+		[Theory]
+		[InlineData(2, true)]
+		[InlineData(1, false)] // too few: the panel shows the popup of the products missing
+		public void ALockedBuildingIsRepairedForItsProductsByItsPanelsRepairButton(int have, bool repaired)
 		{
-			var stored = _server.State.FindMapObject(2); // the warehouse, locked (as the server sends it) until it is repaired
+			// the warehouse, locked (as the server sends it) until it is repaired for 2 of product 327 (the player has heavy
+			// industry: its panel asks for the farm's list)
+			var stored = _server.State.FindMapObject(2);
 			stored["lock"] = true;
-			stored["unlock_products"] = new JsonObject { ["products_heavy"] = new JsonArray(), ["products_farm"] = new JsonArray(), ["products_both"] = new JsonArray() };
+			var wanted = new JsonArray(new JsonObject { ["product_id"] = 327, ["count"] = 2 });
+			stored["unlock_products"] = new JsonObject { ["products_heavy"] = new JsonArray(), ["products_farm"] = wanted, ["products_both"] = new JsonArray() };
+			_server.State.AddProduct(327, have);
 			Assert.True(Start());
 			var warehouse = (MapBuilding)Town.FindMapObject(MapObjectintTypes.Warehouse);
 			Assert.True(warehouse.IsLocked);
-			var repaired = new List<int>();
-			Get<SignalOnBuildingRepaired>().AddListener((type, id) => repaired.Add(id.Value));
+			var done = new List<int>();
+			Get<SignalOnBuildingRepaired>().AddListener((type, id) => done.Add(id.Value));
 
 			// AMapBuildingView.OnLockedBuildingTap: the repair panel of the building; then its repair button
 			var panel = UIManager.GetPanel<RepairBuildingPanel>();
 			panel.Init(warehouse);
 			panel.Show();
-			panel.OnRepairBuildingButtonClick();
-			Assert.True(PlayerLoopHost.RunUntil(() => repaired.Count > 0, 10));
+			panel.RepairButton.onClick.Invoke();
+			Assert.Equal(repaired, PlayerLoopHost.RunUntil(() => done.Count > 0, 5));
 
-			Assert.Equal(new[] { warehouse.MapID.Value }, repaired);
-			Assert.False(warehouse.IsLocked);
-			Assert.False(Stored(warehouse.MapID.Value)["lock"].GetValue<bool>());
+			Assert.Equal(repaired, UIManager.GetPanel<NotEnoughtResourcesPanel>() is var popup && !popup.Visible);
+			Assert.Equal(repaired ? new[] { warehouse.MapID.Value } : new int[0], done);
+			Assert.Equal(!repaired, warehouse.IsLocked);
+			Assert.Equal(!repaired, Stored(warehouse.MapID.Value)["lock"].GetValue<bool>());
+			Assert.Equal(repaired ? 0 : have, Resources.GetProductCount(new Id<AllaVex.GameLogic.BuildingSystem.Products.Models.Api.Product>(327)));
+			Assert.Equal(repaired ? 0 : have, GameState.Int(_server.State.Profile["user_products"]?["327"]));
 		}
 
 		[Fact]
