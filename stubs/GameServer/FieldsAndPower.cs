@@ -78,9 +78,10 @@ public static class FieldsAndPowerRoutes
             if (GameState.Int(plant["building_logic_type"]) != PowerPlant) throw new GameError(422, "map object " + req.Str("id") + " is not a power plant");
             plant["aoe_type"] = req.Int("type");
             var (enabled, disabled) = Supply(st, buildings);
+            st.RoadExits(buildings);
             return new JsonObject
             {
-                ["model"] = st.View(plant), ["exit_to_main_road"] = true, ["energy"] = 1,
+                ["model"] = st.View(plant), ["exit_to_main_road"] = plant["exit_to_main_road"]?.DeepClone(), ["energy"] = 1,
                 ["happiness"] = GameState.Int(st.Profile["city"]?["happiness"], 100),
                 ["energy_enabled"] = enabled, ["energy_disabled"] = disabled,
             };

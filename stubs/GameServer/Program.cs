@@ -356,6 +356,7 @@ public static class GameServerHost
             st.Pay(model["cost"]);
             var obj = st.NewMapObject(model, req.Int("x"), req.Int("y"));
             ((JsonArray)map["map_buildings"]).Add(obj);
+            st.RoadExits((JsonArray)map["map_buildings"]);
             return GameState.Int(obj["building_map_id"]);
         });
         // VerifyBuildingFinished -> BuildingBuildResponce {"model": the map object, ...}
@@ -374,14 +375,15 @@ public static class GameServerHost
         // PUT /v1/user/building/{id}: action = moving (x, y) | upgrade | skip | refresh | upgrade_products (product_id)
         Map(app, "PUT", "/v1/user/building/{id}", (req, st) =>
         {
-            var obj = st.FindMapObject(req.Int("id"));
+            var obj = st.FindMapObject(req.Int("id"), out var buildings);
             var level = GameState.Int(obj["building_level"]);
             var model = st.BuildingModel(GameState.Int(obj["building_id"]), level);
             switch (req.Str("action"))
             {
                 case "moving": // MoveMapObject -> MoveMapObjectResponce
                     obj["building_position"] = new JsonObject { ["x"] = req.Int("x"), ["y"] = req.Int("y") };
-                    return Connections(st, new JsonObject { ["exit_to_main_road"] = true, ["energy"] = 1, ["happiness_connected"] = 1 }, obj);
+                    st.RoadExits(buildings);
+                    return Connections(st, new JsonObject { ["exit_to_main_road"] = obj["exit_to_main_road"]?.DeepClone(), ["energy"] = 1, ["happiness_connected"] = 1 }, obj);
                 case "upgrade": // UpgradeMapObject: pays the next level's cost, builds it for its max_construction_time
                     var next = st.BuildingModel(GameState.Int(obj["building_id"]), level + 1)
                                ?? throw new GameError(422, "building " + obj["building_id"] + " has no level " + (level + 1));
@@ -453,10 +455,11 @@ public static class GameServerHost
                 buildings.Add(road);
                 roads.Add(GameState.Int(road["building_map_id"]));
             }
+            var (exit, notExit) = st.RoadExits(buildings);
             return Connections(st, new JsonObject
             {
                 ["roads"] = roads,
-                ["buildings"] = new JsonObject { ["exit_main_road"] = st.BuildingIds(buildings), ["not_exit_main_road"] = new JsonArray() },
+                ["buildings"] = new JsonObject { ["exit_main_road"] = exit, ["not_exit_main_road"] = notExit },
             });
         });
         // DeleteRoad: ids = [map ids] -> DeleteRoadResponse
@@ -469,10 +472,10 @@ public static class GameServerHost
                 if (GameState.Int(road["building_logic_type"]) != GameState.Road) throw new GameError(422, "map object " + id + " is not a road");
                 owner.Remove(road);
             }
-            owner ??= new JsonArray();
+            var (exit, notExit) = st.RoadExits(owner ?? new JsonArray());
             return new JsonObject
             {
-                ["exit_main_road"] = st.BuildingIds(owner), ["not_exit_main_road"] = new JsonArray(),
+                ["exit_main_road"] = exit, ["not_exit_main_road"] = notExit,
                 ["happiness"] = GameState.Int(st.Profile["city"]?["happiness"], 100), ["happiness_disabled"] = new JsonArray(),
             };
         });

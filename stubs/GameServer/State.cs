@@ -286,7 +286,6 @@ public sealed class GameState
             ["building_map_id"] = NextMapId(),
             ["building_level"] = Int(model["building_level"]),
             ["building_position"] = new JsonObject { ["x"] = x, ["y"] = y },
-            ["exit_to_main_road"] = true,
         };
         StartConstruction(obj, Int(model["max_construction_time"]));
         if (Int(model["building_logic_type"]) == Factory)
@@ -351,6 +350,30 @@ public sealed class GameState
     }
 
     /// <summary>The ids of the player's buildings other than roads (all count as connected to the main road).</summary>
-    public JsonArray BuildingIds(JsonArray buildings) =>
-        new(buildings.Where(b => Int(b["building_logic_type"]) != Road).Select(b => (JsonNode)Int(b["building_map_id"])).ToArray());
+    /// <summary>The map's buildings (not roads) that a road joined to the map's main road (its entry: a road of level 200,
+    /// RoadLevelType.EnterPoint) touches beside them, and the others; each building's "exit_to_main_road" is set so.</summary>
+    public (JsonArray exit, JsonArray notExit) RoadExits(JsonArray buildings)
+    {
+        var roads = buildings.Where(b => Int(b["building_logic_type"]) == Road)
+            .ToDictionary(b => (Int(b["building_position"]["x"]), Int(b["building_position"]["y"])), b => Int(b["building_level"]) == 200);
+        var joined = new HashSet<(int, int)>(roads.Where(r => r.Value).Select(r => r.Key));
+        var queue = new Queue<(int x, int y)>(joined);
+        while (queue.Count > 0)
+        {
+            var (x, y) = queue.Dequeue();
+            foreach (var next in new[] { (x + 1, y), (x - 1, y), (x, y + 1), (x, y - 1) })
+                if (roads.ContainsKey(next) && joined.Add(next)) queue.Enqueue(next);
+        }
+        JsonArray exit = new(), notExit = new();
+        foreach (var b in buildings.Where(b => Int(b["building_logic_type"]) != Road))
+        {
+            var size = BuildingModel(Int(b["building_id"]), Int(b["building_level"]))?["dimensions"];
+            int x = Int(b["building_position"]["x"]), y = Int(b["building_position"]["y"]), w = Int(size?["x"], 1), h = Int(size?["y"], 1);
+            var touches = Enumerable.Range(x, w).Any(i => joined.Contains((i, y - 1)) || joined.Contains((i, y + h)))
+                          || Enumerable.Range(y, h).Any(j => joined.Contains((x - 1, j)) || joined.Contains((x + w, j)));
+            b["exit_to_main_road"] = touches;
+            (touches ? exit : notExit).Add(Int(b["building_map_id"]));
+        }
+        return (exit, notExit);
+    }
 }

@@ -173,29 +173,34 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
-		public void RoadsAreBuiltAndDeletedByTheHudsRoadButtons()
+		public void RoadsAreBuiltAndDeletedByTheHudsRoadButtonsAndJoinABuildingToTheMainRoad()
 		{
 			Assert.True(Start());
 			var coins = Resources.SoftCurrency;
 			var hud = UIManager.GetPanel<HudView>();
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
+			var station = Town.FindMapObject(MapObjectintTypes.SupplyFood); // at (16, 5), away from the town's street (x 10)
 			Vector3F Screen(int x, int y) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(x + 0.5f, 0f, y + 0.5f)).ToVector3F();
-			List<JsonNode> Roads(int y) => _server.State.Map(1)["map_buildings"].AsArray()
-				.Where(b => GameState.Int(b["building_position"]["y"]) == y && GameState.Int(b["building_position"]["x"]) < 10).ToList();
+			List<JsonNode> Roads() => _server.State.Map(1)["map_buildings"].AsArray().Where(b => GameState.Int(b["building_position"]["y"]) == 4
+				&& GameState.Int(b["building_position"]["x"]) > 10).ToList();
 
-			// the road button, its add button, the road drawn from beside the town's street (a touch, a swipe), build
+			// the road button, its add button, the road drawn from the street to the station (a touch, a swipe), build
 			hud.ButtonRoad.onClick.Invoke();
 			hud.ButtonRoadAdd.onClick.Invoke();
 			var construction = Get<IConstructionController>();
-			Assert.True(construction.CreateMapObject(construction.SelectedModel.ObjectTypeID, 0, town.SectorID, Screen(9, 3)));
-			Get<SignalOnSwipe>().Dispatch(Screen(7, 3));
+			Assert.True(construction.CreateMapObject(construction.SelectedModel.ObjectTypeID, 0, town.SectorID, Screen(11, 4)));
+			Get<SignalOnSwipe>().Dispatch(Screen(16, 4));
 			Get<SignalOnReleaseTouch>().Dispatch();
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
 			confirm.BuildButton.onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => Roads(3).Count == 3, 10));
-			Assert.All(Roads(3), r => Assert.Equal(GameState.Road, GameState.Int(r["building_logic_type"])));
-			Assert.Equal(coins - 30, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.True(PlayerLoopHost.RunUntil(() => Town.GetMapObjectByPosition(new Vector2F(16, 4))?.MapID.Value > 0, 10)); // the server's answer
+			Assert.Equal(6, Roads().Count);
+			Assert.All(Roads(), r => Assert.Equal(GameState.Road, GameState.Int(r["building_logic_type"])));
+			Assert.Equal(coins - 60, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.True(station.IsConnectedToGeneralRoad);
+			Assert.True(Stored(station.MapID.Value)["exit_to_main_road"].GetValue<bool>());
+			Assert.False(Stored(51)["exit_to_main_road"].GetValue<bool>()); // the laboratory, far from any road
 			PlayerLoopHost.Advance(0.5f);
 
 			// the remove button: the town's entry (the main road) is not taken; a tap on the new road takes its segment, build
@@ -204,11 +209,13 @@ namespace AllaVex.Tests
 			var entry = town.GetMapObjectByPosition(new Vector2(10, 0));
 			Get<SignalOnMapObjectViewTap>().Dispatch(entry);
 			Assert.False(entry.SelectComponent.IsSelected);
-			Get<SignalOnMapObjectViewTap>().Dispatch(town.GetMapObjectByPosition(new Vector2(8, 3)));
+			Get<SignalOnMapObjectViewTap>().Dispatch(town.GetMapObjectByPosition(new Vector2(13, 4)));
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.Visible && confirm.BuildButton.interactable, 10));
 			confirm.BuildButton.onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => Roads(3).Count == 0, 10));
-			Assert.Null(Town.GetMapObjectByPosition(new Vector2F(8, 3)));
+			Assert.True(PlayerLoopHost.RunUntil(() => !station.IsConnectedToGeneralRoad, 10)); // the server's answer
+			Assert.Empty(Roads());
+			Assert.False(Stored(station.MapID.Value)["exit_to_main_road"].GetValue<bool>());
+			Assert.Null(Town.GetMapObjectByPosition(new Vector2F(13, 4)));
 			Assert.NotNull(Town.GetMapObjectByPosition(new Vector2F(10, 0)));
 		}
 
