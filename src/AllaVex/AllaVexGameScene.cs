@@ -518,6 +518,29 @@ namespace AllaVex
 			notEnough.gameObject.SetActive(true);
 			_awakeAtStart.Add(notEnough);
 			popups.Add(notEnough);
+			// the upgrade panels (a building's upgrade arrow shows the first; a dwelling's the second, its products dragged onto
+			// it, each upgrade item in a slot of its own): Initialize reads injected parts, so they awake with the scene, then
+			// hide; the first's items' prefab is an asset
+			var upgrade = Panel<Assets.Scripts.Engine.UI.Views.UpgradePanel.UpgradePanelView>("UpgradePanel", hidden);
+			upgrade.transform.Find("_productCountCard").SetParent(_prefabs.transform, false);
+			upgrade.ButtonUpgrade.onClick.AddListener(upgrade.OnUpgradeButtonClick);
+			upgrade.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.AddListener(upgrade.OnUpgradeButtonClick);
+			var upgradeWithProducts = Panel<AllaVex.GameLogic.Upgrade.UpgradeWithProductsPanelView>("UpgradeWithProductsPanel", hidden);
+			var upgradeItems = new List<DraggableUpgradeItem>();
+			for (var i = 0; i < 3; i++)
+			{
+				var upgradeItem = Child("Item", Child("Slot" + i, upgradeWithProducts.gameObject));
+				upgradeItem.AddComponent<Image>(); // its product's picture
+				upgradeItems.Add(upgradeItem.AddComponent<DraggableUpgradeItem>());
+				FillReferences(upgradeItems[i], 1);
+			}
+			SetField(upgradeWithProducts, "_upgradeItems", upgradeItems);
+			upgradeWithProducts.transform.Find("_priceButton").GetComponent<Button>().onClick.AddListener(upgradeWithProducts.OnRefreshButtonPressed);
+			foreach (var panel in new UIPanelView[] { upgrade, upgradeWithProducts })
+			{
+				panel.gameObject.SetActive(true);
+				_awakeAtStart.Add(panel);
+			}
 
 			foreach (var holder in new[] { _holder, _prefabs })
 			{

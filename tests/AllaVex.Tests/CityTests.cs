@@ -25,6 +25,8 @@ using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.Engine.UI.Views.Popups;
+using Assets.Scripts.Engine.UI.Views.UpgradePanel;
+using AllaVex.GameLogic.Upgrade;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -247,39 +249,47 @@ namespace AllaVex.Tests
 			Assert.DoesNotContain(warehouse, Town.MapObjects);
 		}
 
-		[Fact]
-		public void ABuildingIsUpgradedForTheCoinsOfItsNextLevel()
+		[Theory]
+		[InlineData(1000, true)]
+		[InlineData(100, false)] // too few coins: the panel shows the popup of the money missing
+		public void ABuildingIsUpgradedForTheCoinsOfItsNextLevelByTheUpgradePanelsButton(int coins, bool upgraded)
 		{
+			_server.State.Profile["nano_coins"] = coins;
 			Assert.True(Start());
-			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
-			var coins = Resources.SoftCurrency;
+			var warehouse = (MapBuilding)Town.FindMapObject(MapObjectintTypes.Warehouse);
 
-			Town.UpgradeObject(house.MapID);
-			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(Stored(house.MapID.Value)["building_level"]) == 1, 10));
-			Assert.Equal(1, house.Level);
-			Assert.True(house.IsUpgradingNow);
-			Assert.Equal(coins - 200, Resources.SoftCurrency);
-			Assert.Equal(coins - 200, GameState.Int(_server.State.Profile["nano_coins"]));
+			// AMapBuildingView.OnUpgradeAttentionTap (a tap on its upgrade arrow): the upgrade panel of the building; its button
+			Get<AllaVex.Engine.UI.IUIManager>().ShowPanel<UpgradePanelView>(warehouse);
+			var panel = UIManager.GetPanel<UpgradePanelView>();
+			Assert.Equal("300", panel.transform.Find("_upgradeSoftCost").GetComponent<TMPro.TextMeshProUGUI>().text);
+			panel.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.Invoke();
+			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => GameState.Int(Stored(warehouse.MapID.Value)["building_level"]) == 1, 5));
+
+			Assert.Equal(!upgraded, UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
+			Assert.Equal(upgraded ? 1 : 0, warehouse.Level);
+			Assert.Equal(upgraded ? coins - 300 : coins, Resources.SoftCurrency);
+			Assert.Equal(upgraded ? coins - 300 : coins, GameState.Int(_server.State.Profile["nano_coins"]));
 		}
 
-		[Fact]
-		public void TheLastProductHandedInUpgradesTheBuildingWithoutCoins()
+		[Theory]
+		[InlineData(1, true)]
+		[InlineData(0, false)] // none: the panel shows the popup of the products missing
+		public void ADwellingIsUpgradedForTheProductDroppedOnItsUpgradePanel(int have, bool upgraded)
 		{
-			_server.State.AddProduct(327, 1);
+			_server.State.AddProduct(327, have);
 			Assert.True(Start());
 			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
 			var coins = Resources.SoftCurrency;
-			var wanted = house.ProductsForUpgrade.Single();
 
-			// UpgradeWithProductsPanelView.PushProduct: the product goes, the server takes it, the map upgrades the building
-			Resources.RemoveProduct(wanted.ProductID, wanted.ProductsCount);
-			var pushed = false;
-			Get<IServerCommunicator>().PushUpgradeProduct(house.GetMapIDString, wanted.ProductID, () => pushed = true);
-			Assert.True(PlayerLoopHost.RunUntil(() => pushed, 10));
-			Town.UpgradeObject(house.MapID, true);
+			// the dwelling's upgrade panel with products; its product slot dragged onto it (what the drag's end does over it)
+			Get<AllaVex.Engine.UI.IUIManager>().ShowPanel<UpgradeWithProductsPanelView>(house);
+			var panel = UIManager.GetPanel<UpgradeWithProductsPanelView>();
+			Assert.Equal(327, panel.UpgradeItems[0].CurrentProductForUpgrade.ProductID.Value);
+			panel.DragReceiver.PutObject(panel.UpgradeItems[0]);
+			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => house.Level == 1, 5));
 
-			Assert.Equal(1, house.Level);
-			Assert.Equal(1, GameState.Int(Stored(house.MapID.Value)["building_level"]));
+			Assert.Equal(!upgraded, UIManager.GetPanel<NotEnoughtResourcesPanel>().Visible);
+			Assert.Equal(upgraded ? 1 : 0, GameState.Int(Stored(house.MapID.Value)["building_level"]));
 			Assert.Null((_server.State.Profile["user_products"] as JsonObject)?["327"]);
 			Assert.Equal(coins, GameState.Int(_server.State.Profile["nano_coins"]));
 			Assert.Equal(coins, Resources.SoftCurrency);

@@ -142,11 +142,12 @@ namespace AllaVex.Tests
 			var people = population.GetTotalCityPopulation();
 			Assert.Equal(resources.SoftCurrency.ToString(), Label(hud, "_softAmountCurrency"));
 
-			// a house bought for coins on the town's free cells, finished at once for premium: experience and residents
+			// a house bought for coins on the town's free cells beside its street (joined to the main road), finished at once for
+			// premium: experience and residents
 			var house = Get<IMapObjectsGenerator>().GetMapObjectModel(new Id<IMapObjectType>(142), 0);
 			house.MapID = new Id<IMapObject>(-1);
 			house.SectorId = new Id<IBusinessSector>(1);
-			Get<IGameManager>().GetMap(house.SectorId).MountObject(house, new Vector2F(22, 22));
+			Get<IGameManager>().GetMap(house.SectorId).MountObject(house, new Vector2F(6, 3));
 			Assert.True(PlayerLoopHost.RunUntil(() => house.MapID.Value > 0, 10));
 			((MapBuilding)house).SkipBuilding();
 			Assert.True(PlayerLoopHost.RunUntil(() => house.IsConstructed && ((MapBuilding)house).IsVerificated, 10));
