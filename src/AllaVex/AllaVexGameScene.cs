@@ -536,7 +536,13 @@ namespace AllaVex
 			}
 			SetField(upgradeWithProducts, "_upgradeItems", upgradeItems);
 			upgradeWithProducts.transform.Find("_priceButton").GetComponent<Button>().onClick.AddListener(upgradeWithProducts.OnRefreshButtonPressed);
-			foreach (var panel in new UIPanelView[] { upgrade, upgradeWithProducts })
+			// a dwelling's panel (its mediator shows it, or the upgrade panel with products, on a tap on the dwelling; a locked
+			// building's repair panels: the soon and HQ ones where their pictures are, else the repair panel)
+			var dwellingPanel = Panel<DwellingPanelView>("DwellingPanel", hidden);
+			dwellingPanel.UpgradeButton.onClick.AddListener(dwellingPanel.OnUpgradeDwellingClick);
+			Panel<RepairBuildingSoonPanel>("RepairBuildingSoonPanel", hidden);
+			Panel<RepairHQBuildingPanel>("RepairHQBuildingPanel", hidden);
+			foreach (var panel in new UIPanelView[] { upgrade, upgradeWithProducts, dwellingPanel })
 			{
 				panel.gameObject.SetActive(true);
 				_awakeAtStart.Add(panel);

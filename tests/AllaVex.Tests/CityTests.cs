@@ -281,9 +281,11 @@ namespace AllaVex.Tests
 			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
 			var coins = Resources.SoftCurrency;
 
-			// the dwelling's upgrade panel with products; its product slot dragged onto it (what the drag's end does over it)
-			Get<AllaVex.Engine.UI.IUIManager>().ShowPanel<UpgradeWithProductsPanelView>(house);
+			// a tap on the dwelling (level 0) shows its upgrade panel with products; its product slot dragged onto it (what the
+			// drag's end does over it)
+			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID));
 			var panel = UIManager.GetPanel<UpgradeWithProductsPanelView>();
+			Assert.True(panel.Visible);
 			Assert.Equal(327, panel.UpgradeItems[0].CurrentProductForUpgrade.ProductID.Value);
 			panel.DragReceiver.PutObject(panel.UpgradeItems[0]);
 			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => house.Level == 1, 5));
@@ -358,30 +360,30 @@ namespace AllaVex.Tests
 		[InlineData(1, false)] // too few: the panel shows the popup of the products missing
 		public void ALockedBuildingIsRepairedForItsProductsByItsPanelsRepairButton(int have, bool repaired)
 		{
-			// the warehouse, locked (as the server sends it) until it is repaired for 2 of product 327 (the player has heavy
+			// the dwelling, locked (as the server sends it) until it is repaired for 2 of product 327 (the player has heavy
 			// industry: its panel asks for the farm's list)
-			var stored = _server.State.FindMapObject(2);
+			var stored = _server.State.FindMapObject(3);
 			stored["lock"] = true;
 			var wanted = new JsonArray(new JsonObject { ["product_id"] = 327, ["count"] = 2 });
 			stored["unlock_products"] = new JsonObject { ["products_heavy"] = new JsonArray(), ["products_farm"] = wanted, ["products_both"] = new JsonArray() };
 			_server.State.AddProduct(327, have);
 			Assert.True(Start());
-			var warehouse = (MapBuilding)Town.FindMapObject(MapObjectintTypes.Warehouse);
-			Assert.True(warehouse.IsLocked);
+			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
+			Assert.True(house.IsLocked);
 			var done = new List<int>();
 			Get<SignalOnBuildingRepaired>().AddListener((type, id) => done.Add(id.Value));
 
-			// AMapBuildingView.OnLockedBuildingTap: the repair panel of the building; then its repair button
+			// a tap on the building shows its repair panel; then its repair button
+			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID));
 			var panel = UIManager.GetPanel<RepairBuildingPanel>();
-			panel.Init(warehouse);
-			panel.Show();
+			Assert.True(panel.Visible);
 			panel.RepairButton.onClick.Invoke();
 			Assert.Equal(repaired, PlayerLoopHost.RunUntil(() => done.Count > 0, 5));
 
 			Assert.Equal(repaired, UIManager.GetPanel<NotEnoughtResourcesPanel>() is var popup && !popup.Visible);
-			Assert.Equal(repaired ? new[] { warehouse.MapID.Value } : new int[0], done);
-			Assert.Equal(!repaired, warehouse.IsLocked);
-			Assert.Equal(!repaired, Stored(warehouse.MapID.Value)["lock"].GetValue<bool>());
+			Assert.Equal(repaired ? new[] { house.MapID.Value } : new int[0], done);
+			Assert.Equal(!repaired, house.IsLocked);
+			Assert.Equal(!repaired, Stored(house.MapID.Value)["lock"].GetValue<bool>());
 			Assert.Equal(repaired ? 0 : have, Resources.GetProductCount(new Id<AllaVex.GameLogic.BuildingSystem.Products.Models.Api.Product>(327)));
 			Assert.Equal(repaired ? 0 : have, GameState.Int(_server.State.Profile["user_products"]?["327"]));
 		}
