@@ -73,6 +73,7 @@ namespace AllaVex
 		public PopupsManager PopupsManager { get; }
 		private readonly RestaurantPanelView _restaurantPanel;
 		private readonly List<UIPanelView> _awakeAtStart = new List<UIPanelView>();
+		private readonly List<GameObject> _inactiveAtStart = new List<GameObject>();
 		public LoaderPanelView LoaderPanel { get; }
 		public CameraView Camera { get; }
 		public SoundManager SoundManager { get; }
@@ -545,7 +546,7 @@ namespace AllaVex
 			foreach (var panel in new UIPanelView[] { upgrade, upgradeWithProducts, dwellingPanel })
 			{
 				panel.gameObject.SetActive(true);
-				_awakeAtStart.Add(panel);
+				_inactiveAtStart.Add(panel.gameObject); // their hides tell the buildings' attention views, which read the player, not loaded yet
 			}
 
 			foreach (var holder in new[] { _holder, _prefabs })
@@ -615,6 +616,7 @@ namespace AllaVex
 			}
 			// the restaurant panel: hidden without its hide (whose reset reads the restaurant config, loaded at start)
 			_restaurantPanel.gameObject.SetActive(false);
+			_inactiveAtStart.ForEach(panel => panel.SetActive(false)); // awake, hidden without their hides (as the restaurant's)
 		}
 
 		private T GlobalBuilding<T>(string name) where T : AGlobalCityBuildingView
