@@ -4,6 +4,7 @@ using AllaVex.Engine.UI.Extensions.UISignals;
 using AllaVex.Engine.UI.Views.BuildingsShopPanel;
 using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
 using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
+using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.Engine.UI.Views.SettingsPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
@@ -256,19 +257,20 @@ namespace AllaVex.Tests
 		{
 			_server.State.Profile["nano_coins"] = coins;
 			Assert.True(Start());
-			var warehouse = (MapBuilding)Town.FindMapObject(MapObjectintTypes.Warehouse);
+			var plant = (MapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).FindMapObject(MapObjectintTypes.PowerPlant); // the heavy industry's
 
-			// AMapBuildingView.OnUpgradeAttentionTap (a tap on its upgrade arrow): the upgrade panel of the building; its button
-			Get<AllaVex.Engine.UI.IUIManager>().ShowPanel<UpgradePanelView>(warehouse);
+			// a tap on its upgrade arrow (its attention view's): the building's view shows its upgrade panel; the panel's button
+			Get<SignalOnBuildingUpgradeAttentionTap>().Dispatch(plant);
 			var panel = UIManager.GetPanel<UpgradePanelView>();
-			Assert.Equal("300", panel.transform.Find("_upgradeSoftCost").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.True(panel.gameObject.activeSelf);
+			Assert.Equal("400", panel.transform.Find("_upgradeSoftCost").GetComponent<TMPro.TextMeshProUGUI>().text);
 			panel.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.Invoke();
-			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => GameState.Int(Stored(warehouse.MapID.Value)["building_level"]) == 1, 5));
+			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => GameState.Int(Stored(plant.MapID.Value)["building_level"]) == 1, 5));
 
 			Assert.Equal(!upgraded, UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
-			Assert.Equal(upgraded ? 1 : 0, warehouse.Level);
-			Assert.Equal(upgraded ? coins - 300 : coins, Resources.SoftCurrency);
-			Assert.Equal(upgraded ? coins - 300 : coins, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.Equal(upgraded ? 1 : 0, plant.Level);
+			Assert.Equal(upgraded ? coins - 400 : coins, Resources.SoftCurrency);
+			Assert.Equal(upgraded ? coins - 400 : coins, GameState.Int(_server.State.Profile["nano_coins"]));
 		}
 
 		[Theory]
@@ -285,7 +287,7 @@ namespace AllaVex.Tests
 			// drag's end does over it)
 			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID));
 			var panel = UIManager.GetPanel<UpgradeWithProductsPanelView>();
-			Assert.True(panel.Visible);
+			Assert.True(panel.gameObject.activeSelf);
 			Assert.Equal(327, panel.UpgradeItems[0].CurrentProductForUpgrade.ProductID.Value);
 			panel.DragReceiver.PutObject(panel.UpgradeItems[0]);
 			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => house.Level == 1, 5));
