@@ -620,6 +620,7 @@ namespace AllaVex
 			// a dwelling's panel (its mediator shows it, or the upgrade panel with products, on a tap on the dwelling; a locked
 			// building's repair panels: the soon and HQ ones where their pictures are, else the repair panel)
 			var dwellingPanel = Panel<DwellingPanelView>("DwellingPanel", hidden);
+			dwellingPanel.gameObject.AddComponent<SetPanelToBuildingBehaviour>(); // it follows its building on the screen
 			dwellingPanel.UpgradeButton.onClick.AddListener(dwellingPanel.OnUpgradeDwellingClick);
 			Panel<RepairBuildingSoonPanel>("RepairBuildingSoonPanel", hidden);
 			Panel<RepairHQBuildingPanel>("RepairHQBuildingPanel", hidden);
