@@ -98,6 +98,7 @@ namespace AllaVex
 		public PopupsManager PopupsManager { get; }
 		private readonly RestaurantPanelView _restaurantPanel;
 		private readonly List<UIPanelView> _awakeAtStart = new List<UIPanelView>();
+		private readonly List<GameObject> _inactiveAtStart = new List<GameObject>();
 		public LoaderPanelView LoaderPanel { get; }
 		public CameraView Camera { get; }
 		public SoundManager SoundManager { get; }
@@ -577,6 +578,64 @@ namespace AllaVex
 			SetField(Traffic, "_trafficControllers", new List<TrafficController> { townTraffic });
 
 
+			// the city's screens (issue 21): the HUD's other buttons (their clicks as the prefab wires them: the sectors' build
+			// buttons, the remove-road button on its image's object, the quests button, which has no field), the construction
+			// progress bar's speed-up button, the buy popup's yes button
+			Hud.ButtonAgro.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.Farm));
+			Hud.ButtonIndustrial.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.HeavyIndustry));
+			foreach (var (button, click) in new (string, UnityEngine.Events.UnityAction)[] { ("_removeRoadImage", Hud.OnRemoveRoadButtonClick),
+				         ("_messagesButton", Hud.OnMailButtonClick), ("_settingsButton", Hud.OnSettingButtonClick), ("_friendsButton", Hud.OnFriendsButtonClick),
+				         ("_achievementButton", Hud.OnAchievementsButtonClick), ("QuestsButton", Hud.OnShowQuestPanel) })
+			{
+				(hud.transform.Find(button)?.gameObject ?? Child(button, hud)).AddComponent<Button>().onClick.AddListener(click);
+			}
+			var progressBar = WorldSpaceCanvas.ConstractionProgressBarPrefab;
+			progressBar.SpeedUpButton.GetComponent<Button>().onClick.AddListener(progressBar.OnSpeedUp);
+			buyPopup.YesButton.onClick.AddListener(buyPopup.OnConfirmPressed);
+			// the repair panel's repair button; the popup of the products too few (repair, the shop): its Initialize reads
+			// injected parts, so it awakes with the scene, then hides; its items' prefab (the repair panel's too) is an asset
+			repairPanel.RepairButton.onClick.AddListener(repairPanel.OnRepairBuildingButtonClick);
+			repairPanel.ProductCountCard.transform.SetParent(_prefabs.transform, false);
+			var notEnough = Panel<AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel.NotEnoughtResourcesPanel>("NotEnoughtResourcesPanel", hidden);
+			var notEnoughItems = notEnough.transform.Find("_container").GetComponent<ItemContainer>();
+			notEnoughItems.gameObject.AddComponent<RectTransform>();
+			notEnough.transform.Find("_productCountCard").SetParent(_prefabs.transform, false);
+			notEnough.BuyButton.onClick.AddListener(notEnough.Buy);
+			notEnough.transform.Find("_tradeButton").GetComponent<Button>().onClick.AddListener(notEnough.OnTradeButtonClick);
+			notEnough.gameObject.SetActive(true);
+			_awakeAtStart.Add(notEnough);
+			popups.Add(notEnough);
+			// the upgrade panels (a building's upgrade arrow shows the first; a dwelling's the second, its products dragged onto
+			// it, each upgrade item in a slot of its own): Initialize reads injected parts, so they awake with the scene, then
+			// hide; the first's items' prefab is an asset
+			var upgrade = Panel<Assets.Scripts.Engine.UI.Views.UpgradePanel.UpgradePanelView>("UpgradePanel", hidden);
+			upgrade.transform.Find("_productCountCard").SetParent(_prefabs.transform, false);
+			upgrade.ButtonUpgrade.onClick.AddListener(upgrade.OnUpgradeButtonClick);
+			upgrade.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.AddListener(upgrade.OnUpgradeButtonClick);
+			var upgradeWithProducts = Panel<AllaVex.GameLogic.Upgrade.UpgradeWithProductsPanelView>("UpgradeWithProductsPanel", hidden);
+			var upgradeItems = new List<DraggableUpgradeItem>();
+			for (var i = 0; i < 3; i++)
+			{
+				var upgradeItem = Child("Item", Child("Slot" + i, upgradeWithProducts.gameObject));
+				upgradeItem.AddComponent<Image>(); // its product's picture
+				upgradeItems.Add(upgradeItem.AddComponent<DraggableUpgradeItem>());
+				FillReferences(upgradeItems[i], 1);
+			}
+			SetField(upgradeWithProducts, "_upgradeItems", upgradeItems);
+			upgradeWithProducts.transform.Find("_priceButton").GetComponent<Button>().onClick.AddListener(upgradeWithProducts.OnRefreshButtonPressed);
+			// a dwelling's panel (its mediator shows it, or the upgrade panel with products, on a tap on the dwelling; a locked
+			// building's repair panels: the soon and HQ ones where their pictures are, else the repair panel)
+			var dwellingPanel = Panel<DwellingPanelView>("DwellingPanel", hidden);
+			dwellingPanel.gameObject.AddComponent<SetPanelToBuildingBehaviour>(); // it follows its building on the screen
+			dwellingPanel.UpgradeButton.onClick.AddListener(dwellingPanel.OnUpgradeDwellingClick);
+			Panel<RepairBuildingSoonPanel>("RepairBuildingSoonPanel", hidden);
+			Panel<RepairHQBuildingPanel>("RepairHQBuildingPanel", hidden);
+			foreach (var panel in new UIPanelView[] { upgrade, upgradeWithProducts, dwellingPanel })
+			{
+				panel.gameObject.SetActive(true);
+				_inactiveAtStart.Add(panel.gameObject); // their hides tell the buildings' attention views, which read the player, not loaded yet
+			}
+
 			foreach (var holder in new[] { _holder, _prefabs })
 			{
 				foreach (var component in holder.GetComponentsInChildren<MonoBehaviour>(true))
@@ -658,6 +717,7 @@ namespace AllaVex
 			}
 			// the restaurant panel: hidden without its hide (whose reset reads the restaurant config, loaded at start)
 			_restaurantPanel.gameObject.SetActive(false);
+			_inactiveAtStart.ForEach(panel => panel.SetActive(false)); // awake, hidden without their hides (as the restaurant's)
 		}
 
 		private T GlobalBuilding<T>(string name) where T : AGlobalCityBuildingView
