@@ -467,6 +467,9 @@ namespace AllaVex
 
 			WorldSpaceCanvas.BuildingSatisfactionChangePrefab.DefaultParticleSystem.gameObject.AddComponent<ParticleSystemRenderer>(); // its smiles' renderer
 			WorldSpaceCanvas.BuildingStatesAttentionPrefab.ProductReadyToLoadImage.AddComponent<Image>(); // a supply's product icon
+			// a building's bubble: its button (the player taps it) opens what the bubble shows
+			var bubble = WorldSpaceCanvas.BuildingStatesAttentionPrefab.ShortPopup.AddComponent<Button>();
+			bubble.onClick.AddListener(WorldSpaceCanvas.BuildingStatesAttentionPrefab.OnShowFullPopupButtonClick);
 
 			// the terrain under the map: quads of tiles (their bundles)
 			EnviromentMap = Child("EnviromentMap", _holder).AddComponent<EnviromentMapController>();
@@ -506,6 +509,10 @@ namespace AllaVex
 			var lockedSubSector = Child("LockedSubSector", _prefabs).AddComponent<LockedSubSectorView>();
 			FillReferences(lockedSubSector, 1);
 			lockedSubSector.Mesh.gameObject.AddComponent<MeshRenderer>();
+			// its tap area: a unit square lying on the map (the view scales it to the sub-sector's cells), on its input layer
+			lockedSubSector.gameObject.layer = LayerMask.NameToLayer("LockedSubSector");
+			lockedSubSector.transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+			lockedSubSector.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0f);
 			TownMap = SectorMap("TownMap", BusinessSectorsTypes.Town, Vector3.zero, lockedSubSector);
 			SectorMap("HeavyIndustryMap", BusinessSectorsTypes.HeavyIndustry, new Vector3(0f, 0f, 50f), lockedSubSector);
 			SectorMap("FarmMap", BusinessSectorsTypes.Farm, new Vector3(50f, 0f, 0f), lockedSubSector);
@@ -513,6 +520,8 @@ namespace AllaVex
 			var ground = Child("Ground", _holder);
 			ground.layer = LayerMask.NameToLayer("Ground");
 			ground.AddComponent<BoxCollider>().size = new Vector3(1000f, 0f, 1000f);
+			// input: the layer checker reads the mouse (Input) each frame and dispatches the taps, long taps, drags, swipes and pinches
+			Child("InputLayerChecker", _holder).AddComponent<Assets.LanraRa.Input.InputController.InputLayerChecker>();
 			// the arrows round a map object being moved (their cell markers: art)
 			Child("Arrows", _holder).AddComponent<Assets.Scripts.Engine.UI.Components.Arrows.ArrowsComponent>().Arrows =
 				new List<AllaVex.Engine.UI.Components.MapObjectCellLoocker>();
@@ -615,12 +624,15 @@ namespace AllaVex
 					var blank = Child("MapObject" + type, _prefabs);
 					blank.AddComponent<MeshFilter>();
 					blank.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-					blank.AddComponent<MeshCollider>(); // a building's collider: its view gives it its mesh
+					blank.layer = LayerMask.NameToLayer("Buildings");
+					// its sprite (blank art): a quad over its cells as the camera sees them, which its collider takes (the input's taps hit it)
+					var sprite = SpriteMesh(blank.name, building.Dimensions, Camera.transform.eulerAngles.x);
+					blank.AddComponent<MeshCollider>().sharedMesh = sprite;
 					Type viewType;
 					var view = (MapObjectView)blank.AddComponent(BuildingViews.TryGetValue(building.MapObjectType, out viewType) ? viewType : typeof(MapObjectView));
 					view.ObjectTypeId = new Assets.LanraRa.Utilities.Id<IMapObjectType>(type);
 					view.SpriteName = blank.name;
-					MapObjectDependencies.AddSprite(new Mesh { name = blank.name }, atlas.name);
+					MapObjectDependencies.AddSprite(sprite, atlas.name);
 					FillReferences(view, 1);
 					InitSerializedCollections(view);
 					if (view is AgriculturalFieldView)
@@ -722,6 +734,21 @@ namespace AllaVex
 			}
 			SetField(item, "_metaBurgerParts", looks);
 			return item;
+		}
+
+		/// <summary>A building's blank sprite: a quad in the view's plane (it faces the camera) from the corner cell up over the
+		/// building's cells (<paramref name="dimensions"/>) as a camera of <paramref name="angle"/> degrees sees them.</summary>
+		private static Mesh SpriteMesh(string name, Assets.LanraRa.Utilities.Vector2F dimensions, float angle)
+		{
+			var half = Mathf.Sqrt(0.5f);
+			float left = -dimensions.Y * half, right = dimensions.X * half;
+			var top = (dimensions.X + dimensions.Y) * half * Mathf.Sin(angle * Mathf.Deg2Rad);
+			return new Mesh
+			{
+				name = name,
+				vertices = new[] { new Vector3(left, 0f, 0f), new Vector3(right, 0f, 0f), new Vector3(left, top, 0f), new Vector3(right, top, 0f) },
+				triangles = new[] { 0, 2, 1, 1, 2, 3 }
+			};
 		}
 
 		/// <summary>The hand of a tutorial looker (a serialized part of it), its objects under the looker.</summary>

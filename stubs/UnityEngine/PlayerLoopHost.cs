@@ -99,7 +99,7 @@ namespace UnityEngine
         /// <summary>
         /// Destroys every live object now (OnDisable/OnDestroy run), drops pending starts, coroutines, invokes and pending
         /// destroys, the Resources cache, PlayerPrefs, the files in Application.persistentDataPath and the SceneManager's
-        /// listeners (the next frame raises the first scene's sceneLoaded again), and sets Time back to 0.
+        /// listeners (the next frame raises the first scene's sceneLoaded again), and sets Time and Input back to 0.
         /// </summary>
         public static void Reset()
         {
@@ -122,6 +122,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Application.ClearPersistentData();
             Time.Reset();
+            Input.Reset();
             SceneManagement.SceneManager.Reset();
             QuitRequested = false;
             LastOpenedUrl = null;

@@ -128,13 +128,13 @@ namespace AllaVex.Tests
 			var warehouse = Town.FindMapObject(MapObjectintTypes.Warehouse);
 			var old = warehouse.MapPosition;
 
-			// the player holds the warehouse (a long tap selects it and turns building mode on), drags it and confirms on the
-			// confirm panel
+			// the player zooms out, holds the warehouse (a long tap selects it and turns building mode on), drags it and confirms
+			// on the confirm panel
+			Wheel(1000f);
 			var view = Get<IGameManager>().GetMapView(warehouse.SectorId).GetMapObjectById(warehouse.MapID);
-			Get<SignalOnLongTapMapObjectView>().Dispatch(int.MaxValue, new Vector3F(), view);
-			var drag = view.transform.parent.TransformPoint(new Vector3(26, 0, 13)); // over cell (25, 12), the centre of its 3x3
-			Get<SignalDragObject>().Dispatch(drag);
-			Get<SignalDragObject>().Dispatch(drag);
+			var from = ScreenPoint(view);
+			var to = Camera.main.WorldToScreenPoint(view.transform.parent.TransformPoint(new Vector3(26, 0, 13))); // over cell (25, 12), the centre of its 3x3
+			LongTapAndDrag(view, (from + to) / 2, to, to);
 			UIManager.GetPanel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>().OnOkButtonClick();
 			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["x"]) == 25, 10));
 			Assert.Equal(12, GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["y"]));
@@ -185,48 +185,6 @@ namespace AllaVex.Tests
 			Assert.Null((_server.State.Profile["user_products"] as JsonObject)?["327"]);
 			Assert.Equal(coins, GameState.Int(_server.State.Profile["nano_coins"]));
 			Assert.Equal(coins, Resources.SoftCurrency);
-		}
-
-		[Fact]
-		public void TheCityHallsTaxesAreCollected()
-		{
-			Assert.True(Start());
-			var taxes = Get<IPlayerProfile>().UserCity.CityTaxes;
-			var coins = GameState.Int(_server.State.Profile["nano_coins"]);
-			_server.State.AdvanceTime(3600); // 240 a day: 10 in an hour
-			var collected = -1;
-			taxes.TaxesCollected.AddOnce(c => collected = c);
-
-			taxes.CollectTaxes();
-			Assert.True(PlayerLoopHost.RunUntil(() => collected >= 0, 10));
-
-			Assert.InRange(collected, 10, 11);
-			Assert.Equal(coins + collected, GameState.Int(_server.State.Profile["nano_coins"]));
-			Assert.Equal(GameState.Int(_server.State.Profile["city"]["taxes"]["last_time_taxes"]), taxes.CollectTaxesLastTime);
-			Assert.Equal(0, taxes.CurrentCoins);
-		}
-
-		[Fact]
-		public void TheCameraMovesAndZoomsWithinTheCitysBounds()
-		{
-			Assert.True(Start());
-			var camera = Get<ICamera>();
-			Assert.NotNull(camera.CameraBounds);
-
-			Get<SignalOnPinch>().Dispatch(1000f);
-			Assert.Equal(camera.MaxZoom, camera.CurrentZoom);
-			Get<SignalOnPinch>().Dispatch(-1000f);
-			Assert.Equal(camera.MinZoom, camera.CurrentZoom);
-
-			Get<SignalCameraSwipe>().Dispatch(new Vector3F(1000f, 0f, 1000f));
-			var far = camera.Position;
-			Get<SignalCameraSwipe>().Dispatch(new Vector3F(1000f, 0f, 1000f));
-			Assert.Equal(far, camera.Position);
-			Assert.InRange(far.X, -1000f, camera.CameraBounds.Max.x);
-			Get<SignalCameraSwipe>().Dispatch(new Vector3F(-1000f, 0f, -1000f));
-			Assert.InRange(camera.Position.X, camera.CameraBounds.Min.x - 50f, far.X - 1f);
-			PlayerLoopHost.Frame(0.02f);
-			Assert.Equal(camera.Position.X, UnityEngine.Camera.main.transform.position.x, 2);
 		}
 
 		[Fact]

@@ -49,5 +49,73 @@ namespace AllaVex.Tests
 			listen?.Invoke();
 			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
+
+		/// <summary>Where the camera sees the centre of the target's collider (a building, a locked sub-sector), on the screen,
+		/// once the loader's clouds have lifted (after the start).</summary>
+		protected static Vector3 ScreenPoint(Component target)
+		{
+			WhenTheCloudsHaveLifted();
+			return Camera.main.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center);
+		}
+
+		/// <summary>A tap: the mouse (the Unity stand-in's Input, read by InputLayerChecker) pressed over the target, released
+		/// 50 ms later.</summary>
+		protected static void Tap(Component target)
+		{
+			Press(ScreenPoint(target), 0.05);
+			Release();
+		}
+
+		/// <summary>A long tap on the target (held past the build settings' long touch), then the mouse dragged to each screen
+		/// point in turn and released over the last.</summary>
+		protected static void LongTapAndDrag(Component target, params Vector3[] path)
+		{
+			Press(ScreenPoint(target), Get<AllaVex.GameLogic.Settings.BuildSettings.Models.Api.IBuildSettings>().LongTouchDuration / 1000.0 + 0.1);
+			Drag(path);
+		}
+
+		/// <summary>A swipe: the mouse pressed at the first screen point, dragged to each other in turn, released over the last.</summary>
+		protected static void Swipe(Vector3 from, params Vector3[] path)
+		{
+			Press(from, 0.02);
+			Drag(path);
+		}
+
+		/// <summary>The mouse wheel turned by <paramref name="delta"/> (one frame).</summary>
+		protected static void Wheel(float delta)
+		{
+			WhenTheCloudsHaveLifted();
+			Input.mouseScrollDelta = new Vector2(0f, delta);
+			PlayerLoopHost.Frame(0.02f);
+		}
+
+		/// <summary>The input waits for the loader's clouds to lift (after the start).</summary>
+		private static void WhenTheCloudsHaveLifted() =>
+			PlayerLoopHost.RunUntil(() => !Get<AllaVex.Engine.UI.IUIManager>().IsPreloaderCloudsActive, 10);
+
+		private static void Press(Vector3 screen, double seconds)
+		{
+			WhenTheCloudsHaveLifted();
+			Input.mousePosition = screen;
+			Input.SetMouseButton(0, true);
+			var until = DateTime.Now.AddSeconds(seconds);
+			PlayerLoopHost.RunUntil(() => DateTime.Now >= until);
+		}
+
+		private static void Drag(Vector3[] path)
+		{
+			foreach (var point in path)
+			{
+				Input.mousePosition = point;
+				PlayerLoopHost.Frame(0.02f);
+			}
+			Release();
+		}
+
+		private static void Release()
+		{
+			Input.SetMouseButton(0, false);
+			PlayerLoopHost.Frame(0.02f);
+		}
 	}
 }

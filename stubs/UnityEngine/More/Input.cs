@@ -1,11 +1,41 @@
-// Stand-in for UnityEngine (Unity is not rebuilt): Input and KeyCode. There is no keyboard, mouse or touch screen:
-// nothing is ever pressed (but the key the host releases), the mouse rests at (0, 0) and there are no touches.
+// Stand-in for UnityEngine (Unity is not rebuilt): Input and KeyCode. There is no keyboard or touch screen: nothing is
+// pressed but the key the host releases; the host (the example, a test) feeds the mouse as Unity's host feeds the OS's:
+// its position, button 0 pressed or not (SetMouseButton: GetMouseButtonDown/Up hold for the next frame only) and the
+// wheel (for the next frame only).
 namespace UnityEngine
 {
     public static class Input
     {
-        public static Vector3 mousePosition => Vector3.zero;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
+        private static bool s_pressed;
+        private static int s_changedFrame = -1;
+        private static Vector2 s_scroll;
+        private static int s_scrollFrame = -1;
+
+        public static Vector3 mousePosition { get; set; }
+
+        public static Vector2 mouseScrollDelta
+        {
+            get => Time.frameCount == s_scrollFrame ? s_scroll : Vector2.zero;
+            set { s_scroll = value; s_scrollFrame = Time.frameCount + 1; }
+        }
+
+        /// <summary>The host presses (or releases) mouse button 0 from the next frame on.</summary>
+        public static void SetMouseButton(int button, bool pressed)
+        {
+            if (button == 0 && pressed != s_pressed)
+            {
+                s_pressed = pressed;
+                s_changedFrame = Time.frameCount + 1;
+            }
+        }
+
+        internal static void Reset()
+        {
+            s_pressed = false;
+            s_changedFrame = s_scrollFrame = -1;
+            mousePosition = Vector3.zero;
+        }
+
         public static bool mousePresent => false;
         public static bool anyKey => false;
         public static bool anyKeyDown => false;
@@ -13,9 +43,9 @@ namespace UnityEngine
         public static bool touchSupported => false;
         public static bool multiTouchEnabled { get; set; } = true;
 
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButton(int button) => button == 0 && s_pressed;
+        public static bool GetMouseButtonDown(int button) => button == 0 && s_pressed && s_changedFrame == Time.frameCount;
+        public static bool GetMouseButtonUp(int button) => button == 0 && !s_pressed && s_changedFrame == Time.frameCount;
 
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;

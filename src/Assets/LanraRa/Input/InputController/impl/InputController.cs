@@ -9,7 +9,8 @@ namespace Assets.LanraRa.Input.InputController
     /// <summary>
     /// Reads the pointer (the mouse, as in the editor; the first touch on a device) each frame for the input layer
     /// checker: touch down, the touch going on, its release, swipes (the move since the last frame) and pinches
-    /// (the mouse wheel). A touch released without a swipe is a tap (OnTapSignal: its duration, the object under it).
+    /// (the mouse wheel). A touch released without a swipe is a tap (OnTapSignal: its duration in milliseconds, the object
+    /// under it).
     /// </summary>
     public class InputController : IInputController
     {
@@ -63,14 +64,15 @@ namespace Assets.LanraRa.Input.InputController
             }
 
             _isTouching = false;
-            onTouchRelease();
 
+            // the tap first: the release clears what the touch began on
             if (!_swipeHappened && !_isOverUi)
             {
-                var duration = (float)(DateTime.Now - _touchStartTime).TotalSeconds;
+                var duration = (float)(DateTime.Now - _touchStartTime).TotalMilliseconds;
                 _onTapSignal.Dispatch(duration, ObjectUnder(CurrentTouchPosition));
             }
 
+            onTouchRelease();
             _touchStartTime = DateTime.MaxValue;
         }
 
