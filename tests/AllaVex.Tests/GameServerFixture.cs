@@ -67,7 +67,7 @@ namespace AllaVex.Tests
 		}
 
 		/// <summary>A long tap on the target (held past the build settings' long touch), then the mouse dragged to each screen
-		/// point in turn and released over the last.</summary>
+		/// point in turn and released over the last (no points: released where it was held).</summary>
 		protected static void LongTapAndDrag(Component target, params Vector3[] path)
 		{
 			Press(ScreenPoint(target), Get<AllaVex.GameLogic.Settings.BuildSettings.Models.Api.IBuildSettings>().LongTouchDuration / 1000.0 + 0.1);

@@ -111,11 +111,12 @@ namespace AllaVex.Tests
 			Assert.IsType<HardTutorialViewMoveWarehouseToRoad>(tutorial.CurrentTutorialView);
 			PlayerLoopHost.Advance(0.1f);
 			var warehouseView = town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Warehouse).MapID);
-			Get<SignalOnLongTapMapObjectView>().Dispatch(int.MaxValue, new Vector3F(), warehouseView);
-			PlayerLoopHost.Advance(0.1f);
-			var drag = warehouseView.transform.parent.TransformPoint(new Vector3(TutorialConst.WarehousePos.X + 1, 0, TutorialConst.WarehousePos.Y + 1));
-			Get<SignalDragObject>().Dispatch(drag);
-			Get<SignalDragObject>().Dispatch(drag);
+			PlayerLoopHost.Advance(2f); // the step's camera comes to the warehouse
+			LongTapAndDrag(warehouseView); // held: selected
+			PlayerLoopHost.Advance(2f);
+			var from = ScreenPoint(warehouseView);
+			var to = Camera.main.WorldToScreenPoint(warehouseView.transform.parent.TransformPoint(new Vector3(TutorialConst.WarehousePos.X + 1, 0, TutorialConst.WarehousePos.Y + 1)));
+			Swipe(from, (from + to) / 2, to, to);
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
 			confirm.BuildButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 2, 10));
@@ -153,9 +154,11 @@ namespace AllaVex.Tests
 			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
 			PlayerLoopHost.Advance(0.1f);
 			var place = TutorialConst.ResidentalPos;
-			var drag = Get<IGameManager>().CurrentSelectedObjectView.transform.parent.TransformPoint(new Vector3(place.X + 2, 0, place.Y + 2));
-			Get<SignalDragObject>().Dispatch(drag);
-			Get<SignalDragObject>().Dispatch(drag);
+			PlayerLoopHost.Advance(2f);
+			var studioView = Get<IGameManager>().CurrentSelectedObjectView;
+			var from = ScreenPoint(studioView);
+			var to = Camera.main.WorldToScreenPoint(studioView.transform.parent.TransformPoint(new Vector3(place.X + 2, 0, place.Y + 2)));
+			Swipe(from, (from + to) / 2, to, to);
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
 			confirm.BuildButton.onClick.Invoke();
