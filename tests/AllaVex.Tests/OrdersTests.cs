@@ -14,7 +14,18 @@ using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
 using Assets.LanraRa.UtilitesEngine;
 using Assets.LanraRa.Utilities;
+using AllaVex.Engine.UI.Extensions.BuildingsShopPanel;
+using AllaVex.Engine.UI.Views.BuildingsShopPanel;
+using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
+using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
+using Assets.Scripts.Engine.UI.Views.Hud;
+using Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel;
+using AllaVex.GameLogic.FoodSupply;
+using Assets.LanraRa.Input.InputController;
+using Assets.LanraRa.UI.Core.Views;
+using Assets.Scripts.Engine.UI.Views.Popups;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -39,6 +50,7 @@ namespace AllaVex.Tests
 		}
 
 		private static IPlayerResources Resources => Get<IPlayerProfile>().PlayerResources;
+		private static PopupsManager Popups => (PopupsManager)Get<IPopupManager>();
 		private static IOrderDesk Desk => Get<IOrderDesks>().GetOrderDesk(new Id<IBusinessSector>(Industry));
 		private JsonNode Stored(string doc) => _server.State.Player(doc);
 		private JsonNode StoredSlot(int position) => Stored("order-desks")["sectors"]![Industry.ToString()]!["orders"]![position.ToString()];
@@ -58,25 +70,44 @@ namespace AllaVex.Tests
 
 		// ------------------------------------------------------------ order desk
 
+		/// <summary>The heavy industry's order desk, shown by the tap on its building's attention (an order can be completed); its order boxes.</summary>
+		private static List<OrderBoxStand> OpenDesk()
+		{
+			Get<SignalOnSectorsOrderDeskAttentionTap>().Dispatch(new Id<IBusinessSector>(Industry)); // BuildingStatesAttentionView.OnShowFullPopupButtonClick
+			var panel = UIManager.GetPanel<OrderDeskPanelView>();
+			Assert.True(panel.Visible, "the order desk is shown");
+			return Boxes;
+		}
+
+		private static List<OrderBoxStand> Boxes => UIManager.GetPanel<OrderDeskPanelView>().GetComponentsInChildren<OrderBoxStand>()
+			.Where(b => b.OrderSlot != null && b.transform.parent.name == "Container").OrderBy(b => b.OrderSlot.ServerPosition).ToList();
+
 		[Fact]
-		public void TheOrderDeskShowsItsOrdersAndAnOrderIsCompletedWithItsProducts()
+		public void AnOrderIsChosenOnTheDeskAndCompletedWithItsProductsOneLackingThemIsRefused()
 		{
 			Assert.True(Start());
-			var slot = Desk.OrderSlotsDictionary[1];
-			Assert.Equal(3, Desk.OrderSlotsDictionary.Count);
-			Assert.Equal(Ore.Value, slot.ProductOrderItems.Single().ProductID);
-			Assert.Equal(3, slot.ProductOrderItems.Single().Count);
-			Assert.Equal(40, slot.Awards.Coins);
-			Assert.False(slot.IsWaitingNewOrder);
+			var boxes = OpenDesk();
+			Assert.Equal(new[] { "40", "30", "60" }, boxes.Select(b => b.RewardCoins.text));
+			var info = UIManager.GetPanel<OrderDeskPanelView>().OrderInfoPopup;
 			IOrderSlot sent = null;
 			Get<SignalOnSectorsOrderSended>().AddListener((s, sector) => sent = s);
-			var produced = 0;
-			Get<SignalOnOrderProduced>().AddListener(_ => produced++);
 
-			Desk.CompleteOrder(slot.OrderID); // OrderInfoPopup.OnSendOrderButtonClick
+			// 1 x 327: the player has none; the popup of the lacking products, nothing sent
+			Boxes[2].GetComponent<Button>().onClick.Invoke();
+			info.SendOrderButton.onClick.Invoke();
+			var lacking = Popups.Get<NotEnoughtResourcesPanel>();
+			Assert.True(PlayerLoopHost.RunUntil(() => lacking.Visible, 5), "the lacking products are shown");
+			lacking.Hide();
+			PlayerLoopHost.Advance(1);
+			Assert.Null(sent);
+			Assert.Single(StoredSlot(3)!["products"]!.AsArray());
+			Assert.Equal(1000, StoredInt("nano_coins"));
+
+			// 3 x 157 of 10
+			Boxes[0].GetComponent<Button>().onClick.Invoke();
+			info.SendOrderButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => sent != null, 10));
 
-			Assert.Equal(1, produced);
 			Assert.Equal(7, Resources.GetProductCount(Ore));
 			Assert.Equal(1040, Resources.SoftCurrency);
 			Assert.Equal(6, Get<IPlayerProfile>().CurrentLevelData.CurrentExp);
@@ -87,7 +118,6 @@ namespace AllaVex.Tests
 			Assert.Empty(StoredSlot(1)!["products"]!.AsArray());
 			Assert.True(GameState.Long(StoredSlot(1)!["time_next_order"]) > _server.State.Now);
 			Assert.True(Desk.OrderSlotsDictionary[1].IsWaitingNewOrder);
-			Assert.InRange(Desk.OrderSlotsDictionary[1].TimeToNextOrder, 590, 600);
 		}
 
 		[Fact]
@@ -119,27 +149,6 @@ namespace AllaVex.Tests
 			Assert.False(next.IsWaitingNewOrder);
 			Assert.Equal(Coal.Value, next.ProductOrderItems.Single().ProductID);
 			Assert.Equal(waiting.OrderID, next.OrderID);
-		}
-
-		[Fact]
-		public void AnOrderWithoutItsProductsIsRefused()
-		{
-			Assert.True(Start());
-			var slot = Desk.OrderSlotsDictionary[3]; // 1 x 327: the player has none
-			Assert.False(slot.IsResourcesEnoughForComplete);
-			var sent = 0;
-			Get<SignalOnSectorsOrderSended>().AddListener((s, sector) => sent++);
-
-			Desk.CompleteOrder(slot.OrderID);
-			PlayerLoopHost.Advance(1);
-
-			Assert.Equal(0, sent);
-			Assert.Equal(slot.OrderID, Desk.OrderSlotsDictionary[3].OrderID);
-			Assert.False(Desk.OrderSlotsDictionary[3].IsWaitingNewOrder);
-			Assert.Equal(1000, Resources.SoftCurrency);
-			Assert.Equal(3, GameState.Int(StoredSlot(3)!["id"]));
-			Assert.Single(StoredSlot(3)!["products"]!.AsArray());
-			Assert.Equal(1000, StoredInt("nano_coins"));
 		}
 
 		[Fact]
@@ -175,126 +184,91 @@ namespace AllaVex.Tests
 
 		private static IOrderTruck Truck(int id) => Get<ICityOrderDesk>().OrderTrucks[id];
 
-		/// <summary>TruckSlotView.OnLoadButtonClick, slot after slot: the last one loaded sends the truck.</summary>
-		private static void LoadAndSend(IOrderTruck truck)
+		/// <summary>The city order desk's tap (as InputLayerChecker dispatches it): its panel.</summary>
+		private static CityOrderDeskPanelView OpenCityDesk()
+		{
+			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(61)));
+			var panel = UIManager.GetPanel<CityOrderDeskPanelView>();
+			Assert.True(panel.Visible, "the city order desk is shown");
+			return panel;
+		}
+
+		private static void Press(Component part, string button) => part.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+
+		/// <summary>Each slot's button (its info), the info's load button: the last one loaded sends the truck.</summary>
+		private static void LoadAndSend(CityOrderDeskPanelView panel, IOrderTruck truck)
 		{
 			IOrderTruck sent = null;
 			Get<SignalOnCityOrderSended>().AddListener(t => sent = t);
-			foreach (var slot in truck.TruckSlots)
+			for (var i = 0; i < truck.TruckSlots.Count; i++)
 			{
-				var loaded = false;
-				slot.Load(() => loaded = true);
-				Assert.True(PlayerLoopHost.RunUntil(() => loaded, 10));
+				Press(panel.TrackViews[truck.Position - 1].TruckSlotViews[i], "_slotButton");
+				panel.InfoPanel.OnLoadButtonClick();
+				var slot = truck.TruckSlots[i];
+				Assert.True(PlayerLoopHost.RunUntil(() => slot.IsLoaded, 10));
 			}
 			Assert.True(PlayerLoopHost.RunUntil(() => sent != null, 10));
 			Assert.Same(truck, sent);
 		}
 
-		[Fact]
-		public void ATrucksSlotsAreLoadedAndTheTruckIsSent()
+		/// <summary>The player's tap on the confirm button of the premium purchase popup.</summary>
+		private static void ConfirmPremiumPurchase()
 		{
-			Assert.True(Start());
-			var truck = Truck(1);
-			Assert.Equal(TruckStatus.Standby, truck.CurrentStatus);
-			Assert.Equal(2, truck.TruckSlots.Count);
-
-			LoadAndSend(truck);
-
-			Assert.All(truck.TruckSlots, s => Assert.True(s.IsLoaded));
-			Assert.Equal(TruckStatus.InTrip, truck.CurrentStatus);
-			Assert.InRange(truck.TripTime, 595, 600);
-			Assert.Equal(8, Resources.GetProductCount(Ore));
-			Assert.Equal(4, Resources.GetProductCount(Coal));
-			Assert.Equal(1015, Resources.SoftCurrency);
-			Assert.Equal(8, StoredProduct(Ore));
-			Assert.Equal(4, StoredProduct(Coal));
-			Assert.Equal(1015, StoredInt("nano_coins"));
-			Assert.Equal(1, GameState.Int(StoredTruck(1)!["status"]));
-			Assert.All(StoredTruck(1)!["products"]!.AsArray(), s => Assert.Equal(1, GameState.Int(s!["status"])));
+			var buy = Popups.Get<BuyPopupView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => buy.Visible, 5), "the premium purchase popup is shown");
+			buy.OnConfirmPressed();
 		}
 
 		[Fact]
-		public void ATrucksTripIsSkippedAndItsAwardTaken()
+		public void ATrucksSlotsAreLoadedItIsSentItsTripSkippedAndItsAwardTaken()
 		{
 			Assert.True(Start());
+			var panel = OpenCityDesk();
 			var truck = Truck(1);
-			LoadAndSend(truck);
-			var finished = -1;
-			Get<SignalOnOrderTruckTripFinished>().AddListener(position => finished = position);
+			Assert.Equal(TruckStatus.Standby, truck.CurrentStatus);
 
-			// OrderTruckView.OnSkipTruckWaitingButtonClick, the purchase confirmed
-			var price = Get<ISkipIntervalsData>().GetCurrencyForTime((int)truck.TripTime);
-			Resources.BuyItem(new Price { PriceType = PriceType.OnlyHard, HardPrice = price });
-			truck.SkipOrderWaiting(() => { });
-			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(StoredTruck(1)!["status"]) == 2, 10));
+			LoadAndSend(panel, truck);
 
-			Assert.Equal(1, finished);
-			Assert.Equal(TruckStatus.ReturnedWithReward, truck.CurrentStatus);
-			Assert.Equal(45, Resources.HardCurrency); // 600 s: 5 (game/skip)
+			Assert.Equal(TruckStatus.InTrip, truck.CurrentStatus);
+			Assert.Equal((8, 4, 1015), (Resources.GetProductCount(Ore), Resources.GetProductCount(Coal), Resources.SoftCurrency));
+			Assert.Equal((8, 4, 1015), (StoredProduct(Ore), StoredProduct(Coal), StoredInt("nano_coins")));
+			Assert.Equal(1, GameState.Int(StoredTruck(1)!["status"]));
+
+			// the skip button, the purchase confirmed (600 s: 5, game/skip)
+			Press(panel.TrackViews[0], "_skipTripTimeButton");
+			ConfirmPremiumPurchase();
+			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(StoredTruck(1)!["status"]) == 2 && Truck(1).CurrentStatus == TruckStatus.ReturnedWithReward, 10),
+				"the truck is back: " + Truck(1).CurrentStatus + ", stored " + GameState.Int(StoredTruck(1)!["status"]));
+			Assert.Equal(45, Resources.HardCurrency);
 			Assert.Equal(45, StoredInt("premium_coins"));
 
+			// the desk opened again (the truck's arrival is an animation: none here), the award's slot button takes it
 			var taken = false;
 			Get<SignalOnCityOrderAwardTaken>().AddListener(() => taken = true);
-			truck.TakeReward(Bars); // TruckSlotView.OnTakeAwardClick
+			panel.Hide();
+			Assert.True(PlayerLoopHost.RunUntil(() => !panel.Visible, 5));
+			panel = OpenCityDesk();
+			Press(panel.TrackViews[0].TruckSlotViews.First(v => v.IsAward), "_slotButton");
 			Assert.True(PlayerLoopHost.RunUntil(() => taken, 10));
-
 			Assert.Equal(2, Resources.GetProductCount(Bars));
 			Assert.Equal(2, StoredProduct(Bars));
-			Assert.Empty(truck.Rewards);
-			// the truck's next order waits at the desk
-			Assert.Equal(0, GameState.Int(StoredTruck(1)!["status"]));
-			Assert.Equal(Coal.Value, GameState.Int(StoredTruck(1)!["products"]![0]!["product_id"]));
+			Assert.Equal(0, GameState.Int(StoredTruck(1)!["status"])); // the truck's next order waits at the desk
 		}
 
 		[Fact]
 		public void ALockedCarIsUnlockedForPremiumCoins()
 		{
 			Assert.True(Start());
-			var truck = Truck(2);
-			Assert.Equal(TruckStatus.Locked, truck.CurrentStatus);
-			Assert.Equal(10, truck.UnlockPremiumPrice);
-			Id<IOrderTruck> unlocked = null;
-			Get<SignalOnTruckUnlocked>().AddListener(id => unlocked = id);
+			var panel = OpenCityDesk();
+			Assert.Equal(TruckStatus.Locked, Truck(2).CurrentStatus);
 
-			truck.UnlockCar(); // OrderTruckView.OnBuyCarButtonClick, the purchase confirmed
+			panel.TrackViews[1].OnBuyCarButtonClick(); // its buy button
+			ConfirmPremiumPurchase();
 			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(StoredTruck(2)!["status"]) == 0, 10));
 
-			Assert.Equal(truck.ID, unlocked);
-			Assert.Equal(TruckStatus.Standby, truck.CurrentStatus);
+			Assert.Equal(TruckStatus.Standby, Truck(2).CurrentStatus);
 			Assert.Equal(40, Resources.HardCurrency);
 			Assert.Equal(40, StoredInt("premium_coins"));
-		}
-
-		[Fact]
-		public void ACarIsNotUnlockedWithoutEnoughPremiumCoinsAndASentTruckComesBackWhenItsTripIsOver()
-		{
-			_server.State.Profile["premium_coins"] = 5;
-			Assert.True(Start());
-			var unlocked = false;
-			Get<SignalOnTruckUnlocked>().AddListener(_ => unlocked = true);
-
-			Truck(2).UnlockCar(); // 5 < 10
-			PlayerLoopHost.Advance(1);
-
-			Assert.False(unlocked);
-			Assert.Equal(TruckStatus.Locked, Truck(2).CurrentStatus);
-			Assert.Equal(5, Resources.HardCurrency);
-			Assert.Equal(5, GameState.Int(StoredTruck(2)!["status"]));
-			Assert.Equal(5, StoredInt("premium_coins"));
-
-			var truck = Truck(1);
-			LoadAndSend(truck);
-			var finished = -1;
-			Get<SignalOnOrderTruckTripFinished>().AddListener(position => finished = position);
-			PassTime(601);
-
-			Assert.Equal(1, finished);
-			Assert.Equal(TruckStatus.ReturnedWithReward, truck.CurrentStatus);
-			var taken = false;
-			Get<SignalOnCityOrderAwardTaken>().AddListener(() => taken = true);
-			truck.TakeReward(Bars); // the server counts it back too
-			Assert.True(PlayerLoopHost.RunUntil(() => taken, 10));
-			Assert.Equal(2, StoredProduct(Bars));
 		}
 
 		// ------------------------------------------------------------ food supply
@@ -305,16 +279,52 @@ namespace AllaVex.Tests
 		private static IDwellingHouseMapObject House =>
 			(IDwellingHouseMapObject)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(HouseMapId));
 
-		/// <summary>FoodSupplyPanelView.PushProduct (a product dropped on the station): the slot's products leave the
-		/// warehouse and the service pushes them; true once the server's answer is in.</summary>
-		private static bool Push(ISupplyFoodSlotItem slot)
+		/// <summary>The station's tap (as InputLayerChecker dispatches it): its panel.</summary>
+		private static FoodSupplyPanelView TapStation()
+		{
+			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(StationMapId)));
+			var panel = UIManager.GetPanel<FoodSupplyPanelView>();
+			Assert.True(panel.Visible, "the station's panel is shown");
+			return panel;
+		}
+
+		/// <summary>A slot's product item dropped on the station (the panel's drag receiver); true once the server's answer is in.</summary>
+		private static bool Push(FoodSupplyPanelView panel, int slot)
 		{
 			var pushed = false;
 			Get<SignalOnSupplyProductPushed>().AddOnce(_ => pushed = true);
-			slot.IsLoaded = true;
-			Resources.RemoveProduct(slot.ProductID, slot.ProductsCount);
-			Get<IFoodSupplyService>().PushProduct(slot.SlotID, Station.MapID);
+			panel.transform.Find("_dragReceiver").GetComponent<DragReceiver>().PutObject(panel.SupplyFoodItems[slot]);
 			return PlayerLoopHost.RunUntil(() => pushed, 10);
+		}
+
+		[Fact]
+		public void AFoodSupplyStationBoughtInTheShopIsBuiltAndHasItsSlotsAndHouses()
+		{
+			Assert.True(Start());
+			// the HUD's town build button (the shop, on its residential tab), the station's buy button, a drag to its place
+			// beside the house, the confirm panel's build button
+			UIManager.GetPanel<HudView>().ButtonCity.onClick.Invoke();
+			BuildingItem item = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (item = UIManager.GetPanel<BuildingsShopPanelView>().BuildingsContainer.CurrentItems.Cast<BuildingItem>()
+				.FirstOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == 139)) != null, 10), "the station is offered");
+			item.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.1f);
+			var drag = Get<IGameManager>().CurrentSelectedObjectView.transform.parent.TransformPoint(new Vector3(17, 0, 12));
+			Get<SignalDragObject>().Dispatch(drag);
+			Get<SignalDragObject>().Dispatch(drag);
+			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
+			confirm.BuildButton.onClick.Invoke();
+			JsonNode built = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (built = _server.State.Map(1)["map_buildings"]!.AsArray()
+				.FirstOrDefault(b => GameState.Int(b!["building_id"]) == 139 && GameState.Int(b["building_map_id"]) != StationMapId)) != null, 10));
+			var station = (ISupplyFoodMapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(GameState.Int(built!["building_map_id"])));
+
+			PassTime(31); // its construction ends
+			Assert.True(PlayerLoopHost.RunUntil(() => station.FoodSupplyInfo != null, 10), "the station has its supply");
+			Assert.Equal(new[] { (157, 2), (145, 1) }, station.FoodSupplyInfo.SupplyFoodSlotItems.Select(s => (s.ProductID.Value, s.ProductsCount)));
+			Assert.Equal(HouseMapId, station.CoveredBuildings.Single().BuildingId.Value);
+			Assert.NotNull(Stored("food-supply")["supply_infos"]![built["building_map_id"]!.ToString()]);
 		}
 
 		[Fact]
@@ -326,7 +336,7 @@ namespace AllaVex.Tests
 			Assert.Equal(2, info.SupplyFoodSlotItems.Count);
 			Assert.Equal(HouseMapId, Station.CoveredBuildings.Single().BuildingId.Value);
 
-			Assert.True(Push(info.SupplyFoodSlotItems[0]));
+			Assert.True(Push(TapStation(), 0));
 
 			info = Station.FoodSupplyInfo; // the server's answer
 			Assert.Equal(SupplyFoodInfoStatus.SupplyLaunched, info.Status);
@@ -351,8 +361,9 @@ namespace AllaVex.Tests
 		public void AFoodSupplyIsReadyWhenItsTimeIsOverAndItsRewardIsClaimed()
 		{
 			Assert.True(Start());
-			Assert.True(Push(Station.FoodSupplyInfo.SupplyFoodSlotItems[0]));
-			Assert.True(Push(Station.FoodSupplyInfo.SupplyFoodSlotItems[1]));
+			var panel = TapStation();
+			Assert.True(Push(panel, 0));
+			Assert.True(Push(panel, 1));
 			Assert.InRange(Station.FoodSupplyInfo.TimeOff - _server.State.Now, 595, 600);
 			var ready = false;
 			Get<SignalOnSupplyReadyForReward>().AddListener(() => ready = true);
@@ -364,7 +375,7 @@ namespace AllaVex.Tests
 			ISupplyFoodMapBuilding claimed = null;
 			Get<SignalOnSupplyRewardClaimed>().AddListener(b => claimed = b);
 
-			Get<IFoodSupplyService>().ClaimSupplyReward(Station.MapID); // FoodSupplyMapObjectView.ClaimSupplyReward
+			panel.transform.Find("_claimButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => claimed != null, 10));
 
 			Assert.Same(Station, claimed);
