@@ -109,9 +109,7 @@ namespace AllaVex.Tests
 			PassTime(5);
 			var hard = Resources.HardCurrency;
 			var view = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3)).GetMapObjectById(new Id<IMapObject>(FieldMapId));
-			Get<SignalOnMapObjectViewTap>().Dispatch(view); // the first tap flies the camera to its sector (the clouds close the panel)
-			Assert.True(PlayerLoopHost.RunUntil(() => !Get<IUIManager>().IsPreloaderCloudsActive, 10));
-			Get<SignalOnMapObjectViewTap>().Dispatch(view);
+			Tap(view);
 			Settle();
 			UIManager.GetPanel<AgriculturalPanelView>().SkipButton.onClick.Invoke();
 			((PopupsManager)Get<IPopupManager>()).Get<BuyPopupView>().OnConfirmPressed();

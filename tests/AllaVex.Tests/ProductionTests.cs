@@ -75,14 +75,11 @@ namespace AllaVex.Tests
 
 		private static PopupsManager Popups => (PopupsManager)Get<IPopupManager>();
 
-		/// <summary>The player's tap on a building (what InputLayerChecker dispatches for it). The first tap flies the camera to
-		/// the building's sector (the preloader's clouds close an open panel), so the player taps it again there.</summary>
+		/// <summary>The player's tap on a building (the mouse, through InputLayerChecker).</summary>
 		private static void Tap(int sector, int mapId)
 		{
 			var view = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(sector)).GetMapObjectById(new Id<IMapObject>(mapId));
-			Get<SignalOnMapObjectViewTap>().Dispatch(view);
-			Assert.True(PlayerLoopHost.RunUntil(() => !Get<IUIManager>().IsPreloaderCloudsActive, 10));
-			Get<SignalOnMapObjectViewTap>().Dispatch(view);
+			Tap(view);
 			Settle();
 		}
 
