@@ -17,9 +17,10 @@ using Assets.LanraRa.Utilities;
 using UnityEngine;
 using AllaVex.Engine.UI;
 using AllaVex.Engine.UI.Extensions.Agricultural;
-using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.UI.Views.Popups;
+using UnityEngine.EventSystems;
+using Assets.LanraRa.Input.InputController;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -59,68 +60,73 @@ namespace AllaVex.Tests
 		/// <summary>The player has <paramref name="count"/> of <paramref name="product"/> when the game starts.</summary>
 		private void Own(int product, int count) => _server.State.AddProduct(product, count);
 
-		[Fact]
-		public void AFieldIsPlantedGrowsAndItsCropIsHarvested()
+		/// <summary>The player's tap on the field (the mouse, through InputLayerChecker).</summary>
+		private static void TapField()
 		{
-			Own(Wheat, 1);
-			Assert.True(Start());
-			var field = MapObject<IAgriculturalField>(FieldMapId);
-			var ripe = 0;
-			field.OnFinishGrowing.AddListener(p => ripe++);
-
-			field.StartGrowing(field.AvaliablePlants[0]);
+			Tap(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3)).GetMapObjectById(new Id<IMapObject>(FieldMapId)));
 			Settle();
-			Assert.Equal(0, Resources.GetProductCount(new Id<Product>(Wheat)));
-			Assert.Equal(0, Stored(Wheat));
-			Assert.Equal(Wheat, GameState.Int(StoredCrop["product_id"]));
-			Assert.Equal(AgriculturalFieldState.Progress1, field.CurrentState);
+			Assert.True(UIManager.GetPanel<AgriculturalPanelView>().Visible);
+		}
 
-			PassTime(120);
-			Assert.Equal(1, ripe);
-			Assert.Equal(AgriculturalFieldState.Progress3, field.CurrentState);
-
-			field.StartHarvesting();
+		/// <summary>An item of the field's panel dragged over the field (the panel raycasts the map under it) and let go.</summary>
+		private static void DragToField(DraggableItem item)
+		{
+			var field = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3)).GetMapObjectById(new Id<IMapObject>(FieldMapId));
+			var pointer = new PointerEventData(EventSystem.current)
+			{
+				position = Camera.main.WorldToScreenPoint(field.GetComponent<Collider>().bounds.center)
+			};
+			item.OnPointerDown(pointer);
+			item.OnBeginDrag(pointer);
+			item.OnDrag(pointer);
+			item.OnEndDrag(pointer);
+			item.OnPointerUp(pointer);
 			Settle();
-			Assert.Equal(AgriculturalFieldState.Empty, field.CurrentState);
-			Assert.Equal(2, Resources.GetProductCount(new Id<Product>(Wheat)));
-			Assert.Equal(2, Stored(Wheat));
-			Assert.Null(StoredCrop);
 		}
 
 		[Fact]
-		public void AGrowingFieldIsFertilizedToHalfItsTimeAndTheRestSkippedForPremiumCoins()
+		public void AFieldIsPlantedFertilizedSkippedAndHarvestedFromItsPanel()
 		{
 			Own(Wheat, 1);
 			Own(Fertilizer, 1);
 			Assert.True(Start());
 			var field = MapObject<IAgriculturalField>(FieldMapId);
-			field.StartGrowing(field.AvaliablePlants[0]);
-			Settle();
+			var panel = UIManager.GetPanel<AgriculturalPanelView>();
 
-			field.FertilizeGrowingTimer();
-			Settle();
+			TapField();
+			DragToField(panel.DraggablePlantItems[0]);
+			Assert.Equal(AgriculturalFieldState.Progress1, field.CurrentState);
+			Assert.Equal(0, Resources.GetProductCount(new Id<Product>(Wheat)));
+			Assert.Equal(0, Stored(Wheat));
+			Assert.Equal(Wheat, GameState.Int(StoredCrop["product_id"]));
+
+			// the fertilizer halves the growing time
+			TapField();
+			DragToField(panel.transform.Find("Fertilizer/Item").GetComponent<DraggableCropItem>());
 			Assert.True(field.IsFertilized);
 			Assert.InRange(field.GrowingTimeLeft, 55, 60);
 			Assert.Equal(0, Resources.GetProductCount(new Id<Product>(Fertilizer)));
 			Assert.Equal(0, Stored(Fertilizer));
 			Assert.InRange(GameState.Int(_server.State.View(StoredCrop)["done_at"]), 55, 60);
 
-			// the rest skipped for premium coins from the field's panel (game/skip prices a wait under 60 s at 1)
+			// the rest skipped for premium coins (game/skip prices a wait under 60 s at 1)
 			PassTime(5);
 			var hard = Resources.HardCurrency;
-			var view = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3)).GetMapObjectById(new Id<IMapObject>(FieldMapId));
-			Tap(view);
-			Settle();
-			UIManager.GetPanel<AgriculturalPanelView>().SkipButton.onClick.Invoke();
+			TapField();
+			panel.SkipButton.onClick.Invoke();
 			((PopupsManager)Get<IPopupManager>()).Get<BuyPopupView>().OnConfirmPressed();
 			Settle();
 			Assert.Equal(AgriculturalFieldState.Progress3, field.CurrentState);
 			Assert.Equal(hard - 1, Resources.HardCurrency);
 			Assert.Equal(hard - 1, GameState.Int(_server.State.Profile["premium_coins"]));
 
-			field.StartHarvesting();
-			Settle();
+			// the crop harvested into the warehouse
+			TapField();
+			DragToField(panel.DraggableCropItem);
+			Assert.Equal(AgriculturalFieldState.Empty, field.CurrentState);
+			Assert.Equal(2, Resources.GetProductCount(new Id<Product>(Wheat)));
 			Assert.Equal(2, Stored(Wheat));
+			Assert.Null(StoredCrop);
 		}
 
 		[Fact]
