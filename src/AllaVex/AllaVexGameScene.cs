@@ -495,6 +495,7 @@ namespace AllaVex
 			minePanel.LeftArrowButton.onClick.AddListener(minePanel.OnPreviousMinePressed);
 			minePanel.RightArrowButton.onClick.AddListener(minePanel.OnNextMinePressed);
 			minePanel.InfoButton.onClick.AddListener(minePanel.OnInfoButtonClick);
+			SetField(minePanel.UpgradePanel, "_panelType", Assets.LanraRa.UI.Core.Views.PanelType.ChildTab); // a part of the mine's panel, not the UI manager's upgrade panel
 			var fieldPanelObject = Child("AgriculturalPanel", hidden);
 			fieldPanelObject.SetActive(false);
 			var fieldPanel = fieldPanelObject.AddComponent<AllaVex.Engine.UI.Extensions.Agricultural.AgriculturalPanelView>();
@@ -517,6 +518,7 @@ namespace AllaVex
 			var warehousePanel = Panel<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseView>("WarehousePanel", hidden);
 			var warehouseUpgrade = warehousePanel.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseUpgradeView>(true);
 			FillReferences(warehouseUpgrade, 2);
+			SetField(warehouseUpgrade, "_panelType", Assets.LanraRa.UI.Core.Views.PanelType.ChildTab); // a part of the warehouse's panel, not the UI manager's upgrade panel
 			warehousePanel.transform.Find("_resourceItemPrefab").SetParent(_prefabs.transform, false); // its products' cards' prefab: an asset
 			warehouseUpgrade.ButtonUpgrade.onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
 			warehouseUpgrade.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);

@@ -185,7 +185,7 @@ namespace AllaVex.Tests
 			var warehousePanel = UIManager.GetPanel<WarehouseView>();
 			Assert.True(warehousePanel.Visible);
 			Assert.EndsWith(">200</color>/200", warehousePanel.transform.Find("_warehouseCapthity").GetComponent<TMPro.TextMeshProUGUI>().text);
-			UIManager.GetPanel<WarehouseUpgradeView>().transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.Invoke();
+			warehousePanel.transform.Find("_upgradePanel/_buttonUpgradeSoft").GetComponent<Button>().onClick.Invoke();
 			Settle();
 			var warehouse = warehousePanel.Warehouse;
 			Assert.NotNull(warehouse);
