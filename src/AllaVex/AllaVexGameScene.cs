@@ -675,7 +675,6 @@ namespace AllaVex
 			// it, each upgrade item in a slot of its own): Initialize reads injected parts, so they awake with the scene, then
 			// hide; the first's items' prefab is an asset
 			var upgrade = Panel<Assets.Scripts.Engine.UI.Views.UpgradePanel.UpgradePanelView>("UpgradePanel", hidden);
-			upgrade.transform.SetAsFirstSibling(); // before the warehouse's upgrade panel, a kind of it: UIManager gives the first of a type
 			upgrade.transform.Find("_productCountCard").SetParent(_prefabs.transform, false);
 			upgrade.ButtonUpgrade.onClick.AddListener(upgrade.OnUpgradeButtonClick);
 			upgrade.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.AddListener(upgrade.OnUpgradeButtonClick);
