@@ -72,6 +72,7 @@ namespace AllaVex
 		public UIManager UIManager { get; }
 		public PopupsManager PopupsManager { get; }
 		private readonly RestaurantPanelView _restaurantPanel;
+		private readonly AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.CityHallTaxesView _cityHallTaxes;
 		private readonly List<UIPanelView> _awakeAtStart = new List<UIPanelView>();
 		public LoaderPanelView LoaderPanel { get; }
 		public CameraView Camera { get; }
@@ -137,6 +138,14 @@ namespace AllaVex
 			SetField(Hud, "_hudHappinessTooltip", Child("_hudHappinessTooltip", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipSatisfaction>());
 			SetField(Hud, "_hudPopulationTooltip", Child("_hudPopulationTooltip", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipPopulation>());
 			FillReferences(Hud, 2);
+			// the city's state on the HUD: the electricity tooltip (its icon shows it); the population tooltip's collect button,
+			// a UI rect (a touch outside it hides the tooltip)
+			Child("HudTooltipElecticity", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipElecticity>();
+			var populationTooltip = hud.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipPopulation>(true);
+			var collectTaxes = Child("_collectButton", populationTooltip.gameObject);
+			collectTaxes.AddComponent<RectTransform>();
+			SetField(populationTooltip, "_collectButton", collectTaxes.AddComponent<Button>());
+			collectTaxes.GetComponent<Button>().onClick.AddListener(populationTooltip.OnCollectButtonClick);
 			foreach (var tooltip in hud.GetComponentsInChildren<UIPanelView>(true))
 			{
 				FillReferences(tooltip, 2);
@@ -256,6 +265,66 @@ namespace AllaVex
 			constractConfirm.gameObject.SetActive(true); // its mediator follows building mode: it awakes with the scene, then hides
 			_awakeAtStart.Add(constractConfirm);
 			constractConfirm.BuildButton.onClick.AddListener(constractConfirm.OnOkButtonClick);
+			// the city's state screens: the city hall's taxes, the sub-sector unlock popup, the power plants' and the entertainment
+			// buildings' panels with their area layouts, the HQs' panel. Their mediators hear the taps on the buildings (or
+			// the layouts' show signals) from the start: they awake with the scene, then hide
+			var cityHall = _cityHallTaxes = Panel<AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.CityHallTaxesView>("CityHallTaxesPanel", hidden);
+			SetField(cityHall, "_happinessColumns", new List<AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.HappyColumn> { Child("HappyColumn", cityHall.gameObject).AddComponent<AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.HappyColumn>() });
+			cityHall.CollectButton.onClick.AddListener(cityHall.OnCollectButtonClick);
+			cityHall.transform.Find("_upgradeButton").GetComponent<Button>().onClick.AddListener(cityHall.OnUpgradeButtonClick);
+			var unlockArea = Panel<UnlockAreaPopupView>("UnlockAreaPopup", hidden);
+			unlockArea.transform.Find("_prefab").SetParent(_prefabs.transform, false); // its product items' prefab: an asset
+			unlockArea.ConfirmButton.onClick.AddListener(unlockArea.Buy);
+			popups.Add(unlockArea);
+			var energyPanel = Panel<EnergyPanelView>("EnergyPanel", hidden);
+			energyPanel.gameObject.AddComponent<RectTransform>(); // placed over the plant on the screen
+			var energyLayout = Panel<AllaVex.Engine.UI.Views.Energy.EnergyLayoutPanelView>("EnergyLayoutPanel", hidden);
+			var funPanel = Panel<EntertaimentPanelView>("EntertaimentPanel", hidden);
+			funPanel.gameObject.AddComponent<RectTransform>(); // placed over the building on the screen
+			var funLayout = Panel<AllaVex.Engine.UI.Views.Entertaiment.EntertaimentAoeLayoutPanelView>("EntertaimentAoeLayoutPanel", hidden);
+			foreach (var layoutPanel in new UIPanelView[] { energyLayout, funLayout })
+			{
+				// a toggle of each layout of the area (one on at a time); a change switches the building's layout
+				var group = layoutPanel.gameObject.AddComponent<ToggleGroup>();
+				var toggles = new List<AllaVex.Engine.UI.Views.Energy.AoeToggle>();
+				foreach (AllaVex.GameLogic.BuildingSystem.MapObjects.AoeLayout layout in Enum.GetValues(typeof(AllaVex.GameLogic.BuildingSystem.MapObjects.AoeLayout)))
+				{
+					var toggle = Child(layout.ToString(), layoutPanel.gameObject).AddComponent<Toggle>();
+					toggle.group = group;
+					toggle.onValueChanged.AddListener(layoutPanel is AllaVex.Engine.UI.Views.Energy.EnergyLayoutPanelView
+						? energyLayout.OnToggleChanged : funLayout.OnToggleChanged);
+					toggles.Add(new AllaVex.Engine.UI.Views.Energy.AoeToggle { Layout = layout, Toggle = toggle });
+				}
+				SetField(layoutPanel, "_aoeToggles", toggles);
+			}
+			var hqs = Panel<Assets.Scripts.Engine.UI.Views.HQsView>("HQsPanel", hidden);
+			var hqItem = hqs.transform.Find("_buildingItemPrefab").GetComponent<ProductionBuildingItem>();
+			hqItem.transform.SetParent(_prefabs.transform, false); // its items' prefab (a building's production slots): an asset
+			var hqSlot = hqItem.transform.Find("_slotItemPrefab").GetComponent<SlotItem>();
+			hqSlot.transform.SetParent(_prefabs.transform, false);
+			FillReferences(hqSlot, 2);
+			var blankSprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+			SetField(hqItem, "_activeBuildingBackground", blankSprite);
+			SetField(hqItem, "_unactiveBuildingBackground", blankSprite);
+			SetField(hqs, "_experienceIcon", blankSprite);
+			hqs.transform.Find("_leftArrow").GetComponent<Button>().onClick.AddListener(hqs.LeftArrowClick);
+			hqs.transform.Find("_rightArrow").GetComponent<Button>().onClick.AddListener(hqs.RightArrowClick);
+			var sectorsFilter = hqs.transform.Find("_sectorsFilter").GetComponent<AllaVex.Engine.UI.Views.HQ.SectorsFilter>();
+			var sectorsGroup = sectorsFilter.gameObject.AddComponent<ToggleGroup>();
+			var sectorFilters = new List<AllaVex.Engine.UI.Views.HQ.SectorFilter>(); // its sectors' tabs (a toggle and an icon each, one on at a time)
+			foreach (var sector in new[] { BusinessSectorsTypes.Town, BusinessSectorsTypes.HeavyIndustry, BusinessSectorsTypes.Farm })
+			{
+				var tab = Child(sector.ToString(), sectorsFilter.gameObject);
+				sectorFilters.Add(new AllaVex.Engine.UI.Views.HQ.SectorFilter { SectorCategory = sector, Toggle = tab.AddComponent<Toggle>(), Icon = tab.AddComponent<Image>() });
+				sectorFilters[sectorFilters.Count - 1].Toggle.group = sectorsGroup;
+			}
+			SetField(sectorsFilter, "_sectorFilterList", sectorFilters);
+			cityHall.gameObject.SetActive(true); // hidden without its hide (it reads the player's city, loaded at start)
+			foreach (var panel in new UIPanelView[] { unlockArea, energyPanel, energyLayout, funPanel, funLayout, hqs })
+			{
+				panel.gameObject.SetActive(true);
+				_awakeAtStart.Add(panel);
+			}
 
 			LoaderPanel = Child("LoaderPanel", hidden).AddComponent<LoaderPanelView>();
 			var loader = LoaderPanel.gameObject;
@@ -558,6 +627,7 @@ namespace AllaVex
 			}
 			// the restaurant panel: hidden without its hide (whose reset reads the restaurant config, loaded at start)
 			_restaurantPanel.gameObject.SetActive(false);
+			_cityHallTaxes.gameObject.SetActive(false);
 		}
 
 		private T GlobalBuilding<T>(string name) where T : AGlobalCityBuildingView

@@ -427,6 +427,14 @@ public static class GameServerHost
                     throw new GameError(400, "unknown action '" + req.Str("action") + "'");
             }
         });
+        // SwitchAoeLayout of a building that is not a power plant (isEnegry false: POST; power plants: FieldsAndPower.cs):
+        // type = AoeLayout -> MoveMapObjectResponce (the building, the dwellings whose happiness changed)
+        Map(app, "POST", "/v1/user/player-building/{id}", (req, st) =>
+        {
+            var obj = st.FindMapObject(req.Int("id"));
+            obj["aoe_type"] = req.Int("type");
+            return Connections(st, new JsonObject { ["exit_to_main_road"] = true, ["energy"] = 1, ["happiness_connected"] = 1 }, obj);
+        });
         // RepairBuilding: id (map id) of a locked building ("lock") -> true; the building is unlocked (its products the client has paid)
         Map(app, "POST", "/v1/user/building-repair", (req, st) =>
         {

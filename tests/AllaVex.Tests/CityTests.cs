@@ -230,22 +230,6 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
-		public void ALockedSubSectorIsUnlockedForItsPrice()
-		{
-			Assert.True(Start());
-			var locked = Town.SubSectors.LockedSectors.Single().SubSector;
-			var coins = Resources.SoftCurrency;
-			var unlocked = (bool?)null;
-
-			Get<IServerCommunicator>().UnlockSubSector(Get<IPlayerProfile>().UserCity.Id, locked.Id, r => unlocked = r);
-			Assert.True(PlayerLoopHost.RunUntil(() => unlocked != null, 10));
-
-			Assert.True(unlocked);
-			Assert.Empty((JsonArray)_server.State.Player("locked-sectors")["locked_sectors"]);
-			Assert.Equal(coins - 500, GameState.Int(_server.State.Profile["nano_coins"]));
-		}
-
-		[Fact]
 		public void ABuildingOnOccupiedCellsOrWithoutTheMoneyIsRefused()
 		{
 			Assert.True(Start());
@@ -341,27 +325,6 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => plant.IsConstructed && ((MapBuilding)plant).IsVerificated, 40));
 			Assert.Equal(limit + 1, energy.EnergyLimit);
 			Assert.True(changes > 0);
-		}
-
-		[Fact]
-		public void AnEntertainmentBuildingMakesTheDwellingsInItsAreaHappy()
-		{
-			Assert.True(Start());
-			var house = (IBuildingNeedHappiness)Town.FindMapObject(MapObjectintTypes.DwellingHouse); // the town's one dwelling
-			Assert.Equal(0, Get<IPlayerProfile>().UserCity.Happiness);
-			var percents = new List<int>();
-			Get<UpdatePopulationSatisfactionSignal>().AddListener(h => percents.Add(h.TotalHappinessPercent));
-
-			var fun = Place(Entertainment, 11, 10); // beside the house; its area (4 cells beyond it, laid out bottom-left) covers it
-			Assert.True(PlayerLoopHost.RunUntil(() => fun.MapID.Value > 0, 10));
-			_server.State.AdvanceTime(30);
-			Assert.True(PlayerLoopHost.RunUntil(() => ((MapBuilding)fun).IsVerificated, 40));
-
-			Assert.Equal(100, Get<IPlayerProfile>().UserCity.Happiness);
-			Assert.Equal(new[] { 100 }, percents);
-			Assert.Equal(100, GameState.Int(_server.State.Profile["city"]["happiness"]));
-			Assert.Equal(new[] { fun.MapID }, house.HappinessCoverBuildings);
-			Assert.True(Stored(house.MapID.Value)["happiness_connected"].GetValue<bool>());
 		}
 	}
 }

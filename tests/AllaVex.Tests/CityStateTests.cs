@@ -1,0 +1,191 @@
+using System.Text.Json.Nodes;
+using AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes;
+using AllaVex.Engine.UI.Views.Energy;
+using AllaVex.Engine.UI.Views.Entertaiment;
+using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness;
+using AllaVex.GameLogic.GameManager.Models.api;
+using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameServer;
+using Assets.LanraRa.Input.InputController;
+using Assets.LanraRa.UI.Core.Views;
+using Assets.LanraRa.Utilities;
+using Assets.Scripts.Engine.UI.Views.Hud;
+using Assets.Scripts.Engine.UI.Views.Popups;
+using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace AllaVex.Tests
+{
+	/// <summary>The city's state through its screens (issue 22): taxes, the sub-sector unlock, energy, happiness.</summary>
+	[Collection("GameServer")]
+	public class CityStateTests : GameTest
+	{
+		public CityStateTests(GameServerFixture server) : base(server)
+		{
+		}
+
+		private static ICityMap Map(int sector) => Get<IGameManager>().GetMap(new Id<IBusinessSector>(sector));
+		private static IPlayerResources Resources => Get<IPlayerProfile>().PlayerResources;
+		private int ServerCoins => GameState.Int(_server.State.Profile["nano_coins"]);
+
+		/// <summary>A tap on the building, as InputLayerChecker hands it on.</summary>
+		private static void Tap(IMapObject building) =>
+			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(building.SectorId).GetMapObjectById(building.MapID));
+
+		private static string Text(Component view, string field) => view.transform.Find(field).GetComponent<TextMeshProUGUI>().text;
+
+		[Fact]
+		public void TheTaxesAreCollectedOnTheCityHallsScreenAndTheHudsTooltip()
+		{
+			_server.State.AdvanceTime(3600); // 240 a day: 10 in an hour
+			Assert.True(Start());
+			var coins = ServerCoins;
+
+			Tap(Map(1).FindMapObject(MapObjectintTypes.CityHall));
+			var panel = UIManager.GetPanel<CityHallTaxesView>();
+			Assert.True(panel.gameObject.activeSelf);
+			var taxes = int.Parse(Text(panel, "_taxesToCollect"));
+			Assert.InRange(taxes, 10, 11);
+			panel.CollectButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => ServerCoins > coins, 10));
+			Assert.Equal(coins + taxes, ServerCoins);
+			Assert.Equal("0", Text(panel, "_taxesToCollect"));
+
+			// nothing more to collect: the button is off, and a press does nothing
+			Assert.False(panel.CollectButton.interactable);
+			panel.CollectButton.onClick.Invoke();
+			PlayerLoopHost.Advance(2f);
+			Assert.Equal(coins + taxes, ServerCoins);
+
+			// an hour later, on the HUD's population tooltip
+			_server.State.AdvanceTime(3600);
+			coins = ServerCoins;
+			var tooltip = UIManager.GetPanel<HudView>().GetComponentInChildren<HudTooltipPopulation>(true);
+			UIManager.GetPanel<HudView>().ShowPopulationPopup();
+			Assert.True(tooltip.Visible);
+			tooltip.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => ServerCoins > coins, 10));
+		}
+
+		/// <summary>A tap on the town's locked sub-sector, as InputLayerChecker hands it on: its unlock popup.</summary>
+		private static UnlockAreaPopupView TapLockedSubSector()
+		{
+			var locked = Map(1).SubSectors.LockedSectors.Single().SubSector;
+			Get<SignalOnLockedSubSectorTap>().Dispatch(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetLockedSubSectorView(locked.Id));
+			var popup = ((PopupsManager)Get<IPopupManager>()).Get<UnlockAreaPopupView>();
+			Assert.True(popup.Visible);
+			return popup;
+		}
+
+		[Fact]
+		public void ALockedSubSectorIsUnlockedForItsPriceOnItsPopup()
+		{
+			Assert.True(Start());
+			var coins = ServerCoins;
+
+			var popup = TapLockedSubSector();
+			Assert.Equal("500", popup.transform.Find("_costText").GetComponent<TextMeshProUGUI>().text);
+			popup.ConfirmButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => ServerCoins < coins, 10));
+
+			Assert.Equal(coins - 500, ServerCoins);
+			Assert.Equal(coins - 500, Resources.SoftCurrency);
+			Assert.Empty((JsonArray)_server.State.Player("locked-sectors")["locked_sectors"]);
+			Assert.Empty(Map(1).SubSectors.LockedSectors);
+		}
+
+		[Fact]
+		public void ASubSectorIsNotUnlockedWithoutTheCoins()
+		{
+			_server.State.Profile["nano_coins"] = 400;
+			Assert.True(Start());
+
+			TapLockedSubSector().ConfirmButton.onClick.Invoke();
+			PlayerLoopHost.Advance(2f);
+
+			Assert.True(((PopupsManager)Get<IPopupManager>()).Get<NotEnoughMoneyPopupView>().Visible);
+			Assert.Equal(400, ServerCoins);
+			Assert.Single((JsonArray)_server.State.Player("locked-sectors")["locked_sectors"]);
+			Assert.Single(Map(1).SubSectors.LockedSectors);
+		}
+		[Fact]
+		public void APowerPlantsAreaIsChangedOnItsPanelAndSuppliesTheBuildingsInIt()
+		{
+			Assert.True(Start());
+			var industry = Map(3);
+			var plant = (IPowerPlantMapObject)industry.GetMapObjectById(new Id<IMapObject>(40)); // supplies factory 11
+			var factory = (IBuildingWithElectricity)industry.GetMapObjectById(new Id<IMapObject>(11));
+			var mine = (MapBuilding)industry.GetMapObjectById(new Id<IMapObject>(50));
+			Assert.True(factory.IsEnabledEnergy);
+
+			// the HUD's electricity tooltip: the city's energy
+			var energy = Get<IEnergyData>();
+			var tooltip = UIManager.GetPanel<HudView>().GetComponentInChildren<HudTooltipElecticity>(true);
+			tooltip.Show();
+			Assert.Equal(energy.EnergyLimit.ToString(), tooltip.transform.Find("_electricityCapacity").GetComponent<Text>().text);
+			Assert.Equal(energy.EnergyUse.ToString(), tooltip.transform.Find("_electricityCurrent").GetComponent<Text>().text);
+
+			Tap(plant);
+			Assert.True(UIManager.GetPanel<EnergyPanelView>().Visible);
+			var layout = UIManager.GetPanel<EnergyLayoutPanelView>();
+			Assert.True(layout.Visible);
+			Assert.True(layout.GetToggleFor(AoeLayout.Center).isOn);
+
+			// its area to the bottom left: over the mine, no longer over the factory
+			layout.GetToggleFor(AoeLayout.BottomLeft).isOn = true;
+			Assert.True(PlayerLoopHost.RunUntil(() => !factory.IsEnabledEnergy, 10));
+			Assert.Equal(new[] { 50 }, plant.CoveredBuildings.Select(i => i.Value));
+			Assert.Equal(new[] { 40 }, mine.EnergyCoverBuildings.Select(i => i.Value));
+			Assert.Equal(new[] { 11 }, plant.UncoveredBuildings.Select(i => i.Value));
+			Assert.False(_server.State.FindMapObject(11)["energy"].GetValue<bool>());
+			Assert.Equal(40, GameState.Int(_server.State.FindMapObject(50)["energy_cover"][0]));
+			Assert.Equal((int)AoeLayout.BottomLeft, GameState.Int(_server.State.FindMapObject(40)["aoe_type"]));
+		}
+
+		[Fact]
+		public void AnEntertainmentBuildingsPanelShowsItsAreaAndTheDwellingsItMakesHappy()
+		{
+			// an entertainment building the player has built beside the town's one dwelling: its area (bottom left) covers it
+			var built = _server.State.NewMapObject(_server.State.BuildingModel(170, 0), 11, 10);
+			_server.State.StartConstruction(built, 0);
+			_server.State.Map(1)["map_buildings"].AsArray().Add(built);
+			CityHappiness.Update(_server.State);
+			Assert.True(Start());
+			var house = (IBuildingNeedHappiness)Map(1).FindMapObject(MapObjectintTypes.DwellingHouse);
+			var fun = Map(1).FindMapObject(MapObjectintTypes.EntertainmentBuilding);
+			Assert.Equal(100, Get<IPlayerProfile>().UserCity.Happiness);
+			Assert.Equal(new[] { fun.MapID }, house.HappinessCoverBuildings);
+
+			Tap(fun);
+			Assert.True(UIManager.GetPanel<EntertaimentPanelView>().Visible);
+			var layout = UIManager.GetPanel<EntertaimentAoeLayoutPanelView>();
+			Assert.True(layout.Visible);
+			Assert.True(layout.GetToggleFor(AoeLayout.BottomLeft).isOn);
+
+			// its area to the top right: away from the house, which is happy no more
+			layout.GetToggleFor(AoeLayout.TopRight).isOn = true;
+			Assert.True(PlayerLoopHost.RunUntil(() => Get<IPlayerProfile>().UserCity.Happiness == 0, 10));
+			Assert.Empty(house.HappinessCoverBuildings);
+			Assert.Equal(0, GameState.Int(_server.State.Profile["city"]["happiness"]));
+			Assert.False(_server.State.FindMapObject(house.MapID.Value)["happiness_connected"].GetValue<bool>());
+		}
+		[Fact]
+		public void TheHeadquartersPanelListsItsSectorsFactories()
+		{
+			Assert.True(Start());
+			Tap(Map(3).FindMapObject(MapObjectintTypes.HeadQuarter));
+			var panel = UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.HQsView>();
+			Assert.True(panel.Visible);
+			PlayerLoopHost.Advance(1f);
+			Assert.Equal(new[] { 11, 41, 50 }, panel.GetComponentsInChildren<ProductionBuildingItem>().Select(i => i.CurrentMapObject.MapID.Value).OrderBy(i => i));
+		}
+	}
+}
