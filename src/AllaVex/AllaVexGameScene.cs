@@ -138,9 +138,13 @@ namespace AllaVex
 			SetField(Hud, "_hudHappinessTooltip", Child("_hudHappinessTooltip", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipSatisfaction>());
 			SetField(Hud, "_hudPopulationTooltip", Child("_hudPopulationTooltip", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipPopulation>());
 			FillReferences(Hud, 2);
-			// the city's state on the HUD: the electricity tooltip (its icon shows it); the population tooltip's collect button,
-			// a UI rect (a touch outside it hides the tooltip)
+			// the city's state on the HUD: the electricity tooltip (its icon shows it); the happiness tooltip's scale (a column);
+			// the population tooltip's collect button, a UI rect (a touch outside it hides the tooltip)
 			Child("HudTooltipElecticity", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipElecticity>();
+			var happinessTooltip = hud.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipSatisfaction>(true);
+			var happyColumn = Child("HappyColumn", happinessTooltip.gameObject).AddComponent<AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.HappyColumn>();
+			FillReferences(happyColumn, 1);
+			SetField(happinessTooltip, "_happinessColumns", new List<AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.HappyColumn> { happyColumn });
 			var populationTooltip = hud.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipPopulation>(true);
 			var collectTaxes = Child("_collectButton", populationTooltip.gameObject);
 			collectTaxes.AddComponent<RectTransform>();

@@ -24,7 +24,7 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>The city's state through its screens (issue 22): taxes, the sub-sector unlock, energy, happiness.</summary>
+	/// <summary>The city's state through its screens (issue 22): taxes, the sub-sector unlock, energy, happiness, the HQs.</summary>
 	[Collection("GameServer")]
 	public class CityStateTests : GameTest
 	{
@@ -116,6 +116,7 @@ namespace AllaVex.Tests
 			Assert.Single((JsonArray)_server.State.Player("locked-sectors")["locked_sectors"]);
 			Assert.Single(Map(1).SubSectors.LockedSectors);
 		}
+
 		[Fact]
 		public void APowerPlantsAreaIsChangedOnItsPanelAndSuppliesTheBuildingsInIt()
 		{
@@ -176,7 +177,10 @@ namespace AllaVex.Tests
 			Assert.Empty(house.HappinessCoverBuildings);
 			Assert.Equal(0, GameState.Int(_server.State.Profile["city"]["happiness"]));
 			Assert.False(_server.State.FindMapObject(house.MapID.Value)["happiness_connected"].GetValue<bool>());
+			UIManager.GetPanel<HudView>().ShowHappinessTooltip(); // the HUD's happiness scale
+			Assert.Equal(0f, UIManager.GetPanel<HudTooltipSatisfaction>().GetComponentInChildren<HappyColumn>().transform.Find("_fillImage").GetComponent<Image>().fillAmount);
 		}
+
 		[Fact]
 		public void TheHeadquartersPanelListsItsSectorsFactories()
 		{
