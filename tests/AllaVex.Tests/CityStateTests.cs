@@ -14,6 +14,7 @@ using AllaVex.GameServer;
 using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
+using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
@@ -55,8 +56,9 @@ namespace AllaVex.Tests
 			var taxes = int.Parse(Text(panel, "_taxesToCollect"));
 			Assert.InRange(taxes, 10, 11);
 			panel.CollectButton.onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => ServerCoins > coins, 10));
+			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency > coins, 10));
 			Assert.Equal(coins + taxes, ServerCoins);
+			Assert.Equal(ServerCoins, Resources.SoftCurrency);
 			Assert.Equal("0", Text(panel, "_taxesToCollect"));
 
 			// nothing more to collect: the button is off, and a press does nothing
@@ -72,7 +74,8 @@ namespace AllaVex.Tests
 			UIManager.GetPanel<HudView>().ShowPopulationPopup();
 			Assert.True(tooltip.Visible);
 			tooltip.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => ServerCoins > coins, 10));
+			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency > coins, 10));
+			Assert.Equal(ServerCoins, Resources.SoftCurrency);
 		}
 
 		/// <summary>A tap on the town's locked sub-sector, as InputLayerChecker hands it on: its unlock popup.</summary>
@@ -139,6 +142,10 @@ namespace AllaVex.Tests
 			var layout = UIManager.GetPanel<EnergyLayoutPanelView>();
 			Assert.True(layout.Visible);
 			Assert.True(layout.GetToggleFor(AoeLayout.Center).isOn);
+			// on the map: the buildings in its area highlighted as supplied
+			bool Supplied(int id) => Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3)).GetMapObjectById(new Id<IMapObject>(id)).GetCachedComponent<PowerNeedHighlightComponent>().IsEnabled;
+			Assert.True(Supplied(11));
+			Assert.False(Supplied(50));
 
 			// its area to the bottom left: over the mine, no longer over the factory
 			layout.GetToggleFor(AoeLayout.BottomLeft).isOn = true;
@@ -149,6 +156,8 @@ namespace AllaVex.Tests
 			Assert.False(_server.State.FindMapObject(11)["energy"].GetValue<bool>());
 			Assert.Equal(40, GameState.Int(_server.State.FindMapObject(50)["energy_cover"][0]));
 			Assert.Equal((int)AoeLayout.BottomLeft, GameState.Int(_server.State.FindMapObject(40)["aoe_type"]));
+			Assert.True(Supplied(50));
+			Assert.False(Supplied(11));
 		}
 
 		[Fact]
@@ -170,6 +179,8 @@ namespace AllaVex.Tests
 			var layout = UIManager.GetPanel<EntertaimentAoeLayoutPanelView>();
 			Assert.True(layout.Visible);
 			Assert.True(layout.GetToggleFor(AoeLayout.BottomLeft).isOn);
+			var happy = Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID).GetCachedComponent<MapObjectNeedHappinessComponent>();
+			Assert.True(happy.IsEnabled); // highlighted on the map: in its area
 
 			// its area to the top right: away from the house, which is happy no more
 			layout.GetToggleFor(AoeLayout.TopRight).isOn = true;
@@ -177,6 +188,7 @@ namespace AllaVex.Tests
 			Assert.Empty(house.HappinessCoverBuildings);
 			Assert.Equal(0, GameState.Int(_server.State.Profile["city"]["happiness"]));
 			Assert.False(_server.State.FindMapObject(house.MapID.Value)["happiness_connected"].GetValue<bool>());
+			Assert.False(happy.IsEnabled);
 			UIManager.GetPanel<HudView>().ShowHappinessTooltip(); // the HUD's happiness scale
 			Assert.Equal(0f, UIManager.GetPanel<HudTooltipSatisfaction>().GetComponentInChildren<HappyColumn>().transform.Find("_fillImage").GetComponent<Image>().fillAmount);
 		}
