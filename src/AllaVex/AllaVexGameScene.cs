@@ -34,6 +34,11 @@ using Assets.Scripts.Engine.UI.Views.Restaurant;
 using Assets.Scripts.Engine.UI.Views.Restaurant.Items;
 using Assets.Scripts.Engine.UI.Views.Restaurant.Subviews;
 using Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPopup;
+using Assets.Scripts.Engine.UI.Views.Bank.Tabs;
+using Assets.Scripts.Engine.UI.Views.Trade;
+using Assets.Scripts.Engine.UI.Views.Trade.Items;
+using Assets.Scripts.Engine.UI.Views.Trade.Tabs;
+using AllaVex.GameLogic.FoodSupply;
 using strange.extensions.injector.api;
 using TMPro;
 using UnityEngine;
@@ -339,6 +344,7 @@ namespace AllaVex
 			SetField(casinoPanel, "_spinStartingCurve", new AnimationCurve());
 			SetField(casinoPanel, "_spinStoppingCurve", new AnimationCurve());
 			_restaurantPanel = RestaurantPanel(hidden);
+			OrdersTradeAndBank(hidden, popups); // the order desks', the food supply's, the trade's and the bank's screens
 			// the confirm panel of building and road mode (the hard tutorial's steps lead the player to its build button, the
 			// one the tutorial's shared controls point at)
 			var constractConfirm = Panel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>("ConstractConfirmPanel", hidden);
@@ -704,6 +710,12 @@ namespace AllaVex
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
 			});
+			// the bank: SignalShowBankPanel shows the tab asked for
+			binder.GetInstance<AllaVex.GameLogic.PlayerProfile.Models.Api.SignalShowBankPanel>().AddListener(tab =>
+			{
+				if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Hard) UIManager.ShowPanel<HardTabView>();
+				else if (tab == Assets.Scripts.Engine.UI.Views.Bank.StartTabType.Soft) UIManager.ShowPanel<SoftTabView>();
+			});
 			// the HUD's gems button asks the bank for its gems tab: the nano gems panel
 			binder.GetInstance<AllaVex.GameLogic.PlayerProfile.Models.Api.SignalShowBankPanel>().AddListener(tab =>
 			{
@@ -778,6 +790,146 @@ namespace AllaVex
 			game.gameObject.SetActive(false);
 			panel.GetComponentInChildren<ResultsSubview>(true).gameObject.SetActive(false);
 			return panel;
+		}
+
+		/// <summary>The screens of the order desks, the food supply, the trade and the bank (each its parts filled; the items'
+		/// prefabs among the prefabs; the buttons wired as their prefabs wire them).</summary>
+		private void OrdersTradeAndBank(GameObject hidden, List<BasePopupView> popups)
+		{
+			// trade: the trading shop's and market's panel, hidden (its product filters read the loaded player when they awake);
+			// its shop and market tabs share the lots' card prefab, the sale panel and the ad view
+			var trade = Child("TradePanel", hidden).AddComponent<TradeView>();
+			trade.gameObject.SetActive(false);
+			var card = Child("TradeItemCard", _prefabs).AddComponent<TradeItemCard>();
+			FillReferences(card, 3);
+			var shopTab = Child("_shopPanel", trade.gameObject).AddComponent<ShopPanelView>();
+			var marketTab = Child("_marketPanel", trade.gameObject).AddComponent<MarketPanelView>();
+			var tradeAd = Child("_tradeAdView", trade.gameObject).AddComponent<TradeAdView>();
+			var sale = Child("_saleSubView", trade.gameObject).AddComponent<SaleSubView>();
+			SetField(marketTab, "_tradeAdView", tradeAd);
+			SetField(tradeAd, "_shopPanel", shopTab);
+			SetField(tradeAd, "_marketPanel", marketTab);
+			foreach (var tab in new BaseTradePanelView[] { shopTab, marketTab })
+			{
+				SetField(tab, "_itemCardPrefab", card);
+				SetField(tab, "_saleSubView", sale);
+				FillReferences(tab, 3);
+			}
+			SetField(trade, "_shopPanel", shopTab);
+			SetField(trade, "_marketPanel", marketTab);
+			SetField(trade, "_tradeAdView", tradeAd);
+			FillReferences(trade, 2);
+			FillReferences(tradeAd, 1);
+			FillReferences(sale, 3);
+			sale.SaleNewItemCard.transform.SetParent(_prefabs.transform, false);
+			var onSale = card.GetComponentInChildren<DefaultLotView>(true); // the lots' buttons, as the card's prefab wires them
+			Field<Button>(onSale, "_purchaseButton").onClick.AddListener(onSale.OnPurchaseButtonClick);
+			var empty = card.GetComponentInChildren<EmptyLotView>(true);
+			Field<Button>(empty, "_emptySlotButton").onClick.AddListener(empty.OnCreateButtonClick);
+			var newSlot = card.GetComponentInChildren<NewSlotView>(true);
+			Field<Button>(newSlot, "_newSlotButton").onClick.AddListener(newSlot.OnCreateButtonClick);
+			Field<Button>(newSlot, "_newSlotButtonSmall").onClick.AddListener(newSlot.OnCreateButtonClick);
+			var sold = card.GetComponentInChildren<PurchasedLotView>(true);
+			Field<Button>(sold, "_collectButton").onClick.AddListener(sold.OnCollectButtonClick);
+			var selling = card.GetComponentInChildren<SellingLotView>(true);
+			Field<Button>(selling, "_cancelLotButton").onClick.AddListener(selling.OnCancelLotButtonClick);
+			foreach (var part in trade.GetComponentsInChildren<UIPanelView>(true).Where(p => p != trade))
+			{
+				SetField(part, "_panelType", part is BaseTradePanelView ? PanelType.ChildTab : PanelType.Child); // its tabs and popups stay in it
+			}
+			var removeLot = Field<ConfirmTradeItemPopup>(marketTab, "_removeTradeItemView");
+			Field<Button>(removeLot, "_removeByPremButton").onClick.AddListener(removeLot.OnConfirmButtonClick);
+			foreach (var counter in trade.GetComponentsInChildren<TextCounterEffect>(true))
+			{
+				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
+			}
+
+			// a sector's order desk (its building's attention shows it): the order boxes (their prefab; a tap on a box selects its
+			// order), the selected order's info with its send button, the video's sub-panel (the panel's child); the popup
+			// of the products an order lacks
+			var desk = Child("OrderDeskPanel", hidden).AddComponent<OrderDeskPanelView>();
+			desk.gameObject.SetActive(false);
+			var deskAd = Child("_orderDeskAdView", desk.gameObject).AddComponent<OrderDeskAdView>();
+			SetField(deskAd, "_orderDeskPanelView", desk);
+			SetField(desk, "_orderDeskAdView", deskAd);
+			FillReferences(desk, 3);
+			FillReferences(deskAd, 1);
+			SetField(deskAd, "_panelType", PanelType.Child);
+			var box = Field<OrderBoxStand>(desk, "_orderBoxStandPrefab");
+			box.transform.SetParent(_prefabs.transform, false);
+			box.gameObject.AddComponent<Button>().onClick.AddListener(box.OnBoxClick);
+			Field<Component>(desk.OrderInfoPopup, "_orderRequirementItemPrefab").transform.SetParent(_prefabs.transform, false);
+			desk.OrderInfoPopup.SendOrderButton.onClick.AddListener(desk.OrderInfoPopup.OnSendOrderButtonClick);
+			Field<Button>(desk, "_watchVideoButton").onClick.AddListener(desk.OnWatchAdButtonClick);
+			var lacking = Panel<AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel.NotEnoughtResourcesPanel>("NotEnoughtResourcesPanel", hidden);
+			Field<Component>(lacking, "_productCountCard").transform.SetParent(_prefabs.transform, false);
+			Field<Component>(lacking, "_container").gameObject.AddComponent<RectTransform>(); // its width is read
+			lacking.gameObject.SetActive(true); // its Initialize reads injected parts before it shows: it awakes with the scene, then hides
+			_awakeAtStart.Add(lacking);
+			popups.Add(lacking);
+
+			// the food supply station's panel (its mediator shows it on the station's tap: it awakes with the scene, then hides):
+			// an item for each of the station's slots (dragged onto its drag receiver), the claim button
+			var foodSupply = Panel<FoodSupplyPanelView>("FoodSupplyPanel", hidden);
+			var foodItems = new List<DraggableSupplyFoodItem>();
+			for (var i = 0; i < 4; i++)
+			{
+				foodItems.Add(Child("SupplyFoodItem" + i, foodSupply.gameObject).AddComponent<DraggableSupplyFoodItem>());
+				foodItems[i].gameObject.AddComponent<Image>(); // its product's picture
+				FillReferences(foodItems[i], 1);
+			}
+			SetField(foodSupply, "_supplyFoodItems", foodItems);
+			foreach (var (button, click) in new (string, UnityEngine.Events.UnityAction)[] { ("_claimButton", foodSupply.OnClaimRewardButtonClick), ("_watchVideoButton", foodSupply.OnWatchAdButtonClick) })
+			{
+				Field<Button>(foodSupply, button).onClick.AddListener(click);
+				Field<Button>(foodSupply, button).gameObject.AddComponent<Animator>(); // its animator is enabled when the panel shows
+			}
+			foodSupply.gameObject.SetActive(true);
+			_awakeAtStart.Add(foodSupply);
+
+			// the city order desk (its mediator shows it on its building's tap: it awakes with the scene, then hides): a view
+			// for each truck with its slots' views (a slot's button), the info of the slot chosen (its load button), the
+			// video's sub-panel (the panel's child); UI rects where their code reads them
+			var cityDesk = Child("CityOrderDeskPanel", hidden).AddComponent<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.CityOrderDeskPanelView>();
+			var trucks = new List<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.OrderTruckView>();
+			for (var i = 0; i < 2; i++)
+			{
+				trucks.Add(Child("Truck" + i, cityDesk.gameObject).AddComponent<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.OrderTruckView>());
+				var truckSlots = new List<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.TruckSlotView>();
+				for (var j = 0; j < 3; j++)
+				{
+					truckSlots.Add(Child("Slot" + j, trucks[i].gameObject).AddComponent<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.TruckSlotView>());
+					truckSlots[j].gameObject.AddComponent<RectTransform>();
+					FillReferences(truckSlots[j], 1);
+					Field<Button>(truckSlots[j], "_slotButton").gameObject.AddComponent<RectTransform>();
+					Field<Animation>(truckSlots[j], "_door").gameObject.AddComponent<RectTransform>();
+					Field<Button>(truckSlots[j], "_slotButton").onClick.AddListener(truckSlots[j].OnOrderButtonClick);
+				}
+				SetField(trucks[i], "_truckSlotViews", truckSlots);
+				FillReferences(trucks[i], 1);
+				Field<Button>(trucks[i], "_skipTripTimeButton").onClick.AddListener(trucks[i].OnSkipTruckWaitingButtonClick);
+			}
+			SetField(cityDesk, "_truckViews", trucks);
+			FillReferences(cityDesk, 2);
+			SetField(Field<Component>(cityDesk, "_cityOrderDeskAdView"), "_panelType", PanelType.Child);
+			cityDesk.InfoPanel.gameObject.AddComponent<RectTransform>();
+			foreach (var counter in cityDesk.GetComponentsInChildren<TextCounterEffect>(true))
+			{
+				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
+			}
+			_awakeAtStart.Add(cityDesk);
+
+			// the bank's tabs (its window, their holder, is art): the coins for premium coins, the premium coins' packs; their
+			// Show reads injected parts before it activates them: they awake with the scene, then hide
+			var softTab = Panel<SoftTabView>("SoftTab", hidden);
+			var hardTab = Panel<HardTabView>("HardTab", hidden);
+			softTab.gameObject.SetActive(true);
+			hardTab.gameObject.SetActive(true);
+			_awakeAtStart.Add(softTab);
+			_awakeAtStart.Add(hardTab);
+			softTab.ItemPrefab = Child("SoftItem", _prefabs).AddComponent<Assets.Scripts.Engine.UI.Views.Bank.SoftItem>(); // their items' prefabs
+			FillReferences(softTab.ItemPrefab, 1);
+			hardTab.ItemPrefab.transform.SetParent(_prefabs.transform, false);
 		}
 
 		/// <summary>A burger of the restaurant: its parts' prefab and a look (blank) for each ingredient.</summary>
@@ -879,7 +1031,7 @@ namespace AllaVex
 			{
 				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
-					var serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+					var serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsNotSerialized;
 					if (!serialized || field.IsInitOnly || field.GetValue(component) as UnityEngine.Object != null)
 					{
 						continue;
@@ -901,6 +1053,12 @@ namespace AllaVex
 					}
 				}
 			}
+		}
+
+		/// <summary>A serialized private field's part (one the scene filled).</summary>
+		private static T Field<T>(object target, string field) where T : class
+		{
+			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 		}
 
 		/// <summary>Sets a serialized private field, as the scene's data would.</summary>

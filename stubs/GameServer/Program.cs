@@ -261,6 +261,14 @@ public static class GameServerHost
         return result;
     }
 
+    /// <summary>SwitchAoeLayout of an entertainment building (POST /v1/user/player-building/{id}, the route of Orders.cs, which
+    /// the food supply stations share): type = AoeLayout -> MoveMapObjectResponce (the building, the dwellings whose happiness changed).</summary>
+    internal static JsonObject SwitchHappinessLayout(GameState st, JsonObject obj, int type)
+    {
+        obj["aoe_type"] = type;
+        return Connections(st, new JsonObject { ["exit_to_main_road"] = true, ["energy"] = 1, ["happiness_connected"] = 1 }, obj);
+    }
+
     private static void MapRoutes(WebApplication app)
     {
         // ------------------------------------------------------------ stand-in's own (tests, curl)
@@ -369,6 +377,8 @@ public static class GameServerHost
                 var (enabled, disabled) = FieldsAndPowerRoutes.Supply(st, buildings);
                 return Connections(st, new JsonObject { ["energy_enabled"] = enabled, ["energy_disabled"] = disabled }, obj);
             }
+            if (GameState.Int(obj["building_logic_type"]) == OrderRoutes.SupplyFood && obj["_build_end"] == null) // a station that stands
+                return Connections(st, new JsonObject { ["model"] = OrderRoutes.Station(st, obj) });
             return Connections(st, new JsonObject(), obj);
         });
         // PUT /v1/user/building/{id}: action = moving (x, y) | upgrade | skip | refresh | upgrade_products (product_id)
@@ -426,14 +436,6 @@ public static class GameServerHost
                 default:
                     throw new GameError(400, "unknown action '" + req.Str("action") + "'");
             }
-        });
-        // SwitchAoeLayout of a building that is not a power plant (isEnegry false: POST; power plants: FieldsAndPower.cs):
-        // type = AoeLayout -> MoveMapObjectResponce (the building, the dwellings whose happiness changed)
-        Map(app, "POST", "/v1/user/player-building/{id}", (req, st) =>
-        {
-            var obj = st.FindMapObject(req.Int("id"));
-            obj["aoe_type"] = req.Int("type");
-            return Connections(st, new JsonObject { ["exit_to_main_road"] = true, ["energy"] = 1, ["happiness_connected"] = 1 }, obj);
         });
         // RepairBuilding: id (map id) of a locked building ("lock") -> true; the building is unlocked (its products the client has paid)
         Map(app, "POST", "/v1/user/building-repair", (req, st) =>
