@@ -37,9 +37,8 @@ namespace AllaVex.Tests
 		private static IPlayerResources Resources => Get<IPlayerProfile>().PlayerResources;
 		private int ServerCoins => GameState.Int(_server.State.Profile["nano_coins"]);
 
-		/// <summary>A tap on the building, as InputLayerChecker hands it on.</summary>
-		private static void Tap(IMapObject building) =>
-			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(building.SectorId).GetMapObjectById(building.MapID));
+		/// <summary>A tap on the building's view.</summary>
+		private static void Tap(IMapObject building) => Tap(Get<IGameManager>().GetMapView(building.SectorId).GetMapObjectById(building.MapID));
 
 		private static string Text(Component view, string field) => view.transform.Find(field).GetComponent<TextMeshProUGUI>().text;
 
@@ -78,11 +77,11 @@ namespace AllaVex.Tests
 			Assert.Equal(ServerCoins, Resources.SoftCurrency);
 		}
 
-		/// <summary>A tap on the town's locked sub-sector, as InputLayerChecker hands it on: its unlock popup.</summary>
+		/// <summary>A tap on the town's locked sub-sector: its unlock popup.</summary>
 		private static UnlockAreaPopupView TapLockedSubSector()
 		{
 			var locked = Map(1).SubSectors.LockedSectors.Single().SubSector;
-			Get<SignalOnLockedSubSectorTap>().Dispatch(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetLockedSubSectorView(locked.Id));
+			Tap(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetLockedSubSectorView(locked.Id));
 			var popup = ((PopupsManager)Get<IPopupManager>()).Get<UnlockAreaPopupView>();
 			Assert.True(popup.Visible);
 			return popup;
@@ -163,10 +162,11 @@ namespace AllaVex.Tests
 		[Fact]
 		public void AnEntertainmentBuildingsPanelShowsItsAreaAndTheDwellingsItMakesHappy()
 		{
-			// an entertainment building the player has built beside the town's one dwelling: its area (bottom left) covers it
-			var built = _server.State.NewMapObject(_server.State.BuildingModel(170, 0), 11, 10);
+			// an entertainment building the player has built by the road beside the town's one dwelling: its area (bottom left) covers it
+			var built = _server.State.NewMapObject(_server.State.BuildingModel(170, 0), 8, 5);
 			_server.State.StartConstruction(built, 0);
 			_server.State.Map(1)["map_buildings"].AsArray().Add(built);
+			_server.State.RoadExits(_server.State.Map(1)["map_buildings"].AsArray());
 			CityHappiness.Update(_server.State);
 			Assert.True(Start());
 			var house = (IBuildingNeedHappiness)Map(1).FindMapObject(MapObjectintTypes.DwellingHouse);
