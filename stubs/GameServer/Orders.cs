@@ -120,6 +120,7 @@ public static class OrderRoutes
         GameServerHost.Map(app, "POST", "/v1/user/player-building/{id}", (req, st) =>
         {
             var station = st.FindMapObject(req.Int("id"));
+            if (GameState.Int(station["building_logic_type"]) == CityHappiness.Entertainment) return GameServerHost.SwitchHappinessLayout(st, station, req.Int("type"));
             if (GameState.Int(station["building_logic_type"]) != SupplyFood) throw new GameError(422, "map object " + req.Str("id") + " is not a food supply station");
             station["aoe_type"] = req.Int("type");
             return new JsonObject { ["model"] = Station(st, station), ["exit_to_main_road"] = true };

@@ -261,6 +261,14 @@ public static class GameServerHost
         return result;
     }
 
+    /// <summary>SwitchAoeLayout of an entertainment building (POST /v1/user/player-building/{id}, the route of Orders.cs, which
+    /// the food supply stations share): type = AoeLayout -> MoveMapObjectResponce (the building, the dwellings whose happiness changed).</summary>
+    internal static JsonObject SwitchHappinessLayout(GameState st, JsonObject obj, int type)
+    {
+        obj["aoe_type"] = type;
+        return Connections(st, new JsonObject { ["exit_to_main_road"] = true, ["energy"] = 1, ["happiness_connected"] = 1 }, obj);
+    }
+
     private static void MapRoutes(WebApplication app)
     {
         // ------------------------------------------------------------ stand-in's own (tests, curl)
