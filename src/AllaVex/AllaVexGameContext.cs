@@ -607,6 +607,9 @@ namespace AllaVex
 			mediationBinder.Bind<ConstractAnimationView>().To<ConstractAnimationMediator>();
 			mediationBinder.Bind<WorldSpaceCanvas>().To<WorldSpaceCanvasMediator>();
 			mediationBinder.Bind<StorylineManagerView>().To<StorylineManagerMediator>();
+
+			// quests and achievements: the achievements panel (the HUD's achievements button)
+			mediationBinder.Bind<AllaVex.Engine.UI.Extensions.AchievementPanel.AchievementPanelView>().To<AllaVex.Engine.UI.Extensions.AchievementPanel.AchievementPanelMediator>();
 		}
 	}
 }

@@ -256,6 +256,41 @@ namespace AllaVex
 			constractConfirm.gameObject.SetActive(true); // its mediator follows building mode: it awakes with the scene, then hides
 			_awakeAtStart.Add(constractConfirm);
 			constractConfirm.BuildButton.onClick.AddListener(constractConfirm.OnOkButtonClick);
+			// quests, achievements, the daily bonus: the quest panel's and the achievements panel's mediators show them (the HUD's
+			// buttons), the daily bonus's shows it when the preloader hides: they awake with the scene, then hide. The items'
+			// prefabs (an achievement, a day's bonus with its three looks: past, today, to come) are assets
+			var questPanel = Panel<AllaVex.Engine.UI.Extensions.QuestPanel.QuestPanelView>("QuestPanel", hidden);
+			var achievementPanel = Panel<AllaVex.Engine.UI.Extensions.AchievementPanel.AchievementPanelView>("AchievementPanel", hidden);
+			achievementPanel.transform.Find("_itemPrefab").SetParent(_prefabs.transform, false);
+			var dailyBonus = Panel<Assets.Scripts.Engine.UI.Views.DailyBonus.DailyBonusView>("DailyBonusPanel", hidden);
+			var dailyBonusItem = dailyBonus.transform.Find("_dailyBonusItemPrefab");
+			dailyBonusItem.SetParent(_prefabs.transform, false);
+			foreach (var look in new[] { "_completDayDatState", "_currentDayState", "_nextDayState" })
+			{
+				object state = new Assets.Scripts.Engine.UI.Views.DailyBonus.DailyBonusItemState();
+				var stateObject = Child(look, dailyBonusItem.gameObject);
+				SetField(state, "_stateGo", stateObject);
+				SetField(state, "_awardCounter", Child("Count", stateObject).AddComponent<TextMeshProUGUI>());
+				SetField(state, "_awardIcon", Child("Icon", stateObject).AddComponent<Image>());
+				SetField(state, "_dayNum", Child("Day", stateObject).AddComponent<TextMeshProUGUI>());
+				SetField(dailyBonusItem.GetComponent<Assets.Scripts.Engine.UI.Views.DailyBonus.DailyBonusItem>(), look, state);
+			}
+			dailyBonus.transform.Find("_collectButton").GetComponent<Button>().onClick.AddListener(dailyBonus.OnCollectClick);
+			foreach (var panel in new UIPanelView[] { questPanel, achievementPanel, dailyBonus })
+			{
+				panel.gameObject.SetActive(true);
+				_awakeAtStart.Add(panel);
+			}
+			// the quests building's panel (its tap shows it): a quest's card (the template of its conditions), its scroll's viewport
+			var questsBuildingPanel = Panel<AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestsBuildingPanelView>("QuestsBuildingPanel", hidden);
+			var questInfo = questsBuildingPanel.GetComponentInChildren<AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestInfoView>(true);
+			questInfo.gameObject.AddComponent<CanvasGroup>(); // it fades
+			foreach (var part in questInfo.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				FillReferences(part, 2);
+			}
+			var questsScroll = questsBuildingPanel.transform.Find("_questScrollRect").GetComponent<ScrollRect>();
+			questsScroll.viewport = Child("Viewport", questsScroll.gameObject).AddComponent<RectTransform>();
 
 			LoaderPanel = Child("LoaderPanel", hidden).AddComponent<LoaderPanelView>();
 			var loader = LoaderPanel.gameObject;

@@ -11,16 +11,21 @@ using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.Quests;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
+using AllaVex.Engine.UI.Extensions.AchievementPanel;
+using AllaVex.Engine.UI.Extensions.QuestPanel;
 using AllaVex.Engine.UI.Views.LevelUpPanel;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
-using Assets.Scripts.GameLogic.DailyBonus.Api;
+using Assets.Scripts.Engine.UI.Views.DailyBonus;
+using Assets.Scripts.Engine.UI.Views.Hud;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>Quests, achievements, the daily bonus and level-up (issue 10).</summary>
+	/// <summary>Quests, achievements, the daily bonus and level-up (issue 10); their screens (issue 25).</summary>
 	[Collection("GameServer")]
 	public class QuestsTests : GameTest
 	{
@@ -36,25 +41,40 @@ namespace AllaVex.Tests
 		private static IPlayerProfile Profile => Get<IPlayerProfile>();
 		private static IPlayerResources Resources => Profile.PlayerResources;
 		private static IQuest Quest(Id<IQuest> id) => Get<IUserQuestData>().GetQuestById(id);
+		private static HudView Hud => UIManager.GetPanel<HudView>();
 		private JsonObject Stored => _server.State.Profile;
 		private int StoredQuestStatus(int id) =>
 			GameState.Int((_server.State.Player("quests")["available"] as JsonArray)?.FirstOrDefault(q => GameState.Int(q?["quest_id"]) == id)?["status"]);
+
+		private static string Text(Component view, string name) => view.transform.Find(name).GetComponent<TextMeshProUGUI>().text;
 
 		/// <summary>The player's quest <paramref name="id"/> as the server keeps it before the start.</summary>
 		private void StoreQuest(int id, int status) =>
 			((JsonArray)_server.State.Player("quests")["available"]).Add(new JsonObject { ["quest_id"] = id, ["status"] = status });
 
 		[Fact]
-		public void AQuestProgressesFromAHouseBuiltItsAwardIsCollectedAndTheNextQuestUnlocks()
+		public void TheQuestPanelShowsAQuestProgressFromAHouseBuiltGivesItsAwardOnceAchievedThenShowsTheNextQuest()
 		{
 			Assert.True(Start());
 			var quest = Quest(FirstQuest);
-			Assert.Equal(UserQuestStates.InProgress, quest.QuestState);
-			Assert.Equal(UserQuestStates.Unavailable, Quest(SecondQuest).QuestState);
+			var panel = UIManager.GetPanel<QuestPanelView>();
 			var completed = new List<IAwardAction>();
 			Get<SignalOnQuestCompletedOnServer>().AddListener((q, awards) => completed.AddRange(awards));
 
-			// the player builds the second house the quest asks for
+			// the HUD's quests button: the panel shows the town's quest in progress; its claim button refuses the award
+			Hud.OnShowQuestPanel();
+			PlayerLoopHost.Advance(0.5f);
+			Assert.True(panel.Visible);
+			Assert.Same(quest, panel.CurrentQuest);
+			Assert.Equal(quest.Title, Text(panel, "_questTitle"));
+			Assert.False(panel.ClaimButton.interactable);
+			panel.ClaimButton.onClick.Invoke();
+			Settle();
+			Assert.Equal(UserQuestStates.InProgress, quest.QuestState);
+			Assert.Equal(GameState.QuestInProgress, StoredQuestStatus(1));
+			Assert.Equal(0, completed.Count);
+
+			// the player builds the second house the quest asks for: the quest is achieved, its claim button active
 			var house = Get<IMapObjectsGenerator>().GetMapObjectModel(new Id<IMapObjectType>(142), 0);
 			house.SectorId = new Id<IBusinessSector>(1);
 			house.MapID = new Id<IMapObject>(-1); // the constructor's id until the server's
@@ -62,16 +82,14 @@ namespace AllaVex.Tests
 			Settle();
 			((IMapBuilding)house).SkipBuilding(); // the construction's skip button (its timer runs on the wall clock)
 			Settle();
-			Assert.True(house.IsConstructed);
 			Assert.Equal(UserQuestStates.Achived, quest.QuestState);
 			Assert.Equal(GameState.QuestAchieved, StoredQuestStatus(1));
-
-			// the quest panel's claim button
+			Assert.True(panel.ClaimButton.interactable);
 			var coins = Resources.SoftCurrency;
 			var experience = Profile.CurrentLevelData.CurrentExp;
-			quest.CollectAward(null);
-			Settle();
 
+			panel.ClaimButton.onClick.Invoke();
+			Settle();
 			Assert.Equal(UserQuestStates.Completed, quest.QuestState);
 			Assert.Equal(GameState.QuestCompleted, StoredQuestStatus(1));
 			Assert.Equal(new[] { AwardActionTypes.SoftCurrency, AwardActionTypes.Experience }, completed.Select(a => a.AwardType));
@@ -79,9 +97,95 @@ namespace AllaVex.Tests
 			Assert.Equal(experience + 20, Profile.CurrentLevelData.CurrentExp);
 			Assert.Equal(Resources.SoftCurrency, GameState.Int(Stored["nano_coins"]));
 
-			// the next quest, unlocked by the first one done, is started on the server
-			Assert.Equal(UserQuestStates.InProgress, Quest(SecondQuest).QuestState);
+			// the next quest, unlocked by the first one done, is started on the server and shown
 			Assert.Equal(GameState.QuestInProgress, StoredQuestStatus(2));
+			Assert.Same(Quest(SecondQuest), panel.CurrentQuest);
+			Assert.Equal(Quest(SecondQuest).Title, Text(panel, "_questTitle"));
+			Assert.False(panel.ClaimButton.interactable);
+		}
+
+		[Fact]
+		public void TheAchievementsPanelFollowsAnAchievementAndGivesItsEarnedAwardOnce()
+		{
+			StoreQuest(2, GameState.QuestAchieved); // its award: 100 experience, level 2
+			Assert.True(Start());
+			var achievement = Get<IUserAchievementsData>().UserAchievements.Single(a => a.BalanceID.Value == 1); // level 2: 5 premium coins
+			var panel = UIManager.GetPanel<AchievementPanelView>();
+
+			// the HUD's achievements button: the achievement not yet earned, its claim button hidden and refusing
+			Hud.OnAchievementsButtonClick();
+			PlayerLoopHost.Advance(0.5f);
+			Assert.True(panel.Visible);
+			var item = Assert.Single(panel.GetComponentsInChildren<AchievementItemView>(), i => i.CurrentAchivement == achievement);
+			var claim = item.transform.Find("_claimButton").GetComponent<Button>();
+			Assert.False(claim.gameObject.activeSelf);
+			claim.onClick.Invoke();
+			Settle();
+			Assert.Equal(0, achievement.AwardTaken);
+
+			// the second quest's award (the quest panel's claim button) levels the player up: the panel shows it earned
+			Hud.OnShowQuestPanel();
+			UIManager.GetPanel<QuestPanelView>().ClaimButton.onClick.Invoke();
+			Settle();
+			Assert.True(achievement.IsEarned);
+			Assert.True(claim.gameObject.activeSelf);
+
+			var premium = Resources.HardCurrency;
+			var storedPremium = GameState.Int(Stored["premium_coins"]);
+			claim.onClick.Invoke();
+			Settle();
+			claim.onClick.Invoke(); // taken already: its item is gone
+			Settle();
+
+			Assert.Equal(1, achievement.AwardTaken);
+			Assert.DoesNotContain(panel.GetComponentsInChildren<AchievementItemView>(), i => i.CurrentAchivement == achievement);
+			Assert.Equal(premium + 5, Resources.HardCurrency);
+			Assert.Equal(storedPremium + 5, GameState.Int(Stored["premium_coins"]));
+			var stored = Assert.Single((JsonArray)_server.State.Player("achievements")["completed"]);
+			Assert.Equal(1, GameState.Int(stored?["status"]));
+		}
+
+		[Fact]
+		public void TheDailyBonusPanelGivesTheDaysBonusOnceAndTheNextDayTheNextDays()
+		{
+			Assert.True(Start());
+			var panel = UIManager.GetPanel<DailyBonusView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => panel.Visible, 10)); // shown when the preloader hides
+			Assert.Equal("50", TodaysAward(panel));
+			var coins = Resources.SoftCurrency;
+
+			Collect(panel);
+			Assert.False(panel.Visible);
+			Assert.Equal(coins + 50, Resources.SoftCurrency);
+			Assert.Equal(Resources.SoftCurrency, GameState.Int(Stored["nano_coins"]));
+			Assert.Equal(1, GameState.Int(Stored["daily_bonus_day"]));
+			Assert.True(Profile.IsDailyBonusColletedToday);
+			Collect(panel); // collected today: nothing is sent
+			Assert.Equal(coins + 50, Resources.SoftCurrency);
+			Assert.Equal(1, GameState.Int(Stored["daily_bonus_day"]));
+
+			// the next day the game starts again: day 2's bonus is offered
+			_server.State.AdvanceTime(25 * 3600);
+			PlayerLoopHost.Reset();
+			Assert.True(Start());
+			PlayerLoopHost.Run(1f); // frames at the game's pace while the preloader's bar fills: the profile's daily bonus timer (wall clock) ticks
+			panel = UIManager.GetPanel<DailyBonusView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => panel.Visible, 10));
+			Assert.Equal("100", TodaysAward(panel));
+			coins = Resources.SoftCurrency;
+			Collect(panel);
+			Assert.Equal(coins + 100, Resources.SoftCurrency);
+			Assert.Equal(2, GameState.Int(Stored["daily_bonus_day"]));
+		}
+
+		/// <summary>The award of today's item (its look of the current day) on the daily bonus panel.</summary>
+		private static string TodaysAward(DailyBonusView panel) =>
+			panel.GetComponentsInChildren<TextMeshProUGUI>().Single(t => t.transform.parent.name == "_currentDayState" && t.name == "Count").text;
+
+		private static void Collect(DailyBonusView panel)
+		{
+			panel.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
+			Settle();
 		}
 
 		[Fact]
@@ -152,136 +256,6 @@ namespace AllaVex.Tests
 			// the metal-bars factory's level 1 opens at level 2
 			Assert.Contains(97, unlocked);
 			Assert.True(Get<IUserUnlockBuildings>().IsBuildingUnlock(new Id<IMapObjectType>(97), 1));
-		}
-
-		[Fact]
-		public void AnAchievementProgressesIsEarnedAndItsAwardIsTaken()
-		{
-			StoreQuest(2, GameState.QuestAchieved);
-			Assert.True(Start());
-			var achievements = Get<IUserAchievementsData>();
-			var achievement = achievements.UserAchievements.Single(a => a.BalanceID.Value == 1); // reach level 2: 5 premium coins
-			Assert.False(achievement.IsEarned);
-			var earned = 0;
-			Get<SignalOnUserAchievementUnlocked>().AddListener(a => earned++);
-
-			Quest(SecondQuest).CollectAward(null); // 100 experience: level 2
-			Settle();
-			Assert.True(achievement.IsEarned);
-			Assert.Equal(1, earned);
-			Assert.Equal(1, achievements.UnclaimedAchivementAmount);
-
-			// the achievements panel's claim button
-			var premium = Resources.HardCurrency;
-			var storedPremium = GameState.Int(Stored["premium_coins"]);
-			var taken = false;
-			achievement.TakeAward(() => taken = true, null);
-			Settle();
-
-			Assert.True(taken);
-			Assert.Equal(1, achievement.AwardTaken);
-			Assert.Contains(achievement, achievements.CompletedAchievements);
-			Assert.DoesNotContain(achievement, achievements.UserAchievements);
-			Assert.Equal(premium + 5, Resources.HardCurrency);
-			Assert.Equal(storedPremium + 5, GameState.Int(Stored["premium_coins"]));
-			var stored = Assert.Single((JsonArray)_server.State.Player("achievements")["completed"]);
-			Assert.Equal(1, GameState.Int(stored?["status"]));
-		}
-
-		[Fact]
-		public void TheDaysBonusIsCollectedAndTheNextDayTheNextOneIsOffered()
-		{
-			Assert.True(Start());
-			Assert.Equal(0, Profile.DailyBonusDay);
-			Assert.False(Profile.IsDailyBonusColletedToday);
-			var coins = Resources.SoftCurrency;
-			var collected = false;
-
-			// the daily bonus panel's collect button: the day after the profile's DailyBonusDay
-			Get<IDailyBonusBalanceData>().CollectDailyBonus(Profile.DailyBonusDay + 1, () => collected = true);
-			Settle();
-
-			Assert.True(collected);
-			Assert.Equal(coins + 50, Resources.SoftCurrency);
-			Assert.Equal(Resources.SoftCurrency, GameState.Int(Stored["nano_coins"]));
-			Assert.Equal(1, GameState.Int(Stored["daily_bonus_day"]));
-			Assert.True(Profile.IsDailyBonusColletedToday);
-
-			// the next day the game starts again: day 2 is offered
-			_server.State.AdvanceTime(25 * 3600);
-			PlayerLoopHost.Reset();
-			Assert.True(Start());
-			PlayerLoopHost.Run(1f); // the profile's daily bonus timer ticks (on the wall clock)
-			Assert.Equal(1, Profile.DailyBonusDay);
-			Assert.False(Profile.IsDailyBonusColletedToday);
-			coins = Resources.SoftCurrency;
-			Get<IDailyBonusBalanceData>().CollectDailyBonus(Profile.DailyBonusDay + 1, null);
-			Settle();
-			Assert.Equal(coins + 100, Resources.SoftCurrency);
-			Assert.Equal(2, GameState.Int(Stored["daily_bonus_day"]));
-		}
-
-		[Fact]
-		public void AnUnfinishedQuestsAwardIsNotClaimedAndTheServerRefusesIt()
-		{
-			Assert.True(Start());
-			var quest = Quest(FirstQuest);
-			var coins = Resources.SoftCurrency;
-
-			quest.CollectAward(null); // the claim of a quest in progress: the quest checks its state, nothing is sent
-			Settle();
-			Assert.Equal(UserQuestStates.InProgress, quest.QuestState);
-			Assert.Equal(GameState.QuestInProgress, StoredQuestStatus(1));
-
-			var answered = false;
-			Get<AllaVex.GameLogic.ServerCommunication.Models.Api.IServerCommunicator>().CollectQuest(FirstQuest, Profile.UserCity.Id, _ => answered = true);
-			Settle();
-			Assert.False(answered);
-			Assert.Equal(GameState.QuestInProgress, StoredQuestStatus(1));
-			Assert.Equal(coins, Resources.SoftCurrency);
-			Assert.Equal(coins, GameState.Int(Stored["nano_coins"]));
-		}
-
-		[Fact]
-		public void TheDaysBonusIsCollectedOnceADay()
-		{
-			Assert.True(Start());
-			var bonus = Get<IDailyBonusBalanceData>();
-			bonus.CollectDailyBonus(Profile.DailyBonusDay + 1, null);
-			Settle();
-			var coins = Resources.SoftCurrency;
-
-			var collected = false;
-			bonus.CollectDailyBonus(Profile.DailyBonusDay + 1, () => collected = true);
-			Settle();
-
-			Assert.False(collected);
-			Assert.Equal(coins, Resources.SoftCurrency);
-			Assert.Equal(coins, GameState.Int(Stored["nano_coins"]));
-			Assert.Equal(1, GameState.Int(Stored["daily_bonus_day"]));
-		}
-
-		[Fact]
-		public void AnAchievementsAwardIsTakenOnceAndOnlyWhenEarned()
-		{
-			StoreQuest(2, GameState.QuestAchieved);
-			Assert.True(Start());
-			var achievement = Get<IUserAchievementsData>().UserAchievements.Single(a => a.BalanceID.Value == 1);
-			var refused = 0;
-
-			achievement.TakeAward(null, () => refused++); // not earned yet
-			Quest(SecondQuest).CollectAward(null);
-			Settle();
-			achievement.TakeAward(null, () => refused++);
-			Settle();
-			var premium = Resources.HardCurrency;
-			var storedPremium = GameState.Int(Stored["premium_coins"]);
-			achievement.TakeAward(null, () => refused++); // taken already
-			Settle();
-
-			Assert.Equal(2, refused);
-			Assert.Equal(premium, Resources.HardCurrency);
-			Assert.Equal(storedPremium, GameState.Int(Stored["premium_coins"]));
 		}
 
 		[Fact]

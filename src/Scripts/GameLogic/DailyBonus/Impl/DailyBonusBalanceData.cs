@@ -22,7 +22,7 @@ namespace Assets.Scripts.GameLogic.DailyBonus.Impl
         public SignalOnActionWithCurrency jSignalOnActionWithCurrency { get; set; }
         
         [JsonProperty("days")] 
-        public List<DailyBonusData> DailyBonusDatas { get; set; }
+        public List<DailyBonusData> DailyBonusDatas { get; set; } = new List<DailyBonusData>(); // empty until loaded (the panel awakes with the scene)
 
         public string DataHash { get; set; }
 
