@@ -84,6 +84,7 @@ namespace AllaVex
 			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Laboratory, typeof(LaboratoryMapObjectView) },
 			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.CityOrderDesk, typeof(CityOrderDeskMapObjectView) },
 			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Museum, typeof(MuseumMapObjectView) },
+			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Quests, typeof(QuestsBuildingView) },
 		};
 
 		private readonly GameObject _holder;

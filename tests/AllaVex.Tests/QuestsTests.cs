@@ -13,7 +13,9 @@ using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
 using AllaVex.Engine.UI.Extensions.AchievementPanel;
 using AllaVex.Engine.UI.Extensions.QuestPanel;
+using AllaVex.Engine.UI.Extensions.QuestsBuildingPanel;
 using AllaVex.Engine.UI.Views.LevelUpPanel;
+using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.DailyBonus;
@@ -102,6 +104,26 @@ namespace AllaVex.Tests
 			Assert.Same(Quest(SecondQuest), panel.CurrentQuest);
 			Assert.Equal(Quest(SecondQuest).Title, Text(panel, "_questTitle"));
 			Assert.False(panel.ClaimButton.interactable);
+		}
+
+		[Fact]
+		public void ATapOnTheQuestsBuildingShowsItsSectorsQuests()
+		{
+			Assert.True(Start());
+			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
+			var building = town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Quests).MapID);
+
+			Get<SignalOnMapObjectViewTap>().Dispatch(building); // as InputLayerChecker does on a tap
+			PlayerLoopHost.Advance(0.5f);
+
+			var panel = UIManager.GetPanel<QuestsBuildingPanelView>();
+			Assert.True(panel.Visible);
+			// the quest in progress (its collect button inactive), then the next one, locked
+			var cards = panel.GetComponentsInChildren<QuestInfoView>();
+			Assert.Equal(new[] { Quest(FirstQuest), Quest(SecondQuest) }, cards.Select(c => c.Quest));
+			Assert.Equal(Quest(FirstQuest).Title, Text(cards[0], "_headerTitle"));
+			Assert.False(cards[0].CollectButton.interactable);
+			Assert.False(cards[1].CollectButton.gameObject.activeSelf);
 		}
 
 		[Fact]
