@@ -14,6 +14,7 @@ using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.Crystals.Impl;
 using AllaVex.GameLogic.TrafficSystem;
 using AllaVex.GameLogic.TrafficSystem.Citizens;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
@@ -99,6 +100,7 @@ namespace AllaVex
 		public PopupsManager PopupsManager { get; }
 		private readonly RestaurantPanelView _restaurantPanel;
 		private readonly List<UIPanelView> _awakeAtStart = new List<UIPanelView>();
+		private readonly List<GameObject> _inactiveAtStart = new List<GameObject>();
 		public LoaderPanelView LoaderPanel { get; }
 		public CameraView Camera { get; }
 		public SoundManager SoundManager { get; }
@@ -507,8 +509,65 @@ namespace AllaVex
 				}
 			}
 
+			// production: the factory's, the mine's and the field's panels (their mediators show them on a tap on their
+			// buildings: they awake with the scene, then hide), the products dragged from them, their slots' prefab (a drop
+			// target each); the ready products' bubbles over the buildings; the warehouse's panel (with its upgrade part),
+			// its full-warehouse popup and the finish-production popup
+			var factoryPanel = Panel<AllaVex.Engine.UI.Views.FactoryPanelView.FactoryPanelView>("FactoryPanel", hidden);
+			factoryPanel.SlotPrefab = ProductionParts(factoryPanel.SlotPrefab, factoryPanel.ChooseCrystalToBoostPanelDraggable2);
+			factoryPanel.DraggableProductItems = Enumerable.Range(0, 4).Select(i => Draggable<DraggableProductItem>("Product" + i, factoryPanel.gameObject)).ToList();
+			factoryPanel.BoostButton.onClick.AddListener(factoryPanel.OnBoostClick);
+			factoryPanel.BuyNewSlotButton.onClick.AddListener(factoryPanel.OnUnlockNewSlotClick);
+			factoryPanel.UpgradeButton.onClick.AddListener(factoryPanel.OnUpgradeFactoryClick);
+			factoryPanel.LeftArrowButton.onClick.AddListener(factoryPanel.OnPreviousFactoryPressed);
+			factoryPanel.RightArrowButton.onClick.AddListener(factoryPanel.OnNextFactoryPressed);
+			factoryPanel.InfoButton.onClick.AddListener(factoryPanel.OnInfoButtonClick);
+			var minePanel = Panel<AllaVex.GameLogic.MinePanel.MinePanelView>("MinePanel", hidden);
+			minePanel.SlotPrefab = ProductionParts(minePanel.SlotPrefab, minePanel.ChooseCrystalToBoostPanelDraggable2);
+			minePanel.DraggableProductItems = Enumerable.Range(0, 4).Select(i => Draggable<DraggableProductItem>("Product" + i, minePanel.gameObject)).ToList();
+			minePanel.BoostButton.onClick.AddListener(minePanel.OnBoostClick);
+			minePanel.BuyNewSlotButton.onClick.AddListener(minePanel.OnUnlockNewSlotClick);
+			minePanel.UpgradeButton.onClick.AddListener(minePanel.OnUpgradeMineClick);
+			minePanel.LeftArrowButton.onClick.AddListener(minePanel.OnPreviousMinePressed);
+			minePanel.RightArrowButton.onClick.AddListener(minePanel.OnNextMinePressed);
+			minePanel.InfoButton.onClick.AddListener(minePanel.OnInfoButtonClick);
+			var fieldPanelObject = Child("AgriculturalPanel", hidden);
+			fieldPanelObject.SetActive(false);
+			var fieldPanel = fieldPanelObject.AddComponent<AllaVex.Engine.UI.Extensions.Agricultural.AgriculturalPanelView>();
+			SetField(fieldPanel, "_draggablePlantItems", new List<DraggableProductItem> { Draggable<DraggableCropItem>("Plant", fieldPanelObject) }); // the balance's one plant
+			SetField(fieldPanel, "_cropItem", Draggable<DraggableCropItem>("Crop", fieldPanelObject));
+			SetField(fieldPanel, "_fertilizeItem", Draggable<DraggableCropItem>("Fertilizer", fieldPanelObject));
+			FillReferences(fieldPanel, 2);
+			fieldPanel.SkipButton.onClick.AddListener(fieldPanel.SkipProduction);
+			foreach (var panel in new UIPanelView[] { factoryPanel, minePanel, fieldPanel })
+			{
+				panel.gameObject.SetActive(true);
+				_awakeAtStart.Add(panel);
+			}
+			var readyProducts = Child("ReadyProducts", WorldSpaceCanvas.gameObject).AddComponent<ReadyProductsIndicator>();
+			FillReferences(readyProducts, 2);
+			readyProducts.ReadyProductItem.gameObject.AddComponent<MapObjectLooker>();
+			readyProducts.ReadyProductItem.RawImageGameObject.AddComponent<Image>();
+			readyProducts.ReadyProductItem.transform.SetParent(_prefabs.transform, false);
+			SetField(WorldSpaceCanvas, "_readyProudctsController", readyProducts);
+			var warehousePanel = Panel<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseView>("WarehousePanel", hidden);
+			var warehouseUpgrade = warehousePanel.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseUpgradeView>(true);
+			FillReferences(warehouseUpgrade, 2);
+			warehousePanel.transform.Find("_resourceItemPrefab").SetParent(_prefabs.transform, false); // its products' cards' prefab: an asset
+			warehouseUpgrade.ButtonUpgrade.onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
+			warehouseUpgrade.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
+			var warehousePopup = Panel<WarehousePopUpView>("WarehousePopUp", hidden);
+			warehousePopup.transform.Find("_confirmButton").gameObject.AddComponent<Button>().onClick.AddListener(warehousePopup.OnConfirmClick);
+			warehousePopup.transform.Find("_cancelButton").gameObject.AddComponent<Button>().onClick.AddListener(warehousePopup.OnCancelClick);
+			warehousePopup.gameObject.SetActive(true); // its Initialize reads injected parts before it shows: it awakes with the scene
+			_awakeAtStart.Add(warehousePopup);
+			popups.Add(warehousePopup);
+			popups.Add(Panel<FinishProductionPopup>("FinishProductionPopup", hidden));
 			WorldSpaceCanvas.BuildingSatisfactionChangePrefab.DefaultParticleSystem.gameObject.AddComponent<ParticleSystemRenderer>(); // its smiles' renderer
 			WorldSpaceCanvas.BuildingStatesAttentionPrefab.ProductReadyToLoadImage.AddComponent<Image>(); // a supply's product icon
+			// a building's bubble: its button (the player taps it) opens what the bubble shows
+			var bubble = WorldSpaceCanvas.BuildingStatesAttentionPrefab.ShortPopup.AddComponent<Button>();
+			bubble.onClick.AddListener(WorldSpaceCanvas.BuildingStatesAttentionPrefab.OnShowFullPopupButtonClick);
 
 			// the terrain under the map: quads of tiles (their bundles)
 			EnviromentMap = Child("EnviromentMap", _holder).AddComponent<EnviromentMapController>();
@@ -548,6 +607,10 @@ namespace AllaVex
 			var lockedSubSector = Child("LockedSubSector", _prefabs).AddComponent<LockedSubSectorView>();
 			FillReferences(lockedSubSector, 1);
 			lockedSubSector.Mesh.gameObject.AddComponent<MeshRenderer>();
+			// its tap area: a unit square lying on the map (the view scales it to the sub-sector's cells), on its input layer
+			lockedSubSector.gameObject.layer = LayerMask.NameToLayer("LockedSubSector");
+			lockedSubSector.transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+			lockedSubSector.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0f);
 			TownMap = SectorMap("TownMap", BusinessSectorsTypes.Town, Vector3.zero, lockedSubSector);
 			SectorMap("HeavyIndustryMap", BusinessSectorsTypes.HeavyIndustry, new Vector3(0f, 0f, 50f), lockedSubSector);
 			SectorMap("FarmMap", BusinessSectorsTypes.Farm, new Vector3(50f, 0f, 0f), lockedSubSector);
@@ -555,6 +618,8 @@ namespace AllaVex
 			var ground = Child("Ground", _holder);
 			ground.layer = LayerMask.NameToLayer("Ground");
 			ground.AddComponent<BoxCollider>().size = new Vector3(1000f, 0f, 1000f);
+			// input: the layer checker reads the mouse (Input) each frame and dispatches the taps, long taps, drags, swipes and pinches
+			Child("InputLayerChecker", _holder).AddComponent<Assets.LanraRa.Input.InputController.InputLayerChecker>();
 			// the arrows round a map object being moved (their cell markers: art)
 			Child("Arrows", _holder).AddComponent<Assets.Scripts.Engine.UI.Components.Arrows.ArrowsComponent>().Arrows =
 				new List<AllaVex.Engine.UI.Components.MapObjectCellLoocker>();
@@ -613,6 +678,64 @@ namespace AllaVex
 			SetField(Traffic, "_trafficControllers", new List<TrafficController> { townTraffic });
 
 
+			// the city's screens (issue 21): the HUD's other buttons (their clicks as the prefab wires them: the sectors' build
+			// buttons, the remove-road button on its image's object, the quests button, which has no field), the construction
+			// progress bar's speed-up button, the buy popup's yes button
+			Hud.ButtonAgro.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.Farm));
+			Hud.ButtonIndustrial.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.HeavyIndustry));
+			foreach (var (button, click) in new (string, UnityEngine.Events.UnityAction)[] { ("_removeRoadImage", Hud.OnRemoveRoadButtonClick),
+				         ("_messagesButton", Hud.OnMailButtonClick), ("_settingsButton", Hud.OnSettingButtonClick), ("_friendsButton", Hud.OnFriendsButtonClick),
+				         ("_achievementButton", Hud.OnAchievementsButtonClick), ("QuestsButton", Hud.OnShowQuestPanel) })
+			{
+				(hud.transform.Find(button)?.gameObject ?? Child(button, hud)).AddComponent<Button>().onClick.AddListener(click);
+			}
+			var progressBar = WorldSpaceCanvas.ConstractionProgressBarPrefab;
+			progressBar.SpeedUpButton.GetComponent<Button>().onClick.AddListener(progressBar.OnSpeedUp);
+			buyPopup.YesButton.onClick.AddListener(buyPopup.OnConfirmPressed);
+			// the repair panel's repair button; the popup of the products too few (repair, the shop): its Initialize reads
+			// injected parts, so it awakes with the scene, then hides; its items' prefab (the repair panel's too) is an asset
+			repairPanel.RepairButton.onClick.AddListener(repairPanel.OnRepairBuildingButtonClick);
+			repairPanel.ProductCountCard.transform.SetParent(_prefabs.transform, false);
+			var notEnough = Panel<AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel.NotEnoughtResourcesPanel>("NotEnoughtResourcesPanel", hidden);
+			var notEnoughItems = notEnough.transform.Find("_container").GetComponent<ItemContainer>();
+			notEnoughItems.gameObject.AddComponent<RectTransform>();
+			notEnough.transform.Find("_productCountCard").SetParent(_prefabs.transform, false);
+			notEnough.BuyButton.onClick.AddListener(notEnough.Buy);
+			notEnough.transform.Find("_tradeButton").GetComponent<Button>().onClick.AddListener(notEnough.OnTradeButtonClick);
+			notEnough.gameObject.SetActive(true);
+			_awakeAtStart.Add(notEnough);
+			popups.Add(notEnough);
+			// the upgrade panels (a building's upgrade arrow shows the first; a dwelling's the second, its products dragged onto
+			// it, each upgrade item in a slot of its own): Initialize reads injected parts, so they awake with the scene, then
+			// hide; the first's items' prefab is an asset
+			var upgrade = Panel<Assets.Scripts.Engine.UI.Views.UpgradePanel.UpgradePanelView>("UpgradePanel", hidden);
+			upgrade.transform.Find("_productCountCard").SetParent(_prefabs.transform, false);
+			upgrade.ButtonUpgrade.onClick.AddListener(upgrade.OnUpgradeButtonClick);
+			upgrade.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.AddListener(upgrade.OnUpgradeButtonClick);
+			var upgradeWithProducts = Panel<AllaVex.GameLogic.Upgrade.UpgradeWithProductsPanelView>("UpgradeWithProductsPanel", hidden);
+			var upgradeItems = new List<DraggableUpgradeItem>();
+			for (var i = 0; i < 3; i++)
+			{
+				var upgradeItem = Child("Item", Child("Slot" + i, upgradeWithProducts.gameObject));
+				upgradeItem.AddComponent<Image>(); // its product's picture
+				upgradeItems.Add(upgradeItem.AddComponent<DraggableUpgradeItem>());
+				FillReferences(upgradeItems[i], 1);
+			}
+			SetField(upgradeWithProducts, "_upgradeItems", upgradeItems);
+			upgradeWithProducts.transform.Find("_priceButton").GetComponent<Button>().onClick.AddListener(upgradeWithProducts.OnRefreshButtonPressed);
+			// a dwelling's panel (its mediator shows it, or the upgrade panel with products, on a tap on the dwelling; a locked
+			// building's repair panels: the soon and HQ ones where their pictures are, else the repair panel)
+			var dwellingPanel = Panel<DwellingPanelView>("DwellingPanel", hidden);
+			dwellingPanel.gameObject.AddComponent<SetPanelToBuildingBehaviour>(); // it follows its building on the screen
+			dwellingPanel.UpgradeButton.onClick.AddListener(dwellingPanel.OnUpgradeDwellingClick);
+			Panel<RepairBuildingSoonPanel>("RepairBuildingSoonPanel", hidden);
+			Panel<RepairHQBuildingPanel>("RepairHQBuildingPanel", hidden);
+			foreach (var panel in new UIPanelView[] { upgrade, upgradeWithProducts, dwellingPanel })
+			{
+				panel.gameObject.SetActive(true);
+				_inactiveAtStart.Add(panel.gameObject); // their hides tell the buildings' attention views, which read the player, not loaded yet
+			}
+
 			foreach (var holder in new[] { _holder, _prefabs })
 			{
 				foreach (var component in holder.GetComponentsInChildren<MonoBehaviour>(true))
@@ -657,12 +780,15 @@ namespace AllaVex
 					var blank = Child("MapObject" + type, _prefabs);
 					blank.AddComponent<MeshFilter>();
 					blank.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-					blank.AddComponent<MeshCollider>(); // a building's collider: its view gives it its mesh
+					blank.layer = LayerMask.NameToLayer("Buildings");
+					// its sprite (blank art): a quad over its cells as the camera sees them, which its collider takes (the input's taps hit it)
+					var sprite = SpriteMesh(blank.name, building.Dimensions, Camera.transform.eulerAngles.x);
+					blank.AddComponent<MeshCollider>().sharedMesh = sprite;
 					Type viewType;
 					var view = (MapObjectView)blank.AddComponent(BuildingViews.TryGetValue(building.MapObjectType, out viewType) ? viewType : typeof(MapObjectView));
 					view.ObjectTypeId = new Assets.LanraRa.Utilities.Id<IMapObjectType>(type);
 					view.SpriteName = blank.name;
-					MapObjectDependencies.AddSprite(new Mesh { name = blank.name }, atlas.name);
+					MapObjectDependencies.AddSprite(sprite, atlas.name);
 					FillReferences(view, 1);
 					InitSerializedCollections(view);
 					if (view is AgriculturalFieldView)
@@ -673,6 +799,14 @@ namespace AllaVex
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
 			});
+			// the warehouse's panel (no mediator of it in src/): SignalShowWarehousePanel shows it with the city's warehouse
+			binder.GetInstance<AllaVex.Engine.UI.Extensions.MapObjects.Warehouse.SignalShowWarehousePanel>().AddListener(full =>
+			{
+				UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseView>().Warehouse = (AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.IWarehouseMapObject)binder
+					.GetInstance<AllaVex.GameLogic.GameManager.Models.api.IGameManager>().CurrentUserCity.GetMapObjectInCityByType(AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Warehouse);
+				UIManager.ShowPanel<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseView>();
+			}); // the warehouse's panel shown
+			// the bank: SignalShowBankPanel shows the tab asked for
 			// the bank: SignalShowBankPanel shows the tab asked for (the HUD's gems button asks for the nano gems panel)
 			binder.GetInstance<AllaVex.GameLogic.PlayerProfile.Models.Api.SignalShowBankPanel>().AddListener(tab =>
 			{
@@ -694,6 +828,7 @@ namespace AllaVex
 			}
 			// the restaurant panel: hidden without its hide (whose reset reads the restaurant config, loaded at start)
 			_restaurantPanel.gameObject.SetActive(false);
+			_inactiveAtStart.ForEach(panel => panel.SetActive(false)); // awake, hidden without their hides (as the restaurant's)
 		}
 
 		private T GlobalBuilding<T>(string name) where T : AGlobalCityBuildingView
@@ -908,6 +1043,21 @@ namespace AllaVex
 			return item;
 		}
 
+		/// <summary>A building's blank sprite: a quad in the view's plane (it faces the camera) from the corner cell up over the
+		/// building's cells (<paramref name="dimensions"/>) as a camera of <paramref name="angle"/> degrees sees them.</summary>
+		private static Mesh SpriteMesh(string name, Assets.LanraRa.Utilities.Vector2F dimensions, float angle)
+		{
+			var half = Mathf.Sqrt(0.5f);
+			float left = -dimensions.Y * half, right = dimensions.X * half;
+			var top = (dimensions.X + dimensions.Y) * half * Mathf.Sin(angle * Mathf.Deg2Rad);
+			return new Mesh
+			{
+				name = name,
+				vertices = new[] { new Vector3(left, 0f, 0f), new Vector3(right, 0f, 0f), new Vector3(left, top, 0f), new Vector3(right, top, 0f) },
+				triangles = new[] { 0, 2, 1, 1, 2, 3 }
+			};
+		}
+
 		/// <summary>The hand of a tutorial looker (a serialized part of it), its objects under the looker.</summary>
 		private static PointerSet PointerSet(GameObject looker)
 		{
@@ -919,6 +1069,40 @@ namespace AllaVex
 			SetField(pointer, "_animation", Child("HandAnimation", looker));
 			SetField(pointer, "_imageHand", Child("HandImage", looker).AddComponent<Image>());
 			return pointer;
+		}
+
+		/// <summary>The slots' prefab of a production panel (an asset: a layout element, a drop target for the dragged
+		/// products under it, its skip and collect buttons), and the crystal boosters of its boost panel (a picture and a colour each).</summary>
+		private AllaVex.Engine.UI.Views.ProduceSlotView.ProduceSlotView ProductionParts(AllaVex.Engine.UI.Views.ProduceSlotView.ProduceSlotView slot, ChooseCrystalToBoostPanelDraggable2 boosters)
+		{
+			slot.transform.SetParent(_prefabs.transform, false);
+			slot.gameObject.AddComponent<LayoutElement>();
+			Child("DragReceiver", slot.gameObject).AddComponent<DragReceiver>();
+			slot.SkipButton.onClick.AddListener(slot.SkipButtonClick);
+			slot.CollectButton.onClick.AddListener(slot.CollectButtonClick);
+			foreach (var color in new[] { ECrystallColor.CRYSTAL_RED, ECrystallColor.CRYSTAL_GREEN, ECrystallColor.CRYSTAL_BLUE })
+			{
+				var booster = boosters.transform.Find("_" + color.ToString().Substring(8).ToLower() + "Booster").GetComponent<DraggableBooster>();
+				booster.gameObject.AddComponent<Image>();
+				SetField(booster, "_crystallColor", color);
+			}
+			return slot;
+		}
+
+		/// <summary>A product the player drags from a production panel, in its place (a UI rect) under the panel: its picture,
+		/// its requirements' panel (a UI rect; its cards' prefab an asset) and its counter.</summary>
+		private T Draggable<T>(string name, GameObject panel) where T : DraggableProductItem
+		{
+			var place = Child(name, panel);
+			place.AddComponent<RectTransform>();
+			var item = Child("Item", place).AddComponent<Image>().gameObject.AddComponent<T>();
+			FillReferences(item, 4);
+			item.RequirmentPanel.gameObject.AddComponent<RectTransform>();
+			item.RequirmentPanel.transform.Find("_requirementsProductsPlane").gameObject.AddComponent<LayoutElement>();
+			var card = item.RequirmentPanel.transform.Find("_itemPrefab");
+			card.gameObject.AddComponent<LayoutElement>();
+			card.SetParent(_prefabs.transform, false);
+			return item;
 		}
 
 		/// <summary>A UI panel of the scene: hidden (inactive) in its container, its serialized parts filled.</summary>

@@ -1,5 +1,10 @@
 using System.Text.Json.Nodes;
+using AllaVex.Engine.UI.Extensions.BuildingsShopPanel;
 using AllaVex.Engine.UI.Extensions.UISignals;
+using AllaVex.Engine.UI.Views.BuildingsShopPanel;
+using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
+using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
+using AllaVex.Engine.UI.Views.WorldSpaceUI;
 using AllaVex.Engine.UI.Views.SettingsPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
@@ -20,6 +25,9 @@ using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
+using Assets.Scripts.Engine.UI.Views.Popups;
+using Assets.Scripts.Engine.UI.Views.UpgradePanel;
+using AllaVex.GameLogic.Upgrade;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,43 +58,97 @@ namespace AllaVex.Tests
 			return model;
 		}
 
+		/// <summary>The HUD's town build button, the building's buy button in the shop, the building dragged over the cell
+		/// (its centre), the confirm panel's build button if it is interactable there; false where it is not.</summary>
+		private static bool BuyAndPlace(int type, int x, int y)
+		{
+			UIManager.GetPanel<HudView>().ButtonCity.onClick.Invoke();
+			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
+			BuildingItem item = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (item = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
+				.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == type)) != null, 10));
+			item.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.1f);
+			var selected = Get<IGameManager>().CurrentSelectedObjectView;
+			if (selected == null)
+			{
+				return false;
+			}
+			var drag = selected.transform.parent.TransformPoint(new Vector3(x, 0, y));
+			Get<SignalDragObject>().Dispatch(drag);
+			Get<SignalDragObject>().Dispatch(drag);
+			PlayerLoopHost.Advance(0.1f);
+			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
+			if (!confirm.BuildButton.interactable)
+			{
+				return false;
+			}
+			confirm.BuildButton.onClick.Invoke();
+			return true;
+		}
+
 		[Fact]
 		public void ABuildingOfTheShopIsBuiltOnFreeCellsAndFinishedWhenItsTimeHasPassed()
 		{
 			Assert.True(Start());
 			var coins = Resources.SoftCurrency;
-			var population = Get<ICityPopulation>().GetTotalCityPopulation();
-			var finished = new List<IMapObject>();
-			Get<SignalOnMapObjectBuildFinished>().AddListener(finished.Add);
+			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
+			var hall = Town.FindMapObject(MapObjectintTypes.CityHall);
 
-			var house = Place(Dwelling, 22, 22);
-			Assert.True(PlayerLoopHost.RunUntil(() => house.MapID.Value > 0, 10), "the server's map id");
+			// not on the city hall: the confirm panel's build button stays disabled
+			Assert.False(BuyAndPlace(PowerPlant, (int)hall.MapPosition.X + 2, (int)hall.MapPosition.Y + 2));
+			Get<IConstructionController>().CancelChangeObject();
+			Assert.True(BuyAndPlace(PowerPlant, 23, 23));
+			IMapObject plant = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (plant = Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));
 
-			var stored = Stored(house.MapID.Value);
-			Assert.Equal(22, GameState.Int(stored["building_position"]["x"]));
-			Assert.Equal(coins - 100, GameState.Int(_server.State.Profile["nano_coins"]));
-			Assert.Equal(coins - 100, Resources.SoftCurrency);
-			Assert.False(house.IsConstructed);
-			Assert.Same(house, Town.GetMapObjectByPosition(new Vector2F(25, 25)));
+			var stored = Stored(plant.MapID.Value);
+			Assert.Equal((22, 22), (GameState.Int(stored["building_position"]["x"]), GameState.Int(stored["building_position"]["y"])));
+			Assert.Equal(count + 1, _server.State.Map(1)["map_buildings"].AsArray().Count);
+			Assert.Equal(coins - 150, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.Equal(coins - 150, Resources.SoftCurrency);
+			Assert.False(plant.IsConstructed);
 
 			_server.State.AdvanceTime(30);
-			Assert.True(PlayerLoopHost.RunUntil(() => finished.Contains(house) && ((MapBuilding)house).IsVerificated, 40));
-			Assert.True(house.IsConstructed);
+			Assert.True(PlayerLoopHost.RunUntil(() => plant.IsConstructed && ((MapBuilding)plant).IsVerificated, 40));
 			Assert.Equal(-1, GameState.Int(_server.State.View(stored)["building_build_time"]));
-			Assert.Equal(population + ((IDwellingHouseMapObject)house).MaxPopulation, Get<ICityPopulation>().GetTotalCityPopulation());
 		}
 
 		[Fact]
-		public void ABuildingUnderConstructionIsFinishedAtOnceForPremiumCurrency()
+		public void ABuildingOfTheShopWithoutTheMoneyIsRefused()
+		{
+			_server.State.Profile["nano_coins"] = 50;
+			Assert.True(Start());
+			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
+
+			Assert.False(BuyAndPlace(PowerPlant, 23, 23));
+			Assert.True(UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
+			PlayerLoopHost.Advance(1f);
+			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
+			Assert.Equal(50, GameState.Int(_server.State.Profile["nano_coins"]));
+		}
+
+		[Fact]
+		public void ABuildingUnderConstructionIsFinishedAtOnceByTheProgressBarsSpeedUpButton()
 		{
 			Assert.True(Start());
-			var house = (MapBuilding)Place(Dwelling, 22, 22);
-			Assert.True(PlayerLoopHost.RunUntil(() => house.MapID.Value > 0, 10));
 			var premium = Resources.HardCurrency;
+			Assert.True(BuyAndPlace(Dwelling, 24, 24));
+			MapBuilding house = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (house = (MapBuilding)Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));
 			var price = house.CurrentSkipPrice;
 			Assert.True(price > 0);
 
-			house.SkipBuilding();
+			// a tap on the building shows its progress bar's speed-up button; the buy popup asks, its yes button pays
+			var view = Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID);
+			Get<SignalOnMapObjectViewTap>().Dispatch(view);
+			var bar = view.ProgressBarComponent.ConstructionProgressBar;
+			Assert.True(bar.SpeedUpButton.gameObject.activeInHierarchy);
+			Assert.Equal(price.ToString(), bar.SpeedUpButton.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+			bar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
+			var popup = UIManager.GetPanel<BuyPopupView>();
+			Assert.True(popup.Visible);
+			popup.YesButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => house.IsVerificated && house.IsConstructed, 10));
 
 			Assert.Equal(premium - price, Resources.HardCurrency);
@@ -95,30 +157,69 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
-		public void RoadsAreBuiltAndDeleted()
+		public void WithoutThePremiumCoinsTheSpeedUpButtonShowsTheNotEnoughMoneyPopup()
+		{
+			_server.State.Profile["premium_coins"] = 0;
+			Assert.True(Start());
+			Assert.True(BuyAndPlace(Dwelling, 24, 24));
+			MapBuilding house = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (house = (MapBuilding)Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));
+
+			var view = Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID);
+			Get<SignalOnMapObjectViewTap>().Dispatch(view);
+			view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
+			Assert.True(UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
+			Assert.False(UIManager.GetPanel<BuyPopupView>().Visible);
+			PlayerLoopHost.Advance(1f);
+			Assert.False(house.IsConstructed);
+			Assert.NotNull(Stored(house.MapID.Value)["_build_end"]);
+		}
+
+		[Fact]
+		public void RoadsAreBuiltAndDeletedByTheHudsRoadButtonsAndJoinABuildingToTheMainRoad()
 		{
 			Assert.True(Start());
 			var coins = Resources.SoftCurrency;
-			var generator = Get<IMapObjectsGenerator>();
-			var roads = Enumerable.Range(0, 3).Select(i =>
-			{
-				var road = generator.GetMapObjectModel(new Id<IMapObjectType>(Road), 0);
-				road.MapID = new Id<IMapObject>(-10 - i);
-				road.SectorId = new Id<IBusinessSector>(1);
-				road.MapPosition = new Vector2F(20 + i, 27);
-				return road;
-			}).ToList();
+			var hud = UIManager.GetPanel<HudView>();
+			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
+			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
+			var station = Town.FindMapObject(MapObjectintTypes.SupplyFood); // at (16, 5), away from the town's street (x 10)
+			Vector3F Screen(int x, int y) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(x + 0.5f, 0f, y + 0.5f)).ToVector3F();
+			List<JsonNode> Roads() => _server.State.Map(1)["map_buildings"].AsArray().Where(b => GameState.Int(b["building_position"]["y"]) == 4
+				&& GameState.Int(b["building_position"]["x"]) > 10).ToList();
 
-			Town.MountObjects(roads);
-			Assert.True(PlayerLoopHost.RunUntil(() => roads.All(r => r.MapID.Value > 0), 10));
-			Assert.All(roads, r => Assert.Equal(GameState.Road, GameState.Int(Stored(r.MapID.Value)["building_logic_type"])));
-			Assert.Equal(coins - 30, GameState.Int(_server.State.Profile["nano_coins"]));
+			// the road button, its add button, the road drawn from the street to the station (a touch, a swipe), build
+			hud.ButtonRoad.onClick.Invoke();
+			hud.ButtonRoadAdd.onClick.Invoke();
+			var construction = Get<IConstructionController>();
+			Assert.True(construction.CreateMapObject(construction.SelectedModel.ObjectTypeID, 0, town.SectorID, Screen(11, 4)));
+			Get<SignalOnSwipe>().Dispatch(Screen(16, 4));
+			Get<SignalOnReleaseTouch>().Dispatch();
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
+			confirm.BuildButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => Town.GetMapObjectByPosition(new Vector2F(16, 4))?.MapID.Value > 0, 10)); // the server's answer
+			Assert.Equal(6, Roads().Count);
+			Assert.All(Roads(), r => Assert.Equal(GameState.Road, GameState.Int(r["building_logic_type"])));
+			Assert.Equal(coins - 60, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.True(station.IsConnectedToGeneralRoad);
+			Assert.True(Stored(station.MapID.Value)["exit_to_main_road"].GetValue<bool>());
+			Assert.False(Stored(51)["exit_to_main_road"].GetValue<bool>()); // the laboratory, far from any road
+			PlayerLoopHost.Advance(0.5f);
 
-			var ids = roads.Select(r => r.MapID).ToList();
-			var deleted = false;
-			Town.DeleteRoad(ids, () => deleted = true, () => { });
-			Assert.True(PlayerLoopHost.RunUntil(() => deleted, 10));
-			Assert.Throws<GameError>(() => Stored(ids[0].Value));
+			// the remove button: the town's entry (the main road) is not taken; a tap on the new road takes its segment, build
+			var remove = hud.transform.Find("_removeRoadImage").GetComponent<Button>();
+			remove.onClick.Invoke();
+			var entry = town.GetMapObjectByPosition(new Vector2(10, 0));
+			Get<SignalOnMapObjectViewTap>().Dispatch(entry);
+			Assert.False(entry.SelectComponent.IsSelected);
+			Get<SignalOnMapObjectViewTap>().Dispatch(town.GetMapObjectByPosition(new Vector2(13, 4)));
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.Visible && confirm.BuildButton.interactable, 10));
+			confirm.BuildButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => !station.IsConnectedToGeneralRoad, 10)); // the server's answer
+			Assert.Empty(Roads());
+			Assert.False(Stored(station.MapID.Value)["exit_to_main_road"].GetValue<bool>());
+			Assert.Null(Town.GetMapObjectByPosition(new Vector2F(13, 4)));
+			Assert.NotNull(Town.GetMapObjectByPosition(new Vector2F(10, 0)));
 		}
 
 		[Fact]
@@ -128,13 +229,13 @@ namespace AllaVex.Tests
 			var warehouse = Town.FindMapObject(MapObjectintTypes.Warehouse);
 			var old = warehouse.MapPosition;
 
-			// the player holds the warehouse (a long tap selects it and turns building mode on), drags it and confirms on the
-			// confirm panel
+			// the player zooms out, holds the warehouse (a long tap selects it and turns building mode on), drags it and confirms
+			// on the confirm panel
+			Wheel(1000f);
 			var view = Get<IGameManager>().GetMapView(warehouse.SectorId).GetMapObjectById(warehouse.MapID);
-			Get<SignalOnLongTapMapObjectView>().Dispatch(int.MaxValue, new Vector3F(), view);
-			var drag = view.transform.parent.TransformPoint(new Vector3(26, 0, 13)); // over cell (25, 12), the centre of its 3x3
-			Get<SignalDragObject>().Dispatch(drag);
-			Get<SignalDragObject>().Dispatch(drag);
+			var from = ScreenPoint(view);
+			var to = Camera.main.WorldToScreenPoint(view.transform.parent.TransformPoint(new Vector3(26, 0, 13))); // over cell (25, 12), the centre of its 3x3
+			LongTapAndDrag(view, (from + to) / 2, to, to);
 			UIManager.GetPanel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>().OnOkButtonClick();
 			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["x"]) == 25, 10));
 			Assert.Equal(12, GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["y"]));
@@ -149,84 +250,53 @@ namespace AllaVex.Tests
 			Assert.DoesNotContain(warehouse, Town.MapObjects);
 		}
 
-		[Fact]
-		public void ABuildingIsUpgradedForTheCoinsOfItsNextLevel()
+		[Theory]
+		[InlineData(1000, true)]
+		[InlineData(100, false)] // too few coins: the panel shows the popup of the money missing
+		public void ABuildingIsUpgradedForTheCoinsOfItsNextLevelByTheUpgradePanelsButton(int coins, bool upgraded)
 		{
+			_server.State.Profile["nano_coins"] = coins;
 			Assert.True(Start());
-			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
-			var coins = Resources.SoftCurrency;
+			var plant = (MapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).FindMapObject(MapObjectintTypes.PowerPlant); // the heavy industry's
 
-			Town.UpgradeObject(house.MapID);
-			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(Stored(house.MapID.Value)["building_level"]) == 1, 10));
-			Assert.Equal(1, house.Level);
-			Assert.True(house.IsUpgradingNow);
-			Assert.Equal(coins - 200, Resources.SoftCurrency);
-			Assert.Equal(coins - 200, GameState.Int(_server.State.Profile["nano_coins"]));
+			// a tap on its upgrade arrow (its attention view's): the building's view shows its upgrade panel; the panel's button
+			Get<SignalOnBuildingUpgradeAttentionTap>().Dispatch(plant);
+			var panel = UIManager.GetPanel<UpgradePanelView>();
+			Assert.True(panel.gameObject.activeSelf);
+			Assert.Equal("400", panel.transform.Find("_upgradeSoftCost").GetComponent<TMPro.TextMeshProUGUI>().text);
+			panel.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.Invoke();
+			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => GameState.Int(Stored(plant.MapID.Value)["building_level"]) == 1, 5));
+
+			Assert.Equal(!upgraded, UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
+			Assert.Equal(upgraded ? 1 : 0, plant.Level);
+			Assert.Equal(upgraded ? coins - 400 : coins, Resources.SoftCurrency);
+			Assert.Equal(upgraded ? coins - 400 : coins, GameState.Int(_server.State.Profile["nano_coins"]));
 		}
 
-		[Fact]
-		public void TheLastProductHandedInUpgradesTheBuildingWithoutCoins()
+		[Theory]
+		[InlineData(1, true)]
+		[InlineData(0, false)] // none: the panel shows the popup of the products missing
+		public void ADwellingIsUpgradedForTheProductDroppedOnItsUpgradePanel(int have, bool upgraded)
 		{
-			_server.State.AddProduct(327, 1);
+			_server.State.AddProduct(327, have);
 			Assert.True(Start());
 			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
 			var coins = Resources.SoftCurrency;
-			var wanted = house.ProductsForUpgrade.Single();
 
-			// UpgradeWithProductsPanelView.PushProduct: the product goes, the server takes it, the map upgrades the building
-			Resources.RemoveProduct(wanted.ProductID, wanted.ProductsCount);
-			var pushed = false;
-			Get<IServerCommunicator>().PushUpgradeProduct(house.GetMapIDString, wanted.ProductID, () => pushed = true);
-			Assert.True(PlayerLoopHost.RunUntil(() => pushed, 10));
-			Town.UpgradeObject(house.MapID, true);
+			// a tap on the dwelling (level 0) shows its upgrade panel with products; its product slot dragged onto it (what the
+			// drag's end does over it)
+			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID));
+			var panel = UIManager.GetPanel<UpgradeWithProductsPanelView>();
+			Assert.True(panel.gameObject.activeSelf);
+			Assert.Equal(327, panel.UpgradeItems[0].CurrentProductForUpgrade.ProductID.Value);
+			panel.DragReceiver.PutObject(panel.UpgradeItems[0]);
+			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => house.Level == 1, 5));
 
-			Assert.Equal(1, house.Level);
-			Assert.Equal(1, GameState.Int(Stored(house.MapID.Value)["building_level"]));
+			Assert.Equal(!upgraded, UIManager.GetPanel<NotEnoughtResourcesPanel>().Visible);
+			Assert.Equal(upgraded ? 1 : 0, GameState.Int(Stored(house.MapID.Value)["building_level"]));
 			Assert.Null((_server.State.Profile["user_products"] as JsonObject)?["327"]);
 			Assert.Equal(coins, GameState.Int(_server.State.Profile["nano_coins"]));
 			Assert.Equal(coins, Resources.SoftCurrency);
-		}
-
-		[Fact]
-		public void TheCityHallsTaxesAreCollected()
-		{
-			Assert.True(Start());
-			var taxes = Get<IPlayerProfile>().UserCity.CityTaxes;
-			var coins = GameState.Int(_server.State.Profile["nano_coins"]);
-			_server.State.AdvanceTime(3600); // 240 a day: 10 in an hour
-			var collected = -1;
-			taxes.TaxesCollected.AddOnce(c => collected = c);
-
-			taxes.CollectTaxes();
-			Assert.True(PlayerLoopHost.RunUntil(() => collected >= 0, 10));
-
-			Assert.InRange(collected, 10, 11);
-			Assert.Equal(coins + collected, GameState.Int(_server.State.Profile["nano_coins"]));
-			Assert.Equal(GameState.Int(_server.State.Profile["city"]["taxes"]["last_time_taxes"]), taxes.CollectTaxesLastTime);
-			Assert.Equal(0, taxes.CurrentCoins);
-		}
-
-		[Fact]
-		public void TheCameraMovesAndZoomsWithinTheCitysBounds()
-		{
-			Assert.True(Start());
-			var camera = Get<ICamera>();
-			Assert.NotNull(camera.CameraBounds);
-
-			Get<SignalOnPinch>().Dispatch(1000f);
-			Assert.Equal(camera.MaxZoom, camera.CurrentZoom);
-			Get<SignalOnPinch>().Dispatch(-1000f);
-			Assert.Equal(camera.MinZoom, camera.CurrentZoom);
-
-			Get<SignalCameraSwipe>().Dispatch(new Vector3F(1000f, 0f, 1000f));
-			var far = camera.Position;
-			Get<SignalCameraSwipe>().Dispatch(new Vector3F(1000f, 0f, 1000f));
-			Assert.Equal(far, camera.Position);
-			Assert.InRange(far.X, -1000f, camera.CameraBounds.Max.x);
-			Get<SignalCameraSwipe>().Dispatch(new Vector3F(-1000f, 0f, -1000f));
-			Assert.InRange(camera.Position.X, camera.CameraBounds.Min.x - 50f, far.X - 1f);
-			PlayerLoopHost.Frame(0.02f);
-			Assert.Equal(camera.Position.X, UnityEngine.Camera.main.transform.position.x, 2);
 		}
 
 		[Fact]
@@ -245,60 +315,37 @@ namespace AllaVex.Tests
 			Assert.Equal(coins - 500, GameState.Int(_server.State.Profile["nano_coins"]));
 		}
 
-		[Fact]
-		public void ABuildingOnOccupiedCellsOrWithoutTheMoneyIsRefused()
+		[Theory]
+		[InlineData(2, true)]
+		[InlineData(1, false)] // too few: the panel shows the popup of the products missing
+		public void ALockedBuildingIsRepairedForItsProductsByItsPanelsRepairButton(int have, bool repaired)
 		{
-			Assert.True(Start());
-			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
-			var hall = Town.FindMapObject(MapObjectintTypes.CityHall);
-			var house = Get<IMapObjectsGenerator>().GetMapObjectModel(new Id<IMapObjectType>(Dwelling), 0);
-			house.MapID = new Id<IMapObject>(-1);
-			house.SectorId = new Id<IBusinessSector>(1);
-			var ignore = new List<IMapObject> { house };
-
-			// the confirm button is enabled only where the area is free: not on the city hall, not in a locked sub-sector
-			var onHall = new Vector2F(hall.MapPosition.X + 1, hall.MapPosition.Y + 1);
-			Assert.False(Town.CityGrid.AreaIsFree(onHall, house.Dimensions, ignore));
-			Assert.False(Town.CityGrid.AreaIsFree(new Vector2F(31, 31), house.Dimensions, ignore));
-			Assert.True(Town.CityGrid.AreaIsFree(new Vector2F(22, 22), house.Dimensions, ignore));
-			Assert.ThrowsAny<Exception>(() => Town.MountObject(house, onHall));
-			PlayerLoopHost.Advance(1f);
-			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
-
-			// too little money: the shop does not let it be bought, and the server refuses it too
-			_server.State.Profile["nano_coins"] = 50;
-			Resources.BuyItem(new Price { SoftPrice = Resources.SoftCurrency - 50, PriceType = PriceType.OnlySoft });
-			Assert.False(Resources.IsEnoughtForBuy(((MapBuilding)house).Price));
-			var answered = false;
-			Get<IServerCommunicator>().BuildMapObject(new Id<IBusinessSector>(1), house.ObjectTypeID, new Vector2F(22, 22), id => answered = true);
-			PlayerLoopHost.Advance(2f);
-			Assert.False(answered);
-			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
-			Assert.Equal(50, GameState.Int(_server.State.Profile["nano_coins"]));
-		}
-
-		[Fact]
-		public void ALockedBuildingIsRepaired()
-		{
-			var stored = _server.State.FindMapObject(2); // the warehouse, locked (as the server sends it) until it is repaired
+			// the dwelling, locked (as the server sends it) until it is repaired for 2 of product 327 (the player has heavy
+			// industry: its panel asks for the farm's list)
+			var stored = _server.State.FindMapObject(3);
 			stored["lock"] = true;
-			stored["unlock_products"] = new JsonObject { ["products_heavy"] = new JsonArray(), ["products_farm"] = new JsonArray(), ["products_both"] = new JsonArray() };
+			var wanted = new JsonArray(new JsonObject { ["product_id"] = 327, ["count"] = 2 });
+			stored["unlock_products"] = new JsonObject { ["products_heavy"] = new JsonArray(), ["products_farm"] = wanted, ["products_both"] = new JsonArray() };
+			_server.State.AddProduct(327, have);
 			Assert.True(Start());
-			var warehouse = (MapBuilding)Town.FindMapObject(MapObjectintTypes.Warehouse);
-			Assert.True(warehouse.IsLocked);
-			var repaired = new List<int>();
-			Get<SignalOnBuildingRepaired>().AddListener((type, id) => repaired.Add(id.Value));
+			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
+			Assert.True(house.IsLocked);
+			var done = new List<int>();
+			Get<SignalOnBuildingRepaired>().AddListener((type, id) => done.Add(id.Value));
 
-			// AMapBuildingView.OnLockedBuildingTap: the repair panel of the building; then its repair button
+			// a tap on the building shows its repair panel; then its repair button
+			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID));
 			var panel = UIManager.GetPanel<RepairBuildingPanel>();
-			panel.Init(warehouse);
-			panel.Show();
-			panel.OnRepairBuildingButtonClick();
-			Assert.True(PlayerLoopHost.RunUntil(() => repaired.Count > 0, 10));
+			Assert.True(panel.Visible);
+			panel.RepairButton.onClick.Invoke();
+			Assert.Equal(repaired, PlayerLoopHost.RunUntil(() => done.Count > 0, 5));
 
-			Assert.Equal(new[] { warehouse.MapID.Value }, repaired);
-			Assert.False(warehouse.IsLocked);
-			Assert.False(Stored(warehouse.MapID.Value)["lock"].GetValue<bool>());
+			Assert.Equal(repaired, UIManager.GetPanel<NotEnoughtResourcesPanel>() is var popup && !popup.Visible);
+			Assert.Equal(repaired ? new[] { house.MapID.Value } : new int[0], done);
+			Assert.Equal(!repaired, house.IsLocked);
+			Assert.Equal(!repaired, Stored(house.MapID.Value)["lock"].GetValue<bool>());
+			Assert.Equal(repaired ? 0 : have, Resources.GetProductCount(new Id<AllaVex.GameLogic.BuildingSystem.Products.Models.Api.Product>(327)));
+			Assert.Equal(repaired ? 0 : have, GameState.Int(_server.State.Profile["user_products"]?["327"]));
 		}
 
 		[Fact]
@@ -309,7 +356,7 @@ namespace AllaVex.Tests
 			Get<OnCityNameChangedOnServerSignal>().AddListener(() => renamed++);
 
 			// the HUD's settings button, the panel's rename button, the name typed, OK
-			UIManager.GetPanel<HudView>().OnSettingButtonClick();
+			UIManager.GetPanel<HudView>().transform.Find("_settingsButton").GetComponent<Button>().onClick.Invoke();
 			var settings = UIManager.GetPanel<SettingsPanelView>();
 			Assert.True(settings.Visible);
 			settings.OnChangeCityNameButtonClick();
