@@ -39,6 +39,13 @@ namespace AllaVex.Tests
 
 		protected static T Get<T>() => AllaVexGameContext.InjectionBinder.GetInstance<T>();
 
+		/// <summary>The day's bonus was taken today (the second day's): its panel does not show at the start.</summary>
+		protected void DailyBonusTakenToday()
+		{
+			_server.State.Profile["daily_bonus_day"] = 2;
+			_server.State.Profile["_daily_bonus_time"] = _server.State.Now;
+		}
+
 		/// <summary>The first scene's root (<paramref name="listen"/> runs once its context has bound the game, before the
 		/// first frame); true once the start sequence has dispatched FinishApplicationInitSignal.</summary>
 		protected static bool Start(Action listen = null)

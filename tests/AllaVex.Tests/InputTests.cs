@@ -47,6 +47,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ADragMovesTheCameraAndTheWheelZoomsItWithinTheCitysBounds()
 		{
+			DailyBonusTakenToday(); // its panel would hold the camera (it moves over the HUD alone)
 			Assert.True(Start());
 			var camera = Get<ICamera>();
 			var centre = new Vector3(960f, 540f, 0f);

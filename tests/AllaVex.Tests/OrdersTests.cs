@@ -85,6 +85,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void AnOrderIsChosenOnTheDeskAndCompletedWithItsProductsOneLackingThemIsRefused()
 		{
+			DailyBonusTakenToday(); // its panel would hold the desk (shown over the HUD alone)
 			Assert.True(Start());
 			var boxes = OpenDesk();
 			Assert.Equal(new[] { "40", "30", "60" }, boxes.Select(b => b.RewardCoins.text));
@@ -222,6 +223,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ATrucksSlotsAreLoadedItIsSentItsTripSkippedAndItsAwardTaken()
 		{
+			DailyBonusTakenToday(); // its panel would hold the desk (shown over the HUD alone)
 			Assert.True(Start());
 			var panel = OpenCityDesk();
 			var truck = Truck(1);

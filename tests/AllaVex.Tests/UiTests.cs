@@ -103,14 +103,6 @@ namespace AllaVex.Tests
 		}
 
 		/// <summary>Advances the game's time (frames of a second) until the condition holds; false after that many seconds.</summary>
-		/// <summary>The day's bonus (its panel shows when the preloader hides) collected: its panel closes.</summary>
-		private static void CollectDailyBonus()
-		{
-			var dailyBonus = UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.DailyBonus.DailyBonusView>();
-			Assert.True(PlayerLoopHost.RunUntil(() => dailyBonus.Visible, 10));
-			dailyBonus.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
-		}
-
 		private static bool AdvanceUntil(Func<bool> condition, int seconds)
 		{
 			for (var i = 0; i < seconds && !condition(); i++)
@@ -124,8 +116,8 @@ namespace AllaVex.Tests
 		public void TheRateUsPopupComesAtItsLevelAndRatingOpensTheStore()
 		{
 			_server.State.Profile["level"] = 8;
+			DailyBonusTakenToday(); // its panel would keep the popup waiting for all panels closed
 			Assert.True(Start());
-			CollectDailyBonus(); // the day's bonus panel first: the popup waits for all panels closed
 			var rateUs = Popups.Get<RateUsPopupView>();
 
 			Assert.True(AdvanceUntil(() => rateUs.Visible, 1000), "the rate-us popup within its time");
@@ -140,8 +132,8 @@ namespace AllaVex.Tests
 		public void TheRateUsPopupWaitsForItsLevel()
 		{
 			_server.State.Profile["level"] = 7;
+			DailyBonusTakenToday(); // its panel would keep the popup waiting for all panels closed
 			Assert.True(Start());
-			CollectDailyBonus(); // the day's bonus panel first: the popup waits for all panels closed
 			Assert.False(AdvanceUntil(() => Popups.Get<RateUsPopupView>().Visible, 1000));
 		}
 
