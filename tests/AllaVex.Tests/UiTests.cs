@@ -116,6 +116,7 @@ namespace AllaVex.Tests
 		public void TheRateUsPopupComesAtItsLevelAndRatingOpensTheStore()
 		{
 			_server.State.Profile["level"] = 8;
+			DailyBonusTakenToday(); // its panel would keep the popup waiting for all panels closed
 			Assert.True(Start());
 			var rateUs = Popups.Get<RateUsPopupView>();
 
@@ -131,6 +132,7 @@ namespace AllaVex.Tests
 		public void TheRateUsPopupWaitsForItsLevel()
 		{
 			_server.State.Profile["level"] = 7;
+			DailyBonusTakenToday(); // its panel would keep the popup waiting for all panels closed
 			Assert.True(Start());
 			Assert.False(AdvanceUntil(() => Popups.Get<RateUsPopupView>().Visible, 1000));
 		}
