@@ -288,7 +288,8 @@ namespace AllaVex
 			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f });
 
 			// the tutorial's shared controls (the lookers, the blocker, the replics: UI rects, hidden until a tutorial or a
-			// hint leads), the hints' and the soft tutorials' views (each leads the player when its hint or tutorial is launched)
+			// hint leads), the hints', the soft tutorials' and the hard tutorial's step views (each leads the player when its hint,
+			// tutorial or step is launched)
 			var tutorial = Child("Tutorial", ui);
 			TutorialControls = Child("SharedControls", tutorial).AddComponent<TutorialViewSharedControls>();
 			SetField(TutorialControls, "_buyPopupView", buyPopup);
@@ -329,7 +330,7 @@ namespace AllaVex
 			}
 			foreach (var type in typeof(HintTutorialView).Assembly.GetTypes())
 			{
-				if ((typeof(HintTutorialView).IsAssignableFrom(type) || typeof(SoftTutorialView).IsAssignableFrom(type)) && !type.IsAbstract)
+				if ((typeof(HintTutorialView).IsAssignableFrom(type) || typeof(SoftTutorialView).IsAssignableFrom(type) || typeof(HardTutorialView).IsAssignableFrom(type)) && !type.IsAbstract)
 				{
 					var tutorialView = Child(type.Name, tutorial).AddComponent(type);
 					if (tutorialView is HintTutorialViewLetsWatchVideos videos)
@@ -338,11 +339,6 @@ namespace AllaVex
 					}
 					FillReferences(tutorialView, 1);
 				}
-			}
-			// the hard tutorial's step views of the steps a new player starts with (each leads its step when it starts)
-			foreach (var type in new[] { typeof(HardTutorialViewBuildRoadForCityHall), typeof(HardTutorialViewMoveWarehouseToRoad), typeof(HardTutorialViewBuildResidental) })
-			{
-				FillReferences(Child(type.Name, tutorial).AddComponent(type), 1);
 			}
 
 			// services that live on the scene
