@@ -297,6 +297,8 @@ namespace AllaVex
 			SetField(TutorialControls, "_cloudAnimation", Camera.CloudAnimation);
 			SetField(TutorialControls, "_confirmBuildButton", constractConfirm.BuildButton);
 			FillReferences(TutorialControls, 4);
+			// the skip button (shown in the builds that allow skipping) skips the hard tutorial
+			TutorialControls.transform.Find("_skipTutorialButton").GetComponent<Button>().onClick.AddListener(TutorialControls.SkipTutorial);
 			// the replics: an anchor of each position, a look (blank picture) and a mouth of each character's expression
 			var replics = TutorialControls.ReplicsController;
 			var anchors = new List<ReplicsController.ReplicAnchor>();
@@ -340,6 +342,17 @@ namespace AllaVex
 					FillReferences(tutorialView, 1);
 				}
 			}
+
+			// the storyline (a new player's story before the tutorial): its camera, its scenes (Spine prefabs of Resources: blank),
+			// the loader panel it hides while playing, its skip button (hidden until the story plays)
+			var storyline = Child("Storyline", ui).AddComponent<AllaVex.Engine.Storyline.StorylineManagerView>();
+			storyline.gameObject.AddComponent<Camera>().enabled = false;
+			SetField(storyline, "_scenesList", new List<string> { "Storyline/Scene1", "Storyline/Scene2" });
+			SetField(storyline, "loaderPanel", LoaderPanel.gameObject);
+			FillReferences(storyline, 1);
+			var skipStoryline = storyline.transform.Find("_skipStoryline").gameObject;
+			skipStoryline.AddComponent<Button>().onClick.AddListener(storyline.SkipStory);
+			skipStoryline.SetActive(false);
 
 			// services that live on the scene
 			SoundManager = Child("SoundManager", _holder).AddComponent<SoundManager>();

@@ -8,7 +8,7 @@ namespace Spine.Unity
 {
     public class SkeletonAnimation : MonoBehaviour
     {
-        public Spine.AnimationState state = new Spine.AnimationState();
+        [System.NonSerialized] public Spine.AnimationState state = new Spine.AnimationState(); // its own for each clone
 
         private void Update()
         {

@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine (Unity is not rebuilt): ScriptableObject, TextAsset and Resources. Resources.Load reads
 // AppContext.BaseDirectory/Resources/<path>.json into a ScriptableObject's serialized fields, or <path>.json|.txt|.bytes into
-// a TextAsset; an AudioClip has no art: it is a blank clip (ten seconds of silence) named by its path; anything else it
-// can't load is null.
+// a TextAsset; an AudioClip has no art: it is a blank clip (ten seconds of silence) named by its path; a component (a
+// prefab's script) has no art either: a blank prefab carrying it and the parts it reads; anything else it can't load is null.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -119,6 +120,8 @@ namespace UnityEngine
             }
             else if (systemTypeInstance == typeof(AudioClip))
                 asset = AudioClip.Create(Path.GetFileName(path), 10 * 44100, 1, 44100, false);
+            else if (typeof(Component).IsAssignableFrom(systemTypeInstance) && !systemTypeInstance.IsAbstract)
+                asset = BlankPrefab(systemTypeInstance);
             if (asset == null) return null;
             asset.name = Path.GetFileName(path);
             s_cache[key] = asset;
@@ -140,6 +143,52 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation(true);
 
         internal static void ClearCache() => s_cache.Clear();
+
+        /// <summary>A blank prefab (an asset: under an inactive holder, it never awakes; its clones do) carrying the component;
+        /// its serialized fields of a component type hold blank components on children, its serialized lists of entries (not
+        /// Unity objects) one blank entry whose own lists are empty, as Unity deserializes them.</summary>
+        private static Component BlankPrefab(Type type)
+        {
+            var holder = new GameObject("Resources");
+            holder.SetActive(false);
+            var prefab = new GameObject();
+            prefab.transform.SetParent(holder.transform, false);
+            Component component = prefab.AddComponent(type);
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type t = type; t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(flags))
+                {
+                    if (!ObjectCloner.IsUnitySerialized(f)) continue;
+                    if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+                    {
+                        var part = new GameObject(f.Name);
+                        part.transform.SetParent(prefab.transform, false);
+                        f.SetValue(component, part.AddComponent(f.FieldType));
+                    }
+                    else if (IsList(f.FieldType) && !typeof(Object).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+                    {
+                        var list = (IList)Activator.CreateInstance(f.FieldType);
+                        list.Add(BlankEntry(f.FieldType.GetGenericArguments()[0]));
+                        f.SetValue(component, list);
+                    }
+                }
+            }
+            return component;
+        }
+
+        private static bool IsList(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+
+        private static object BlankEntry(Type type)
+        {
+            if (type == typeof(string)) return "";
+            object entry = Activator.CreateInstance(type, true);
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (IsList(f.FieldType)) f.SetValue(entry, Activator.CreateInstance(f.FieldType));
+            }
+            return entry;
+        }
 
         /// <summary>CreateInstance, fill the serialized fields from the JSON (before Awake/OnEnable, as Unity deserializes first).</summary>
         private static ScriptableObject LoadScriptableObject(string file, Type type)

@@ -37,6 +37,7 @@ namespace AllaVex.Tests
 	{
 		private readonly List<(StepType Step, Action Complete)> _started = new List<(StepType, Action)>();
 		private int _storylinePlayed;
+		private float _storylineEnded;
 
 		public TutorialTests(GameServerFixture server) : base(server)
 		{
@@ -46,21 +47,14 @@ namespace AllaVex.Tests
 
 		/// <summary>Starts a player at <paramref name="step"/> (the server's tutorial_step); records the steps started
 		/// (SignalOnTutorialStepStarted, what the step views listen to).</summary>
-		private bool Start(int step, bool storylineEnds = false)
+		private bool Start(int step)
 		{
 			_server.State.Profile["tutorial_step"] = step;
 			return Start(() =>
 			{
 				Get<SignalOnTutorialStepStarted>().AddListener((s, complete) => _started.Add((s, complete)));
-				Get<SignalStartPlayingStoryline>().AddListener(() =>
-				{
-					_storylinePlayed++;
-					if (storylineEnds)
-					{
-						// what StorylineManagerView does after its last scene (or its skip button)
-						Get<SignalOnStorylineCompleted>().Dispatch();
-					}
-				});
+				Get<SignalStartPlayingStoryline>().AddListener(() => _storylinePlayed++);
+				Get<SignalOnStorylineCompleted>().AddListener(() => _storylineEnded = Time.time);
 			});
 		}
 
@@ -196,21 +190,25 @@ namespace AllaVex.Tests
 			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
 		}
 
-		[Fact]
-		public void SkippingTheTutorialEndsItOnTheServer()
+		[Theory]
+		[InlineData(StepType.MoveWarehouseToRoad)]
+		[InlineData(StepType.FastFinishBuildResidental)]
+		public void SkippingTheTutorialAtAStepEndsItOnTheServer(StepType step)
 		{
-			Assert.True(Start((int)StepType.BuildResidental));
+			// the warehouse's step skipped before the warehouse was ever held
+			Assert.True(Start((int)step));
 			Assert.True(Get<IBuildSettings>().AllowSkipTutorial);
 			var finished = false;
 			Get<SignalOnFinishTutorial>().AddOnce(() => finished = true);
+			var skip = ((Component)Get<ITutorialViewSharedControls>()).transform.Find("_skipTutorialButton").gameObject;
+			Assert.True(PlayerLoopHost.RunUntil(() => skip.activeSelf, 10));
+			PlayerLoopHost.Advance(0.5f);
 
-			// TutorialViewSharedControls.SkipTutorial: the step jumps to the end, the current view completes its actions
-			Get<IPlayerProfile>().TutorialStep = StepType.TutorialFinished;
-			Assert.Equal(StepType.BuildResidental, Assert.Single(_started).Step);
-			_started[0].Complete();
+			skip.GetComponent<Button>().onClick.Invoke();
 
 			Assert.True(PlayerLoopHost.RunUntil(() => finished, 10));
-			Assert.Single(_started);
+			Assert.False(skip.activeSelf);
+			Assert.Equal(step, Assert.Single(_started).Step);
 			Assert.True(Get<IHardTutorial>().IsTutorialCompleted);
 			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
 		}
@@ -218,9 +216,12 @@ namespace AllaVex.Tests
 		[Fact]
 		public void TheStorylinePlaysAtStartThenTheTutorialBegins()
 		{
-			Assert.True(Start((int)StepType.Storyline, storylineEnds: true));
+			// the storyline's view plays its scenes (blank Spine prefabs, a second each), then the tutorial begins
+			Assert.True(Start((int)StepType.Storyline));
 
 			Assert.Equal(1, _storylinePlayed);
+			Assert.True(_storylineEnded >= 2f);
+			Assert.False(UnityEngine.Object.FindObjectOfType<StorylineManagerView>().transform.Find("_skipStoryline").gameObject.activeSelf);
 			Assert.True(PlayerLoopHost.RunUntil(() => ServerStep == (int)StepType.InitilizationTutorial, 10));
 			Assert.Equal(StepType.BuildRoadForCityHall, Assert.Single(_started).Step);
 		}

@@ -77,8 +77,8 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
             actionConfirmBuildBuilding.OnComplete += () =>
             {
                 jTutorialViewSharedControls.TutorialMapObjects.Hide();
-                jGameManager.CurrentSelectedObjectView.gameObject.GetComponent<MeshCollider>().enabled = false;
-                jGameManager.CurrentSelectedObjectView.SelectComponent.ChangeSelect(false);
+                warehouse.gameObject.GetComponent<MeshCollider>().enabled = false;
+                warehouse.SelectComponent.ChangeSelect(false);
             };
             ActionsToDoList.Add(actionConfirmBuildBuilding); 
             ActionCompletedCallback();
