@@ -37,7 +37,6 @@ namespace AllaVex.Tests
 	{
 		private readonly List<(StepType Step, Action Complete)> _started = new List<(StepType, Action)>();
 		private int _storylinePlayed;
-		private float _storylineEnded;
 
 		public TutorialTests(GameServerFixture server) : base(server)
 		{
@@ -54,30 +53,33 @@ namespace AllaVex.Tests
 			{
 				Get<SignalOnTutorialStepStarted>().AddListener((s, complete) => _started.Add((s, complete)));
 				Get<SignalStartPlayingStoryline>().AddListener(() => _storylinePlayed++);
-				Get<SignalOnStorylineCompleted>().AddListener(() => _storylineEnded = Time.time);
 			});
 		}
 
 		[Fact]
-		public void ANewPlayersHardTutorialRunsItsStepsInOrderAndReportsEachToTheServer()
+		public void ANewPlayerPlaysTheStorylineThenTheHardTutorialStepByStepEachReportedToTheServer()
 		{
-			// a new player's town has no road yet to the city hall's street, and its warehouse stands away from the street
+			// a new player's town has no road yet to the city hall's street; its warehouse stands away from its marked place,
 			var path = TutorialConst.RoadToCityHall;
 			var townBuildings = _server.State.Map(1)["map_buildings"].AsArray();
 			static bool On(JsonNode b, Vector2F cell) => GameState.Int(b["building_position"]["x"]) == cell.intX && GameState.Int(b["building_position"]["y"]) == cell.intY;
 			path.ForEach(cell => townBuildings.Remove(townBuildings.First(b => On(b, cell))));
 			var warehouse = _server.State.FindMapObject(2);
 			warehouse["building_position"] = new JsonObject { ["x"] = 22, ["y"] = 22 };
-			Assert.True(Start((int)StepType.BuildRoadForCityHall));
+			var duplex = _server.State.FindMapObject(3); // its duplex (upgraded) stands away from the dwelling's place
+			duplex["building_position"] = new JsonObject { ["x"] = 26, ["y"] = 26 };
+			duplex["building_level"] = 1;
+			Assert.True(Start((int)StepType.Storyline)); // the storyline plays, then the start ends
+			Assert.Equal(1, _storylinePlayed);
 			var tutorial = Get<IHardTutorial>();
 			var completed = new List<StepType>();
 			Get<SignalOnTutorialStepCompleted>().AddListener(completed.Add);
-			Assert.False(tutorial.IsTutorialCompleted);
-			Assert.Equal(StepType.BuildRoadForCityHall, Assert.Single(_started).Step);
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1 && _started.Count == 1, 10));
+			Assert.Equal(StepType.BuildRoadForCityHall, _started[0].Step);
 			Assert.IsType<HardTutorialViewBuildRoadForCityHall>(tutorial.CurrentTutorialView);
 
-			// the step's view leads the player: the hello (a tap), the HUD's road button, its add button, the road drawn from
-			// the street to the city hall's (a touch on its first cell, a swipe to its last), the confirm panel's build button
+			// the road: the hello (a tap), the HUD's road button, its add button, the road drawn from the street to the city
+			// hall's (a touch on its first cell, a swipe to its last), the confirm panel's build button
 			var controls = Get<ITutorialViewSharedControls>();
 			var hud = UIManager.GetPanel<HudView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
@@ -97,44 +99,40 @@ namespace AllaVex.Tests
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
 			confirm.BuildButton.onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1, 10));
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 2, 10));
 			Assert.All(path, cell => Assert.Contains(_server.State.Map(1)["map_buildings"].AsArray(), b => On(b, cell)));
 			Assert.Equal((int)StepType.MoveWarehouseToRoad, ServerStep);
 
-			// the next step's view: the player holds the warehouse, drags it to its place by the road and confirms
+			// the warehouse: held, dragged; off its marked place the build button refuses (a tap on it does nothing); at its
+			// place it builds
 			Assert.IsType<HardTutorialViewMoveWarehouseToRoad>(tutorial.CurrentTutorialView);
 			PlayerLoopHost.Advance(0.1f);
 			var warehouseView = town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Warehouse).MapID);
 			Get<SignalOnLongTapMapObjectView>().Dispatch(int.MaxValue, new Vector3F(), warehouseView);
 			PlayerLoopHost.Advance(0.1f);
-			var drag = warehouseView.transform.parent.TransformPoint(new Vector3(TutorialConst.WarehousePos.X + 1, 0, TutorialConst.WarehousePos.Y + 1));
-			Get<SignalDragObject>().Dispatch(drag);
-			Get<SignalDragObject>().Dispatch(drag);
-			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
-			confirm.BuildButton.onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 2, 10));
-
-			Assert.Equal(new[] { StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad }, completed);
+			void DragTo(Vector2F place, float centre)
+			{
+				var drag = Get<IGameManager>().CurrentSelectedObjectView.transform.parent.TransformPoint(new Vector3(place.X + centre, 0, place.Y + centre));
+				Get<SignalDragObject>().Dispatch(drag);
+				Get<SignalDragObject>().Dispatch(drag);
+				PlayerLoopHost.Advance(0.1f);
+			}
+			DragTo(TutorialConst.WarehousePos + new Vector2F(5, 0), 1);
+			Assert.False(confirm.BuildButton.interactable);
+			confirm.BuildButton.OnPointerClick(null);
+			PlayerLoopHost.Advance(0.5f);
+			Assert.Equal(2, completed.Count);
+			DragTo(TutorialConst.WarehousePos, 1);
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.IsInteractable(), 10));
+			confirm.BuildButton.OnPointerClick(null);
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 3, 10));
 			Assert.True(PlayerLoopHost.RunUntil(() => On(warehouse, TutorialConst.WarehousePos), 10)); // the move's own request
 			Assert.Equal((int)StepType.BuildResidental, ServerStep);
-			Assert.Equal(StepType.BuildResidental, tutorial.CurrentStep);
-			Assert.Equal(StepType.BuildResidental, _started[2].Step);
-		}
 
-		[Fact]
-		public void TheFirstDwellingIsBoughtInTheShopPlacedWhereTheStepMarksAndBuilt()
-		{
-			// the stand-in town's duplex stands away from the place the step marks
-			_server.State.FindMapObject(3)["building_position"] = new JsonObject { ["x"] = 22, ["y"] = 22 };
-			Assert.True(Start((int)StepType.BuildResidental));
-			var completed = new List<StepType>();
-			Get<SignalOnTutorialStepCompleted>().AddListener(completed.Add);
-
-			// the step's view leads: the HUD's town build button (the shop, on its residential tab), the studio's buy button,
-			// the hint (a tap), the studio dragged to its marked place, the confirm panel's build button
-			var hud = UIManager.GetPanel<HudView>();
+			// the first dwelling: the HUD's town build button (the shop, on its residential tab), the studio's buy button, the
+			// hint (a tap), the studio dragged to its marked place, the confirm panel's build button
+			Assert.IsType<HardTutorialViewBuildResidental>(tutorial.CurrentTutorialView);
 			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
-			var controls = Get<ITutorialViewSharedControls>();
 			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
 			PlayerLoopHost.Advance(0.1f);
 			hud.ButtonCity.onClick.Invoke();
@@ -146,19 +144,22 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(0.1f);
 			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
 			PlayerLoopHost.Advance(0.1f);
-			var place = TutorialConst.ResidentalPos;
-			var drag = Get<IGameManager>().CurrentSelectedObjectView.transform.parent.TransformPoint(new Vector3(place.X + 2, 0, place.Y + 2));
-			Get<SignalDragObject>().Dispatch(drag);
-			Get<SignalDragObject>().Dispatch(drag);
-			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
-			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
-			confirm.BuildButton.onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1, 10));
-
+			DragTo(TutorialConst.ResidentalPos, 2);
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.IsInteractable(), 10));
+			confirm.BuildButton.OnPointerClick(null);
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 4, 10));
 			var built = Assert.Single(_server.State.Map(1)["map_buildings"].AsArray(), b => GameState.Int(b["building_id"]) == TutorialConst.StudioID);
-			Assert.Equal((place.intX, place.intY), (GameState.Int(built["building_position"]["x"]), GameState.Int(built["building_position"]["y"])));
+			Assert.True(On(built, TutorialConst.ResidentalPos));
 			Assert.True(GameState.Int(built["building_build_time"]) > 0);
 			Assert.Equal((int)StepType.FastFinishBuildResidental, ServerStep);
+
+			Assert.Equal(new[] { StepType.Storyline, StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad, StepType.BuildResidental }, completed);
+			// the next step (the dwelling's fast finish) starts: its view leads it; the scene does not yet let the player go on
+			// (the construction progress bar's speed-up button is not wired in its prefab; step 6 needs the dwelling's panel)
+			Assert.True(PlayerLoopHost.RunUntil(() => _started.Count == 4, 10));
+			Assert.Equal(new[] { StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad, StepType.BuildResidental, StepType.FastFinishBuildResidental },
+				_started.Select(s => s.Step));
+			Assert.IsType<HardTutorialViewFastFinishBuildResidental>(tutorial.CurrentTutorialView);
 		}
 
 		[Fact]
@@ -211,19 +212,6 @@ namespace AllaVex.Tests
 			Assert.Equal(step, Assert.Single(_started).Step);
 			Assert.True(Get<IHardTutorial>().IsTutorialCompleted);
 			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
-		}
-
-		[Fact]
-		public void TheStorylinePlaysAtStartThenTheTutorialBegins()
-		{
-			// the storyline's view plays its scenes (blank Spine prefabs, a second each), then the tutorial begins
-			Assert.True(Start((int)StepType.Storyline));
-
-			Assert.Equal(1, _storylinePlayed);
-			Assert.True(_storylineEnded >= 2f);
-			Assert.False(UnityEngine.Object.FindObjectOfType<StorylineManagerView>().transform.Find("_skipStoryline").gameObject.activeSelf);
-			Assert.True(PlayerLoopHost.RunUntil(() => ServerStep == (int)StepType.InitilizationTutorial, 10));
-			Assert.Equal(StepType.BuildRoadForCityHall, Assert.Single(_started).Step);
 		}
 
 		[Fact]

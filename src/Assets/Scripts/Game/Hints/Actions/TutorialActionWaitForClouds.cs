@@ -30,7 +30,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
             base.Activate();
 
             jSignalPreloaderCloudHideStarted.AddOnce(StartTimer);
-            if ( CloudAnimation.IsPlaying ) { jSignalPreloaderCloudHideEnded.AddOnce(OnReadyToCompleteAction); }
+            if ( LoaderPanelView.CloudAnimation.IsPlaying ) { jSignalPreloaderCloudHideEnded.AddOnce(OnReadyToCompleteAction); }
         }
 
         private void StartTimer ()
