@@ -477,6 +477,10 @@ namespace AllaVex
 			WorldSpaceCanvas.BuildingSatisfactionChangePrefab.DefaultParticleSystem.gameObject.AddComponent<ParticleSystemRenderer>(); // its smiles' renderer
 			WorldSpaceCanvas.BuildingStatesAttentionPrefab.ProductReadyToLoadImage.AddComponent<Image>(); // a supply's product icon
 
+			// the construction bar's speed-up button, as its prefab wires it
+			var constructionBar = WorldSpaceCanvas.ConstractionProgressBarPrefab;
+			constructionBar.SpeedUpButton.GetComponent<Button>().onClick.AddListener(constructionBar.OnSpeedUp);
+
 			// the terrain under the map: quads of tiles (their bundles)
 			EnviromentMap = Child("EnviromentMap", _holder).AddComponent<EnviromentMapController>();
 			var quadPrefab = Child("MapQuad", _prefabs);

@@ -23,6 +23,7 @@ using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
+using Assets.Scripts.Engine.UI.Views.Popups;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -153,13 +154,25 @@ namespace AllaVex.Tests
 			Assert.True(GameState.Int(built["building_build_time"]) > 0);
 			Assert.Equal((int)StepType.FastFinishBuildResidental, ServerStep);
 
-			Assert.Equal(new[] { StepType.Storyline, StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad, StepType.BuildResidental }, completed);
-			// the next step (the dwelling's fast finish) starts: its view leads it; the scene does not yet let the player go on
-			// (the construction progress bar's speed-up button is not wired in its prefab; step 6 needs the dwelling's panel)
+			// the dwelling's fast finish: a tap on the studio, its construction bar's speed-up button, the buy popup's confirm
 			Assert.True(PlayerLoopHost.RunUntil(() => _started.Count == 4, 10));
-			Assert.Equal(new[] { StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad, StepType.BuildResidental, StepType.FastFinishBuildResidental },
-				_started.Select(s => s.Step));
 			Assert.IsType<HardTutorialViewFastFinishBuildResidental>(tutorial.CurrentTutorialView);
+			PlayerLoopHost.Advance(0.5f);
+			var studioView = town.GetMapObjectById(town.CityMapModel.MapObjects.Single(o => o.ObjectTypeID.Value == TutorialConst.StudioID).MapID);
+			Get<SignalOnMapObjectViewTap>().Dispatch(studioView);
+			PlayerLoopHost.Advance(0.5f);
+			studioView.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			UIManager.GetPanel<BuyPopupView>().OnConfirmPressed();
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 5, 10));
+			Assert.Equal(-1, GameState.Int(built["building_build_time"]));
+			Assert.Equal((int)StepType.UpgradeResidentalWithProducts, ServerStep);
+			Assert.Equal(new[] { StepType.Storyline, StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad, StepType.BuildResidental,
+				StepType.FastFinishBuildResidental }, completed);
+
+			// step 6 starts; its view leads the player to the dwelling's panel and its upgrade panel, which the scene does not
+			// hold yet (other areas' screens): the tutorial stops here
+			Assert.Equal(StepType.UpgradeResidentalWithProducts, _started.Last().Step);
 		}
 
 		[Fact]
