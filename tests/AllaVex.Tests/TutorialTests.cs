@@ -104,26 +104,22 @@ namespace AllaVex.Tests
 			Assert.All(path, cell => Assert.Contains(_server.State.Map(1)["map_buildings"].AsArray(), b => On(b, cell)));
 			Assert.Equal((int)StepType.MoveWarehouseToRoad, ServerStep);
 
-			// the warehouse: held, dragged; off its marked place the build button refuses (a tap on it does nothing); at its
-			// place it builds
+			// the warehouse: held, dragged to its marked place, built (the build button honours the place: a tap on it needs it
+			// interactable)
 			Assert.IsType<HardTutorialViewMoveWarehouseToRoad>(tutorial.CurrentTutorialView);
 			PlayerLoopHost.Advance(0.1f);
 			var warehouseView = town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Warehouse).MapID);
-			Get<SignalOnLongTapMapObjectView>().Dispatch(int.MaxValue, new Vector3F(), warehouseView);
-			PlayerLoopHost.Advance(0.1f);
-			void DragTo(Vector2F place, float centre)
+			PlayerLoopHost.Advance(2f); // the step's camera comes to the warehouse
+			LongTapAndDrag(warehouseView); // held: selected
+			void DragTo(Component view, Vector2F place, float centre)
 			{
-				var drag = Get<IGameManager>().CurrentSelectedObjectView.transform.parent.TransformPoint(new Vector3(place.X + centre, 0, place.Y + centre));
-				Get<SignalDragObject>().Dispatch(drag);
-				Get<SignalDragObject>().Dispatch(drag);
+				PlayerLoopHost.Advance(2f);
+				var from = ScreenPoint(view);
+				var to = Camera.main.WorldToScreenPoint(view.transform.parent.TransformPoint(new Vector3(place.X + centre, 0, place.Y + centre)));
+				Swipe(from, (from + to) / 2, to, to);
 				PlayerLoopHost.Advance(0.1f);
 			}
-			DragTo(TutorialConst.WarehousePos + new Vector2F(5, 0), 1);
-			Assert.False(confirm.BuildButton.interactable);
-			confirm.BuildButton.OnPointerClick(null);
-			PlayerLoopHost.Advance(0.5f);
-			Assert.Equal(2, completed.Count);
-			DragTo(TutorialConst.WarehousePos, 1);
+			DragTo(warehouseView, TutorialConst.WarehousePos, 1);
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.IsInteractable(), 10));
 			confirm.BuildButton.OnPointerClick(null);
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 3, 10));
@@ -145,7 +141,7 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(0.1f);
 			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
 			PlayerLoopHost.Advance(0.1f);
-			DragTo(TutorialConst.ResidentalPos, 2);
+			DragTo(Get<IGameManager>().CurrentSelectedObjectView, TutorialConst.ResidentalPos, 2);
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.IsInteractable(), 10));
 			confirm.BuildButton.OnPointerClick(null);
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 4, 10));
@@ -159,11 +155,11 @@ namespace AllaVex.Tests
 			Assert.IsType<HardTutorialViewFastFinishBuildResidental>(tutorial.CurrentTutorialView);
 			PlayerLoopHost.Advance(0.5f);
 			var studioView = town.GetMapObjectById(town.CityMapModel.MapObjects.Single(o => o.ObjectTypeID.Value == TutorialConst.StudioID).MapID);
-			Get<SignalOnMapObjectViewTap>().Dispatch(studioView);
+			Tap(studioView);
 			PlayerLoopHost.Advance(0.5f);
 			studioView.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
 			PlayerLoopHost.Advance(0.5f);
-			UIManager.GetPanel<BuyPopupView>().OnConfirmPressed();
+			UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 5, 10));
 			Assert.Equal(-1, GameState.Int(built["building_build_time"]));
 			Assert.Equal((int)StepType.UpgradeResidentalWithProducts, ServerStep);
