@@ -481,7 +481,8 @@ namespace AllaVex
 			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f });
 
 			// the tutorial's shared controls (the lookers, the blocker, the replics: UI rects, hidden until a tutorial or a
-			// hint leads), the hints' and the soft tutorials' views (each leads the player when its hint or tutorial is launched)
+			// hint leads), the hints', the soft tutorials' and the hard tutorial's step views (each leads the player when its hint,
+			// tutorial or step is launched)
 			var tutorial = Child("Tutorial", ui);
 			TutorialControls = Child("SharedControls", tutorial).AddComponent<TutorialViewSharedControls>();
 			SetField(TutorialControls, "_buyPopupView", buyPopup);
@@ -489,6 +490,8 @@ namespace AllaVex
 			SetField(TutorialControls, "_cloudAnimation", Camera.CloudAnimation);
 			SetField(TutorialControls, "_confirmBuildButton", constractConfirm.BuildButton);
 			FillReferences(TutorialControls, 4);
+			// the skip button (shown in the builds that allow skipping) skips the hard tutorial
+			TutorialControls.transform.Find("_skipTutorialButton").GetComponent<Button>().onClick.AddListener(TutorialControls.SkipTutorial);
 			// the replics: an anchor of each position, a look (blank picture) and a mouth of each character's expression
 			var replics = TutorialControls.ReplicsController;
 			var anchors = new List<ReplicsController.ReplicAnchor>();
@@ -522,7 +525,7 @@ namespace AllaVex
 			}
 			foreach (var type in typeof(HintTutorialView).Assembly.GetTypes())
 			{
-				if ((typeof(HintTutorialView).IsAssignableFrom(type) || typeof(SoftTutorialView).IsAssignableFrom(type)) && !type.IsAbstract)
+				if ((typeof(HintTutorialView).IsAssignableFrom(type) || typeof(SoftTutorialView).IsAssignableFrom(type) || typeof(HardTutorialView).IsAssignableFrom(type)) && !type.IsAbstract)
 				{
 					var tutorialView = Child(type.Name, tutorial).AddComponent(type);
 					if (tutorialView is HintTutorialViewLetsWatchVideos videos)
@@ -532,11 +535,17 @@ namespace AllaVex
 					FillReferences(tutorialView, 1);
 				}
 			}
-			// the hard tutorial's step views of the steps a new player starts with (each leads its step when it starts)
-			foreach (var type in new[] { typeof(HardTutorialViewBuildRoadForCityHall), typeof(HardTutorialViewMoveWarehouseToRoad), typeof(HardTutorialViewBuildResidental) })
-			{
-				FillReferences(Child(type.Name, tutorial).AddComponent(type), 1);
-			}
+
+			// the storyline (a new player's story before the tutorial): its camera, its scenes (Spine prefabs of Resources: blank),
+			// the loader panel it hides while playing, its skip button (hidden until the story plays)
+			var storyline = Child("Storyline", ui).AddComponent<AllaVex.Engine.Storyline.StorylineManagerView>();
+			storyline.gameObject.AddComponent<Camera>().enabled = false;
+			SetField(storyline, "_scenesList", new List<string> { "Storyline/Scene1", "Storyline/Scene2" });
+			SetField(storyline, "loaderPanel", LoaderPanel.gameObject);
+			FillReferences(storyline, 1);
+			var skipStoryline = storyline.transform.Find("_skipStoryline").gameObject;
+			skipStoryline.AddComponent<Button>().onClick.AddListener(storyline.SkipStory);
+			skipStoryline.SetActive(false);
 
 			// services that live on the scene
 			SoundManager = Child("SoundManager", _holder).AddComponent<SoundManager>();

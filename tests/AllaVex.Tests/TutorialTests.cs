@@ -23,6 +23,7 @@ using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
+using Assets.Scripts.Engine.UI.Views.Popups;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -46,44 +47,40 @@ namespace AllaVex.Tests
 
 		/// <summary>Starts a player at <paramref name="step"/> (the server's tutorial_step); records the steps started
 		/// (SignalOnTutorialStepStarted, what the step views listen to).</summary>
-		private bool Start(int step, bool storylineEnds = false)
+		private bool Start(int step)
 		{
 			_server.State.Profile["tutorial_step"] = step;
 			return Start(() =>
 			{
 				Get<SignalOnTutorialStepStarted>().AddListener((s, complete) => _started.Add((s, complete)));
-				Get<SignalStartPlayingStoryline>().AddListener(() =>
-				{
-					_storylinePlayed++;
-					if (storylineEnds)
-					{
-						// what StorylineManagerView does after its last scene (or its skip button)
-						Get<SignalOnStorylineCompleted>().Dispatch();
-					}
-				});
+				Get<SignalStartPlayingStoryline>().AddListener(() => _storylinePlayed++);
 			});
 		}
 
 		[Fact]
-		public void ANewPlayersHardTutorialRunsItsStepsInOrderAndReportsEachToTheServer()
+		public void ANewPlayerPlaysTheStorylineThenTheHardTutorialStepByStepEachReportedToTheServer()
 		{
-			// a new player's town has no road yet to the city hall's street, and its warehouse stands away from the street
+			// a new player's town has no road yet to the city hall's street; its warehouse stands away from its marked place,
 			var path = TutorialConst.RoadToCityHall;
 			var townBuildings = _server.State.Map(1)["map_buildings"].AsArray();
 			static bool On(JsonNode b, Vector2F cell) => GameState.Int(b["building_position"]["x"]) == cell.intX && GameState.Int(b["building_position"]["y"]) == cell.intY;
 			path.ForEach(cell => townBuildings.Remove(townBuildings.First(b => On(b, cell))));
 			var warehouse = _server.State.FindMapObject(2);
 			warehouse["building_position"] = new JsonObject { ["x"] = 22, ["y"] = 22 };
-			Assert.True(Start((int)StepType.BuildRoadForCityHall));
+			var duplex = _server.State.FindMapObject(3); // its duplex (upgraded) stands away from the dwelling's place
+			duplex["building_position"] = new JsonObject { ["x"] = 26, ["y"] = 26 };
+			duplex["building_level"] = 1;
+			Assert.True(Start((int)StepType.Storyline)); // the storyline plays, then the start ends
+			Assert.Equal(1, _storylinePlayed);
 			var tutorial = Get<IHardTutorial>();
 			var completed = new List<StepType>();
 			Get<SignalOnTutorialStepCompleted>().AddListener(completed.Add);
-			Assert.False(tutorial.IsTutorialCompleted);
-			Assert.Equal(StepType.BuildRoadForCityHall, Assert.Single(_started).Step);
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1 && _started.Count == 1, 10));
+			Assert.Equal(StepType.BuildRoadForCityHall, _started[0].Step);
 			Assert.IsType<HardTutorialViewBuildRoadForCityHall>(tutorial.CurrentTutorialView);
 
-			// the step's view leads the player: the hello (a tap), the HUD's road button, its add button, the road drawn from
-			// the street to the city hall's (a touch on its first cell, a swipe to its last), the confirm panel's build button
+			// the road: the hello (a tap), the HUD's road button, its add button, the road drawn from the street to the city
+			// hall's (a touch on its first cell, a swipe to its last), the confirm panel's build button
 			var controls = Get<ITutorialViewSharedControls>();
 			var hud = UIManager.GetPanel<HudView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
@@ -103,45 +100,36 @@ namespace AllaVex.Tests
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
 			confirm.BuildButton.onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1, 10));
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 2, 10));
 			Assert.All(path, cell => Assert.Contains(_server.State.Map(1)["map_buildings"].AsArray(), b => On(b, cell)));
 			Assert.Equal((int)StepType.MoveWarehouseToRoad, ServerStep);
 
-			// the next step's view: the player holds the warehouse, drags it to its place by the road and confirms
+			// the warehouse: held, dragged to its marked place, built (the build button honours the place: a tap on it needs it
+			// interactable)
 			Assert.IsType<HardTutorialViewMoveWarehouseToRoad>(tutorial.CurrentTutorialView);
 			PlayerLoopHost.Advance(0.1f);
 			var warehouseView = town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Warehouse).MapID);
 			PlayerLoopHost.Advance(2f); // the step's camera comes to the warehouse
 			LongTapAndDrag(warehouseView); // held: selected
-			PlayerLoopHost.Advance(2f);
-			var from = ScreenPoint(warehouseView);
-			var to = Camera.main.WorldToScreenPoint(warehouseView.transform.parent.TransformPoint(new Vector3(TutorialConst.WarehousePos.X + 1, 0, TutorialConst.WarehousePos.Y + 1)));
-			Swipe(from, (from + to) / 2, to, to);
-			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
-			confirm.BuildButton.onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 2, 10));
-
-			Assert.Equal(new[] { StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad }, completed);
+			void DragTo(Component view, Vector2F place, float centre)
+			{
+				PlayerLoopHost.Advance(2f);
+				var from = ScreenPoint(view);
+				var to = Camera.main.WorldToScreenPoint(view.transform.parent.TransformPoint(new Vector3(place.X + centre, 0, place.Y + centre)));
+				Swipe(from, (from + to) / 2, to, to);
+				PlayerLoopHost.Advance(0.1f);
+			}
+			DragTo(warehouseView, TutorialConst.WarehousePos, 1);
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.IsInteractable(), 10));
+			confirm.BuildButton.OnPointerClick(null);
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 3, 10));
 			Assert.True(PlayerLoopHost.RunUntil(() => On(warehouse, TutorialConst.WarehousePos), 10)); // the move's own request
 			Assert.Equal((int)StepType.BuildResidental, ServerStep);
-			Assert.Equal(StepType.BuildResidental, tutorial.CurrentStep);
-			Assert.Equal(StepType.BuildResidental, _started[2].Step);
-		}
 
-		[Fact]
-		public void TheFirstDwellingIsBoughtInTheShopPlacedWhereTheStepMarksAndBuilt()
-		{
-			// the stand-in town's duplex stands away from the place the step marks
-			_server.State.FindMapObject(3)["building_position"] = new JsonObject { ["x"] = 22, ["y"] = 22 };
-			Assert.True(Start((int)StepType.BuildResidental));
-			var completed = new List<StepType>();
-			Get<SignalOnTutorialStepCompleted>().AddListener(completed.Add);
-
-			// the step's view leads: the HUD's town build button (the shop, on its residential tab), the studio's buy button,
-			// the hint (a tap), the studio dragged to its marked place, the confirm panel's build button
-			var hud = UIManager.GetPanel<HudView>();
+			// the first dwelling: the HUD's town build button (the shop, on its residential tab), the studio's buy button, the
+			// hint (a tap), the studio dragged to its marked place, the confirm panel's build button
+			Assert.IsType<HardTutorialViewBuildResidental>(tutorial.CurrentTutorialView);
 			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
-			var controls = Get<ITutorialViewSharedControls>();
 			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
 			PlayerLoopHost.Advance(0.1f);
 			hud.ButtonCity.onClick.Invoke();
@@ -153,21 +141,34 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(0.1f);
 			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
 			PlayerLoopHost.Advance(0.1f);
-			var place = TutorialConst.ResidentalPos;
-			PlayerLoopHost.Advance(2f);
-			var studioView = Get<IGameManager>().CurrentSelectedObjectView;
-			var from = ScreenPoint(studioView);
-			var to = Camera.main.WorldToScreenPoint(studioView.transform.parent.TransformPoint(new Vector3(place.X + 2, 0, place.Y + 2)));
-			Swipe(from, (from + to) / 2, to, to);
-			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
-			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
-			confirm.BuildButton.onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 1, 10));
-
+			DragTo(Get<IGameManager>().CurrentSelectedObjectView, TutorialConst.ResidentalPos, 2);
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.IsInteractable(), 10));
+			confirm.BuildButton.OnPointerClick(null);
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 4, 10));
 			var built = Assert.Single(_server.State.Map(1)["map_buildings"].AsArray(), b => GameState.Int(b["building_id"]) == TutorialConst.StudioID);
-			Assert.Equal((place.intX, place.intY), (GameState.Int(built["building_position"]["x"]), GameState.Int(built["building_position"]["y"])));
+			Assert.True(On(built, TutorialConst.ResidentalPos));
 			Assert.True(GameState.Int(built["building_build_time"]) > 0);
 			Assert.Equal((int)StepType.FastFinishBuildResidental, ServerStep);
+
+			// the dwelling's fast finish: a tap on the studio, its construction bar's speed-up button, the buy popup's confirm
+			Assert.True(PlayerLoopHost.RunUntil(() => _started.Count == 4, 10));
+			Assert.IsType<HardTutorialViewFastFinishBuildResidental>(tutorial.CurrentTutorialView);
+			PlayerLoopHost.Advance(0.5f);
+			var studioView = town.GetMapObjectById(town.CityMapModel.MapObjects.Single(o => o.ObjectTypeID.Value == TutorialConst.StudioID).MapID);
+			Tap(studioView);
+			PlayerLoopHost.Advance(0.5f);
+			studioView.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 5, 10));
+			Assert.Equal(-1, GameState.Int(built["building_build_time"]));
+			Assert.Equal((int)StepType.UpgradeResidentalWithProducts, ServerStep);
+			Assert.Equal(new[] { StepType.Storyline, StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad, StepType.BuildResidental,
+				StepType.FastFinishBuildResidental }, completed);
+
+			// step 6 starts; its view leads the player to the dwelling's panel and its upgrade panel, which the scene does not
+			// hold yet (other areas' screens): the tutorial stops here
+			Assert.Equal(StepType.UpgradeResidentalWithProducts, _started.Last().Step);
 		}
 
 		[Fact]
@@ -199,33 +200,27 @@ namespace AllaVex.Tests
 			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
 		}
 
-		[Fact]
-		public void SkippingTheTutorialEndsItOnTheServer()
+		[Theory]
+		[InlineData(StepType.MoveWarehouseToRoad)]
+		[InlineData(StepType.FastFinishBuildResidental)]
+		public void SkippingTheTutorialAtAStepEndsItOnTheServer(StepType step)
 		{
-			Assert.True(Start((int)StepType.BuildResidental));
+			// the warehouse's step skipped before the warehouse was ever held
+			Assert.True(Start((int)step));
 			Assert.True(Get<IBuildSettings>().AllowSkipTutorial);
 			var finished = false;
 			Get<SignalOnFinishTutorial>().AddOnce(() => finished = true);
+			var skip = ((Component)Get<ITutorialViewSharedControls>()).transform.Find("_skipTutorialButton").gameObject;
+			Assert.True(PlayerLoopHost.RunUntil(() => skip.activeSelf, 10));
+			PlayerLoopHost.Advance(0.5f);
 
-			// TutorialViewSharedControls.SkipTutorial: the step jumps to the end, the current view completes its actions
-			Get<IPlayerProfile>().TutorialStep = StepType.TutorialFinished;
-			Assert.Equal(StepType.BuildResidental, Assert.Single(_started).Step);
-			_started[0].Complete();
+			skip.GetComponent<Button>().onClick.Invoke();
 
 			Assert.True(PlayerLoopHost.RunUntil(() => finished, 10));
-			Assert.Single(_started);
+			Assert.False(skip.activeSelf);
+			Assert.Equal(step, Assert.Single(_started).Step);
 			Assert.True(Get<IHardTutorial>().IsTutorialCompleted);
 			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
-		}
-
-		[Fact]
-		public void TheStorylinePlaysAtStartThenTheTutorialBegins()
-		{
-			Assert.True(Start((int)StepType.Storyline, storylineEnds: true));
-
-			Assert.Equal(1, _storylinePlayed);
-			Assert.True(PlayerLoopHost.RunUntil(() => ServerStep == (int)StepType.InitilizationTutorial, 10));
-			Assert.Equal(StepType.BuildRoadForCityHall, Assert.Single(_started).Step);
 		}
 
 		[Fact]
