@@ -200,12 +200,14 @@ namespace AllaVex.Tests
 		{
 			IOrderTruck sent = null;
 			Get<SignalOnCityOrderSended>().AddListener(t => sent = t);
+			var confirmed = 0; // IsLoaded is set before the server's answer; the next slot waits for it (else both answers send)
+			Get<SignalOnOrderTruckSlotLoaded>().AddListener(() => confirmed++);
 			for (var i = 0; i < truck.TruckSlots.Count; i++)
 			{
 				Press(panel.TrackViews[truck.Position - 1].TruckSlotViews[i], "_slotButton");
 				panel.InfoPanel.OnLoadButtonClick();
 				var slot = truck.TruckSlots[i];
-				Assert.True(PlayerLoopHost.RunUntil(() => slot.IsLoaded, 10));
+				Assert.True(PlayerLoopHost.RunUntil(() => slot.IsLoaded && confirmed == i + 1, 10));
 			}
 			Assert.True(PlayerLoopHost.RunUntil(() => sent != null, 10));
 			Assert.Same(truck, sent);
@@ -316,9 +318,10 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
 			confirm.BuildButton.onClick.Invoke();
 			JsonNode built = null;
+			ISupplyFoodMapBuilding station = null; // the server stores it before its answer gives the client the new map id
 			Assert.True(PlayerLoopHost.RunUntil(() => (built = _server.State.Map(1)["map_buildings"]!.AsArray()
-				.FirstOrDefault(b => GameState.Int(b!["building_id"]) == 139 && GameState.Int(b["building_map_id"]) != StationMapId)) != null, 10));
-			var station = (ISupplyFoodMapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(GameState.Int(built!["building_map_id"])));
+				.FirstOrDefault(b => GameState.Int(b!["building_id"]) == 139 && GameState.Int(b["building_map_id"]) != StationMapId)) != null
+				&& (station = (ISupplyFoodMapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(GameState.Int(built["building_map_id"])))) != null, 10));
 
 			PassTime(31); // its construction ends
 			Assert.True(PlayerLoopHost.RunUntil(() => station.FoodSupplyInfo != null, 10), "the station has its supply");
