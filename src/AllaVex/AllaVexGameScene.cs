@@ -711,6 +711,7 @@ namespace AllaVex
 			ConstractAnimations.AnimationViewPrefabs = new List<AllaVex.Engine.BuildingSystem.MapObjects.ConstractAnimations.ConstractAnimationView>();
 			var road = Child("Road", _prefabs);
 			road.AddComponent<BoxCollider>();
+			road.layer = LayerMask.NameToLayer("Buildings"); // taps (issue 20): the input's raycast takes a road for a map object, as the buildings
 			var roadTile = Child("Tile", road);
 			roadTile.AddComponent<MeshFilter>();
 			roadTile.AddComponent<MeshRenderer>();

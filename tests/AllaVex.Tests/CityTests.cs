@@ -42,6 +42,7 @@ namespace AllaVex.Tests
 		private const int Dwelling = 142, Road = 1, PowerPlant = 160, Entertainment = 170;
 		public CityTests(GameServerFixture server) : base(server)
 		{
+			DailyBonusTakenToday(); // its panel would hold the map's input
 		}
 
 		private static ICityMap Town => Get<IGameManager>().GetMap(new Id<IBusinessSector>(1));
@@ -74,9 +75,9 @@ namespace AllaVex.Tests
 			{
 				return false;
 			}
-			var drag = selected.transform.parent.TransformPoint(new Vector3(x, 0, y));
-			Get<SignalDragObject>().Dispatch(drag);
-			Get<SignalDragObject>().Dispatch(drag);
+			var from = ScreenPoint(selected);
+			var to = Camera.main.WorldToScreenPoint(selected.transform.parent.TransformPoint(new Vector3(x, 0, y)));
+			Swipe(from, (from + to) / 2, to, to);
 			PlayerLoopHost.Advance(0.1f);
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			if (!confirm.BuildButton.interactable)
@@ -141,7 +142,7 @@ namespace AllaVex.Tests
 
 			// a tap on the building shows its progress bar's speed-up button; the buy popup asks, its yes button pays
 			var view = Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID);
-			Get<SignalOnMapObjectViewTap>().Dispatch(view);
+			Tap(view);
 			var bar = view.ProgressBarComponent.ConstructionProgressBar;
 			Assert.True(bar.SpeedUpButton.gameObject.activeInHierarchy);
 			Assert.Equal(price.ToString(), bar.SpeedUpButton.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
@@ -166,7 +167,7 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => (house = (MapBuilding)Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));
 
 			var view = Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID);
-			Get<SignalOnMapObjectViewTap>().Dispatch(view);
+			Tap(view);
 			view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
 			Assert.True(UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
 			Assert.False(UIManager.GetPanel<BuyPopupView>().Visible);
@@ -210,9 +211,9 @@ namespace AllaVex.Tests
 			var remove = hud.transform.Find("_removeRoadImage").GetComponent<Button>();
 			remove.onClick.Invoke();
 			var entry = town.GetMapObjectByPosition(new Vector2(10, 0));
-			Get<SignalOnMapObjectViewTap>().Dispatch(entry);
+			Tap(entry);
 			Assert.False(entry.SelectComponent.IsSelected);
-			Get<SignalOnMapObjectViewTap>().Dispatch(town.GetMapObjectByPosition(new Vector2(13, 4)));
+			Tap(town.GetMapObjectByPosition(new Vector2(13, 4)));
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.Visible && confirm.BuildButton.interactable, 10));
 			confirm.BuildButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => !station.IsConnectedToGeneralRoad, 10)); // the server's answer
@@ -285,7 +286,7 @@ namespace AllaVex.Tests
 
 			// a tap on the dwelling (level 0) shows its upgrade panel with products; its product slot dragged onto it (what the
 			// drag's end does over it)
-			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID));
+			Tap(Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID));
 			var panel = UIManager.GetPanel<UpgradeWithProductsPanelView>();
 			Assert.True(panel.gameObject.activeSelf);
 			Assert.Equal(327, panel.UpgradeItems[0].CurrentProductForUpgrade.ProductID.Value);
@@ -318,7 +319,7 @@ namespace AllaVex.Tests
 			Get<SignalOnBuildingRepaired>().AddListener((type, id) => done.Add(id.Value));
 
 			// a tap on the building shows its repair panel; then its repair button
-			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID));
+			Tap(Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID));
 			var panel = UIManager.GetPanel<RepairBuildingPanel>();
 			Assert.True(panel.Visible);
 			panel.RepairButton.onClick.Invoke();
