@@ -39,6 +39,7 @@ namespace AllaVex.Tests
 
 		public OrdersTests(GameServerFixture server) : base(server)
 		{
+			DailyBonusTakenToday(); // its panel would hold the map's input and the desks (shown over the HUD alone)
 		}
 
 		private static bool Start()
@@ -85,7 +86,6 @@ namespace AllaVex.Tests
 		[Fact]
 		public void AnOrderIsChosenOnTheDeskAndCompletedWithItsProductsOneLackingThemIsRefused()
 		{
-			DailyBonusTakenToday(); // its panel would hold the desk (shown over the HUD alone)
 			Assert.True(Start());
 			var boxes = OpenDesk();
 			Assert.Equal(new[] { "40", "30", "60" }, boxes.Select(b => b.RewardCoins.text));
@@ -185,10 +185,10 @@ namespace AllaVex.Tests
 
 		private static IOrderTruck Truck(int id) => Get<ICityOrderDesk>().OrderTrucks[id];
 
-		/// <summary>The city order desk's tap (as InputLayerChecker dispatches it): its panel.</summary>
+		/// <summary>The city order desk's tap: its panel.</summary>
 		private static CityOrderDeskPanelView OpenCityDesk()
 		{
-			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(61)));
+			Tap(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(61)));
 			var panel = UIManager.GetPanel<CityOrderDeskPanelView>();
 			Assert.True(panel.Visible, "the city order desk is shown");
 			return panel;
@@ -225,7 +225,6 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ATrucksSlotsAreLoadedItIsSentItsTripSkippedAndItsAwardTaken()
 		{
-			DailyBonusTakenToday(); // its panel would hold the desk (shown over the HUD alone)
 			Assert.True(Start());
 			var panel = OpenCityDesk();
 			var truck = Truck(1);
@@ -251,6 +250,7 @@ namespace AllaVex.Tests
 			Get<SignalOnCityOrderAwardTaken>().AddListener(() => taken = true);
 			panel.Hide();
 			Assert.True(PlayerLoopHost.RunUntil(() => !panel.Visible, 5));
+			PlayerLoopHost.Advance(1f); // the camera comes to rest
 			panel = OpenCityDesk();
 			Press(panel.TrackViews[0].TruckSlotViews.First(v => v.IsAward), "_slotButton");
 			Assert.True(PlayerLoopHost.RunUntil(() => taken, 10));
@@ -283,10 +283,10 @@ namespace AllaVex.Tests
 		private static IDwellingHouseMapObject House =>
 			(IDwellingHouseMapObject)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(HouseMapId));
 
-		/// <summary>The station's tap (as InputLayerChecker dispatches it): its panel.</summary>
+		/// <summary>The station's tap: its panel.</summary>
 		private static FoodSupplyPanelView TapStation()
 		{
-			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(StationMapId)));
+			Tap(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(StationMapId)));
 			var panel = UIManager.GetPanel<FoodSupplyPanelView>();
 			Assert.True(panel.Visible, "the station's panel is shown");
 			return panel;
@@ -313,9 +313,10 @@ namespace AllaVex.Tests
 				.FirstOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == 139)) != null, 10), "the station is offered");
 			item.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
 			PlayerLoopHost.Advance(0.1f);
-			var drag = Get<IGameManager>().CurrentSelectedObjectView.transform.parent.TransformPoint(new Vector3(17, 0, 12));
-			Get<SignalDragObject>().Dispatch(drag);
-			Get<SignalDragObject>().Dispatch(drag);
+			var selected = Get<IGameManager>().CurrentSelectedObjectView;
+			var from = ScreenPoint(selected);
+			var to = Camera.main.WorldToScreenPoint(selected.transform.parent.TransformPoint(new Vector3(17, 0, 12)));
+			Swipe(from, (from + to) / 2, to, to);
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
 			confirm.BuildButton.onClick.Invoke();

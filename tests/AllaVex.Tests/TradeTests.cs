@@ -40,6 +40,7 @@ namespace AllaVex.Tests
 	{
 		public TradeTests(GameServerFixture server) : base(server)
 		{
+			DailyBonusTakenToday(); // its panel would hold the map's input
 		}
 
 		private static PopupsManager Popups => (PopupsManager)Get<IPopupManager>();
@@ -285,8 +286,8 @@ namespace AllaVex.Tests
 		public void TheCinemaHasNoVideoToOfferAndGivesNothing()
 		{
 			Assert.True(Start());
-			// the cinema's tap (as InputLayerChecker dispatches it)
-			Get<SignalOnMapObjectViewTap>().Dispatch(Get<IGameManager>().GetMapView(new Id<AllaVex.GameLogic.BuildingSystem.City.Models.Api.IBusinessSector>(1))
+			// the cinema's tap
+			Tap(Get<IGameManager>().GetMapView(new Id<AllaVex.GameLogic.BuildingSystem.City.Models.Api.IBusinessSector>(1))
 				.GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(62)));
 			var cinema = UIManager.GetPanel<CinemaPanelView>();
 			PlayerLoopHost.Advance(1f);
