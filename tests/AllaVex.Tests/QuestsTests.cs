@@ -64,7 +64,7 @@ namespace AllaVex.Tests
 			Get<SignalOnQuestCompletedOnServer>().AddListener((q, awards) => completed.AddRange(awards));
 
 			// the HUD's quests button: the panel shows the town's quest in progress; its claim button refuses the award
-			Hud.OnShowQuestPanel();
+			Hud.transform.Find("QuestsButton").GetComponent<Button>().onClick.Invoke();
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(panel.Visible);
 			Assert.Same(quest, panel.CurrentQuest);
@@ -136,7 +136,7 @@ namespace AllaVex.Tests
 			var panel = UIManager.GetPanel<AchievementPanelView>();
 
 			// the HUD's achievements button: the achievement not yet earned, its claim button hidden and refusing
-			Hud.OnAchievementsButtonClick();
+			Hud.transform.Find("_achievementButton").GetComponent<Button>().onClick.Invoke();
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(panel.Visible);
 			var item = Assert.Single(panel.GetComponentsInChildren<AchievementItemView>(), i => i.CurrentAchivement == achievement);
@@ -147,7 +147,7 @@ namespace AllaVex.Tests
 			Assert.Equal(0, achievement.AwardTaken);
 
 			// the second quest's award (the quest panel's claim button) levels the player up: the panel shows it earned
-			Hud.OnShowQuestPanel();
+			Hud.transform.Find("QuestsButton").GetComponent<Button>().onClick.Invoke();
 			UIManager.GetPanel<QuestPanelView>().ClaimButton.onClick.Invoke();
 			Settle();
 			Assert.True(achievement.IsEarned);

@@ -65,7 +65,7 @@ namespace AllaVex.Tests
 			var results = new List<AuthorizeResult>();
 			Get<SignalOnAuthorizeSocialProfile>().AddListener(results.Add);
 
-			UIManager.GetPanel<HudView>().OnFriendsButtonClick(); // the HUD's friends button
+			UIManager.GetPanel<HudView>().transform.Find("_friendsButton").GetComponent<Button>().onClick.Invoke(); // the HUD's friends button
 			var panel = UIManager.GetPanel<FriendListPanelView>();
 			Assert.True(panel.Visible);
 			panel.OnAuthorizeButtonClick();

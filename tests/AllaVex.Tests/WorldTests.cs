@@ -21,6 +21,7 @@ using Assets.Scripts.Engine.BuildingSystem.MapObjects.Components;
 using Assets.LanraRa.GeneratedTileMap;
 using Assets.LanraRa.Utilities;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -177,7 +178,7 @@ namespace AllaVex.Tests
 			// graphs follow when the mode is turned off, and again after the road is deleted
 			var hud = UIManager.GetPanel<HudView>();
 			var construction = Get<IConstructionController>();
-			hud.OnBuildRoadButtonClick();
+			hud.ButtonRoadAdd.onClick.Invoke();
 			Assert.True(construction.IsRoadBuildingMode);
 			var generator = Get<IMapObjectsGenerator>();
 			var built = Enumerable.Range(0, 2).Select(i =>
@@ -192,7 +193,7 @@ namespace AllaVex.Tests
 			built.ForEach(r => Get<SignalOnMapObjectSettedOnMap>().Dispatch(r.MapPosition, r, () => { }));
 			town.MountObjects(built);
 			Assert.True(PlayerLoopHost.RunUntil(() => built.All(r => r.MapID.Value > 0), 10));
-			hud.OnBuildRoadButtonClick();
+			hud.ButtonRoadAdd.onClick.Invoke();
 			Assert.False(construction.IsBuildModeEnabled);
 			Assert.Equal((cells.Count + 2) * 4, roads.Vertices.Count());
 			Assert.NotNull(roads.GetVerticesByMapPosition(new Vector2(10, 8)));
@@ -200,12 +201,12 @@ namespace AllaVex.Tests
 			Assert.Equal((cells.Count + 2) * 4, sidewalks.Vertices.Count());
 
 			// in remove mode the player taps the two roads and confirms
-			hud.OnRemoveRoadButtonClick();
+			hud.transform.Find("_removeRoadImage").GetComponent<Button>().onClick.Invoke();
 			var view = Get<IGameManager>().GetMapView(Town);
 			built.ForEach(r => Get<SignalOnMapObjectChangedSelect>().Dispatch(view.GetMapObjectById(r.MapID), true));
 			construction.ConfirmChangeObject();
 			Assert.True(PlayerLoopHost.RunUntil(() => !_server.State.Maps.SelectMany(m => m.Buildings).Any(b => GameState.Int(b["building_map_id"]) == built[0].MapID.Value), 10));
-			hud.OnRemoveRoadButtonClick();
+			hud.transform.Find("_removeRoadImage").GetComponent<Button>().onClick.Invoke();
 			Assert.Equal(cells.Count * 4, roads.Vertices.Count());
 			Assert.Null(roads.GetVerticesByMapPosition(new Vector2(10, 8)));
 			Assert.Equal(lanes, roads.Edges.Count());
