@@ -434,7 +434,9 @@ namespace AllaVex
 				SetField(dailyBonusItem.GetComponent<Assets.Scripts.Engine.UI.Views.DailyBonus.DailyBonusItem>(), look, state);
 			}
 			dailyBonus.transform.Find("_collectButton").GetComponent<Button>().onClick.AddListener(dailyBonus.OnCollectClick);
-			foreach (var panel in new UIPanelView[] { questPanel, achievementPanel, dailyBonus })
+			// the celebration popup of a quest achieved, an order sent, an achievement earned: it listens from its PostConstruct
+			var fxPopUp = Panel<FxPopUpPanelView>("FxPopUpPanel", hidden);
+			foreach (var panel in new UIPanelView[] { questPanel, achievementPanel, dailyBonus, fxPopUp })
 			{
 				panel.gameObject.SetActive(true);
 				_awakeAtStart.Add(panel);

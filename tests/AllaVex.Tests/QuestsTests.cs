@@ -86,6 +86,7 @@ namespace AllaVex.Tests
 			Settle();
 			Assert.Equal(UserQuestStates.Achived, quest.QuestState);
 			Assert.Equal(GameState.QuestAchieved, StoredQuestStatus(1));
+			Assert.Equal(FxPanelType.Quest, UIManager.GetPanel<FxPopUpPanelView>().FxType); // its celebration popup
 			Assert.True(panel.ClaimButton.interactable);
 			var coins = Resources.SoftCurrency;
 			var experience = Profile.CurrentLevelData.CurrentExp;
