@@ -167,7 +167,7 @@ namespace AllaVex.Tests
 		{
 			_server.State.Profile["nano_gems"] = 60;
 			Assert.True(Start());
-			UIManager.GetPanel<HudView>().OnOpenNanoGemsBankButtonClick(); // the HUD's gems button
+			UIManager.GetPanel<HudView>().transform.Find("_gameObjectNanoGems").GetComponent<Button>().onClick.Invoke(); // the HUD's gems button
 			var panel = UIManager.GetPanel<NanoGemsPanelView>();
 			Assert.True(panel.Visible);
 

@@ -308,7 +308,7 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			var hud = UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>();
-			hud.OnOpenSoftBankButtonClick();
+			hud.transform.Find("SoftBankButton").GetComponent<Button>().onClick.Invoke();
 			var soft = UIManager.GetPanel<SoftTabView>();
 			Assert.True(soft.Visible, "the bank's coins tab is shown");
 			var packs = soft.GetComponentsInChildren<SoftItem>();
@@ -329,7 +329,7 @@ namespace AllaVex.Tests
 			// the premium coins' tab: the billing stand-in is not supported, its popup says so, no pack is offered nor paid
 			soft.Hide();
 			PlayerLoopHost.Advance(1);
-			hud.OnOpenBankButtonClick();
+			hud.transform.Find("BankButton").GetComponent<Button>().onClick.Invoke();
 			var notSupported = Popups.Get<PopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => notSupported.Visible, 5), "the billing is not supported");
 			Assert.False(UIManager.GetPanel<HardTabView>().Visible);
