@@ -811,6 +811,7 @@ namespace AllaVex
 			// building's repair panels: the soon and HQ ones where their pictures are, else the repair panel)
 			var dwellingPanel = Panel<DwellingPanelView>("DwellingPanel", hidden);
 			dwellingPanel.gameObject.AddComponent<SetPanelToBuildingBehaviour>(); // it follows its building on the screen
+			dwellingPanel.gameObject.AddComponent<RectTransform>();
 			dwellingPanel.UpgradeButton.onClick.AddListener(dwellingPanel.OnUpgradeDwellingClick);
 			Panel<RepairBuildingSoonPanel>("RepairBuildingSoonPanel", hidden);
 			Panel<RepairHQBuildingPanel>("RepairHQBuildingPanel", hidden);
@@ -1024,7 +1025,7 @@ namespace AllaVex
 
 			// a sector's order desk (its building's attention shows it): the order boxes (their prefab; a tap on a box selects its
 			// order), the selected order's info with its send button, the video's sub-panel (the panel's child); the popup
-			// of the products an order lacks
+			// of the products an order lacks is the one placed above
 			var desk = Child("OrderDeskPanel", hidden).AddComponent<OrderDeskPanelView>();
 			desk.gameObject.SetActive(false);
 			var deskAd = Child("_orderDeskAdView", desk.gameObject).AddComponent<OrderDeskAdView>();
@@ -1039,12 +1040,6 @@ namespace AllaVex
 			Field<Component>(desk.OrderInfoPopup, "_orderRequirementItemPrefab").transform.SetParent(_prefabs.transform, false);
 			desk.OrderInfoPopup.SendOrderButton.onClick.AddListener(desk.OrderInfoPopup.OnSendOrderButtonClick);
 			Field<Button>(desk, "_watchVideoButton").onClick.AddListener(desk.OnWatchAdButtonClick);
-			var lacking = Panel<AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel.NotEnoughtResourcesPanel>("NotEnoughtResourcesPanel", hidden);
-			Field<Component>(lacking, "_productCountCard").transform.SetParent(_prefabs.transform, false);
-			Field<Component>(lacking, "_container").gameObject.AddComponent<RectTransform>(); // its width is read
-			lacking.gameObject.SetActive(true); // its Initialize reads injected parts before it shows: it awakes with the scene, then hides
-			_awakeAtStart.Add(lacking);
-			popups.Add(lacking);
 
 			// the food supply station's panel (its mediator shows it on the station's tap: it awakes with the scene, then hides):
 			// an item for each of the station's slots (dragged onto its drag receiver), the claim button

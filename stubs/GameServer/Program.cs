@@ -738,6 +738,19 @@ public static class GameServerHost
             };
         });
 
+        // PurchaseProducts: products = {"id": count, ...}; each paid in premium coins at its "hard_price" (game/product)
+        Map(app, "POST", "/v1/purchase/product", (req, st) =>
+        {
+            foreach (var (id, count) in JsonNode.Parse(req.Str("products"))!.AsObject())
+            {
+                var product = (st.Balance("product").Node["products"] as JsonArray ?? new JsonArray())
+                              .FirstOrDefault(p => GameState.Int(p?["id"]) == int.Parse(id)) ?? throw new GameError(404, "no product " + id);
+                st.AddHard(-GameState.Int(product["hard_price"]) * GameState.Int(count));
+                st.AddProduct(int.Parse(id), GameState.Int(count));
+            }
+            return true;
+        });
+
         // ------------------------------------------------------------ bank
         // PurchaseSoftCurrencyBundle: the coin package (game/coin-package) is paid in premium coins and gives its coins
         Map(app, "PUT", "/v1/user/coin-package/{id}", (req, st) =>

@@ -288,6 +288,7 @@ public sealed class GameState
             ["building_position"] = new JsonObject { ["x"] = x, ["y"] = y },
         };
         StartConstruction(obj, Int(model["max_construction_time"]));
+        if (model["products_for_upgrade"] is JsonArray products) obj["products_for_upgrade"] = products.DeepClone(); // as the client's model
         if (Int(model["building_logic_type"]) == Factory)
         {
             obj["produce_slot"] = new JsonArray();

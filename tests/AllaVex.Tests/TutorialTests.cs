@@ -6,6 +6,7 @@ using AllaVex.Engine.Storyline;
 using AllaVex.Engine.UI.Extensions.BuildingsShopPanel;
 using AllaVex.Engine.UI.Views.BuildingsShopPanel;
 using AllaVex.Engine.UI.Views.ConstractConfirmPanel;
+using AllaVex.Engine.UI.Views.NotEnoughtResourcesPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
@@ -24,6 +25,7 @@ using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.Engine.UI.Views.Popups;
+using AllaVex.GameLogic.Upgrade;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -67,9 +69,8 @@ namespace AllaVex.Tests
 			path.ForEach(cell => townBuildings.Remove(townBuildings.First(b => On(b, cell))));
 			var warehouse = _server.State.FindMapObject(2);
 			warehouse["building_position"] = new JsonObject { ["x"] = 22, ["y"] = 22 };
-			var duplex = _server.State.FindMapObject(3); // its duplex (upgraded) stands away from the dwelling's place
-			duplex["building_position"] = new JsonObject { ["x"] = 26, ["y"] = 26 };
-			duplex["building_level"] = 1;
+			townBuildings.Remove(_server.State.FindMapObject(3)); // it has no dwelling yet (its food station covers none)
+			_server.State.FindMapObject(30)["cover_buildings"] = new JsonArray();
 			Assert.True(Start((int)StepType.Storyline)); // the storyline plays, then the start ends
 			Assert.Equal(1, _storylinePlayed);
 			var tutorial = Get<IHardTutorial>();
@@ -130,21 +131,25 @@ namespace AllaVex.Tests
 			// hint (a tap), the studio dragged to its marked place, the confirm panel's build button
 			Assert.IsType<HardTutorialViewBuildResidental>(tutorial.CurrentTutorialView);
 			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
-			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
-			PlayerLoopHost.Advance(0.1f);
-			hud.ButtonCity.onClick.Invoke();
-			BuildingItem studio = null;
-			Assert.True(PlayerLoopHost.RunUntil(() => (studio = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
-				.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == TutorialConst.StudioID)) != null, 10));
-			PlayerLoopHost.Advance(0.1f);
-			studio.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
-			PlayerLoopHost.Advance(0.1f);
-			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
-			PlayerLoopHost.Advance(0.1f);
-			DragTo(Get<IGameManager>().CurrentSelectedObjectView, TutorialConst.ResidentalPos, 2);
-			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.IsInteractable(), 10));
-			confirm.BuildButton.OnPointerClick(null);
-			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 4, 10));
+			void BuildFromShop(int id, Vector2F place, int done)
+			{
+				Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
+				PlayerLoopHost.Advance(0.1f);
+				hud.ButtonCity.onClick.Invoke();
+				BuildingItem item = null;
+				Assert.True(PlayerLoopHost.RunUntil(() => (item = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
+					.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == id)) != null, 10));
+				PlayerLoopHost.Advance(0.1f);
+				item.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+				PlayerLoopHost.Advance(0.1f);
+				controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+				PlayerLoopHost.Advance(0.1f);
+				DragTo(Get<IGameManager>().CurrentSelectedObjectView, place, 2);
+				Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.IsInteractable(), 10));
+				confirm.BuildButton.OnPointerClick(null);
+				Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == done, 10));
+			}
+			BuildFromShop(TutorialConst.StudioID, TutorialConst.ResidentalPos, 4);
 			var built = Assert.Single(_server.State.Map(1)["map_buildings"].AsArray(), b => GameState.Int(b["building_id"]) == TutorialConst.StudioID);
 			Assert.True(On(built, TutorialConst.ResidentalPos));
 			Assert.True(GameState.Int(built["building_build_time"]) > 0);
@@ -153,22 +158,52 @@ namespace AllaVex.Tests
 			// the dwelling's fast finish: a tap on the studio, its construction bar's speed-up button, the buy popup's confirm
 			Assert.True(PlayerLoopHost.RunUntil(() => _started.Count == 4, 10));
 			Assert.IsType<HardTutorialViewFastFinishBuildResidental>(tutorial.CurrentTutorialView);
-			PlayerLoopHost.Advance(0.5f);
-			var studioView = town.GetMapObjectById(town.CityMapModel.MapObjects.Single(o => o.ObjectTypeID.Value == TutorialConst.StudioID).MapID);
-			Tap(studioView);
-			PlayerLoopHost.Advance(0.5f);
-			studioView.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
-			PlayerLoopHost.Advance(0.5f);
-			UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 5, 10));
+			void FastFinish(int id, int done)
+			{
+				PlayerLoopHost.Advance(0.5f);
+				var view = town.GetMapObjectById(town.CityMapModel.MapObjects.Single(o => o.ObjectTypeID.Value == id).MapID);
+				Tap(view);
+				PlayerLoopHost.Advance(0.5f);
+				view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
+				PlayerLoopHost.Advance(0.5f);
+				UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
+				Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == done, 10));
+			}
+			FastFinish(TutorialConst.StudioID, 5);
 			Assert.Equal(-1, GameState.Int(built["building_build_time"]));
 			Assert.Equal((int)StepType.UpgradeResidentalWithProducts, ServerStep);
 			Assert.Equal(new[] { StepType.Storyline, StepType.BuildRoadForCityHall, StepType.MoveWarehouseToRoad, StepType.BuildResidental,
 				StepType.FastFinishBuildResidental }, completed);
 
-			// step 6 starts; its view leads the player to the dwelling's panel and its upgrade panel, which the scene does not
-			// hold yet (other areas' screens): the tutorial stops here
-			Assert.Equal(StepType.UpgradeResidentalWithProducts, _started.Last().Step);
+			// the dwelling's upgrade with products: a tap on the dwelling (its upgrade panel), its product slot dropped on it
+			Assert.True(PlayerLoopHost.RunUntil(() => _started.Count == 5, 10));
+			Assert.IsType<HardTutorialViewUpgradeResidentalWithProducts>(tutorial.CurrentTutorialView);
+			PlayerLoopHost.Advance(2.5f);
+			var dwelling = town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.DwellingHouse).MapID);
+			Tap(dwelling);
+			System.Threading.Thread.Sleep(300); // the step's wait for the panel runs on the wall clock (RealTimeTimer)
+			PlayerLoopHost.Advance(0.5f);
+			var upgrade = UIManager.GetPanel<UpgradeWithProductsPanelView>();
+			// the new player lacks its product: the missing products' popup's buy button, the buy popup's confirm
+			var slot = upgrade.UpgradeItems[0];
+			Assert.Equal(DraggableUpgradeItemStatus.ProductNotEnough, slot.CurrentStatus);
+			upgrade.DragReceiver.PutObject(slot);
+			PlayerLoopHost.Advance(0.5f);
+			UIManager.GetPanel<NotEnoughtResourcesPanel>().BuyButton.onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 6 && GameState.Int(built["building_level"]) == 1, 10));
+			Assert.Null((_server.State.Profile["user_products"] as JsonObject)?["327"]); // bought and handed in
+			Assert.Equal((int)StepType.BuildSecondResidental, ServerStep);
+
+			// the second dwelling (a duplex) built from the shop and finished fast as the first
+			BuildFromShop(142, TutorialConst.Residental2Pos, 7);
+			Assert.Equal((int)StepType.FastFinishBuildSecondResidental, ServerStep);
+			FastFinish(142, 8);
+			Assert.Equal((int)StepType.CollectTaxes, ServerStep);
+
+			Assert.Equal(StepType.CollectTaxes, _started.Last().Step);
 		}
 
 		[Fact]
