@@ -203,7 +203,12 @@ namespace AllaVex.Tests
 			FastFinish(142, 8);
 			Assert.Equal((int)StepType.CollectTaxes, ServerStep);
 
-			Assert.Equal(StepType.CollectTaxes, _started.Last().Step);
+			// the taxes: the city hall has none ready yet (the step's view then passes on by itself, after its wait on the
+			// wall clock)
+			System.Threading.Thread.Sleep(1200);
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 9, 10));
+			Assert.False(Get<IPlayerProfile>().UserCity.CityTaxes.IsReadyToCollect);
+			Assert.Equal((int)StepType.BuildHappinesBuilding, ServerStep);
 		}
 
 		[Fact]
