@@ -106,7 +106,7 @@ namespace AllaVex.Tests
 			Assert.False(panel.ClaimButton.interactable);
 		}
 
-		[Fact(Skip = "after the merge of main (input, buildings' views, exit_to_main_road computed) the tap shows no panel: to look into")]
+		[Fact]
 		public void ATapOnTheQuestsBuildingShowsItsSectorsQuests()
 		{
 			DailyBonusTakenToday();

@@ -209,6 +209,13 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 9, 10));
 			Assert.False(Get<IPlayerProfile>().UserCity.CityTaxes.IsReadyToCollect);
 			Assert.Equal((int)StepType.BuildHappinesBuilding, ServerStep);
+
+			// the first goal: a tap on the quests building (after the step's wait on the wall clock) shows its panel
+			System.Threading.Thread.Sleep(2200);
+			PlayerLoopHost.Advance(3f);
+			Tap(town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Quests).MapID));
+			PlayerLoopHost.Advance(0.5f);
+			Assert.True(UIManager.GetPanel<AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestsBuildingPanelView>().Visible);
 		}
 
 		[Fact]
