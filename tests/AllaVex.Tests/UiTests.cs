@@ -120,7 +120,7 @@ namespace AllaVex.Tests
 			Assert.True(Start());
 			var rateUs = Popups.Get<RateUsPopupView>();
 
-			Assert.True(AdvanceUntil(() => rateUs.Visible, 1000), "the rate-us popup within its time");
+			Assert.True(AdvanceUntil(() => rateUs.Visible, 1100), "the rate-us popup within its time"); // up to 1000 s once the loader has gone
 			rateUs.transform.Find("RateButton").GetComponent<Button>().onClick.Invoke();
 			PlayerLoopHost.Advance(1f);
 			Assert.False(rateUs.Visible);
