@@ -445,6 +445,7 @@ namespace AllaVex
 			var questsBuildingPanel = Panel<AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestsBuildingPanelView>("QuestsBuildingPanel", hidden);
 			var questInfo = questsBuildingPanel.GetComponentInChildren<AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestInfoView>(true);
 			questInfo.gameObject.AddComponent<CanvasGroup>(); // it fades
+			questInfo.gameObject.AddComponent<Button>(); // the card itself is pressed (the hard tutorial waits for its press)
 			foreach (var part in questInfo.GetComponentsInChildren<MonoBehaviour>(true))
 			{
 				FillReferences(part, 2);

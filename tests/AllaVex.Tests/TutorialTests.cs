@@ -133,7 +133,7 @@ namespace AllaVex.Tests
 			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
 			void BuildFromShop(int id, Vector2F place, int done)
 			{
-				Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
+				Assert.True(PlayerLoopHost.RunUntil(() => hud.AnimationButtonCity.enabled, 10));
 				PlayerLoopHost.Advance(0.1f);
 				hud.ButtonCity.onClick.Invoke();
 				BuildingItem item = null;
@@ -215,7 +215,30 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(3f);
 			Tap(town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Quests).MapID));
 			PlayerLoopHost.Advance(0.5f);
-			Assert.True(UIManager.GetPanel<AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestsBuildingPanelView>().Visible);
+			var questsPanel = UIManager.GetPanel<AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestsBuildingPanelView>();
+			Assert.True(questsPanel.Visible);
+			// the goal's replic (a tap), its card pressed, then the park built from the shop's entertainment tab
+			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			questsPanel.GetQuestItem(TutorialConst.QuestFirstGoalID).GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			Assert.False(questsPanel.Visible);
+			BuildFromShop(TutorialConst.ParkID, TutorialConst.ParkPos, 10);
+			var park = Assert.Single(_server.State.Map(1)["map_buildings"].AsArray(), b => GameState.Int(b["building_id"]) == TutorialConst.ParkID);
+			Assert.True(On(park, TutorialConst.ParkPos));
+			Assert.Equal((int)StepType.FastFinishBuildHappinesBuilding, ServerStep);
+			FastFinish(TutorialConst.ParkID, 11);
+			Assert.Equal((int)StepType.ChangeHappinessBuildingAoe, ServerStep);
+
+			// the park's area: a tap on the park (its panels), its area's bottom-right toggle
+			PlayerLoopHost.Advance(2f);
+			var parkView = town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.EntertainmentBuilding).MapID);
+			Tap(parkView);
+			PlayerLoopHost.Advance(0.5f);
+			UIManager.GetPanel<AllaVex.Engine.UI.Views.Entertaiment.EntertaimentAoeLayoutPanelView>().GetToggleFor(AllaVex.GameLogic.BuildingSystem.MapObjects.AoeLayout.BottomRight).isOn = true;
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 12, 10));
+			Assert.Equal(2, GameState.Int(park["aoe_type"]));
+			Assert.Equal((int)StepType.CollectRewardsForFirstGoal, ServerStep);
 		}
 
 		[Fact]
