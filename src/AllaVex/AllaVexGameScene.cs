@@ -452,6 +452,11 @@ namespace AllaVex
 			}
 			var questsScroll = questsBuildingPanel.transform.Find("_questScrollRect").GetComponent<ScrollRect>();
 			questsScroll.viewport = Child("Viewport", questsScroll.gameObject).AddComponent<RectTransform>();
+			// the hard tutorial's goals: a quest card's collect button (the box of its rewards, a popup: its reward items' prefab an asset)
+			questInfo.CollectButton.onClick.AddListener(questInfo.CollectReward);
+			var rewardBox = Panel<RewardBoxPopupView>("RewardBoxPopup", hidden);
+			rewardBox.transform.Find("_rewardItemPrefab").SetParent(_prefabs.transform, false);
+			popups.Add(rewardBox);
 
 			LoaderPanel = Child("LoaderPanel", hidden).AddComponent<LoaderPanelView>();
 			var loader = LoaderPanel.gameObject;

@@ -527,6 +527,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects {
             }
             var render = CacheMonobehavior.GetCacheComponent<CustomSpriteRender>();
             if (render == null) {
+                SharedMaterial = CacheMonobehavior.CachedRender.sharedMaterial; // no sprite: its renderer's own material is the one the highlights restore
                 return;
             }
 

@@ -161,7 +161,7 @@ namespace AllaVex.Tests
 			void FastFinish(int id, int done)
 			{
 				PlayerLoopHost.Advance(0.5f);
-				var view = town.GetMapObjectById(town.CityMapModel.MapObjects.Single(o => o.ObjectTypeID.Value == id).MapID);
+				var view = town.GetMapObjectById(town.CityMapModel.MapObjects.Single(o => o.ObjectTypeID.Value == id && !o.IsConstructed).MapID);
 				Tap(view);
 				PlayerLoopHost.Advance(0.5f);
 				view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
@@ -239,6 +239,32 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 12, 10));
 			Assert.Equal(2, GameState.Int(park["aoe_type"]));
 			Assert.Equal((int)StepType.CollectRewardsForFirstGoal, ServerStep);
+
+			// the first goal's rewards: a tap on the quests building, the goal's collect button, the box's claim button
+			PlayerLoopHost.Advance(2f);
+			Tap(town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Quests).MapID));
+			PlayerLoopHost.Advance(0.5f);
+			Assert.True(questsPanel.Visible);
+			questsPanel.GetQuestItem(TutorialConst.QuestFirstGoalID).CollectButton.onClick.Invoke();
+			PlayerLoopHost.Advance(1.5f);
+			UIManager.GetPanel<RewardBoxPopupView>().ClaimButton.onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 13, 10));
+			Assert.Equal(GameState.QuestCompleted, GameState.Int(_server.State.Player("quests")["available"].AsArray().Single(q => GameState.Int(q["quest_id"]) == 1)["status"]));
+			Assert.Equal((int)StepType.BuildThirdResidental, ServerStep);
+
+			// the second goal: its card pressed (after the step's waits on the wall clock), then a third dwelling
+			System.Threading.Thread.Sleep(2100);
+			PlayerLoopHost.Advance(0.5f);
+			controls.FullBlockerGUI.BlockerButton.onClick.Invoke(); // its replic
+			PlayerLoopHost.Advance(0.1f);
+			System.Threading.Thread.Sleep(2100);
+			PlayerLoopHost.Advance(0.5f);
+			questsPanel.GetQuestItem(TutorialConst.QuestSecondGoalID).GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			BuildFromShop(TutorialConst.StudioID, TutorialConst.Residental3Pos, 14);
+			Assert.Equal((int)StepType.FastFinishBuildThirdResidental, ServerStep);
+			FastFinish(TutorialConst.StudioID, 15);
+			Assert.Equal((int)StepType.UpgradeThirdResidentalToFirstLevel, ServerStep);
 		}
 
 		[Fact]

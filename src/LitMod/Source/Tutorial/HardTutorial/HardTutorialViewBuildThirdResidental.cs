@@ -97,7 +97,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
 
         public bool IsBuildingAlreadyConstructed()
         {
-            return FindMapObjectViewOnMapByType(BusinessSectorsTypes.Town, MapObjectintTypes.DwellingHouse, 0) != null;
+            return FindMapObjectViewOnMapByType(BusinessSectorsTypes.Town, MapObjectintTypes.DwellingHouse, 0, TutorialConst.Residental3Pos.intX, TutorialConst.Residental3Pos.intY) != null;
         }
 
 

@@ -319,8 +319,8 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common {
 
         protected TutorialActionBuildingFastFinishButtonActivated AddFastFinishBuildindActions(BusinessSectorsTypes sectorID, MapObjectintTypes mapObjectintType, 
                                                                                                bool needArrows = false,
-                                                                                               bool needReplic = false, string localizationId = "", ReplicCharacter replicCharacter = ReplicCharacter.Girl, ReplicPosition replicPosition = ReplicPosition.Right) {
-            MapObjectView mapObjectView = FindMapObjectViewOnMapByType(sectorID, mapObjectintType, 0);
+                                                                                               bool needReplic = false, string localizationId = "", ReplicCharacter replicCharacter = ReplicCharacter.Girl, ReplicPosition replicPosition = ReplicPosition.Right, int xPos = -1, int yPos = -1) {
+            MapObjectView mapObjectView = FindMapObjectViewOnMapByType(sectorID, mapObjectintType, 0, xPos, yPos);
             if (mapObjectView.MapObjectModel.IsConstructed) {
                 return null;
             }

@@ -514,7 +514,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
             HudView hudView = Assets.LanraRa.UI.Core.Views.UIManager.GetPanel<HudView>();
 
             TutorialActionBuildingFastFinishButtonActivated action = AddFastFinishBuildindActions(BusinessSectorsTypes.Town,
-                MapObjectintTypes.DwellingHouse, false, false);
+                MapObjectintTypes.DwellingHouse, false, false, xPos: TutorialConst.Residental3Pos.intX, yPos: TutorialConst.Residental3Pos.intY);
 
             if (action != null)
             {
