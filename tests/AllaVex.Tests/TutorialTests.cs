@@ -180,19 +180,24 @@ namespace AllaVex.Tests
 			Assert.IsType<HardTutorialViewUpgradeResidentalWithProducts>(tutorial.CurrentTutorialView);
 			PlayerLoopHost.Advance(2.5f);
 			var dwelling = town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.DwellingHouse).MapID);
-			Tap(dwelling);
-			System.Threading.Thread.Sleep(300); // the step's wait for the panel runs on the wall clock (RealTimeTimer)
-			PlayerLoopHost.Advance(0.5f);
-			var upgrade = UIManager.GetPanel<UpgradeWithProductsPanelView>();
-			// the new player lacks its product: the missing products' popup's buy button, the buy popup's confirm
-			var slot = upgrade.UpgradeItems[0];
-			Assert.Equal(DraggableUpgradeItemStatus.ProductNotEnough, slot.CurrentStatus);
-			upgrade.DragReceiver.PutObject(slot);
-			PlayerLoopHost.Advance(0.5f);
-			UIManager.GetPanel<NotEnoughtResourcesPanel>().BuyButton.onClick.Invoke();
-			PlayerLoopHost.Advance(0.5f);
-			UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
-			PlayerLoopHost.Advance(0.5f);
+			void UpgradeWithProducts(Component view)
+			{
+				Tap(view);
+				PlayerLoopHost.Advance(0.5f);
+				System.Threading.Thread.Sleep(300); // the step's wait for the panel runs on the wall clock (RealTimeTimer)
+				PlayerLoopHost.Advance(0.5f);
+				var upgrade = UIManager.GetPanel<UpgradeWithProductsPanelView>();
+				// the new player lacks its product: the missing products' popup's buy button, the buy popup's confirm
+				var slot = upgrade.UpgradeItems[0];
+				Assert.Equal(DraggableUpgradeItemStatus.ProductNotEnough, slot.CurrentStatus);
+				upgrade.DragReceiver.PutObject(slot);
+				PlayerLoopHost.Advance(0.5f);
+				UIManager.GetPanel<NotEnoughtResourcesPanel>().BuyButton.onClick.Invoke();
+				PlayerLoopHost.Advance(0.5f);
+				UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
+				PlayerLoopHost.Advance(0.5f);
+			}
+			UpgradeWithProducts(dwelling);
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 6 && GameState.Int(built["building_level"]) == 1, 10));
 			Assert.Null((_server.State.Profile["user_products"] as JsonObject)?["327"]); // bought and handed in
 			Assert.Equal((int)StepType.BuildSecondResidental, ServerStep);
@@ -265,6 +270,37 @@ namespace AllaVex.Tests
 			Assert.Equal((int)StepType.FastFinishBuildThirdResidental, ServerStep);
 			FastFinish(TutorialConst.StudioID, 15);
 			Assert.Equal((int)StepType.UpgradeThirdResidentalToFirstLevel, ServerStep);
+
+			// the third dwelling's upgrade: the replic (a tap), then as the first's
+			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
+			PlayerLoopHost.Advance(0.1f);
+			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+			PlayerLoopHost.Advance(2.5f);
+			var third = Assert.Single(_server.State.Map(1)["map_buildings"].AsArray(), b => On(b, TutorialConst.Residental3Pos));
+			UpgradeWithProducts(town.GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(GameState.Int(third["building_map_id"]))));
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 16 && GameState.Int(third["building_level"]) == 1, 10));
+			Assert.Equal((int)StepType.UnlockHeavySector, ServerStep);
+
+			// the heavy sector: two replics (a tap each)
+			foreach (var _ in new[] { 1, 2 })
+			{
+				Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
+				PlayerLoopHost.Advance(0.5f);
+				controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+				PlayerLoopHost.Advance(0.5f);
+			}
+			PlayerLoopHost.RunUntil(() => completed.Count == 17, 10);
+			Dbg("after17");
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 17, 10));
+			Assert.Equal((int)StepType.ProduceIron, ServerStep);
+		}
+
+		private void Dbg(string what)
+		{
+			var tutorial = Get<IHardTutorial>();
+			System.IO.File.AppendAllText("/tmp/h26dbg.txt", "\nDBG " + what + " step=" + tutorial.CurrentStep + " view=" + tutorial.CurrentTutorialView + " sel=" + Get<IGameManager>().CurrentSelectedObjectView
+				+ " panels=" + string.Join(",", UnityEngine.Object.FindObjectsOfType<UIPanelView>().Where(p => p.Visible).Select(p => p.GetType().Name)) + " actions="
+				+ string.Join(",", ((System.Collections.IEnumerable)typeof(TutorialViewBase).GetProperty("ActionsToDoList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tutorial.CurrentTutorialView)).Cast<TutorialAction>().Select(a => a.GetType().Name + ":" + a.IsCompleted)));
 		}
 
 		[Fact]
