@@ -289,10 +289,42 @@ namespace AllaVex.Tests
 				controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
 				PlayerLoopHost.Advance(0.5f);
 			}
-			PlayerLoopHost.RunUntil(() => completed.Count == 17, 10);
-			Dbg("after17");
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 17, 10));
 			Assert.Equal((int)StepType.ProduceIron, ServerStep);
+
+			// the iron: after the step's wait, the replic (a tap), a tap on the mine (its panel), the iron dropped on it; its
+			// time passes; its bubble tapped
+			PassTime(1);
+			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
+			PlayerLoopHost.Advance(0.5f);
+			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+			PlayerLoopHost.Advance(2.5f);
+			var heavy = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3));
+			var mineView = heavy.GetMapObjectById(heavy.CityMapModel.FindMapObject(MapObjectintTypes.Mine).MapID);
+			Tap(mineView);
+			PlayerLoopHost.Advance(0.5f);
+			var minePanel = UIManager.GetPanel<AllaVex.GameLogic.MinePanel.MinePanelView>();
+			Assert.True(minePanel.Visible);
+			minePanel.MineDragReceiver.PutObject(minePanel.DraggableProductItems[0]);
+			PlayerLoopHost.Advance(0.5f);
+			PassTime(60);
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 18, 10));
+			Assert.Equal((int)StepType.CollectIron, ServerStep);
+			PlayerLoopHost.Advance(2.5f);
+			Get<AllaVex.Engine.UI.IWorldSpaceCanvas>().ReadyProudctsController.ItemContainer.CurrentItems.Cast<ReadyProductItem>()
+				.Single(b => b.MapObjectView == mineView).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 19, 10));
+			Assert.Equal((int)StepType.UpgradeSecondResidentalWithProducts, ServerStep);
+		}
+
+		/// <summary>That many seconds pass for the server and for the tutorial's waits (RealTimeTimer reads the wall clock through
+		/// TimeOptimizator, whose start moves back), then frames run.</summary>
+		private void PassTime(int seconds)
+		{
+			_server.State.AdvanceTime(seconds);
+			var start = typeof(Assets.LanraRa.UtilitesEngine.TimeOptimizator).GetField("_startTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!;
+			start.SetValue(null, ((DateTime)start.GetValue(null)!).AddSeconds(-seconds));
+			PlayerLoopHost.Advance(0.5f);
 		}
 
 		private void Dbg(string what)
