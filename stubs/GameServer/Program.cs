@@ -400,6 +400,7 @@ public static class GameServerHost
                     st.Pay(next["cost"]);
                     obj["building_level"] = level + 1;
                     obj.Remove("_upgrade_products");
+                    obj["products_for_upgrade"] = next["products_for_upgrade"]?.DeepClone(); // the next level's (as a new building's)
                     st.StartConstruction(obj, GameState.Int(next["max_construction_time"]));
                     return st.View(obj);
                 case "skip": // BuildingSkip: the construction ends now, for the premium coins of the time left (game/skip.json)
@@ -431,6 +432,7 @@ public static class GameServerHost
                         {
                             obj["building_level"] = level + 1;
                             obj.Remove("_upgrade_products");
+                            obj["products_for_upgrade"] = nextLevel["products_for_upgrade"]?.DeepClone();
                             st.StartConstruction(obj, GameState.Int(nextLevel["max_construction_time"]));
                         }
                     }

@@ -315,6 +315,20 @@ namespace AllaVex.Tests
 				.Single(b => b.MapObjectView == mineView).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 19, 10));
 			Assert.Equal((int)StepType.UpgradeSecondResidentalWithProducts, ServerStep);
+
+			// the first dwelling's next level with the iron: a tap on it, its panel's upgrade button, its iron dropped
+			PlayerLoopHost.Advance(2.5f);
+			Tap(town.GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(GameState.Int(built["building_map_id"]))));
+			PlayerLoopHost.Advance(0.5f);
+			UIManager.GetPanel<DwellingPanelView>().UpgradeButton.onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			PassTime(1);
+			var ironSlot = UIManager.GetPanel<UpgradeWithProductsPanelView>().UpgradeItems[0];
+			UIManager.GetPanel<UpgradeWithProductsPanelView>().DragReceiver.PutObject(ironSlot);
+			PlayerLoopHost.Advance(0.5f);
+			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 20 && GameState.Int(built["building_level"]) == 2, 10));
+			Assert.Equal(9, GameState.Int(_server.State.Profile["user_products"]["157"]));
+			Assert.Equal((int)StepType.UnlockSecondSlotInMine, ServerStep);
 		}
 
 		/// <summary>That many seconds pass for the server and for the tutorial's waits (RealTimeTimer reads the wall clock through
