@@ -329,6 +329,59 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 20 && GameState.Int(built["building_level"]) == 2, 10));
 			Assert.Equal(9, GameState.Int(_server.State.Profile["user_products"]["157"]));
 			Assert.Equal((int)StepType.UnlockSecondSlotInMine, ServerStep);
+
+			// the mine's second slot: after the step's wait, the replic (a tap), a tap on the third dwelling, its panel's upgrade
+			// button, the replic (a tap), a tap on the mine, its new slot's button, the buy popup's confirm
+			void Done(int count)
+			{
+				if (!PlayerLoopHost.RunUntil(() => completed.Count == count, 10)) Dbg("stuck before " + count);
+				Assert.Equal(count, completed.Count);
+			}
+			void Replic()
+			{
+				Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
+				PlayerLoopHost.Advance(0.5f);
+				controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+				PlayerLoopHost.Advance(0.5f);
+			}
+			PassTime(2);
+			Replic();
+			PlayerLoopHost.Advance(2f);
+			Tap(town.GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(GameState.Int(third["building_map_id"]))));
+			PlayerLoopHost.Advance(0.5f);
+			UIManager.GetPanel<DwellingPanelView>().UpgradeButton.onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			Replic();
+			PlayerLoopHost.Advance(2f);
+			Tap(mineView);
+			PlayerLoopHost.Advance(0.5f);
+			minePanel.BuyNewSlotButton.onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
+			Done(21);
+			Assert.Equal(2, GameState.Int(_server.State.FindMapObject(GameState.Int(_server.State.Map(3)["map_buildings"].AsArray().Single(b => GameState.Int(b["building_logic_type"]) == 14)["building_map_id"]))["slots_avaible"]));
+			Assert.Equal((int)StepType.ProduceTwoIron, ServerStep);
+
+			// two iron at once: a tap on the mine, the iron dropped twice; its time passes; the replic (a tap), its bubbles tapped
+			PlayerLoopHost.Advance(2.5f);
+			if (!minePanel.Visible) Tap(mineView);
+			PlayerLoopHost.Advance(0.5f);
+			minePanel.MineDragReceiver.PutObject(minePanel.DraggableProductItems[0]);
+			PlayerLoopHost.Advance(0.5f);
+			minePanel.MineDragReceiver.PutObject(minePanel.DraggableProductItems[0]);
+			PlayerLoopHost.Advance(0.5f);
+			Done(22);
+			Assert.Equal((int)StepType.CollectTwoIron, ServerStep);
+			PassTime(60);
+			Replic();
+			foreach (var _ in new[] { 1, 2 })
+			{
+				PlayerLoopHost.Advance(2.5f);
+				Get<AllaVex.Engine.UI.IWorldSpaceCanvas>().ReadyProudctsController.ItemContainer.CurrentItems.Cast<ReadyProductItem>()
+					.First(b => b.MapObjectView == mineView).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+			}
+			Done(23);
+			Assert.Equal((int)StepType.BuildMetalBarsFactory, ServerStep);
 		}
 
 		/// <summary>That many seconds pass for the server and for the tutorial's waits (RealTimeTimer reads the wall clock through
