@@ -457,6 +457,21 @@ namespace AllaVex
 			var rewardBox = Panel<RewardBoxPopupView>("RewardBoxPopup", hidden);
 			rewardBox.transform.Find("_rewardItemPrefab").SetParent(_prefabs.transform, false);
 			popups.Add(rewardBox);
+			// the shop's heavy industry tabs (the metal bars factory is bought on its metal tab)
+			var heavyTabs = Child("HeavyIndustryTabs", shop.gameObject).AddComponent<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter>();
+			heavyTabs.Filters = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter>();
+			foreach (var category in new[] { AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Stone,
+				         AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Metal, AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Vehicle })
+			{
+				var tab = Child(category.ToString(), heavyTabs.gameObject);
+				var notification = Child("Notification", tab).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudNotificationButton>();
+				FillReferences(notification, 1);
+				heavyTabs.Filters.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter { BuildingsCategory = category, Toggle = tab.AddComponent<Toggle>(), Notification = notification });
+			}
+			shop.SectorDependencieses.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies
+			{
+				SectorType = AllaVex.GameLogic.BuildingSystem.City.Models.Api.BusinessSectorsTypes.HeavyIndustry, CategoriesFilter = heavyTabs
+			});
 
 			LoaderPanel = Child("LoaderPanel", hidden).AddComponent<LoaderPanelView>();
 			var loader = LoaderPanel.gameObject;

@@ -71,6 +71,9 @@ namespace AllaVex.Tests
 			warehouse["building_position"] = new JsonObject { ["x"] = 22, ["y"] = 22 };
 			townBuildings.Remove(_server.State.FindMapObject(3)); // it has no dwelling yet (its food station covers none)
 			_server.State.FindMapObject(30)["cover_buildings"] = new JsonArray();
+			var heavyBuildings = _server.State.Map(3)["map_buildings"].AsArray(); // nor a metal bars factory; its industry map holds the factory's place
+			heavyBuildings.Where(b => GameState.Int(b["building_id"]) == 97).ToList().ForEach(b => heavyBuildings.Remove(b));
+			_server.State.Map(3)["map_size"] = new JsonObject { ["width"] = 64, ["height"] = 64 };
 			Assert.True(Start((int)StepType.Storyline)); // the storyline plays, then the start ends
 			Assert.Equal(1, _storylinePlayed);
 			var tutorial = Get<IHardTutorial>();
@@ -131,11 +134,11 @@ namespace AllaVex.Tests
 			// hint (a tap), the studio dragged to its marked place, the confirm panel's build button
 			Assert.IsType<HardTutorialViewBuildResidental>(tutorial.CurrentTutorialView);
 			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
-			void BuildFromShop(int id, Vector2F place, int done)
+			void BuildFromShop(int id, Vector2F place, int done, bool heavy = false)
 			{
-				Assert.True(PlayerLoopHost.RunUntil(() => hud.AnimationButtonCity.enabled, 10));
+				Assert.True(PlayerLoopHost.RunUntil(() => (heavy ? hud.AnimationButtonIndustrial : hud.AnimationButtonCity).enabled, 10));
 				PlayerLoopHost.Advance(0.1f);
-				hud.ButtonCity.onClick.Invoke();
+				(heavy ? hud.ButtonIndustrial : hud.ButtonCity).onClick.Invoke();
 				BuildingItem item = null;
 				Assert.True(PlayerLoopHost.RunUntil(() => (item = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
 					.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == id)) != null, 10));
@@ -382,6 +385,10 @@ namespace AllaVex.Tests
 			}
 			Done(23);
 			Assert.Equal((int)StepType.BuildMetalBarsFactory, ServerStep);
+
+			// the metal bars factory: the HUD's industry build button (the shop on its metal tab), built at its marked place
+			BuildFromShop(97, TutorialConst.MetalBarsFactoryPos, 24, true);
+			Assert.Equal((int)StepType.FastFinishBuildMetalBarsFactory, ServerStep);
 		}
 
 		/// <summary>That many seconds pass for the server and for the tutorial's waits (RealTimeTimer reads the wall clock through
