@@ -161,10 +161,11 @@ namespace AllaVex.Tests
 			// the dwelling's fast finish: a tap on the studio, its construction bar's speed-up button, the buy popup's confirm
 			Assert.True(PlayerLoopHost.RunUntil(() => _started.Count == 4, 10));
 			Assert.IsType<HardTutorialViewFastFinishBuildResidental>(tutorial.CurrentTutorialView);
-			void FastFinish(int id, int done)
+			void FastFinish(int id, int done, Assets.Scripts.Engine.BuildingSystem.CityMap.CityMapView map = null)
 			{
 				PlayerLoopHost.Advance(0.5f);
-				var view = town.GetMapObjectById(town.CityMapModel.MapObjects.Single(o => o.ObjectTypeID.Value == id && !o.IsConstructed).MapID);
+				map ??= town;
+				var view = map.GetMapObjectById(map.CityMapModel.MapObjects.Single(o => o.ObjectTypeID.Value == id && !o.IsConstructed).MapID);
 				Tap(view);
 				PlayerLoopHost.Advance(0.5f);
 				view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
@@ -389,6 +390,22 @@ namespace AllaVex.Tests
 			// the metal bars factory: the HUD's industry build button (the shop on its metal tab), built at its marked place
 			BuildFromShop(97, TutorialConst.MetalBarsFactoryPos, 24, true);
 			Assert.Equal((int)StepType.FastFinishBuildMetalBarsFactory, ServerStep);
+			PlayerLoopHost.Advance(2f);
+			FastFinish(97, 25, heavy);
+			Assert.Equal((int)StepType.ChangeSolarPanelAoe, ServerStep);
+
+			// the factory's power: after the step's wait, its attention's popup pressed, a tap on the power plant, its area's
+			// bottom-right toggle
+			PassTime(2);
+			PlayerLoopHost.Advance(1f);
+			var factoryView = (AllaVex.Engine.BuildingSystem.MapObjects.FactoryMapObjectView)heavy.GetMapObjectById(heavy.CityMapModel.FindMapObject(MapObjectintTypes.Factory).MapID);
+			factoryView.GetAttentionGameObject().GetComponent<AllaVex.Engine.UI.Views.WorldSpaceUI.BuildingStatesAttentionView>().ShortPopup.GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(2.5f);
+			Tap(heavy.GetMapObjectById(heavy.CityMapModel.FindMapObject(MapObjectintTypes.PowerPlant).MapID));
+			PlayerLoopHost.Advance(0.5f);
+			UIManager.GetPanel<AllaVex.Engine.UI.Views.Energy.EnergyLayoutPanelView>().GetToggleFor(AllaVex.GameLogic.BuildingSystem.MapObjects.AoeLayout.BottomRight).isOn = true;
+			Done(26);
+			Assert.Equal((int)StepType.StartProduceMetalBar, ServerStep);
 		}
 
 		/// <summary>That many seconds pass for the server and for the tutorial's waits (RealTimeTimer reads the wall clock through
