@@ -365,6 +365,7 @@ public static class GameServerHost
             var obj = st.NewMapObject(model, req.Int("x"), req.Int("y"));
             ((JsonArray)map["map_buildings"]).Add(obj);
             st.RoadExits((JsonArray)map["map_buildings"]);
+            FieldsAndPowerRoutes.Supply(st, (JsonArray)map["map_buildings"]); // a new factory or mine is supplied where a plant's area covers it
             return GameState.Int(obj["building_map_id"]);
         });
         // VerifyBuildingFinished -> BuildingBuildResponce {"model": the map object, ...}

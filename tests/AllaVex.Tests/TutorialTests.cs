@@ -71,9 +71,17 @@ namespace AllaVex.Tests
 			warehouse["building_position"] = new JsonObject { ["x"] = 22, ["y"] = 22 };
 			townBuildings.Remove(_server.State.FindMapObject(3)); // it has no dwelling yet (its food station covers none)
 			_server.State.FindMapObject(30)["cover_buildings"] = new JsonArray();
-			var heavyBuildings = _server.State.Map(3)["map_buildings"].AsArray(); // nor a metal bars factory; its industry map holds the factory's place
+			// nor a metal bars factory; its industry map holds the factory's marked place (row 56), reached by a road, its power
+			// plant beside it (its area reaches the place when laid to the bottom right)
+			_server.State.FindMapObject(40)["building_position"] = new JsonObject { ["x"] = 17, ["y"] = 52 };
+			var heavyBuildings = _server.State.Map(3)["map_buildings"].AsArray();
 			heavyBuildings.Where(b => GameState.Int(b["building_id"]) == 97).ToList().ForEach(b => heavyBuildings.Remove(b));
 			_server.State.Map(3)["map_size"] = new JsonObject { ["width"] = 64, ["height"] = 64 };
+			foreach (var (x, y) in Enumerable.Range(7, 49).Select(y => (11, y)).Concat(Enumerable.Range(12, 11).Select(x => (x, 55))))
+			{
+				heavyBuildings.Add(_server.State.NewMapObject(_server.State.BuildingModel(1, 0), x, y));
+				_server.State.StartConstruction(heavyBuildings.Last().AsObject(), 0);
+			}
 			Assert.True(Start((int)StepType.Storyline)); // the storyline plays, then the start ends
 			Assert.Equal(1, _storylinePlayed);
 			var tutorial = Get<IHardTutorial>();
@@ -188,7 +196,7 @@ namespace AllaVex.Tests
 			{
 				Tap(view);
 				PlayerLoopHost.Advance(0.5f);
-				System.Threading.Thread.Sleep(300); // the step's wait for the panel runs on the wall clock (RealTimeTimer)
+				PassTime(1); // the step's wait for the panel runs on the wall clock (RealTimeTimer)
 				PlayerLoopHost.Advance(0.5f);
 				var upgrade = UIManager.GetPanel<UpgradeWithProductsPanelView>();
 				// the new player lacks its product: the missing products' popup's buy button, the buy popup's confirm
@@ -262,12 +270,10 @@ namespace AllaVex.Tests
 			Assert.Equal((int)StepType.BuildThirdResidental, ServerStep);
 
 			// the second goal: its card pressed (after the step's waits on the wall clock), then a third dwelling
-			System.Threading.Thread.Sleep(2100);
-			PlayerLoopHost.Advance(0.5f);
+			PassTime(3);
 			controls.FullBlockerGUI.BlockerButton.onClick.Invoke(); // its replic
 			PlayerLoopHost.Advance(0.1f);
-			System.Threading.Thread.Sleep(2100);
-			PlayerLoopHost.Advance(0.5f);
+			PassTime(3);
 			questsPanel.GetQuestItem(TutorialConst.QuestSecondGoalID).GetComponent<Button>().onClick.Invoke();
 			PlayerLoopHost.Advance(0.5f);
 			BuildFromShop(TutorialConst.StudioID, TutorialConst.Residental3Pos, 14);
@@ -338,8 +344,7 @@ namespace AllaVex.Tests
 			// button, the replic (a tap), a tap on the mine, its new slot's button, the buy popup's confirm
 			void Done(int count)
 			{
-				if (!PlayerLoopHost.RunUntil(() => completed.Count == count, 10)) Dbg("stuck before " + count);
-				Assert.Equal(count, completed.Count);
+				Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == count, 10));
 			}
 			void Replic()
 			{
@@ -406,6 +411,25 @@ namespace AllaVex.Tests
 			UIManager.GetPanel<AllaVex.Engine.UI.Views.Energy.EnergyLayoutPanelView>().GetToggleFor(AllaVex.GameLogic.BuildingSystem.MapObjects.AoeLayout.BottomRight).isOn = true;
 			Done(26);
 			Assert.Equal((int)StepType.StartProduceMetalBar, ServerStep);
+
+			// the metal bar: after the step's wait, a tap on the factory (its panel), the iron's bar dropped on it; its time passes;
+			// its bubble tapped
+			PassTime(1);
+			PlayerLoopHost.Advance(2f);
+			factoryView = (AllaVex.Engine.BuildingSystem.MapObjects.FactoryMapObjectView)heavy.GetMapObjectById(factoryView.MapObjectModel.MapID);
+			Tap(factoryView);
+			PlayerLoopHost.Advance(0.5f);
+			var factoryPanel = UIManager.GetPanel<AllaVex.Engine.UI.Views.FactoryPanelView.FactoryPanelView>();
+			factoryPanel.FactoryDragReceiver.PutObject(factoryPanel.DraggableProductItems[0]);
+			PlayerLoopHost.Advance(0.5f);
+			PassTime(70);
+			Done(27);
+			Assert.Equal((int)StepType.CollectMetalbar, ServerStep);
+			PlayerLoopHost.Advance(2.5f);
+			Get<AllaVex.Engine.UI.IWorldSpaceCanvas>().ReadyProudctsController.ItemContainer.CurrentItems.Cast<ReadyProductItem>()
+				.First(b => b.MapObjectView == factoryView).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+			Done(28);
+			Assert.Equal((int)StepType.UpgradeThirdResidental, ServerStep);
 		}
 
 		/// <summary>That many seconds pass for the server and for the tutorial's waits (RealTimeTimer reads the wall clock through
@@ -416,14 +440,6 @@ namespace AllaVex.Tests
 			var start = typeof(Assets.LanraRa.UtilitesEngine.TimeOptimizator).GetField("_startTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!;
 			start.SetValue(null, ((DateTime)start.GetValue(null)!).AddSeconds(-seconds));
 			PlayerLoopHost.Advance(0.5f);
-		}
-
-		private void Dbg(string what)
-		{
-			var tutorial = Get<IHardTutorial>();
-			System.IO.File.AppendAllText("/tmp/h26dbg.txt", "\nDBG " + what + " step=" + tutorial.CurrentStep + " view=" + tutorial.CurrentTutorialView + " sel=" + Get<IGameManager>().CurrentSelectedObjectView
-				+ " panels=" + string.Join(",", UnityEngine.Object.FindObjectsOfType<UIPanelView>().Where(p => p.Visible).Select(p => p.GetType().Name)) + " actions="
-				+ string.Join(",", ((System.Collections.IEnumerable)typeof(TutorialViewBase).GetProperty("ActionsToDoList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tutorial.CurrentTutorialView)).Cast<TutorialAction>().Select(a => a.GetType().Name + ":" + a.IsCompleted)));
 		}
 
 		[Fact]

@@ -417,7 +417,7 @@ namespace AllaVex.Engine.UI.Views.FactoryPanelView
                         BoostButton.interactable = true;
                     }
 
-                    DragReceiver receiver = slotView.GetComponentInChildren<DragReceiver>();
+                    DragReceiver receiver = slotView.GetComponentInChildren<DragReceiver>(true);
                     receiver.jSignalOnDragObjectPutted.RemoveListener(ObjectReceived);
                     receiver.jSignalOnDragObjectPutted.AddListener(ObjectReceived);
                     receiver.jSignalOnDragObjectEnter.RemoveListener(DragObjectEnterSlot);
@@ -437,7 +437,7 @@ namespace AllaVex.Engine.UI.Views.FactoryPanelView
                     ProduceSlotView.ProduceSlotView slotView = SlotsContainer.AddItem() as ProduceSlotView.ProduceSlotView;
                     slotView.IsFirstInSlotQueue = false;   
                     
-                    DragReceiver receiver = slotView.GetComponentInChildren<DragReceiver>();
+                    DragReceiver receiver = slotView.GetComponentInChildren<DragReceiver>(true);
                     receiver.jSignalOnDragObjectPutted.RemoveListener(ObjectReceived);
                     receiver.jSignalOnDragObjectPutted.AddListener(ObjectReceived);
                     receiver.jSignalOnDragObjectEnter.RemoveListener(DragObjectEnterSlot);
