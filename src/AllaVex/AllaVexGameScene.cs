@@ -477,7 +477,7 @@ namespace AllaVex
 			Camera = cameraObject.AddComponent<CameraView>();
 			var bounds = Child("CameraBounds", cameraObject).AddComponent<CameraBounds>();
 			bounds.Min = new Vector2(-10f, -10f);
-			bounds.Max = new Vector2(50f, 50f);
+			bounds.Max = new Vector2(100f, 100f); // the three sectors' maps (town, heavy industry above it, farm beside it), a margin round them
 			Camera.CameraBounds = bounds;
 			Camera.CloudAnimation = Child("CloudAnimation", cameraObject).AddComponent<CanvasObjectFlyEffect>();
 			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f });
@@ -929,6 +929,7 @@ namespace AllaVex
 		{
 			var building = Child(name, GlobalCityMap.gameObject);
 			building.AddComponent<BoxCollider>();
+			building.AddComponent<MeshFilter>(); // its blank mesh, which the lookers over it (its upgrade arrow, its hint) read
 			return building.AddComponent<T>();
 		}
 

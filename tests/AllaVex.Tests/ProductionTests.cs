@@ -37,7 +37,7 @@ namespace AllaVex.Tests
 	public class ProductionTests : GameTest
 	{
 		private const int FactoryMapId = 11; // the metal-bars factory (building 97) of the industry map: 2 x 157 -> 1 x 327 in 60 s
-		private const int MineMapId = 50; // the iron mine (building 96) of the industry map: 1 x 157 in 40 s, 1 of 2 slots open
+		private const int MineMapId = 50; // the iron mine (building 105) of the industry map: 1 x 157 in 40 s, 1 of 2 slots open
 		private const int LaboratoryMapId = 51; // the laboratory (building 150) of the town: a red crystal in 300 s
 		private static readonly Id<Product> Ore = new Id<Product>(157), Bars = new Id<Product>(327);
 

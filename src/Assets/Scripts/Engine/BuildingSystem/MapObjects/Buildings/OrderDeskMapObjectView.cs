@@ -84,6 +84,13 @@ public class OrderDeskMapObjectView : Assets.Scripts.Engine.BuildingSystem.MapOb
         base.ShowAttentionIfNeeded();
     }
 
+    protected override void OnBuildingTap()
+    {
+        var panel = UIManager.GetPanel<OrderDeskPanelView>();
+        panel.BusinessSector = MapBuildingModel.SectorId;
+        panel.Show();
+    }
+
     private void OnOrderRejectedSignal(IOrderSlot orderSlot, Id<IBusinessSector> sectorId)
     {
         ShowAttentionIfNeeded();
