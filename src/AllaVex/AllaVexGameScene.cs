@@ -538,6 +538,23 @@ namespace AllaVex
 				}
 			}
 
+			// the soft tutorials' parts: a quest's card is a button (the goals' tutorial waits for the player's tap on it); the
+			// buildings shop's farm tabs (the HUD's farm button shows its crops)
+			questInfo.gameObject.AddComponent<Button>();
+			var farmTabs = Child("FarmTabs", shop.gameObject).AddComponent<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter>();
+			farmTabs.Filters = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter>();
+			foreach (var category in new[] { AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Crops, AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Animals })
+			{
+				var tab = Child(category.ToString(), farmTabs.gameObject);
+				var notification = Child("Notification", tab).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudNotificationButton>();
+				FillReferences(notification, 1);
+				farmTabs.Filters.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter { BuildingsCategory = category, Toggle = tab.AddComponent<Toggle>(), Notification = notification });
+			}
+			shop.SectorDependencieses.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies
+			{
+				SectorType = AllaVex.GameLogic.BuildingSystem.City.Models.Api.BusinessSectorsTypes.Farm, CategoriesFilter = farmTabs
+			});
+
 			// the storyline (a new player's story before the tutorial): its camera, its scenes (Spine prefabs of Resources: blank),
 			// the loader panel it hides while playing, its skip button (hidden until the story plays)
 			var storyline = Child("Storyline", ui).AddComponent<AllaVex.Engine.Storyline.StorylineManagerView>();

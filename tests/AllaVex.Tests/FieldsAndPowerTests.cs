@@ -30,7 +30,7 @@ namespace AllaVex.Tests
 	public class FieldsAndPowerTests : GameTest
 	{
 		private const int FieldMapId = 42, PlantMapId = 40, PoweredFactory = 11, UnpoweredFactory = 41;
-		private const int Wheat = 410, Fertilizer = 411; // the field (building 110) grows 1 wheat into 2 in 120 s
+		private const int Wheat = 410, Fertilizer = 411; // the field (building 127) grows 1 wheat into 2 in 120 s
 
 		public FieldsAndPowerTests(GameServerFixture server) : base(server)
 		{

@@ -1,9 +1,14 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
+using AllaVex.Engine.UI.Extensions.BuildingsShopPanel;
+using AllaVex.Engine.UI.Extensions.QuestsBuildingPanel;
+using AllaVex.Engine.UI.Views.BuildingsShopPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
+using AllaVex.GameLogic.Quests;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
 using AllaVex.GameLogic.TutorialAndHintsSystem.Common;
 using AllaVex.GameLogic.TutorialAndHintsSystem.SoftTutorial;
@@ -11,8 +16,12 @@ using AllaVex.GameServer;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.BuildingSystem.MapObjects;
+using Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel;
+using Assets.Scripts.Engine.UI.Views.Hud;
+using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.UpgradePanel;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -96,6 +105,83 @@ namespace AllaVex.Tests
 			Assert.False(Get<IPlayerProfile>().IsAllowToLaunchSoftTutorial(SoftTutorialType.Electricity));
 			Get<SignalLaunchSoftTutorial>().Dispatch(SoftTutorialType.Electricity, false);
 			PlayerLoopHost.Advance(1f);
+			Assert.Single(_completed);
+		}
+
+		[Fact]
+		public void TheLevel4IntroductionLeadsThroughTheLockedAreaTheCityOrderDeskAndTheFarmsGoalsToItsFirstFieldAndEndsOnce()
+		{
+			// a player of level 3 (the casino's tutorial done), the farm open (its quests building), the goals of the city order
+			// desk and of the farm's first field in progress, the cinema in the town's locked sub-sector
+			_server.State.Profile["level"] = 3;
+			_server.State.Profile["soft_tutorial"] = new JsonObject { ["3"] = 1 };
+			_server.State.Profile["available_section_types"].AsArray().Add(5);
+			var farmQuests = _server.State.FindMapObject(70).DeepClone();
+			farmQuests["building_map_id"] = 71;
+			var farmEntry = _server.State.FindMapObject(31).DeepClone();
+			farmEntry["building_map_id"] = 72;
+			((JsonObject)_server.State.Player("maps"))["5"] = new JsonObject
+			{
+				["map_size"] = new JsonObject { ["width"] = 40, ["height"] = 40 }, ["map_buildings"] = new JsonArray(farmEntry, farmQuests)
+			};
+			foreach (var goal in new[] { 14, 24 })
+			{
+				_server.State.Player("quests")["available"].AsArray().Add(new JsonObject { ["quest_id"] = goal, ["status"] = 3, ["conditions_current_achieve"] = new JsonArray() });
+			}
+			_server.State.FindMapObject(62)["building_position"] = new JsonObject { ["x"] = 32, ["y"] = 32 };
+			Assert.True(StartReleaseBuild());
+
+			// launched once the clouds lift: the locked area (where the cinema is), tapped: its popup, two replics
+			TapTheReplic();
+			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
+			Tap(town.GetLockedSubSectorView(town.CityMapModel.SubSectors.LockedSectors[0].SubSector.Id));
+			PlayerLoopHost.Advance(0.5f);
+			var unlock = UIManager.GetPanel<UnlockAreaPopupView>();
+			Assert.True(unlock.Visible);
+			TapTheReplic();
+			TapTheReplic();
+			Assert.False(unlock.Visible);
+
+			// the town's goals: the quests building tapped, the city order desk's goal's card, the city order desk tapped, two replics
+			var quests = UIManager.GetPanel<QuestsBuildingPanelView>();
+			void TapTheGoal(int sector, int questsBuilding, int quest)
+			{
+				PlayerLoopHost.Advance(2f);
+				Tap(View(sector, questsBuilding));
+				PlayerLoopHost.Advance(1.5f);
+				Assert.True(quests.Visible);
+				quests.GetQuestItem(new Id<IQuest>(quest)).GetComponent<Button>().onClick.Invoke();
+				Assert.True(PlayerLoopHost.RunUntil(() => !quests.Visible, 5));
+			}
+			TapTheGoal(1, 70, 14);
+			PlayerLoopHost.Advance(2f);
+			Tap(View(1, 61));
+			PlayerLoopHost.Advance(0.5f);
+			var cityDesk = UIManager.GetPanel<CityOrderDeskPanelView>();
+			Assert.True(cityDesk.Visible);
+			TapTheReplic();
+			TapTheReplic();
+			Assert.False(cityDesk.Visible);
+
+			// the farm's goal: its quests building tapped, its first field's card; the HUD's farm button, the field bought
+			TapTheGoal(5, 71, 24);
+			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
+			var hud = UIManager.GetPanel<HudView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => hud.AnimationButtonAgro.enabled, 10));
+			hud.ButtonAgro.onClick.Invoke();
+			BuildingItem field = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (field = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
+				.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == TutorialConst.AgriculturalFieldID)) != null, 10));
+			Assert.Empty(_completed);
+			field.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+
+			Assert.True(PlayerLoopHost.RunUntil(() => Reported(SoftTutorialType.IntroLevel4) != null, 10));
+			Assert.Equal(1, GameState.Int(Reported(SoftTutorialType.IntroLevel4)));
+			Assert.Equal(new[] { SoftTutorialType.IntroLevel4 }, _completed);
+			// a level-up launches it again (SoftTutorial.OnUserLevelUp): it is done
+			Get<SignalLaunchSoftTutorial>().Dispatch(SoftTutorialType.IntroLevel4, false);
+			PlayerLoopHost.Advance(1f);
+			Assert.False(Get<ISoftTutorial>().IsSomeTutorialNowWorking);
 			Assert.Single(_completed);
 		}
 	}
