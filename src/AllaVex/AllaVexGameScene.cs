@@ -929,6 +929,10 @@ namespace AllaVex
 		{
 			var building = Child(name, GlobalCityMap.gameObject);
 			building.AddComponent<BoxCollider>();
+			// the player's tap (issue 24): on the input's Buildings layer, at its place on the global map (the buildings in a row,
+			// as their map positions; the global map south of the town, inside the camera's bounds)
+			building.layer = LayerMask.NameToLayer("Buildings");
+			building.transform.position = new Vector3(4f + 6f * (GlobalCityMap.transform.childCount - 1), 0f, -5f);
 			return building.AddComponent<T>();
 		}
 

@@ -85,11 +85,11 @@ namespace AllaVex.Tests
 			return results;
 		}
 
-		/// <summary>A tap on a building of the global city (as InputLayerChecker dispatches it): the trade panel on the shop's or
-		/// the market's tab.</summary>
+		/// <summary>The player's tap on a building of the global city: the trade panel on the shop's or the market's tab.</summary>
 		private static T OpenTrade<T>(MapObjectView building) where T : BaseTradePanelView
 		{
-			Get<SignalOnMapObjectViewTap>().Dispatch(building);
+			PlayerLoopHost.Advance(3f); // the camera at rest (a tap flies it to the building)
+			Tap(building);
 			var tab = UIManager.GetPanel<TradeView>().GetComponentInChildren<T>();
 			Assert.True(tab != null && tab.Visible, "the trade panel shows its tab");
 			return tab;
