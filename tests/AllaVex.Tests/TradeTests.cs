@@ -89,11 +89,22 @@ namespace AllaVex.Tests
 		private static T OpenTrade<T>(MapObjectView building) where T : BaseTradePanelView
 		{
 			PlayerLoopHost.Advance(3f); // the camera at rest (a tap flies it to the building)
+			var centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+			for (var swipes = 0; swipes < 10 && !OnScreen(building); swipes++) // the player swipes the global city into view
+			{
+				var towards = Vector3.ClampMagnitude(ScreenPoint(building) - centre, 300f);
+				Swipe(centre, centre - towards / 2, centre - towards, centre - towards);
+				PlayerLoopHost.Advance(1f);
+			}
+			Assert.True(OnScreen(building), "the building is in view");
 			Tap(building);
 			var tab = UIManager.GetPanel<TradeView>().GetComponentInChildren<T>();
 			Assert.True(tab != null && tab.Visible, "the trade panel shows its tab");
 			return tab;
 		}
+
+		private static bool OnScreen(Component building) =>
+			ScreenPoint(building) is var point && point.x > 0 && point.x < Screen.width && point.y > 0 && point.y < Screen.height;
 
 		private static GlobalCityMapView GlobalMap => Get<IGameManager>().GlobalCityMapView;
 

@@ -99,7 +99,7 @@ namespace Assets.LanraRa.Input.InputController
             }
 
             _swipeHappened = true;
-            var delta = CurrentTouchPosition - _lastPosition;
+            var delta = (CurrentTouchPosition - _lastPosition) / Screen.dpi; // the camera's swipe in inches of the screen
             _lastPosition = CurrentTouchPosition;
             onSwipe(CurrentTouchPosition, new Vector3(-delta.x, 0f, -delta.y), true);
         }
