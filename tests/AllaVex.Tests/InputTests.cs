@@ -57,7 +57,7 @@ namespace AllaVex.Tests
 			Wheel(-1000f);
 			Assert.Equal(camera.MinZoom, camera.CurrentZoom);
 
-			for (var swipes = 0; swipes < 5; swipes++) // to the city's border
+			for (var swipes = 0; swipes < 10; swipes++) // to the city's border (the three sectors' maps)
 				Swipe(centre, centre + new Vector3(-500f, -500f, 0f), centre + new Vector3(-1000f, -1000f, 0f));
 			var far = camera.Position;
 			Swipe(centre, centre + new Vector3(-1000f, -1000f, 0f));
