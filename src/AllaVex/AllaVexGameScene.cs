@@ -498,7 +498,7 @@ namespace AllaVex
 			Camera = cameraObject.AddComponent<CameraView>();
 			var bounds = Child("CameraBounds", cameraObject).AddComponent<CameraBounds>();
 			bounds.Min = new Vector2(-10f, -10f);
-			bounds.Max = new Vector2(50f, 50f);
+			bounds.Max = new Vector2(100f, 100f); // the three sectors' maps (town, heavy industry above it, farm beside it), a margin round them
 			Camera.CameraBounds = bounds;
 			Camera.CloudAnimation = Child("CloudAnimation", cameraObject).AddComponent<CanvasObjectFlyEffect>();
 			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f });
@@ -558,6 +558,23 @@ namespace AllaVex
 					FillReferences(tutorialView, 1);
 				}
 			}
+
+			// the soft tutorials' parts: a quest's card is a button (the goals' tutorial waits for the player's tap on it); the
+			// buildings shop's farm tabs (the HUD's farm button shows its crops)
+			questInfo.gameObject.AddComponent<Button>();
+			var farmTabs = Child("FarmTabs", shop.gameObject).AddComponent<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter>();
+			farmTabs.Filters = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter>();
+			foreach (var category in new[] { AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Crops, AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Animals })
+			{
+				var tab = Child(category.ToString(), farmTabs.gameObject);
+				var notification = Child("Notification", tab).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudNotificationButton>();
+				FillReferences(notification, 1);
+				farmTabs.Filters.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter { BuildingsCategory = category, Toggle = tab.AddComponent<Toggle>(), Notification = notification });
+			}
+			shop.SectorDependencieses.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies
+			{
+				SectorType = AllaVex.GameLogic.BuildingSystem.City.Models.Api.BusinessSectorsTypes.Farm, CategoriesFilter = farmTabs
+			});
 
 			// the storyline (a new player's story before the tutorial): its camera, its scenes (Spine prefabs of Resources: blank),
 			// the loader panel it hides while playing, its skip button (hidden until the story plays)
@@ -950,6 +967,11 @@ namespace AllaVex
 		{
 			var building = Child(name, GlobalCityMap.gameObject);
 			building.AddComponent<BoxCollider>();
+			building.AddComponent<MeshFilter>(); // its blank mesh, which the lookers over it (its upgrade arrow, its hint) read
+			// the player's tap (issue 24): on the input's Buildings layer, at its place on the global map (the buildings in a row,
+			// as their map positions; the global map south of the town, inside the camera's bounds)
+			building.layer = LayerMask.NameToLayer("Buildings");
+			building.transform.position = new Vector3(4f + 6f * (GlobalCityMap.transform.childCount - 1), 0f, -5f);
 			return building.AddComponent<T>();
 		}
 
