@@ -398,6 +398,9 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(2f);
 			FastFinish(97, 25, heavy);
 			Assert.Equal((int)StepType.ChangeSolarPanelAoe, ServerStep);
+			var levelUp = UIManager.GetPanel<AllaVex.Engine.UI.Views.LevelUpPanel.LevelUpPanelView>(); // its experience: the next level
+			Assert.True(levelUp.Visible);
+			levelUp.CloseButton.onClick.Invoke();
 
 			// the factory's power: after the step's wait, its attention's popup pressed, a tap on the power plant, its area's
 			// bottom-right toggle
@@ -430,6 +433,46 @@ namespace AllaVex.Tests
 				.First(b => b.MapObjectView == factoryView).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
 			Done(28);
 			Assert.Equal((int)StepType.UpgradeThirdResidental, ServerStep);
+
+			// the third dwelling's next level: two replics (a tap each; the camera flies on the wall clock), a tap on it, its
+			// panel's upgrade button, its iron dropped
+			Replic();
+			PlayerLoopHost.Advance(5f);
+			Replic();
+			PlayerLoopHost.Advance(5f);
+			Tap(town.GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(GameState.Int(third["building_map_id"]))));
+			PlayerLoopHost.Advance(0.5f);
+			UIManager.GetPanel<DwellingPanelView>().UpgradeButton.onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			PassTime(1);
+			UIManager.GetPanel<UpgradeWithProductsPanelView>().DragReceiver.PutObject(UIManager.GetPanel<UpgradeWithProductsPanelView>().UpgradeItems[0]);
+			PlayerLoopHost.Advance(0.5f);
+			Done(29);
+			Assert.Equal(2, GameState.Int(third["building_level"]));
+			Assert.Equal((int)StepType.Congrats, ServerStep);
+			// an hour passes: the city hall's taxes (the second goal asks for them), collected on the HUD's population tooltip
+			PassTime(3600);
+			var populationTooltip = hud.GetComponentInChildren<HudTooltipPopulation>(true);
+			hud.ShowPopulationPopup();
+			populationTooltip.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+
+			// the congratulations (a tap); the second goal's rewards: the replic (a tap), a tap on the quests building, the goal's
+			// collect button, the box's claim button: the tutorial ends
+			Replic();
+			Done(30);
+			Replic();
+			PassTime(3);
+			Tap(town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Quests).MapID));
+			PlayerLoopHost.Advance(0.5f);
+			Assert.True(questsPanel.GetQuestItem(TutorialConst.QuestSecondGoalID).CollectButton.interactable); // achieved
+			questsPanel.GetQuestItem(TutorialConst.QuestSecondGoalID).CollectButton.onClick.Invoke();
+			PassTime(2);
+			UIManager.GetPanel<RewardBoxPopupView>().ClaimButton.onClick.Invoke();
+			Done(31);
+			Assert.True(PlayerLoopHost.RunUntil(() => tutorial.IsTutorialCompleted, 10));
+			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
+			Assert.Equal(GameState.QuestCompleted, GameState.Int(_server.State.Player("quests")["available"].AsArray().Single(q => GameState.Int(q["quest_id"]) == 2)["status"]));
 		}
 
 		/// <summary>That many seconds pass for the server and for the tutorial's waits (RealTimeTimer reads the wall clock through
