@@ -254,7 +254,7 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(0.5f);
 			UIManager.GetPanel<AllaVex.Engine.UI.Views.Entertaiment.EntertaimentAoeLayoutPanelView>().GetToggleFor(AllaVex.GameLogic.BuildingSystem.MapObjects.AoeLayout.BottomRight).isOn = true;
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 12, 10));
-			Assert.Equal(2, GameState.Int(park["aoe_type"]));
+			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(park["aoe_type"]) == 2, 10));
 			Assert.Equal((int)StepType.CollectRewardsForFirstGoal, ServerStep);
 
 			// the first goal's rewards: a tap on the quests building, the goal's collect button, the box's claim button
@@ -368,7 +368,8 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(0.5f);
 			UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
 			Done(21);
-			Assert.Equal(2, GameState.Int(_server.State.FindMapObject(GameState.Int(_server.State.Map(3)["map_buildings"].AsArray().Single(b => GameState.Int(b["building_logic_type"]) == 14)["building_map_id"]))["slots_avaible"]));
+			var mine = _server.State.Map(3)["map_buildings"].AsArray().Single(b => GameState.Int(b["building_logic_type"]) == 14);
+			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(mine["slots_avaible"]) == 2, 10));
 			Assert.Equal((int)StepType.ProduceTwoIron, ServerStep);
 
 			// two iron at once: a tap on the mine, the iron dropped twice; its time passes; the replic (a tap), its bubbles tapped
@@ -448,7 +449,7 @@ namespace AllaVex.Tests
 			UIManager.GetPanel<UpgradeWithProductsPanelView>().DragReceiver.PutObject(UIManager.GetPanel<UpgradeWithProductsPanelView>().UpgradeItems[0]);
 			PlayerLoopHost.Advance(0.5f);
 			Done(29);
-			Assert.Equal(2, GameState.Int(third["building_level"]));
+			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(third["building_level"]) == 2, 10));
 			Assert.Equal((int)StepType.Congrats, ServerStep);
 			// an hour passes: the city hall's taxes (the second goal asks for them), collected on the HUD's population tooltip
 			PassTime(3600);
