@@ -212,27 +212,33 @@ namespace AllaVex
 			var shopScroll = shop.transform.Find("_scroll").GetComponent<ScrollRect>(); // the items' row, scrolled to an item
 			shopScroll.viewport = Child("Viewport", shopScroll.gameObject).AddComponent<RectTransform>();
 			SetField(shopItem.GetComponent<AllaVex.Engine.UI.Extensions.BuildingsShopPanel.BuildingItem>(), "_grayscaleMaterial", new Material(Shader.Find("Standard")));
-			var townTabs = Child("TownTabs", shop.gameObject).AddComponent<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter>();
-			townTabs.Filters = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter>();
-			foreach (var category in new[] { AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Residential,
-				         AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Energy,
-				         AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Entertaiment })
+			// each sector's category tabs (a toggle and its notification each): the town's, the heavy industry's (the metal bars
+			// factory is bought on its metal tab), the farm's (the HUD's farm button shows its crops)
+			shop.SectorDependencieses = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies>();
+			foreach (var (sector, categories) in new[]
 			{
-				var tab = Child(category.ToString(), townTabs.gameObject);
-				var notification = Child("Notification", tab).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudNotificationButton>();
-				FillReferences(notification, 1);
-				townTabs.Filters.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter
+				(BusinessSectorsTypes.Town, new[] { BuildingsCategories.Residential, BuildingsCategories.Energy, BuildingsCategories.Entertaiment }),
+				(BusinessSectorsTypes.HeavyIndustry, new[] { BuildingsCategories.Stone, BuildingsCategories.Metal, BuildingsCategories.Vehicle }),
+				(BusinessSectorsTypes.Farm, new[] { BuildingsCategories.Crops, BuildingsCategories.Animals })
+			})
+			{
+				var tabs = Child(sector + "Tabs", shop.gameObject).AddComponent<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter>();
+				tabs.Filters = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter>();
+				foreach (var category in categories)
 				{
-					BuildingsCategory = category, Toggle = tab.AddComponent<Toggle>(), Notification = notification
+					var tab = Child(category.ToString(), tabs.gameObject);
+					var notification = Child("Notification", tab).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudNotificationButton>();
+					FillReferences(notification, 1);
+					tabs.Filters.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter
+					{
+						BuildingsCategory = category, Toggle = tab.AddComponent<Toggle>(), Notification = notification
+					});
+				}
+				shop.SectorDependencieses.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies
+				{
+					SectorType = sector, CategoriesFilter = tabs
 				});
 			}
-			shop.SectorDependencieses = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies>
-			{
-				new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies
-				{
-					SectorType = AllaVex.GameLogic.BuildingSystem.City.Models.Api.BusinessSectorsTypes.Town, CategoriesFilter = townTabs
-				}
-			};
 			BuildingsIcons = Child("BuildingsIconsManager", ui).AddComponent<BuildingsIconsManager>();
 
 			// the tooltips (a message's, a product's): the manager listens from the start; its tooltips (UI rects) are
@@ -457,21 +463,6 @@ namespace AllaVex
 			var rewardBox = Panel<RewardBoxPopupView>("RewardBoxPopup", hidden);
 			rewardBox.transform.Find("_rewardItemPrefab").SetParent(_prefabs.transform, false);
 			popups.Add(rewardBox);
-			// the shop's heavy industry tabs (the metal bars factory is bought on its metal tab)
-			var heavyTabs = Child("HeavyIndustryTabs", shop.gameObject).AddComponent<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter>();
-			heavyTabs.Filters = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter>();
-			foreach (var category in new[] { AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Stone,
-				         AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Metal, AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Vehicle })
-			{
-				var tab = Child(category.ToString(), heavyTabs.gameObject);
-				var notification = Child("Notification", tab).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudNotificationButton>();
-				FillReferences(notification, 1);
-				heavyTabs.Filters.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter { BuildingsCategory = category, Toggle = tab.AddComponent<Toggle>(), Notification = notification });
-			}
-			shop.SectorDependencieses.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies
-			{
-				SectorType = AllaVex.GameLogic.BuildingSystem.City.Models.Api.BusinessSectorsTypes.HeavyIndustry, CategoriesFilter = heavyTabs
-			});
 
 			LoaderPanel = Child("LoaderPanel", hidden).AddComponent<LoaderPanelView>();
 			var loader = LoaderPanel.gameObject;
@@ -558,23 +549,6 @@ namespace AllaVex
 					FillReferences(tutorialView, 1);
 				}
 			}
-
-			// the soft tutorials' parts: a quest's card is a button (the goals' tutorial waits for the player's tap on it); the
-			// buildings shop's farm tabs (the HUD's farm button shows its crops)
-			questInfo.gameObject.AddComponent<Button>();
-			var farmTabs = Child("FarmTabs", shop.gameObject).AddComponent<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter>();
-			farmTabs.Filters = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter>();
-			foreach (var category in new[] { AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Crops, AllaVex.GameLogic.BuildingSystem.City.Models.Api.BuildingsCategories.Animals })
-			{
-				var tab = Child(category.ToString(), farmTabs.gameObject);
-				var notification = Child("Notification", tab).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudNotificationButton>();
-				FillReferences(notification, 1);
-				farmTabs.Filters.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter { BuildingsCategory = category, Toggle = tab.AddComponent<Toggle>(), Notification = notification });
-			}
-			shop.SectorDependencieses.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies
-			{
-				SectorType = AllaVex.GameLogic.BuildingSystem.City.Models.Api.BusinessSectorsTypes.Farm, CategoriesFilter = farmTabs
-			});
 
 			// the storyline (a new player's story before the tutorial): its camera, its scenes (Spine prefabs of Resources: blank),
 			// the loader panel it hides while playing, its skip button (hidden until the story plays)

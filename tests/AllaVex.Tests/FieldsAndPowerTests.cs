@@ -45,16 +45,6 @@ namespace AllaVex.Tests
 
 		private int Stored(int product) => GameState.Int(_server.State.Profile["user_products"]?[product.ToString()]);
 
-		/// <summary>That many seconds pass for the server and for the game's timers (RealTimeTimer reads the wall clock
-		/// through TimeOptimizator, whose start moves back), then frames run.</summary>
-		private void PassTime(int seconds)
-		{
-			_server.State.AdvanceTime(seconds);
-			var start = typeof(TimeOptimizator).GetField("_startTime", BindingFlags.NonPublic | BindingFlags.Static)!;
-			start.SetValue(null, ((DateTime)start.GetValue(null)!).AddSeconds(-seconds));
-			Settle();
-		}
-
 		private static void Settle() => PlayerLoopHost.Run(0.5f);
 
 		/// <summary>The player has <paramref name="count"/> of <paramref name="product"/> when the game starts.</summary>

@@ -57,6 +57,16 @@ namespace AllaVex.Tests
 			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
 
+		/// <summary>That many seconds pass for the server and for the game's timers (RealTimeTimer reads the wall clock
+		/// through TimeOptimizator, whose start moves back), then frames run.</summary>
+		protected void PassTime(int seconds)
+		{
+			_server.State.AdvanceTime(seconds);
+			var start = typeof(Assets.LanraRa.UtilitesEngine.TimeOptimizator).GetField("_startTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!;
+			start.SetValue(null, ((DateTime)start.GetValue(null)!).AddSeconds(-seconds));
+			PlayerLoopHost.Run(0.5f);
+		}
+
 		/// <summary>Where the camera sees the centre of the target's collider (a building, a locked sub-sector), on the screen,
 		/// once the loader's clouds have lifted (after the start).</summary>
 		protected static Vector3 ScreenPoint(Component target)

@@ -59,16 +59,6 @@ namespace AllaVex.Tests
 		private int StoredProduct(Id<Product> product) => GameState.Int(_server.State.Profile["user_products"]![product.Value.ToString()]);
 		private int StoredInt(string field) => GameState.Int(_server.State.Profile[field]);
 
-		/// <summary>That many seconds pass for the server and for the game's timers (RealTimeTimer reads the wall clock
-		/// through TimeOptimizator, whose start moves back), then frames run.</summary>
-		private void PassTime(int seconds)
-		{
-			_server.State.AdvanceTime(seconds);
-			var start = typeof(TimeOptimizator).GetField("_startTime", BindingFlags.NonPublic | BindingFlags.Static)!;
-			start.SetValue(null, ((DateTime)start.GetValue(null)!).AddSeconds(-seconds));
-			PlayerLoopHost.Run(0.5f);
-		}
-
 		// ------------------------------------------------------------ order desk
 
 		/// <summary>The heavy industry's order desk, shown by the tap on its building's attention (an order can be completed); its order boxes.</summary>

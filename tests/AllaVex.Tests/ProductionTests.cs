@@ -60,16 +60,6 @@ namespace AllaVex.Tests
 
 		private int ServerSlots => (_server.State.FindMapObject(FactoryMapId)["produce_slot"] as JsonArray)?.Count ?? 0;
 
-		/// <summary>That many seconds pass for the server and for the game's timers (RealTimeTimer reads the wall clock
-		/// through TimeOptimizator, whose start moves back), then frames run.</summary>
-		private void PassTime(int seconds)
-		{
-			_server.State.AdvanceTime(seconds);
-			var start = typeof(TimeOptimizator).GetField("_startTime", BindingFlags.NonPublic | BindingFlags.Static)!;
-			start.SetValue(null, ((DateTime)start.GetValue(null)!).AddSeconds(-seconds));
-			Settle();
-		}
-
 		/// <summary>Waits for the requests in flight (the stand-in answers at once; the client reads on the next frames).</summary>
 		private static void Settle() => PlayerLoopHost.Run(0.5f);
 

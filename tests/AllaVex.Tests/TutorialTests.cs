@@ -476,16 +476,6 @@ namespace AllaVex.Tests
 			Assert.Equal(GameState.QuestCompleted, GameState.Int(_server.State.Player("quests")["available"].AsArray().Single(q => GameState.Int(q["quest_id"]) == 2)["status"]));
 		}
 
-		/// <summary>That many seconds pass for the server and for the tutorial's waits (RealTimeTimer reads the wall clock through
-		/// TimeOptimizator, whose start moves back), then frames run.</summary>
-		private void PassTime(int seconds)
-		{
-			_server.State.AdvanceTime(seconds);
-			var start = typeof(Assets.LanraRa.UtilitesEngine.TimeOptimizator).GetField("_startTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!;
-			start.SetValue(null, ((DateTime)start.GetValue(null)!).AddSeconds(-seconds));
-			PlayerLoopHost.Advance(0.5f);
-		}
-
 		[Fact]
 		public void WhileAStepRunsOnlyWhatItApprovesIsAllowed()
 		{
