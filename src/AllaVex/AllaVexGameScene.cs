@@ -779,8 +779,8 @@ namespace AllaVex
 
 			// the city's screens (issue 21): the HUD's other buttons (their clicks as the prefab wires them: the sectors' build
 			// buttons, the remove-road button on its image's object, the gems and warehouse buttons on theirs, the buttons that
-			// have no field: quests, bank, coins, gems' info, auction, hints, chat, home), the construction
-			// progress bar's speed-up button, the buy popup's yes button
+			// have no field: quests, bank, coins, gems' info, auction, hints, chat, home, the population's, happiness' and profile's
+			// tooltips), the construction progress bar's speed-up button, the buy popup's yes button
 			Hud.ButtonAgro.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.Farm));
 			Hud.ButtonIndustrial.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.HeavyIndustry));
 			foreach (var (button, click) in new (string, UnityEngine.Events.UnityAction)[] { ("_removeRoadImage", Hud.OnRemoveRoadButtonClick),
@@ -789,7 +789,8 @@ namespace AllaVex
 				         ("_gameObjectNanoGems", Hud.OnOpenNanoGemsBankButtonClick), ("_gameObjectWarehouseSlider", Hud.OnWarehouseButtonClick),
 				         ("BankButton", Hud.OnOpenBankButtonClick), ("SoftBankButton", Hud.OnOpenSoftBankButtonClick),
 				         ("NanoGemsInfoButton", Hud.OnOpenNanoGemsInfoButtonClick), ("AuctionButton", Hud.OnAuctionButtonClick),
-				         ("HintsButton", Hud.OnHintsButtonClick), ("ChatButton", Hud.OnChatButtonClick), ("HomeButton", Hud.OnHomeButtonClick) })
+				         ("HintsButton", Hud.OnHintsButtonClick), ("ChatButton", Hud.OnChatButtonClick), ("HomeButton", Hud.OnHomeButtonClick),
+				         ("PopulationButton", Hud.ShowPopulationPopup), ("HappinessButton", Hud.ShowHappinessTooltip), ("ProfileButton", Hud.ShowProfileTooltip) })
 			{
 				(hud.transform.Find(button)?.gameObject ?? Child(button, hud)).AddComponent<Button>().onClick.AddListener(click);
 			}

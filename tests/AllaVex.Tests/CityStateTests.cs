@@ -70,7 +70,7 @@ namespace AllaVex.Tests
 			_server.State.AdvanceTime(3600);
 			coins = ServerCoins;
 			var tooltip = UIManager.GetPanel<HudView>().GetComponentInChildren<HudTooltipPopulation>(true);
-			UIManager.GetPanel<HudView>().ShowPopulationPopup();
+			UIManager.GetPanel<HudView>().transform.Find("PopulationButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(tooltip.Visible);
 			tooltip.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency > coins, 10));
@@ -189,7 +189,7 @@ namespace AllaVex.Tests
 			Assert.Equal(0, GameState.Int(_server.State.Profile["city"]["happiness"]));
 			Assert.False(_server.State.FindMapObject(house.MapID.Value)["happiness_connected"].GetValue<bool>());
 			Assert.False(happy.IsEnabled);
-			UIManager.GetPanel<HudView>().ShowHappinessTooltip(); // the HUD's happiness scale
+			UIManager.GetPanel<HudView>().transform.Find("HappinessButton").GetComponent<Button>().onClick.Invoke(); // the HUD's happiness scale
 			Assert.Equal(0f, UIManager.GetPanel<HudTooltipSatisfaction>().GetComponentInChildren<HappyColumn>().transform.Find("_fillImage").GetComponent<Image>().fillAmount);
 		}
 

@@ -454,7 +454,7 @@ namespace AllaVex.Tests
 			// an hour passes: the city hall's taxes (the second goal asks for them), collected on the HUD's population tooltip
 			PassTime(3600);
 			var populationTooltip = hud.GetComponentInChildren<HudTooltipPopulation>(true);
-			hud.ShowPopulationPopup();
+			hud.transform.Find("PopulationButton").GetComponent<Button>().onClick.Invoke();
 			populationTooltip.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
 			PlayerLoopHost.Advance(0.5f);
 
