@@ -766,7 +766,7 @@ public static class GameServerHost
         });
 
         // ------------------------------------------------------------ casino
-        // SpinCasinoRoulette -> the index of the won award (bare number); free once a day, else "cost" premium coins
+        // SpinCasinoRoulette -> the won award's type (bare number; the client finds the award and the wheel's item by it); free once a day, else "cost" premium coins
         Map(app, "PUT", "/v1/user/casino/{n}", (_, st) =>
         {
             var casino = st.Player("casino");
@@ -777,7 +777,8 @@ public static class GameServerHost
             var spins = GameState.Int(casino["_spins"]);
             casino["_spins"] = spins + 1;
             casino["_won"] = spins % awards.Count;
-            return spins % awards.Count;
+            st.Profile["casino_award"] = GameState.Int(awards[spins % awards.Count]["type"]);
+            return GameState.Int(awards[spins % awards.Count]["type"]);
         });
         // ClaimCasinoReward: gives the award won by the last spin
         Map(app, "POST", "/v1/user/casino", (_, st) =>
@@ -786,6 +787,7 @@ public static class GameServerHost
             if (casino["_won"] == null) throw new GameError(422, "nothing won to claim");
             var award = ((JsonArray)casino["awards"])[GameState.Int(casino["_won"])]!;
             casino.AsObject().Remove("_won");
+            st.Profile["casino_award"] = -1;
             var count = GameState.Int(award["count"]);
             switch (GameState.Int(award["type"])) // CasinoAwardType
             {

@@ -56,7 +56,7 @@ namespace AllaVex.Tests
 		}
 
 		/// <summary>The replic shown (its camera come to rest), the player's tap on it.</summary>
-		private static void TapTheReplic()
+		internal static void TapTheReplic()
 		{
 			Assert.True(PlayerLoopHost.RunUntil(() => Controls.ReplicsController.Visible && Controls.FullBlockerGUI.Visible, 10));
 			PlayerLoopHost.Advance(2f);
