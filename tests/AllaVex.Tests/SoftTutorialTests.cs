@@ -7,6 +7,8 @@ using AllaVex.Engine.UI.Views.BuildingsShopPanel;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.GameManager.Models.api;
+using AllaVex.GameLogic.MinePanel;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.Quests;
 using AllaVex.GameLogic.Settings.BuildSettings.Models.Api;
@@ -65,7 +67,7 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
-		public void TheElectricityTutorialLeadsFromTheDwellingWithoutPowerToThePowerStationAndTheOrderDeskAndEndsOnce()
+		public void TheElectricityTutorialLeadsFromTheDwellingWithoutPowerToThePowerStationAndTheOrderDeskThenTheIronsTwoToTheBatterysOrderEachEndsOnce()
 		{
 			// the power station (10) lights ten finished dwellings: the town's first dwelling (level 0) has no power
 			var town = _server.State.Map(1)["map_buildings"].AsArray();
@@ -106,6 +108,46 @@ namespace AllaVex.Tests
 			Get<SignalLaunchSoftTutorial>().Dispatch(SoftTutorialType.Electricity, false);
 			PlayerLoopHost.Advance(1f);
 			Assert.Single(_completed);
+
+			// the iron (the desk still shown): the battery's order pressed, 3 s, the mine tapped, the iron dropped on its panel
+			var desk = UIManager.GetPanel<OrderDeskPanelView>();
+			desk.GetOrderBoxStandByProduct(TutorialConst.BatteryID).GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			PassTime(3);
+			Assert.False(desk.Visible);
+			var mine = View(3, Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).FindMapObject(MapObjectintTypes.Mine).MapID.Value);
+			Tap(mine);
+			PlayerLoopHost.Advance(0.5f);
+			var minePanel = UIManager.GetPanel<MinePanelView>();
+			Assert.True(minePanel.Visible);
+			minePanel.MineDragReceiver.PutObject(minePanel.DraggableProductItems[0]);
+			Assert.True(PlayerLoopHost.RunUntil(() => Reported(SoftTutorialType.IndustrialOrderDesk_ProduceIron) != null, 10));
+
+			// the iron ready (the next one launched): its bubble tapped, the desk tapped, the battery's order sent, the power
+			// station tapped, the replic, its upgrade pressed
+			PassTime(60);
+			PlayerLoopHost.Advance(2.5f);
+			Get<AllaVex.Engine.UI.IWorldSpaceCanvas>().ReadyProudctsController.ItemContainer.CurrentItems.Cast<ReadyProductItem>()
+				.Single(b => b.MapObjectView == mine).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+			PlayerLoopHost.Advance(2.5f);
+			Tap(View(3, 60));
+			PlayerLoopHost.Advance(0.5f);
+			desk.GetOrderBoxStandByProduct(TutorialConst.BatteryID).GetComponent<Button>().onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			desk.OrderInfoPopup.SendOrderButton.onClick.Invoke();
+			PlayerLoopHost.Advance(2.5f);
+			Tap(Get<IGameManager>().GlobalCityMapView.PowerStationView);
+			PlayerLoopHost.Advance(0.5f);
+			Assert.True(upgrade.Visible);
+			TapTheReplic();
+			upgrade.ButtonUpgrade.onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			Assert.True(PlayerLoopHost.RunUntil(() => Reported(SoftTutorialType.IndustrialOrderDesk_CollectIron) != null, 10));
+			Assert.Equal(new[] { SoftTutorialType.Electricity, SoftTutorialType.IndustrialOrderDesk_ProduceIron, SoftTutorialType.IndustrialOrderDesk_CollectIron }, _completed);
+			Assert.Equal(1, GameState.Int(Reported(SoftTutorialType.IndustrialOrderDesk_ProduceIron)));
+			Assert.Equal(1, GameState.Int(Reported(SoftTutorialType.IndustrialOrderDesk_CollectIron)));
+			Assert.Empty(_server.State.Player("order-desks")["sectors"]["3"]["orders"]["1"]["products"].AsArray()); // the battery's order sent
+			Assert.False(Get<ISoftTutorial>().IsSomeTutorialNowWorking);
 		}
 
 		[Fact]
