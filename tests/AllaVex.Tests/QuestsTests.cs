@@ -120,9 +120,9 @@ namespace AllaVex.Tests
 
 			var panel = UIManager.GetPanel<QuestsBuildingPanelView>();
 			Assert.True(panel.Visible);
-			// the quest in progress (its collect button inactive), then the next ones, locked (the city order desk's at level 3)
+			// the quest in progress (its collect button inactive), then the next ones, locked (the casino's at level 2, the city order desk's at 3)
 			var cards = panel.GetComponentsInChildren<QuestInfoView>();
-			Assert.Equal(new[] { Quest(FirstQuest), Quest(SecondQuest), Quest(new Id<IQuest>(14)) }, cards.Select(c => c.Quest));
+			Assert.Equal(new[] { Quest(FirstQuest), Quest(SecondQuest), Quest(new Id<IQuest>(10)), Quest(new Id<IQuest>(14)) }, cards.Select(c => c.Quest));
 			Assert.Equal(Quest(FirstQuest).Title, Text(cards[0], "_headerTitle"));
 			Assert.False(cards[0].CollectButton.interactable);
 			Assert.False(cards[1].CollectButton.gameObject.activeSelf);
