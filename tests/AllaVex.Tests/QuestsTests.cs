@@ -285,8 +285,8 @@ namespace AllaVex.Tests
 		[Fact]
 		public void AtTheLastLevelExperienceStopsAtItsLimit()
 		{
-			Stored["level"] = 2; // the last level of the balance: 300 experience
-			Stored["experience"] = 250;
+			Stored["level"] = 8; // the last level of the balance: 3600 experience
+			Stored["experience"] = 3550;
 			StoreQuest(2, GameState.QuestAchieved); // 100 experience
 			Assert.True(Start());
 			var levelUps = 0;
@@ -296,10 +296,10 @@ namespace AllaVex.Tests
 			Settle();
 
 			Assert.Equal(0, levelUps);
-			Assert.Equal(2, Profile.CurrentLevelData.CurrentLevel);
-			Assert.Equal(300, Profile.CurrentLevelData.CurrentExp);
-			Assert.Equal(2, GameState.Int(Stored["level"]));
-			Assert.Equal(300, GameState.Int(Stored["experience"]));
+			Assert.Equal(8, Profile.CurrentLevelData.CurrentLevel);
+			Assert.Equal(3600, Profile.CurrentLevelData.CurrentExp);
+			Assert.Equal(8, GameState.Int(Stored["level"]));
+			Assert.Equal(3600, GameState.Int(Stored["experience"]));
 		}
 	}
 }
