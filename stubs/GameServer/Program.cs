@@ -777,8 +777,9 @@ public static class GameServerHost
             var spins = GameState.Int(casino["_spins"]);
             casino["_spins"] = spins + 1;
             casino["_won"] = spins % awards.Count;
-            st.Profile["casino_award"] = GameState.Int(awards[spins % awards.Count]["type"]);
-            return GameState.Int(awards[spins % awards.Count]["type"]);
+            var type = GameState.Int(awards[spins % awards.Count]["type"]);
+            st.Profile["casino_award"] = type;
+            return type;
         });
         // ClaimCasinoReward: gives the award won by the last spin
         Map(app, "POST", "/v1/user/casino", (_, st) =>
