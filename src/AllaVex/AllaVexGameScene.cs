@@ -1087,7 +1087,7 @@ namespace AllaVex
 			_awakeAtStart.Add(foodSupply);
 
 			// the city order desk (its mediator shows it on its building's tap: it awakes with the scene, then hides): a view
-			// for each truck with its slots' views (a slot's button), the info of the slot chosen (its load button), the
+			// for each truck with its slots' views (a slot's button), the info of the slot chosen (its load and buy buttons), the
 			// video's sub-panel (the panel's child); UI rects where their code reads them
 			var cityDesk = Child("CityOrderDeskPanel", hidden).AddComponent<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.CityOrderDeskPanelView>();
 			var trucks = new List<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.OrderTruckView>();
@@ -1106,12 +1106,27 @@ namespace AllaVex
 				}
 				SetField(trucks[i], "_truckSlotViews", truckSlots);
 				FillReferences(trucks[i], 1);
+				// the truck's clips (art: blank) call its events' receiver, on the animation's object: the trip's elements
+				// shown once it has left, hidden when it is back, then its award's or its next order's slots
+				var truckAnimation = Field<Animation>(trucks[i], "_truckAnimation");
+				SetField(trucks[i], "_carAnimationEventsReceiver", truckAnimation.gameObject.AddComponent<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.CarAnimationEventsReceiver>());
+				foreach (var (clipName, functions) in new[] { ("SendOrder", new[] { "ShowCarInTripElements" }), ("ResultArrived", new[] { "HideCarInTripElements", "OnResultArrivedAnimationEnds" }), ("GetNewOrder", new[] { "OnGetNewOrderAnimationEnds" }) })
+				{
+					var clip = new AnimationClip { name = clipName };
+					foreach (var function in functions)
+					{
+						clip.AddEvent(new AnimationEvent { functionName = function });
+					}
+					truckAnimation.AddClip(clip, clipName);
+				}
 				Field<Button>(trucks[i], "_skipTripTimeButton").onClick.AddListener(trucks[i].OnSkipTruckWaitingButtonClick);
 			}
 			SetField(cityDesk, "_truckViews", trucks);
 			FillReferences(cityDesk, 2);
 			SetField(Field<Component>(cityDesk, "_cityOrderDeskAdView"), "_panelType", PanelType.Child);
 			cityDesk.InfoPanel.gameObject.AddComponent<RectTransform>();
+			cityDesk.InfoPanel.LoadProductButton.AddComponent<Button>().onClick.AddListener(cityDesk.InfoPanel.OnLoadButtonClick);
+			Field<GameObject>(cityDesk.InfoPanel, "_buyProductButton").AddComponent<Button>().onClick.AddListener(cityDesk.InfoPanel.BuyProductButtonClick);
 			foreach (var counter in cityDesk.GetComponentsInChildren<TextCounterEffect>(true))
 			{
 				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes

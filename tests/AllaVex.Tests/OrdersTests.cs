@@ -196,7 +196,7 @@ namespace AllaVex.Tests
 			for (var i = 0; i < truck.TruckSlots.Count; i++)
 			{
 				Press(panel.TrackViews[truck.Position - 1].TruckSlotViews[i], "_slotButton");
-				panel.InfoPanel.OnLoadButtonClick();
+				panel.InfoPanel.LoadProductButton.GetComponent<Button>().onClick.Invoke();
 				var slot = truck.TruckSlots[i];
 				Assert.True(PlayerLoopHost.RunUntil(() => slot.IsLoaded && confirmed == i + 1, 10));
 			}
@@ -235,13 +235,10 @@ namespace AllaVex.Tests
 			Assert.Equal(45, Resources.HardCurrency);
 			Assert.Equal(45, StoredInt("premium_coins"));
 
-			// the desk opened again (the truck's arrival is an animation: none here), the award's slot button takes it
+			// the truck's arrival (the desk still shown): the award's slot button takes it
 			var taken = false;
 			Get<SignalOnCityOrderAwardTaken>().AddListener(() => taken = true);
-			panel.Hide();
-			Assert.True(PlayerLoopHost.RunUntil(() => !panel.Visible, 5));
-			PlayerLoopHost.Advance(1f); // the camera comes to rest
-			panel = OpenCityDesk();
+			PlayerLoopHost.Advance(0.5f);
 			Press(panel.TrackViews[0].TruckSlotViews.First(v => v.IsAward), "_slotButton");
 			Assert.True(PlayerLoopHost.RunUntil(() => taken, 10));
 			Assert.Equal(2, Resources.GetProductCount(Bars));

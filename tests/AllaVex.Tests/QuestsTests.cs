@@ -120,9 +120,10 @@ namespace AllaVex.Tests
 
 			var panel = UIManager.GetPanel<QuestsBuildingPanelView>();
 			Assert.True(panel.Visible);
-			// the quest in progress (its collect button inactive), then the next ones, locked (the casino's at level 2, the city order desk's at 3)
+			// the quest in progress (its collect button inactive), then the next ones, locked (after a goal: the city order desk's
+			// orders, the cinema; the casino's at level 2, the city order desk's at 3)
 			var cards = panel.GetComponentsInChildren<QuestInfoView>();
-			Assert.Equal(new[] { Quest(FirstQuest), Quest(SecondQuest), Quest(new Id<IQuest>(10)), Quest(new Id<IQuest>(14)) }, cards.Select(c => c.Quest));
+			Assert.Equal(new[] { FirstQuest, SecondQuest, new Id<IQuest>(27), new Id<IQuest>(26), new Id<IQuest>(10), new Id<IQuest>(14) }.Select(Quest), cards.Select(c => c.Quest));
 			Assert.Equal(Quest(FirstQuest).Title, Text(cards[0], "_headerTitle"));
 			Assert.False(cards[0].CollectButton.interactable);
 			Assert.False(cards[1].CollectButton.gameObject.activeSelf);

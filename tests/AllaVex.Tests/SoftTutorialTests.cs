@@ -277,5 +277,81 @@ namespace AllaVex.Tests
 			Assert.False(Get<ISoftTutorial>().IsSomeTutorialNowWorking);
 			Assert.False(Get<IPlayerProfile>().IsAllowToLaunchSoftTutorial(SoftTutorialType.Casino));
 		}
+
+		[Fact]
+		public void TheCityOrderDesksTutorialLeadsThroughLoadingTheFirstTrucksSlotItsTripAndItsAwardAndEndsOnce()
+		{
+			// the goal of sending orders from the city order desk in progress; the first truck's one order: two ore (the player has ten)
+			_server.State.Player("quests")["available"].AsArray().Add(new JsonObject { ["quest_id"] = 27, ["status"] = 3, ["conditions_current_achieve"] = new JsonArray() });
+			var truck = _server.State.Player("city-order-desk")["orders"]["1"];
+			truck["products"].AsArray().RemoveAt(1);
+			Assert.True(StartReleaseBuild());
+
+			// launched once the clouds lift: the city order desk tapped, the first slot, its load button
+			Assert.True(PlayerLoopHost.RunUntil(() => Get<ISoftTutorial>().IsSomeTutorialNowWorking, 10));
+			PlayerLoopHost.Advance(2f);
+			Tap(View(1, 61));
+			PlayerLoopHost.Advance(0.5f);
+			var desk = UIManager.GetPanel<CityOrderDeskPanelView>();
+			Assert.True(desk.Visible);
+			desk.TrackViews[0].TruckSlotViews[0].SlotButton.onClick.Invoke();
+			PlayerLoopHost.Advance(0.5f);
+			desk.InfoPanel.LoadProductButton.GetComponent<Button>().onClick.Invoke();
+
+			// the trip's skip button pointed at (3 s later), pressed, its premium price confirmed
+			bool Pointing() => Controls.TutorialLookAtControllerOverlay.Visible || Controls.TutorialLookAtControllerWorldSpace.Visible;
+			Assert.True(PlayerLoopHost.RunUntil(Pointing, 10));
+			Assert.Equal(1, GameState.Int(truck["status"]));
+			desk.TrackViews[0].SkipTripTimeButton.onClick.Invoke();
+			var buy = ((PopupsManager)Get<IPopupManager>()).Get<BuyPopupView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => buy.Visible, 5));
+			buy.YesButton.onClick.Invoke();
+
+			// the truck back (the desk still shown): its award in the first slot, pointed at 3 s later, taken
+			Assert.True(PlayerLoopHost.RunUntil(() => !Pointing(), 10));
+			Assert.True(PlayerLoopHost.RunUntil(Pointing, 10));
+			Assert.Equal(2, GameState.Int(truck["status"]));
+			Assert.True(desk.TrackViews[0].TruckSlotViews[0].IsAward);
+			Assert.Empty(_completed);
+			desk.TrackViews[0].TruckSlotViews[0].SlotButton.onClick.Invoke();
+
+			Assert.True(PlayerLoopHost.RunUntil(() => Reported(SoftTutorialType.CityOrderDeskSendOrders) != null, 10));
+			Assert.Equal(new[] { SoftTutorialType.CityOrderDeskSendOrders }, _completed);
+			Assert.Equal(2, GameState.Int(_server.State.Profile["user_products"]["327"])); // the award: two bars
+			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(_server.State.Player("quests")["available"].AsArray().Single(q => GameState.Int(q["quest_id"]) == 27)["status"]) == 4, 10)); // its goal achieved
+			Assert.False(Get<ISoftTutorial>().IsSomeTutorialNowWorking);
+		}
+
+		[Fact]
+		public void TheCinemasTutorialLeadsFromTheCityOrderDesksGoalCollectedToTheCinemasGoalAndTheCinemaAndEndsOnce()
+		{
+			// the goal of sending orders from the city order desk achieved
+			_server.State.Player("quests")["available"].AsArray().Add(new JsonObject { ["quest_id"] = 27, ["status"] = 4, ["conditions_current_achieve"] = new JsonArray() });
+			Assert.True(StartReleaseBuild());
+
+			// its award collected: the quests building tapped, the goal's collect button, the reward box claimed
+			PlayerLoopHost.Advance(2f);
+			Tap(View(1, 70));
+			PlayerLoopHost.Advance(0.5f);
+			var quests = UIManager.GetPanel<QuestsBuildingPanelView>();
+			Assert.True(quests.Visible);
+			Assert.False(Get<ISoftTutorial>().IsSomeTutorialNowWorking);
+			quests.GetQuestItem(TutorialConst.QuestSendOrdersInCityOD).CollectButton.onClick.Invoke();
+			PlayerLoopHost.Advance(1.5f);
+			UIManager.GetPanel<RewardBoxPopupView>().ClaimButton.onClick.Invoke();
+
+			// launched: the cinema's goal shown (3 s on the wall clock), the quests closed; the cinema held: chosen
+			Assert.True(PlayerLoopHost.RunUntil(() => Get<ISoftTutorial>().IsSomeTutorialNowWorking, 10));
+			Assert.NotNull(quests.GetQuestItem(TutorialConst.QuestCinema));
+			Assert.True(PlayerLoopHost.RunUntil(() => !quests.Visible, 10));
+			PlayerLoopHost.Advance(2f);
+			Assert.Empty(_completed);
+			LongTapAndDrag(View(1, 62));
+
+			Assert.True(PlayerLoopHost.RunUntil(() => Reported(SoftTutorialType.Cinema) != null, 10));
+			Assert.Equal(new[] { SoftTutorialType.Cinema }, _completed);
+			Assert.Equal(GameState.QuestCompleted, GameState.Int(_server.State.Player("quests")["available"].AsArray().Single(q => GameState.Int(q["quest_id"]) == 27)["status"]));
+			Assert.False(Get<ISoftTutorial>().IsSomeTutorialNowWorking);
+		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine (Unity is not rebuilt): legacy Animation (AnimationState, AnimationClip, WrapMode, PlayMode),
 // Animator (RuntimeAnimatorController, AnimatorStateInfo), AnimationCurve and Keyframe. Nothing is animated: a played
-// clip counts as playing for its length in game time (clips without art are 0 long, so they end at once); animator
-// parameters are kept. AnimationCurve.Evaluate is computed for real (Hermite between keys, as Unity does).
+// clip counts as playing for its length in game time (clips without art are 0 long, so they end at once), and its
+// events call their function on the object's scripts at their time, as Invoke does; animator parameters are kept. AnimationCurve.Evaluate is computed for real (Hermite between keys, as Unity does).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,9 +14,21 @@ namespace UnityEngine
 
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
+    /// <summary>A call of a function of the animated object's scripts at a time of a clip.</summary>
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+    }
+
     public sealed class AnimationClip : Object
     {
+        private readonly List<AnimationEvent> _events = new List<AnimationEvent>();
+
         public AnimationClip() { name = string.Empty; }
+
+        public AnimationEvent[] events => _events.ToArray();
+        public void AddEvent(AnimationEvent evt) => _events.Add(evt);
 
         public float length { get; set; }
         public float frameRate { get; set; } = 60f;
@@ -154,6 +166,10 @@ namespace UnityEngine
                 if (s != state && (mode == PlayMode.StopAll || s.layer == state.layer)) { s.enabled = false; s.time = 0f; }
             state.enabled = true;
             state.startedAt = Time.time;
+            if (state.clip != null)
+                foreach (var evt in state.clip.events)
+                    foreach (var script in GetComponents<MonoBehaviour>())
+                        if (MessageTable.FindMethod(script.GetType(), evt.functionName, Type.EmptyTypes) != null) script.Invoke(evt.functionName, evt.time);
             return true;
         }
 
