@@ -678,6 +678,11 @@ namespace AllaVex
 				MapProps = new List<GameObject>()
 			};
 
+			// the clouds over a sector still locked (their particles: art, blank): they block its map's interactions until removed
+			var clouds = Child("MapClouds", _holder).AddComponent<AllaVex.GameLogic.FX.MapCloudsControlller>();
+			SetField(clouds, "_farmParticleSystems", new List<ParticleSystem> { Child("FarmClouds", clouds.gameObject).AddComponent<ParticleSystem>() });
+			SetField(clouds, "_heavyIndustryParticleSystems", new List<ParticleSystem> { Child("HeavyIndustryClouds", clouds.gameObject).AddComponent<ParticleSystem>() });
+
 			// the town's ground grid (shown while building): a tile map of the city's size in chunks, redrawn when the map is set
 			var gridDrawer = Child("GridDrawer", _holder).AddComponent<GridDrawer>();
 			gridDrawer.Shader = Shader.Find("Unlit/Transparent");

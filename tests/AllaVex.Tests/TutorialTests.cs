@@ -82,6 +82,14 @@ namespace AllaVex.Tests
 				heavyBuildings.Add(_server.State.NewMapObject(_server.State.BuildingModel(1, 0), x, y));
 				_server.State.StartConstruction(heavyBuildings.Last().AsObject(), 0);
 			}
+			// the intercity road to the heavy industry is locked (the industry under clouds), repaired for two ore
+			var intercityRoad = _server.State.Map(0)["map_buildings"].AsArray().Single(b => GameState.Int(b["building_logic_type"]) == (int)MapObjectintTypes.IntercityRoad);
+			intercityRoad["lock"] = true;
+			intercityRoad["unlock_products"] = new JsonObject();
+			foreach (var list in new[] { "products_both", "products_heavy", "products_farm" })
+			{
+				intercityRoad["unlock_products"][list] = new JsonArray(new JsonObject { ["product_id"] = 157, ["count"] = 2 });
+			}
 			Assert.True(Start((int)StepType.Storyline)); // the storyline plays, then the start ends
 			Assert.Equal(1, _storylinePlayed);
 			var tutorial = Get<IHardTutorial>();
@@ -299,7 +307,19 @@ namespace AllaVex.Tests
 				controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
 				PlayerLoopHost.Advance(0.5f);
 			}
+			// the intercity road tapped (where the camera has gone): its repair panel, its repair button
+			PlayerLoopHost.Advance(2f);
+			var road = Get<IGameManager>().GlobalCityMapView.IntercityRoadView;
+			Tap(road);
+			PlayerLoopHost.Advance(0.5f);
+			var repair = UIManager.GetPanel<RepairBuildingPanel>();
+			Assert.True(repair.Visible);
+			Assert.Equal(16, completed.Count);
+			repair.RepairButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 17, 10));
+			Assert.False(Get<IGameManager>().GlobalCityMap.IntercityRoad.IsLocked);
+			Assert.False(Get<IGameManager>().IsSectorLocked(new Id<IBusinessSector>(3)));
+			Assert.False(intercityRoad["lock"].GetValue<bool>());
 			Assert.Equal((int)StepType.ProduceIron, ServerStep);
 
 			// the iron: after the step's wait, the replic (a tap), a tap on the mine (its panel), the iron dropped on it; its
@@ -337,7 +357,7 @@ namespace AllaVex.Tests
 			UIManager.GetPanel<UpgradeWithProductsPanelView>().DragReceiver.PutObject(ironSlot);
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 20 && GameState.Int(built["building_level"]) == 2, 10));
-			Assert.Equal(9, GameState.Int(_server.State.Profile["user_products"]["157"]));
+			Assert.Equal(7, GameState.Int(_server.State.Profile["user_products"]["157"])); // two went to the intercity road
 			Assert.Equal((int)StepType.UnlockSecondSlotInMine, ServerStep);
 
 			// the mine's second slot: after the step's wait, the replic (a tap), a tap on the third dwelling, its panel's upgrade

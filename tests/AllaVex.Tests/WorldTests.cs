@@ -97,11 +97,14 @@ namespace AllaVex.Tests
 			Assert.True(manager.GlobalCityMap.IntercityRoad.IsLocked);
 			Assert.True(manager.IsSectorLocked(Heavy));
 			Assert.Equal(new[] { "over HeavyIndustry" }, clouds);
+			var heavyBuildings = manager.GetMapView(Heavy).Objects;
+			Assert.All(heavyBuildings, b => Assert.False(b.GetComponent<Collider>().enabled)); // not to be tapped
 
 			// the tutorial's repair panel reports the intercity road repaired: its view takes the clouds off
 			var road = manager.GlobalCityMap.IntercityRoad;
 			Get<SignalOnBuildingRepaired>().Dispatch(road.ObjectTypeID, road.MapID);
 			Assert.Equal(new[] { "over HeavyIndustry", "off HeavyIndustry" }, clouds);
+			Assert.All(heavyBuildings, b => Assert.True(b.GetComponent<Collider>().enabled));
 		}
 
 		[Fact]
