@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.Json.Nodes;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
 using AllaVex.GameServer;
 using Microsoft.AspNetCore.Builder;
@@ -56,6 +58,14 @@ namespace AllaVex.Tests
 			listen?.Invoke();
 			return PlayerLoopHost.RunUntil(() => finished, 60);
 		}
+
+		/// <summary>The player's quest <paramref name="id"/> as the server keeps it before the start.</summary>
+		protected void StoreQuest(int id, int status) =>
+			((JsonArray)_server.State.Player("quests")["available"]).Add(new JsonObject { ["quest_id"] = id, ["status"] = status });
+
+		/// <summary>The status of the player's quest <paramref name="id"/> on the server (0: none).</summary>
+		protected int StoredQuestStatus(int id) =>
+			GameState.Int((_server.State.Player("quests")["available"] as JsonArray)?.FirstOrDefault(q => GameState.Int(q?["quest_id"]) == id)?["status"]);
 
 		/// <summary>That many seconds pass for the server and for the game's timers (RealTimeTimer reads the wall clock
 		/// through TimeOptimizator, whose start moves back), then frames run.</summary>

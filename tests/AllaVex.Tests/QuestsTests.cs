@@ -45,14 +45,8 @@ namespace AllaVex.Tests
 		private static IQuest Quest(Id<IQuest> id) => Get<IUserQuestData>().GetQuestById(id);
 		private static HudView Hud => UIManager.GetPanel<HudView>();
 		private JsonObject Stored => _server.State.Profile;
-		private int StoredQuestStatus(int id) =>
-			GameState.Int((_server.State.Player("quests")["available"] as JsonArray)?.FirstOrDefault(q => GameState.Int(q?["quest_id"]) == id)?["status"]);
 
 		private static string Text(Component view, string name) => view.transform.Find(name).GetComponent<TextMeshProUGUI>().text;
-
-		/// <summary>The player's quest <paramref name="id"/> as the server keeps it before the start.</summary>
-		private void StoreQuest(int id, int status) =>
-			((JsonArray)_server.State.Player("quests")["available"]).Add(new JsonObject { ["quest_id"] = id, ["status"] = status });
 
 		[Fact]
 		public void TheQuestPanelShowsAQuestProgressFromAHouseBuiltGivesItsAwardOnceAchievedThenShowsTheNextQuest()

@@ -171,7 +171,7 @@ namespace AllaVex.Tests
 			};
 			foreach (var goal in new[] { 14, 24 })
 			{
-				_server.State.Player("quests")["available"].AsArray().Add(new JsonObject { ["quest_id"] = goal, ["status"] = 3, ["conditions_current_achieve"] = new JsonArray() });
+				StoreQuest(goal, GameState.QuestInProgress);
 			}
 			_server.State.FindMapObject(62)["building_position"] = new JsonObject { ["x"] = 32, ["y"] = 32 };
 			Assert.True(StartReleaseBuild());
@@ -236,7 +236,7 @@ namespace AllaVex.Tests
 			// a player of level 2 with the casino's goal; the wheel's first award: nano gems (the tutorial's free spin shows them)
 			_server.State.Profile["level"] = 2;
 			_server.State.Player("casino")["awards"].AsArray().Insert(0, new JsonObject { ["type"] = 2, ["count"] = 5, ["product_id"] = -1 });
-			_server.State.Player("quests")["available"].AsArray().Add(new JsonObject { ["quest_id"] = 10, ["status"] = 3, ["conditions_current_achieve"] = new JsonArray() });
+			StoreQuest(10, GameState.QuestInProgress);
 			Assert.True(StartReleaseBuild());
 
 			// launched once the clouds lift: the quests building tapped, the casino's goal, a replic
@@ -282,7 +282,7 @@ namespace AllaVex.Tests
 		public void TheCityOrderDesksTutorialLeadsThroughLoadingTheFirstTrucksSlotItsTripAndItsAwardAndEndsOnce()
 		{
 			// the goal of sending orders from the city order desk in progress; the first truck's one order: two ore (the player has ten)
-			_server.State.Player("quests")["available"].AsArray().Add(new JsonObject { ["quest_id"] = 27, ["status"] = 3, ["conditions_current_achieve"] = new JsonArray() });
+			StoreQuest(27, GameState.QuestInProgress);
 			var truck = _server.State.Player("city-order-desk")["orders"]["1"];
 			truck["products"].AsArray().RemoveAt(1);
 			Assert.True(StartReleaseBuild());
@@ -318,7 +318,7 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => Reported(SoftTutorialType.CityOrderDeskSendOrders) != null, 10));
 			Assert.Equal(new[] { SoftTutorialType.CityOrderDeskSendOrders }, _completed);
 			Assert.Equal(2, GameState.Int(_server.State.Profile["user_products"]["327"])); // the award: two bars
-			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(_server.State.Player("quests")["available"].AsArray().Single(q => GameState.Int(q["quest_id"]) == 27)["status"]) == 4, 10)); // its goal achieved
+			Assert.True(PlayerLoopHost.RunUntil(() => StoredQuestStatus(27) == GameState.QuestAchieved, 10)); // its goal achieved
 			Assert.False(Get<ISoftTutorial>().IsSomeTutorialNowWorking);
 		}
 
@@ -326,7 +326,7 @@ namespace AllaVex.Tests
 		public void TheCinemasTutorialLeadsFromTheCityOrderDesksGoalCollectedToTheCinemasGoalAndTheCinemaAndEndsOnce()
 		{
 			// the goal of sending orders from the city order desk achieved
-			_server.State.Player("quests")["available"].AsArray().Add(new JsonObject { ["quest_id"] = 27, ["status"] = 4, ["conditions_current_achieve"] = new JsonArray() });
+			StoreQuest(27, GameState.QuestAchieved);
 			Assert.True(StartReleaseBuild());
 
 			// its award collected: the quests building tapped, the goal's collect button, the reward box claimed
@@ -350,7 +350,7 @@ namespace AllaVex.Tests
 
 			Assert.True(PlayerLoopHost.RunUntil(() => Reported(SoftTutorialType.Cinema) != null, 10));
 			Assert.Equal(new[] { SoftTutorialType.Cinema }, _completed);
-			Assert.Equal(GameState.QuestCompleted, GameState.Int(_server.State.Player("quests")["available"].AsArray().Single(q => GameState.Int(q["quest_id"]) == 27)["status"]));
+			Assert.Equal(GameState.QuestCompleted, StoredQuestStatus(27));
 			Assert.False(Get<ISoftTutorial>().IsSomeTutorialNowWorking);
 		}
 	}

@@ -274,7 +274,7 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(1.5f);
 			UIManager.GetPanel<RewardBoxPopupView>().ClaimButton.onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 13, 10));
-			Assert.Equal(GameState.QuestCompleted, GameState.Int(_server.State.Player("quests")["available"].AsArray().Single(q => GameState.Int(q["quest_id"]) == 1)["status"]));
+			Assert.Equal(GameState.QuestCompleted, StoredQuestStatus(1));
 			Assert.Equal((int)StepType.BuildThirdResidental, ServerStep);
 
 			// the second goal: its card pressed (after the step's waits on the wall clock), then a third dwelling
@@ -493,7 +493,7 @@ namespace AllaVex.Tests
 			Done(31);
 			Assert.True(PlayerLoopHost.RunUntil(() => tutorial.IsTutorialCompleted, 10));
 			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
-			Assert.Equal(GameState.QuestCompleted, GameState.Int(_server.State.Player("quests")["available"].AsArray().Single(q => GameState.Int(q["quest_id"]) == 2)["status"]));
+			Assert.Equal(GameState.QuestCompleted, StoredQuestStatus(2));
 		}
 
 		[Fact]

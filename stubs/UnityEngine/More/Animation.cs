@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine (Unity is not rebuilt): legacy Animation (AnimationState, AnimationClip, WrapMode, PlayMode),
 // Animator (RuntimeAnimatorController, AnimatorStateInfo), AnimationCurve and Keyframe. Nothing is animated: a played
 // clip counts as playing for its length in game time (clips without art are 0 long, so they end at once), and its
-// events call their function on the object's scripts at their time, as Invoke does; animator parameters are kept. AnimationCurve.Evaluate is computed for real (Hermite between keys, as Unity does).
+// events call their function on the object's scripts at their time, as Invoke does; animator parameters are kept.
+// AnimationCurve.Evaluate is computed for real (Hermite between keys, as Unity does).
 using System;
 using System.Collections;
 using System.Collections.Generic;
