@@ -9,10 +9,10 @@ using Xunit;
 namespace AllaVex.Tests
 {
 	/// <summary>The game server stand-in, in the test process, on the address of the build settings
-	/// (src/Assets/Resources/BuildSettings.json: http://127.0.0.1:5055); started once for the collection.</summary>
+	/// (src/Assets/Resources/BuildSettings.json: http://127.0.0.1:5055), read from it; started once for the collection.</summary>
 	public sealed class GameServerFixture : IDisposable
 	{
-		public const string Url = "http://127.0.0.1:5055";
+		public static readonly string Url = (string)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "BuildSettings.json")))["ServersList"]![0]!["URL"];
 
 		public WebApplication Server { get; } = GameServerHost.Start(Url);
 
