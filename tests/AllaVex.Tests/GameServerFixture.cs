@@ -116,6 +116,13 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Frame(0.02f);
 		}
 
+		/// <summary>The player presses a UI button: it must be shown and interactable (a click on any other does nothing).</summary>
+		protected static void Click(UnityEngine.UI.Button button)
+		{
+			Assert.True(button.IsActive() && button.IsInteractable(), button.name + " is not shown or not interactable");
+			button.OnPointerClick(null);
+		}
+
 		/// <summary>The input waits for the loader's clouds to lift (after the start).</summary>
 		private static void WhenTheCloudsHaveLifted() =>
 			PlayerLoopHost.RunUntil(() => !Get<AllaVex.Engine.UI.IUIManager>().IsPreloaderCloudsActive, 10);
