@@ -152,7 +152,11 @@ namespace AllaVex
 			FillReferences(popupView, 1);
 			var popups = new List<BasePopupView> { popupView };
 			SetField(PopupsManager, "_popupList", popups);
-			popups.Add(Panel<ConfirmPopupView>("ConfirmPopup", hidden));
+			// the confirm popup (the restaurant's leave asks it): its confirm and cancel buttons
+			var confirmPopup = Panel<ConfirmPopupView>("ConfirmPopup", hidden);
+			confirmPopup.transform.Find("_confirmButton").gameObject.AddComponent<Button>().onClick.AddListener(confirmPopup.OnConfirmClick);
+			confirmPopup.transform.Find("_cancelButton").gameObject.AddComponent<Button>().onClick.AddListener(confirmPopup.OnCancelClick);
+			popups.Add(confirmPopup);
 
 			// UI panels: the nano gems popup (the UI manager shows it when gems drop)
 			Panel<NanoGemsPopupView>("NanoGemsPopup", hidden);
@@ -994,6 +998,21 @@ namespace AllaVex
 			SetField(burgers, "_burgerItems", items);
 			SetField(burgers, "_burgerSlots", slots);
 			SetField(game.GetComponentInChildren<OpponentSubview>(true), "_burgerItemProgress", BurgerItem("Opponent", game.gameObject));
+
+			// its buttons, as the prefab wires them: the close (leave the game), the choice of mode's skip of the energy's
+			// cooldown and its video button, each mode's play button (on its look of a mode unlocked), the opponent's start, the
+			// results' collect and replay
+			Child("CloseButton", panel.gameObject).AddComponent<Button>().onClick.AddListener(panel.OnCloseClick);
+			Field<Button>(choose, "_buttonSkip").onClick.AddListener(choose.OnSkipClick);
+			var watchVideo = Field<Button>(panel, "_watchVideoButton");
+			watchVideo.transform.SetParent(choose.transform, false);
+			watchVideo.onClick.AddListener(choose.OnWatchVideoClick);
+			modes.ForEach(mode => Child("PlayButton", Field<GameObject>(mode, "_enabledContainer")).AddComponent<Button>().onClick.AddListener(mode.OnPlayClick));
+			var opponent = panel.GetComponentInChildren<OpponentSearchingSubview>(true);
+			Field<Button>(opponent, "_buttonStart").onClick.AddListener(opponent.OnStartClick);
+			var results = panel.GetComponentInChildren<ResultsSubview>(true);
+			Field<Button>(results, "_buttonCollect").onClick.AddListener(results.OnCollectRewardClick);
+			Field<Button>(results, "_buttonReplay").onClick.AddListener(results.OnReplayClick);
 
 			// the screens other than the choice of mode are shown as the game goes on
 			panel.GetComponentInChildren<OpponentSearchingSubview>(true).gameObject.SetActive(false);

@@ -60,9 +60,9 @@ namespace AllaVex.Tests
 			Get<SignalShowRestaurantPanel>().Dispatch();
 			var panel = UnityEngine.Object.FindObjectOfType<RestaurantPanelView>();
 			Assert.True(panel != null, "the restaurant is shown");
-			panel.GetComponentsInChildren<ModeItem>()[0].OnPlayClick();
+			Click(panel.GetComponentsInChildren<ModeItem>()[0].GetComponentInChildren<Button>()); // its play button
 			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency == 1000 - 50, 10), "the opponent is found, the bet taken");
-			panel.GetComponentInChildren<OpponentSearchingSubview>().OnStartClick();
+			Click(panel.GetComponentInChildren<OpponentSearchingSubview>().transform.Find("_buttonStart").GetComponent<Button>());
 			Assert.True(PlayerLoopHost.RunUntil(() => panel.GameSubview.gameObject.activeSelf, 10), "the game starts");
 
 			foreach (var id in burgerIds)
@@ -271,8 +271,9 @@ namespace AllaVex.Tests
 			Assert.Equal((250, 125, true), (GameState.Int(Burgers["last"]["score"]), GameState.Int(Burgers["last"]["opponent_score"]), (bool)Burgers["last"]["win"]));
 			Assert.Equal(1, GameState.Int(Burgers["wins"]));
 			Assert.Equal((1000 - 50 + 120, 4), (Stored("nano_coins"), Stored("burger_energy")));
-			results.OnCollectRewardClick();
+			Click(results.transform.Find("_buttonCollect").GetComponent<Button>());
 			Assert.Equal((1000 - 50 + 120, 4), (Resources.SoftCurrency, Get<IPlayerProfile>().BurgersEnergy));
+			Assert.True(UnityEngine.Object.FindObjectOfType<ChooseModeSubview>() != null, "back to the choice of mode");
 		}
 
 		[Fact]
@@ -289,8 +290,10 @@ namespace AllaVex.Tests
 			Assert.Equal((45, 125, false), (GameState.Int(Burgers["last"]["score"]), GameState.Int(Burgers["last"]["opponent_score"]), (bool)Burgers["last"]["win"]));
 			Assert.Equal((0, 1), (GameState.Int(Burgers["wins"]), GameState.Int(Burgers["losses"])));
 			Assert.Equal((1000 - 50, 4), (Stored("nano_coins"), Stored("burger_energy")));
-			results.OnCollectRewardClick();
+			Assert.False(results.transform.Find("_buttonCollect").gameObject.activeSelf, "nothing to collect");
+			Click(results.transform.Find("_buttonReplay").GetComponent<Button>());
 			Assert.Equal((1000 - 50, 4), (Resources.SoftCurrency, Get<IPlayerProfile>().BurgersEnergy));
+			Assert.True(UnityEngine.Object.FindObjectOfType<ChooseModeSubview>() != null, "back to the choice of mode");
 		}
 
 		[Fact]
