@@ -341,6 +341,12 @@ namespace AllaVex
 			{
 				Child("Label", settingsPanel.transform.Find(button).gameObject).AddComponent<TextMeshProUGUI>(); // the sign-in buttons' labels
 			}
+			// its rename button shows the rename panel (hidden until then), whose OK renames the city; its help button the FAQs
+			Child("ChangeCityNameButton", settingsPanel.gameObject).AddComponent<Button>().onClick.AddListener(settingsPanel.OnChangeCityNameButtonClick);
+			Child("HelpButton", settingsPanel.gameObject).AddComponent<Button>().onClick.AddListener(settingsPanel.OnHeplButtonClick);
+			var renameCity = settingsPanel.GetComponentInChildren<AllaVex.Engine.UI.Views.SettingsPanel.RenameCityPanelView>(true);
+			renameCity.OkButton.onClick.AddListener(renameCity.OnOkButtonClick);
+			renameCity.gameObject.SetActive(false);
 			settingsPanel.gameObject.SetActive(true);
 			_awakeAtStart.Add(settingsPanel);
 			// the repair panel of a locked building: Init reads injected parts before Show: it awakes with the scene, then hides

@@ -341,14 +341,14 @@ namespace AllaVex.Tests
 			Get<OnCityNameChangedOnServerSignal>().AddListener(() => renamed++);
 
 			// the HUD's settings button, the panel's rename button, the name typed, OK
-			UIManager.GetPanel<HudView>().transform.Find("_settingsButton").GetComponent<Button>().onClick.Invoke();
+			Click(UIManager.GetPanel<HudView>().transform.Find("_settingsButton").GetComponent<Button>());
 			var settings = UIManager.GetPanel<SettingsPanelView>();
 			Assert.True(settings.Visible);
-			settings.OnChangeCityNameButtonClick();
-			var rename = settings.GetComponentInChildren<RenameCityPanelView>(true);
+			Click(settings.transform.Find("ChangeCityNameButton").GetComponent<Button>());
+			var rename = UIManager.GetPanel<RenameCityPanelView>();
+			Assert.True(rename.Visible);
 			rename.CityInputField.text = "Nova Vex";
-			Assert.True(rename.OkButton.interactable);
-			rename.OnOkButtonClick();
+			Click(rename.OkButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => renamed > 0, 10));
 
 			Assert.Equal("Nova Vex", Get<IPlayerProfile>().UserCity.CityName);
