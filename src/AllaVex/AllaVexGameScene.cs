@@ -383,9 +383,11 @@ namespace AllaVex
 			popups.Add(unlockArea);
 			var energyPanel = Panel<EnergyPanelView>("EnergyPanel", hidden);
 			energyPanel.gameObject.AddComponent<RectTransform>(); // placed over the plant on the screen
+			Child("ExitButton", energyPanel.gameObject).AddComponent<Button>().onClick.AddListener(energyPanel.OnExitPressed);
 			var energyLayout = Panel<AllaVex.Engine.UI.Views.Energy.EnergyLayoutPanelView>("EnergyLayoutPanel", hidden);
 			var funPanel = Panel<EntertaimentPanelView>("EntertaimentPanel", hidden);
 			funPanel.gameObject.AddComponent<RectTransform>(); // placed over the building on the screen
+			Child("ExitButton", funPanel.gameObject).AddComponent<Button>().onClick.AddListener(funPanel.OnExitPressed);
 			var funLayout = Panel<AllaVex.Engine.UI.Views.Entertaiment.EntertaimentAoeLayoutPanelView>("EntertaimentAoeLayoutPanel", hidden);
 			foreach (var layoutPanel in new UIPanelView[] { energyLayout, funLayout })
 			{
@@ -405,6 +407,7 @@ namespace AllaVex
 			var hqs = Panel<Assets.Scripts.Engine.UI.Views.HQsView>("HQsPanel", hidden);
 			var hqItem = hqs.transform.Find("_buildingItemPrefab").GetComponent<ProductionBuildingItem>();
 			hqItem.transform.SetParent(_prefabs.transform, false); // its items' prefab (a building's production slots): an asset
+			Field<Image>(hqItem, "_buildingBackground").gameObject.AddComponent<Button>().onClick.AddListener(hqItem.OnBackgroundClick); // an item's press selects it
 			var hqSlot = hqItem.transform.Find("_slotItemPrefab").GetComponent<SlotItem>();
 			hqSlot.transform.SetParent(_prefabs.transform, false);
 			FillReferences(hqSlot, 2);
@@ -414,6 +417,9 @@ namespace AllaVex
 			SetField(hqs, "_experienceIcon", blankSprite);
 			hqs.transform.Find("_leftArrow").GetComponent<Button>().onClick.AddListener(hqs.LeftArrowClick);
 			hqs.transform.Find("_rightArrow").GetComponent<Button>().onClick.AddListener(hqs.RightArrowClick);
+			// its buttons of a sector not loaded (visit it) and of one without factories (the buildings shop)
+			hqs.transform.Find("_visitSector").gameObject.AddComponent<Button>().onClick.AddListener(hqs.OnVisitSectorButtonClick);
+			hqs.transform.Find("_buildFactory").gameObject.AddComponent<Button>().onClick.AddListener(hqs.OnGoToBuildingShopClick);
 			var sectorsFilter = hqs.transform.Find("_sectorsFilter").GetComponent<AllaVex.Engine.UI.Views.HQ.SectorsFilter>();
 			var sectorsGroup = sectorsFilter.gameObject.AddComponent<ToggleGroup>();
 			var sectorFilters = new List<AllaVex.Engine.UI.Views.HQ.SectorFilter>(); // its sectors' tabs (a toggle and an icon each, one on at a time)
@@ -849,6 +855,7 @@ namespace AllaVex
 			dwellingPanel.gameObject.AddComponent<SetPanelToBuildingBehaviour>(); // it follows its building on the screen
 			dwellingPanel.gameObject.AddComponent<RectTransform>();
 			dwellingPanel.UpgradeButton.onClick.AddListener(dwellingPanel.OnUpgradeDwellingClick);
+			Child("ExitButton", dwellingPanel.gameObject).AddComponent<Button>().onClick.AddListener(dwellingPanel.OnExitPressed);
 			Panel<RepairBuildingSoonPanel>("RepairBuildingSoonPanel", hidden);
 			Panel<RepairHQBuildingPanel>("RepairHQBuildingPanel", hidden);
 			foreach (var panel in new UIPanelView[] { upgrade, upgradeWithProducts, dwellingPanel })

@@ -157,6 +157,10 @@ namespace AllaVex.Tests
 			Assert.Equal((int)AoeLayout.BottomLeft, GameState.Int(_server.State.FindMapObject(40)["aoe_type"]));
 			Assert.True(Supplied(50));
 			Assert.False(Supplied(11));
+
+			// its exit button: the panel and its area's layout leave
+			Click(UIManager.GetPanel<EnergyPanelView>().transform.Find("ExitButton").GetComponent<Button>());
+			Assert.True(PlayerLoopHost.RunUntil(() => !UIManager.GetPanel<EnergyPanelView>().Visible && !layout.Visible, 5));
 		}
 
 		[Fact]
@@ -202,6 +206,9 @@ namespace AllaVex.Tests
 			Assert.True(panel.Visible);
 			PlayerLoopHost.Advance(1f);
 			Assert.Equal(new[] { 11, 41, 50 }, panel.GetComponentsInChildren<ProductionBuildingItem>().Select(i => i.CurrentMapObject.MapID.Value).OrderBy(i => i));
+			var item = panel.GetComponentsInChildren<ProductionBuildingItem>()[0];
+			Click(item.transform.Find("_buildingBackground").GetComponent<Button>()); // an item pressed: selected, its slots shown
+			Assert.True(item.IsSelected && item.transform.Find("_slotItemContainer").gameObject.activeSelf);
 		}
 	}
 }
