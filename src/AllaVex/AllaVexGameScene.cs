@@ -273,6 +273,7 @@ namespace AllaVex
 			_awakeAtStart.Add(levelUp);
 			var cinemaPanel = Panel<AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel.CinemaPanelView>("CinemaPanel", hidden);
 			cinemaPanel.gameObject.SetActive(true); // its Show reads the injected tutorial before it activates: it awakes with the scene
+			cinemaPanel.BottomButton.onClick.AddListener(cinemaPanel.OnVideoButtonPress); // its video (then claim) button
 			_awakeAtStart.Add(cinemaPanel);
 			// the friends list: its mediator listens for SignalShowFriendListPanel, so it awakes with the scene, then hides
 			var friendList = Panel<AllaVex.Engine.UI.Extensions.FriendListPanel.FriendListPanelView>("FriendListPanel", hidden);

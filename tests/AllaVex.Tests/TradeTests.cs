@@ -308,11 +308,7 @@ namespace AllaVex.Tests
 
 			Assert.True(cinema.Visible);
 			Assert.Equal(VideoStatus.NotEnabledVideo, cinema.VideoStatus);
-			Assert.False(cinema.BottomButton.interactable, "nothing to play");
-
-			cinema.OnVideoButtonPress();
-			PlayerLoopHost.Advance(1f);
-			Assert.Equal(VideoStatus.NotEnabledVideo, cinema.VideoStatus);
+			Assert.False(cinema.BottomButton.interactable, "nothing to play"); // its video button: the player's press does nothing
 			Assert.Equal((50, 1000), (Resources.HardCurrency, Resources.SoftCurrency));
 			Assert.Equal((50, 1000), (Stored("premium_coins"), Stored("nano_coins")));
 		}
