@@ -290,8 +290,14 @@ namespace AllaVex
 			Child("BackButton", friendVisit.gameObject).AddComponent<Button>().onClick.AddListener(friendVisit.OnBackToHomeClick);
 			friendVisit.transform.Find("_leftArrow").GetComponent<Button>().onClick.AddListener(friendVisit.LeftArrowClick);
 			friendVisit.transform.Find("_rightArrow").GetComponent<Button>().onClick.AddListener(friendVisit.RightArrowClick);
-			foreach (var panel in new UIPanelView[] { friendVisit, Panel<AllaVex.Engine.UI.Extensions.Authorize.CreateWorldView>("CreateWorldPanel", hidden),
-				         Panel<AllaVex.Engine.UI.Extensions.Authorize.SelectWorldView>("SelectWorldPanel", hidden) })
+			// the world choice panels' buttons: a new world or keep the current one; the current world or the other one
+			var createWorld = Panel<AllaVex.Engine.UI.Extensions.Authorize.CreateWorldView>("CreateWorldPanel", hidden);
+			Child("NewWorldButton", createWorld.gameObject).AddComponent<Button>().onClick.AddListener(createWorld.OnNewWorldButtonClick);
+			Child("KeepCurrentButton", createWorld.gameObject).AddComponent<Button>().onClick.AddListener(createWorld.KeepCurrentButtonClick);
+			var selectWorld = Panel<AllaVex.Engine.UI.Extensions.Authorize.SelectWorldView>("SelectWorldPanel", hidden);
+			Child("CurrentWorldButton", selectWorld.gameObject).AddComponent<Button>().onClick.AddListener(selectWorld.OnCurrentWorldButtonClick);
+			Child("AnotherWorldButton", selectWorld.gameObject).AddComponent<Button>().onClick.AddListener(selectWorld.OnAnotherWorldButtonClick);
+			foreach (var panel in new UIPanelView[] { friendVisit, createWorld, selectWorld })
 			{
 				panel.gameObject.SetActive(true);
 				_awakeAtStart.Add(panel);
@@ -331,6 +337,16 @@ namespace AllaVex
 			country.transform.SetParent(_prefabs.transform, false);
 			FillReferences(country, 1);
 			country.gameObject.AddComponent<Button>().onClick.AddListener(country.OnSelectThisItem);
+			// the countries' list drops (and closes) on its own press; an area over the panel, a button while the list is
+			// dropped, closes it on a tap outside the list
+			var countries = gemsPanel.GetComponentInChildren<DropDownList>(true);
+			countries.gameObject.AddComponent<Button>().onClick.AddListener(countries.OnButtonDropClick);
+			var outside = Child("HideDropDownListArea", gemsPanel.gameObject);
+			outside.AddComponent<Image>();
+			outside.AddComponent<Button>();
+			var hideCountries = outside.AddComponent<HideDropDownListArea>();
+			SetField(hideCountries, "_targetDropDownList", countries);
+			outside.GetComponent<Button>().onClick.AddListener(hideCountries.OnTapThisArea);
 			var giftConfirmation = gemsPanel.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.GiftConfirmationPopUp>(true);
 			giftConfirmation.transform.Find("_confirmButton").GetComponent<Button>().onClick.AddListener(giftConfirmation.OnConfirmButtonClick);
 			Child("CancelButton", giftConfirmation.gameObject).AddComponent<Button>().onClick.AddListener(giftConfirmation.OnCancelButtonClick);

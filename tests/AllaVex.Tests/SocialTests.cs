@@ -172,7 +172,8 @@ namespace AllaVex.Tests
 			Assert.True(panel.Visible);
 
 			// the country chosen: its cards show; the $5 card (50 gems) is collected
-			panel.GetComponentInChildren<DropDownListItem>(true).GetComponent<Button>().onClick.Invoke();
+			Click(panel.GetComponentInChildren<DropDownList>().GetComponent<Button>()); // the countries' list dropped
+			Click(panel.GetComponentInChildren<DropDownListItem>().GetComponent<Button>());
 			var card = panel.GetComponentsInChildren<GiftCardItemView>(true).Single(c => c.Quantity == "5");
 			Assert.True(card.gameObject.activeSelf);
 			card.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
