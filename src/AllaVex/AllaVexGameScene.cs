@@ -492,7 +492,9 @@ namespace AllaVex
 			bounds.Max = new Vector2(100f, 100f); // the three sectors' maps (town, heavy industry above it, farm beside it), a margin round them
 			Camera.CameraBounds = bounds;
 			Camera.CloudAnimation = Child("CloudAnimation", cameraObject).AddComponent<CanvasObjectFlyEffect>();
-			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f });
+			// the swipe's sensitivity is the zoom (the input hands a swipe in the camera's sizes): the ground follows the finger
+			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f,
+				SwipeSensitivityMin = 3f, SwipeSensitivityMax = 12f });
 
 			// the tutorial's shared controls (the lookers, the blocker, the replics: UI rects, hidden until a tutorial or a
 			// hint leads), the hints', the soft tutorials' and the hard tutorial's step views (each leads the player when its hint,

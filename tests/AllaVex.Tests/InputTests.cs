@@ -57,7 +57,14 @@ namespace AllaVex.Tests
 			Wheel(-1000f);
 			Assert.Equal(camera.MinZoom, camera.CurrentZoom);
 
-			for (var swipes = 0; swipes < 10; swipes++) // to the city's border (the three sectors' maps)
+			// the ground under the finger stays under it (held still before it lifts: no inertia)
+			Vector3 Ground(Vector3 screen) { var ray = Camera.main.ScreenPointToRay(screen); return ray.GetPoint(-ray.origin.y / ray.direction.y); }
+			var tapped = Ground(centre);
+			var end = centre + new Vector3(240f, 120f, 0f);
+			Swipe(centre, end, end);
+			Assert.InRange(Vector3.Distance(tapped, Ground(end)), 0f, 0.01f);
+
+			for (var swipes = 0; swipes < 30; swipes++) // to the city's border (the three sectors' maps)
 				Swipe(centre, centre + new Vector3(-500f, -500f, 0f), centre + new Vector3(-1000f, -1000f, 0f));
 			var far = camera.Position;
 			Swipe(centre, centre + new Vector3(-1000f, -1000f, 0f));

@@ -99,14 +99,23 @@ namespace Assets.LanraRa.Input.InputController
             }
 
             _swipeHappened = true;
-            var delta = (CurrentTouchPosition - _lastPosition) / Screen.dpi; // the camera's swipe in inches of the screen
+            // the camera's move that keeps the ground under the finger, in the camera's sizes (its sensitivity follows its zoom)
+            var camera = Camera.main;
+            var move = (GroundUnder(camera, _lastPosition) - GroundUnder(camera, CurrentTouchPosition)) / camera.orthographicSize;
             _lastPosition = CurrentTouchPosition;
-            onSwipe(CurrentTouchPosition, new Vector3(-delta.x, 0f, -delta.y), true);
+            onSwipe(CurrentTouchPosition, move, true);
         }
 
         public void OnMapMovedUnderTouch()
         {
             _swipeHappened = true;
+        }
+
+        /// <summary>The point of the ground (the maps' plane, height 0) that the camera sees at a screen position.</summary>
+        private static Vector3 GroundUnder(Camera camera, Vector3 screenPosition)
+        {
+            var ray = camera.ScreenPointToRay(screenPosition);
+            return ray.GetPoint(-ray.origin.y / ray.direction.y);
         }
 
         private static GameObject ObjectUnder(Vector3 screenPosition)
