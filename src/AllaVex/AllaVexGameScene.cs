@@ -483,8 +483,10 @@ namespace AllaVex
 			var cameraObject = Child("Main Camera", _holder);
 			cameraObject.tag = "MainCamera";
 			cameraObject.AddComponent<Camera>();
-			cameraObject.transform.position = new Vector3(20f, 30f, -10f);
 			cameraObject.transform.eulerAngles = new Vector3(45f, 45f, 0f);
+			// far back along its view, high above what the map objects' sorting lifts (a moved building stands at the map's
+			// greatest depth + 12) and near enough that the rays (1000) reach the ground: an orthographic camera's picture is the same
+			cameraObject.transform.position = new Vector3(20f, 30f, -10f) - cameraObject.transform.forward * 600f;
 			cameraObject.GetComponent<Camera>().orthographicSize = 5f;
 			Camera = cameraObject.AddComponent<CameraView>();
 			var bounds = Child("CameraBounds", cameraObject).AddComponent<CameraBounds>();

@@ -230,14 +230,17 @@ namespace AllaVex.Tests
 			var warehouse = Town.FindMapObject(MapObjectintTypes.Warehouse);
 			var old = warehouse.MapPosition;
 
-			// the player zooms out, holds the warehouse (a long tap selects it and turns building mode on), drags it and confirms
-			// on the confirm panel
+			// the player zooms out, holds the warehouse (a long tap selects it and turns building mode on), drags it, presses it
+			// again where it was left (lifted over the map while it moves) and drags it on, and confirms on the confirm panel
 			Wheel(1000f);
 			var view = Get<IGameManager>().GetMapView(warehouse.SectorId).GetMapObjectById(warehouse.MapID);
+			Vector3 Over(int x, int y) => Camera.main.WorldToScreenPoint(view.transform.parent.TransformPoint(new Vector3(x, 0, y)));
 			var from = ScreenPoint(view);
-			var to = Camera.main.WorldToScreenPoint(view.transform.parent.TransformPoint(new Vector3(26, 0, 13))); // over cell (25, 12), the centre of its 3x3
-			LongTapAndDrag(view, (from + to) / 2, to, to);
-			UIManager.GetPanel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>().OnOkButtonClick();
+			LongTapAndDrag(view, (from + Over(1, 5)) / 2, Over(1, 5), Over(1, 5));
+			Swipe(ScreenPoint(view), Over(26, 13), Over(26, 13)); // over cell (25, 12), the centre of its 3x3
+			var confirm = UIManager.GetPanel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.Visible && confirm.BuildButton.interactable, 10));
+			Click(confirm.BuildButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["x"]) == 25, 10));
 			Assert.Equal(12, GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["y"]));
 			Assert.Same(warehouse, Town.GetMapObjectByPosition(new Vector2F(26, 13)));

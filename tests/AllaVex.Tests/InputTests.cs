@@ -71,7 +71,7 @@ namespace AllaVex.Tests
 			Assert.Equal(far, camera.Position);
 			Assert.InRange(far.X, -1000f, camera.CameraBounds.Max.x);
 			Swipe(centre, centre + new Vector3(1000f, 1000f, 0f));
-			Assert.InRange(camera.Position.X, camera.CameraBounds.Min.x - 50f, far.X - 1f);
+			Assert.InRange(camera.Position.X, camera.CameraBounds.Min.x - camera.Position.Y, far.X - 1f); // it looks ahead of it at 45°
 			PlayerLoopHost.Frame(0.02f);
 			Assert.Equal(camera.Position.X, Camera.main.transform.position.x, 2);
 		}
