@@ -177,11 +177,11 @@ namespace AllaVex.Tests
 			Assert.Equal(cells.Count * 4, sidewalks.Vertices.Count());
 			var lanes = roads.Edges.Count();
 
-			// in road mode (the HUD's road button) the player builds a road of two cells on to the end of the street; the
-			// graphs follow when the mode is turned off, and again after the road is deleted
+			// in road mode (the HUD's road button) the player builds a road of two cells off the street (a crossroad where
+			// they join, with its traffic light); the graphs follow when the mode is turned off, and again after the road is deleted
 			var hud = UIManager.GetPanel<HudView>();
 			var construction = Get<IConstructionController>();
-			hud.ButtonRoadAdd.onClick.Invoke();
+			Click(hud.ButtonRoadAdd);
 			Assert.True(construction.IsRoadBuildingMode);
 			var generator = Get<IMapObjectsGenerator>();
 			var built = Enumerable.Range(0, 2).Select(i =>
@@ -189,29 +189,32 @@ namespace AllaVex.Tests
 				var road = generator.GetMapObjectModel(new Id<IMapObjectType>(1), 0);
 				road.MapID = new Id<IMapObject>(-10 - i);
 				road.SectorId = Town;
-				road.MapPosition = new Vector2F(10, 7 + i);
+				road.MapPosition = new Vector2F(11 + i, 4);
 				return road;
 			}).ToList();
 			// each tapped cell's road is set on the map (the constructor's tap needs a physics raycast), then mounted
 			built.ForEach(r => Get<SignalOnMapObjectSettedOnMap>().Dispatch(r.MapPosition, r, () => { }));
 			town.MountObjects(built);
 			Assert.True(PlayerLoopHost.RunUntil(() => built.All(r => r.MapID.Value > 0), 10));
-			hud.ButtonRoadAdd.onClick.Invoke();
+			Click(hud.ButtonRoadAdd);
 			Assert.False(construction.IsBuildModeEnabled);
 			Assert.Equal((cells.Count + 2) * 4, roads.Vertices.Count());
-			Assert.NotNull(roads.GetVerticesByMapPosition(new Vector2(10, 8)));
+			Assert.NotNull(roads.GetVerticesByMapPosition(new Vector2(12, 4)));
 			Assert.True(roads.Edges.Count() > lanes);
 			Assert.Equal((cells.Count + 2) * 4, sidewalks.Vertices.Count());
 
 			// in remove mode the player taps the two roads and confirms
-			hud.transform.Find("_removeRoadImage").GetComponent<Button>().onClick.Invoke();
+			Click(hud.transform.Find("_removeRoadImage").GetComponent<Button>());
 			var view = Get<IGameManager>().GetMapView(Town);
 			built.ForEach(r => Get<SignalOnMapObjectChangedSelect>().Dispatch(view.GetMapObjectById(r.MapID), true));
 			construction.ConfirmChangeObject();
 			Assert.True(PlayerLoopHost.RunUntil(() => !_server.State.Maps.SelectMany(m => m.Buildings).Any(b => GameState.Int(b["building_map_id"]) == built[0].MapID.Value), 10));
-			hud.transform.Find("_removeRoadImage").GetComponent<Button>().onClick.Invoke();
+			Click(hud.transform.Find("_removeRoadImage").GetComponent<Button>());
 			Assert.Equal(cells.Count * 4, roads.Vertices.Count());
-			Assert.Null(roads.GetVerticesByMapPosition(new Vector2(10, 8)));
+			Assert.Null(roads.GetVerticesByMapPosition(new Vector2(12, 4)));
+			// no corner stays red where the crossroad was: cars and citizens pass
+			Assert.DoesNotContain(roads.GetVerticesByMapPosition(new Vector2(10, 4)).Values, n => n.IsBlocked);
+			Assert.DoesNotContain(sidewalks.GetVerticesByMapPosition(new Vector2(10, 4)).Values, v => v.IsBlocked);
 			Assert.Equal(lanes, roads.Edges.Count());
 			Assert.Equal(cells.Count * 4, sidewalks.Vertices.Count());
 		}

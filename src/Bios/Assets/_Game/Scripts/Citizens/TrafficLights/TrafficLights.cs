@@ -46,6 +46,10 @@ namespace AllaVex.GameLogic.TrafficSystem.Lights
                 routineRunner.StopCoroutine(_coroutine);
                 _coroutine = null;
             }
+
+            // a stopped light blocks none of its corners
+            _roadNodes.ForEach(node => node.IsBlocked = false);
+            SetPedestrianLight(true);
         }
 
         private IEnumerator StartSwitchingLights(TrafficConfig trafficConfig)
