@@ -203,11 +203,12 @@ namespace AllaVex.Tests
 			Assert.True(roads.Edges.Count() > lanes);
 			Assert.Equal((cells.Count + 2) * 4, sidewalks.Vertices.Count());
 
-			// in remove mode the player taps the two roads and confirms
+			// in remove mode the player taps the road (it takes its segment, the two cells) and confirms on the confirm panel
 			Click(hud.transform.Find("_removeRoadImage").GetComponent<Button>());
-			var view = Get<IGameManager>().GetMapView(Town);
-			built.ForEach(r => Get<SignalOnMapObjectChangedSelect>().Dispatch(view.GetMapObjectById(r.MapID), true));
-			construction.ConfirmChangeObject();
+			Tap(Get<IGameManager>().GetMapView(Town).GetMapObjectById(built[0].MapID));
+			var confirm = UIManager.GetPanel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.Visible && confirm.BuildButton.interactable, 10));
+			Click(confirm.BuildButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => !_server.State.Maps.SelectMany(m => m.Buildings).Any(b => GameState.Int(b["building_map_id"]) == built[0].MapID.Value), 10));
 			Click(hud.transform.Find("_removeRoadImage").GetComponent<Button>());
 			Assert.Equal(cells.Count * 4, roads.Vertices.Count());
