@@ -516,8 +516,10 @@ namespace AllaVex
 			var cameraObject = Child("Main Camera", _holder);
 			cameraObject.tag = "MainCamera";
 			cameraObject.AddComponent<Camera>();
-			cameraObject.transform.position = new Vector3(20f, 30f, -10f);
 			cameraObject.transform.eulerAngles = new Vector3(45f, 45f, 0f);
+			// far back along its view, high above what the map objects' sorting lifts (a moved building stands at the map's
+			// greatest depth + 12) and near enough that the rays (1000) reach the ground: an orthographic camera's picture is the same
+			cameraObject.transform.position = new Vector3(20f, 30f, -10f) - cameraObject.transform.forward * 600f;
 			cameraObject.GetComponent<Camera>().orthographicSize = 5f;
 			Camera = cameraObject.AddComponent<CameraView>();
 			var bounds = Child("CameraBounds", cameraObject).AddComponent<CameraBounds>();
@@ -525,7 +527,9 @@ namespace AllaVex
 			bounds.Max = new Vector2(100f, 100f); // the three sectors' maps (town, heavy industry above it, farm beside it), a margin round them
 			Camera.CameraBounds = bounds;
 			Camera.CloudAnimation = Child("CloudAnimation", cameraObject).AddComponent<CanvasObjectFlyEffect>();
-			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f });
+			// the swipe's sensitivity is the zoom (the input hands a swipe in the camera's sizes): the ground follows the finger
+			Camera.SectorSettingses.Add(new CameraView.SectorSettings { SectorId = 1, CameraBounds = bounds, MinZoom = 3f, MaxZoom = 12f,
+				SwipeSensitivityMin = 3f, SwipeSensitivityMax = 12f });
 
 			// the tutorial's shared controls (the lookers, the blocker, the replics: UI rects, hidden until a tutorial or a
 			// hint leads), the hints', the soft tutorials' and the hard tutorial's step views (each leads the player when its hint,

@@ -57,14 +57,21 @@ namespace AllaVex.Tests
 			Wheel(-1000f);
 			Assert.Equal(camera.MinZoom, camera.CurrentZoom);
 
-			for (var swipes = 0; swipes < 10; swipes++) // to the city's border (the three sectors' maps)
+			// the ground under the finger stays under it (held still before it lifts: no inertia)
+			Vector3 Ground(Vector3 screen) { var ray = Camera.main.ScreenPointToRay(screen); return ray.GetPoint(-ray.origin.y / ray.direction.y); }
+			var tapped = Ground(centre);
+			var end = centre + new Vector3(240f, 120f, 0f);
+			Swipe(centre, end, end);
+			Assert.InRange(Vector3.Distance(tapped, Ground(end)), 0f, 0.01f);
+
+			for (var swipes = 0; swipes < 30; swipes++) // to the city's border (the three sectors' maps)
 				Swipe(centre, centre + new Vector3(-500f, -500f, 0f), centre + new Vector3(-1000f, -1000f, 0f));
 			var far = camera.Position;
 			Swipe(centre, centre + new Vector3(-1000f, -1000f, 0f));
 			Assert.Equal(far, camera.Position);
 			Assert.InRange(far.X, -1000f, camera.CameraBounds.Max.x);
 			Swipe(centre, centre + new Vector3(1000f, 1000f, 0f));
-			Assert.InRange(camera.Position.X, camera.CameraBounds.Min.x - 50f, far.X - 1f);
+			Assert.InRange(camera.Position.X, camera.CameraBounds.Min.x - camera.Position.Y, far.X - 1f); // it looks ahead of it at 45°
 			PlayerLoopHost.Frame(0.02f);
 			Assert.Equal(camera.Position.X, Camera.main.transform.position.x, 2);
 		}
