@@ -270,8 +270,11 @@ namespace AllaVex
 			var cinemaPanel = Panel<AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel.CinemaPanelView>("CinemaPanel", hidden);
 			cinemaPanel.gameObject.SetActive(true); // its Show reads the injected tutorial before it activates: it awakes with the scene
 			_awakeAtStart.Add(cinemaPanel);
-			// the friends list: its mediator listens for SignalShowFriendListPanel, so it awakes with the scene, then hides
+			// the friends list: its mediator listens for SignalShowFriendListPanel, so it awakes with the scene, then hides. Its
+			// sign-in body's login button, its invite button
 			var friendList = Panel<AllaVex.Engine.UI.Extensions.FriendListPanel.FriendListPanelView>("FriendListPanel", hidden);
+			Child("LoginButton", Field<GameObject>(friendList, "_facebookLoginBody")).AddComponent<Button>().onClick.AddListener(friendList.OnAuthorizeButtonClick);
+			Field<GameObject>(friendList, "_inviteFriendButton").AddComponent<Button>().onClick.AddListener(friendList.OnInviteButtonClick);
 			friendList.gameObject.SetActive(true);
 			_awakeAtStart.Add(friendList);
 			// friends' visits, the world choice, the game's exit and rate-us, the indicators (issue 27). The friend visit panel:
@@ -337,6 +340,9 @@ namespace AllaVex
 			{
 				Child("Label", settingsPanel.transform.Find(button).gameObject).AddComponent<TextMeshProUGUI>(); // the sign-in buttons' labels
 			}
+			// its sign-in buttons: the social network's (Facebook) and the game service's
+			Field<Button>(settingsPanel, "_socialButton").onClick.AddListener(settingsPanel.OnSocialNetworkButtonClick);
+			Field<Button>(settingsPanel, "_gameButton").onClick.AddListener(settingsPanel.OnSocialGameButtonClick);
 			settingsPanel.gameObject.SetActive(true);
 			_awakeAtStart.Add(settingsPanel);
 			// the repair panel of a locked building: Init reads injected parts before Show: it awakes with the scene, then hides

@@ -23,6 +23,9 @@ public static class SocialRoutes
             var ids = (req.Str("social_ids") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             return new JsonArray(Friends(st).Where(f => ids.Contains((string)f["friend_facebook_id"])).Select(f => st.View(f)).ToArray());
         });
+        // SendSocialFriendsCount: fb_access_token = the player's Facebook token, by which the server would count the
+        // player's Facebook friends (Facebook is not asked here): accepted
+        GameServerHost.Map(app, "POST", "/v1/user/social-friends", (req, st) => true);
         // SendGift (type 4: friend_social_id, name) / AskForHelp (type 5: product_id, amount; city-id): once a day to each friend
         GameServerHost.Map(app, "POST", "/v1/user/player-gift", (req, st) =>
         {

@@ -59,25 +59,20 @@ namespace AllaVex.Tests
 			(GameObject)view.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view);
 
 		[Fact]
-		public void SigningInWithFacebookIsTriedAndTheNotSignedInPathRuns()
+		public void ThePlayerSignsInToFacebookFromTheFriendsList()
 		{
 			Assert.True(Start());
-			var results = new List<AuthorizeResult>();
-			Get<SignalOnAuthorizeSocialProfile>().AddListener(results.Add);
-
-			UIManager.GetPanel<HudView>().transform.Find("_friendsButton").GetComponent<Button>().onClick.Invoke(); // the HUD's friends button
+			Assert.True(PlayerLoopHost.RunUntil(() => !UIManager.GetPanel<LoaderPanelView>().Visible, 10), "the start's loader hidden");
+			// the HUD's friends button: the list on its sign-in body (nobody signed in); its login button signs the player in
+			Click(UIManager.GetPanel<HudView>().transform.Find("_friendsButton").GetComponent<Button>());
 			var panel = UIManager.GetPanel<FriendListPanelView>();
 			Assert.True(panel.Visible);
-			panel.OnAuthorizeButtonClick();
-			PlayerLoopHost.Frame(0.02f);
-
-			var result = Assert.Single(results);
-			Assert.False(result.IsAuthorized);
-			Assert.Same(Facebook, result.SocialNetworkCommunicator);
 			Assert.False(Facebook.IsUserAuthorized);
-			Assert.False(Facebook.ActiveProfile.authenticated);
-			Assert.True(Part(panel, "_facebookLoginBody").activeSelf);
-			Assert.False(Part(panel, "_friendsListBody").activeSelf);
+			Click(Part(panel, "_facebookLoginBody").transform.Find("LoginButton").GetComponent<Button>());
+			Assert.True(Facebook.IsUserAuthorized);
+			Assert.Equal("Ann Player", Facebook.ActiveProfile.userName);
+			Assert.False(Part(panel, "_facebookLoginBody").activeSelf);
+			Assert.True(Part(panel, "_friendsListBody").activeSelf);
 		}
 
 		[Fact]
