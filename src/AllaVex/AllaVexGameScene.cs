@@ -271,10 +271,21 @@ namespace AllaVex
 			cinemaPanel.gameObject.SetActive(true); // its Show reads the injected tutorial before it activates: it awakes with the scene
 			_awakeAtStart.Add(cinemaPanel);
 			// the friends list: its mediator listens for SignalShowFriendListPanel, so it awakes with the scene, then hides. Its
-			// sign-in body's login button, its invite button
+			// sign-in body's login button, its invite button; its items (their prefab: an asset) under its container, each
+			// with its gift button (in its gift part), its help button (in its ask-for-help part) and its visit button
 			var friendList = Panel<AllaVex.Engine.UI.Extensions.FriendListPanel.FriendListPanelView>("FriendListPanel", hidden);
 			Child("LoginButton", Field<GameObject>(friendList, "_facebookLoginBody")).AddComponent<Button>().onClick.AddListener(friendList.OnAuthorizeButtonClick);
 			Field<GameObject>(friendList, "_inviteFriendButton").AddComponent<Button>().onClick.AddListener(friendList.OnInviteButtonClick);
+			var friendItem = Field<AllaVex.Engine.UI.Extensions.FriendListPanel.FriendItem>(friendList, "_friendItemPrefab");
+			friendItem.transform.SetParent(_prefabs.transform, false);
+			friendList.GetComponentInChildren<ItemContainer>(true).Container = friendList.GetComponentInChildren<ItemContainer>(true).transform;
+			var friendGift = Field<Button>(friendItem, "_giftButton");
+			friendGift.transform.SetParent(Field<GameObject>(friendItem, "_gift").transform, false);
+			friendGift.onClick.AddListener(friendItem.OnGiftClick);
+			var friendHelp = Field<Button>(friendItem, "_helpButton");
+			friendHelp.transform.SetParent(Field<GameObject>(friendItem, "_askForHelp").transform, false);
+			friendHelp.onClick.AddListener(friendItem.OnHelpClick);
+			Child("VisitButton", friendItem.gameObject).AddComponent<Button>().onClick.AddListener(friendItem.VisitFriendCity);
 			friendList.gameObject.SetActive(true);
 			_awakeAtStart.Add(friendList);
 			// friends' visits, the world choice, the game's exit and rate-us, the indicators (issue 27). The friend visit panel:
@@ -284,7 +295,12 @@ namespace AllaVex
 			// popup at its level. The plains of the sectors (the one of the map shown is active). The indicators fly the
 			// citizens and the experience of a finished building to the HUD.
 			var friendVisit = Panel<Assets.Scripts.Engine.UI.Views.FriendVisit.FriendVisitView>("FriendVisitPanel", hidden);
-			friendVisit.transform.Find("_friendItemPrefab").SetParent(_prefabs.transform, false);
+			var visitItem = Field<FriendVisitItem>(friendVisit, "_friendItemPrefab");
+			visitItem.transform.SetParent(_prefabs.transform, false);
+			friendVisit.GetComponentInChildren<ItemContainer>(true).Container = friendVisit.GetComponentInChildren<ItemContainer>(true).transform;
+			Field<Button>(visitItem, "_giftButton").onClick.AddListener(visitItem.OnGiftClick); // an item's gift and visit buttons, the invite button
+			Child("VisitButton", visitItem.gameObject).AddComponent<Button>().onClick.AddListener(visitItem.VisitFriendCity);
+			Child("InviteButton", friendVisit.gameObject).AddComponent<Button>().onClick.AddListener(friendVisit.OnInviteButtonClick);
 			Child("BackButton", friendVisit.gameObject).AddComponent<Button>().onClick.AddListener(friendVisit.OnBackToHomeClick);
 			friendVisit.transform.Find("_leftArrow").GetComponent<Button>().onClick.AddListener(friendVisit.LeftArrowClick);
 			friendVisit.transform.Find("_rightArrow").GetComponent<Button>().onClick.AddListener(friendVisit.RightArrowClick);

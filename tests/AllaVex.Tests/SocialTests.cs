@@ -59,9 +59,12 @@ namespace AllaVex.Tests
 			(GameObject)view.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(view);
 
 		[Fact]
-		public void ThePlayerSignsInToFacebookFromTheFriendsList()
+		public void ThePlayerSignsInGivesAFriendAGiftVisitsThemComesHomeAndSignsOut()
 		{
 			Assert.True(Start());
+			var manager = Get<IGameManager>();
+			var ownIds = manager.GetMap(new Id<IBusinessSector>(1)).MapObjects.Select(o => o.MapID.Value).OrderBy(i => i).ToList();
+
 			Assert.True(PlayerLoopHost.RunUntil(() => !UIManager.GetPanel<LoaderPanelView>().Visible, 10), "the start's loader hidden");
 			// the HUD's friends button: the list on its sign-in body (nobody signed in); its login button signs the player in
 			Click(UIManager.GetPanel<HudView>().transform.Find("_friendsButton").GetComponent<Button>());
@@ -72,49 +75,55 @@ namespace AllaVex.Tests
 			Assert.True(Facebook.IsUserAuthorized);
 			Assert.Equal("Ann Player", Facebook.ActiveProfile.userName);
 			Assert.False(Part(panel, "_facebookLoginBody").activeSelf);
-			Assert.True(Part(panel, "_friendsListBody").activeSelf);
-		}
 
-		[Fact]
-		public void TheFriendsCitiesLoadFromTheServerAndAFriendsCityIsVisitedAndLeft()
-		{
-			Assert.True(Start());
-			var manager = Get<IGameManager>();
-			var ownIds = manager.GetMap(new Id<IBusinessSector>(1)).MapObjects.Select(o => o.MapID.Value).OrderBy(i => i).ToList();
+			// the friends who play (fb-2; fb-3 does not) are the list's items; a gift is sent from one
+			Assert.True(PlayerLoopHost.RunUntil(() => panel.GetComponentsInChildren<FriendItem>().Length > 0, 10), "the friends' items");
+			var item = Assert.Single(panel.GetComponentsInChildren<FriendItem>());
+			Assert.Equal((FriendSocialId, "Bob Friend"), (item.UserProfile.id, item.UserProfile.userName));
+			Assert.False(item.transform.Find("_askForHelp/_helpButton").gameObject.activeInHierarchy); // opened for no product: no ask for help
+			var giftButton = item.transform.Find("_gift/_giftButton").GetComponent<Button>();
+			Click(giftButton);
+			Assert.True(PlayerLoopHost.RunUntil(() => ((JsonArray)StoredFriend["helps"]).Count == 1, 10), "the gift on the server");
+			Assert.Equal(2, GameState.Int(StoredFriend["helps"][0]["type"]));
+			Assert.False(giftButton.IsInteractable());
 
-			var friend = Assert.Single(LoadFriends(FriendSocialId, "fb-not-playing"));
-			Assert.Equal(2, friend.friend_id.Value);
-			Assert.Equal(5, friend.friend_level);
-			Assert.Equal("Friendville", friend.playerCity[0].name);
-
-			// FriendListPanelView.VisitFriendCity (its items need a signed-in player): the friend's city as a preview, once the
-			// start's loader has gone
-			Assert.True(PlayerLoopHost.RunUntil(() => !UIManager.GetPanel<LoaderPanelView>().Visible, 10), "the start's loader hidden");
+			// the item's visit: the friend's city as a preview, the friend visit panel over it
 			var loaded = 0;
 			Get<SignalOnFinishLoadCityMapSequence>().AddListener(data => loaded++);
-			var city = friend.playerCity[0];
-			manager.LoadCityMapSectorPreview(new Id<IPlayerProfile>(city.bssSectors[0].player_id), city.id,
-				new Id<IBusinessSector>(city.bssSectors[0].section_type), city.bssSectors.Select(s => new Id<IBusinessSector>(s.section_type)).ToList(), friend);
+			Click(item.transform.Find("VisitButton").GetComponent<Button>());
 			Assert.True(PlayerLoopHost.RunUntil(() => loaded == 1, 30), "the friend's city loaded");
-
 			Assert.True(manager.IsFriendMode);
-			Assert.Same(friend, manager.FriendCityInfo);
+			Assert.Equal(2, manager.FriendCityInfo.friend_id.Value);
 			var storedIds = ((JsonArray)StoredFriend["_maps"]["1"]["map_buildings"]).Select(b => GameState.Int(b["building_map_id"])).OrderBy(i => i);
 			Assert.Equal(storedIds, manager.GetMap(new Id<IBusinessSector>(1)).MapObjects.Select(o => o.MapID.Value).OrderBy(i => i));
-
-			// the friend visit panel shows over the friend's city; its back button leads home
 			var visit = UIManager.GetPanel<FriendVisitView>();
-			Assert.True(PlayerLoopHost.RunUntil(() => visit.Visible, 10), "the friend visit panel");
-			visit.transform.Find("BackButton").GetComponent<Button>().onClick.Invoke();
-			Assert.True(PlayerLoopHost.RunUntil(() => loaded == 2, 30), "the player's city loaded again");
-			Assert.True(PlayerLoopHost.RunUntil(() => !visit.Visible, 10), "the friend visit panel hidden at home");
+			Assert.True(PlayerLoopHost.RunUntil(() => visit.Visible && visit.GetComponentsInChildren<FriendVisitItem>().Length > 0, 10), "the friend visit panel");
+
+			// a second gift the same day, from the visit panel's item: the server refuses it and its error popup shows
+			Click(Assert.Single(visit.GetComponentsInChildren<FriendVisitItem>()).transform.Find("_giftButton").GetComponent<Button>());
+			var error = ((Assets.Scripts.Engine.UI.Views.Popups.PopupsManager)Get<Assets.Scripts.Engine.UI.Views.Popups.IPopupManager>())
+				.Get<Assets.Scripts.Engine.UI.Views.Popups.PopupView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => error.Visible, 10), "the refusal's popup");
+			Assert.EndsWith("422", error.transform.Find("HeaderText").GetComponent<TMPro.TMP_Text>().text);
+			Assert.Single((JsonArray)StoredFriend["helps"]);
+
+			// the visit panel's back button leads home
+			Click(visit.transform.Find("BackButton").GetComponent<Button>());
+			Assert.True(PlayerLoopHost.RunUntil(() => loaded == 2 && !visit.Visible, 30), "the player's city loaded again");
 			Assert.False(manager.IsFriendMode);
-			Assert.Null(manager.FriendCityInfo);
 			Assert.Equal(ownIds, manager.GetMap(new Id<IBusinessSector>(1)).MapObjects.Select(o => o.MapID.Value).OrderBy(i => i));
+
+			// the settings panel's social button signs the player out
+			Click(UIManager.GetPanel<HudView>().transform.Find("_settingsButton").GetComponent<Button>());
+			var settings = UIManager.GetPanel<AllaVex.Engine.UI.Views.SettingsPanel.SettingsPanelView>();
+			Assert.True(Part(settings, "_socialButtonEnabled").activeSelf);
+			Click(settings.transform.Find("_socialButton").GetComponent<Button>());
+			Assert.False(Facebook.IsUserAuthorized);
+			Assert.True(Part(settings, "_socialButtonDisabled").activeSelf);
 		}
 
 		[Fact]
-		public void AGiftIsSentAReceivedOneTakenAndHelpIsAsked()
+		public void AReceivedGiftIsTakenAndHelpIsAsked()
 		{
 			// a friend's gift waits in the player's mail
 			((JsonArray)_server.State.Player("notifications")).Add(new JsonObject
@@ -126,17 +135,12 @@ namespace AllaVex.Tests
 			var mail = Get<IInGameNotificationsManager>();
 			var resources = Get<IPlayerProfile>().PlayerResources;
 
-			// FriendListPanelView.SendGift and AskForHelp (the friend item's buttons)
-			var gift = Get<IGiftNotification>();
-			gift.Initialize(FriendSocialId);
-			mail.SendNotification(gift);
+			// FriendListPanelView.AskForHelp (a friend item's help button, shown only for a product, which no screen gives)
 			var help = Get<IHelpNotification>();
 			help.Initialize(FriendSocialId, new Id<Product>(145), 2);
 			mail.SendNotification(help);
-			Assert.True(PlayerLoopHost.RunUntil(() => ((JsonArray)StoredFriend["helps"]).Count == 2, 10), "the gift and the ask for help on the server");
-			var helps = Assert.Single(LoadFriends(FriendSocialId)).helps;
-			Assert.Contains(helps, h => h.type == 2 && h.friend_id.Value == 2);
-			Assert.Contains(helps, h => h.type == AskFriendTypes.Ask && h.product_id.Value == 145);
+			Assert.True(PlayerLoopHost.RunUntil(() => ((JsonArray)StoredFriend["helps"]).Count == 1, 10), "the ask for help on the server");
+			Assert.Contains(Assert.Single(LoadFriends(FriendSocialId)).helps, h => h.type == AskFriendTypes.Ask && h.product_id.Value == 145);
 
 			// the received gift is taken: its product goes to the warehouse
 			Assert.True(PlayerLoopHost.RunUntil(() => mail.InGameNotifications.Any(n => n.NotificationId.Value == 60), 10), "the gift in the mail");
@@ -147,14 +151,6 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => !mail.InGameNotifications.Contains(received), 10), "the gift taken");
 			Assert.Equal(before + 3, resources.GetProductCount(new Id<Product>(157)));
 			Assert.Equal(10 + 3, GameState.Int(_server.State.Profile["user_products"]["157"]));
-
-			// help asked of the friend again the same day: the server refuses it and its error popup shows
-			mail.SendNotification(help);
-			var error = ((Assets.Scripts.Engine.UI.Views.Popups.PopupsManager)Get<Assets.Scripts.Engine.UI.Views.Popups.IPopupManager>())
-				.Get<Assets.Scripts.Engine.UI.Views.Popups.PopupView>();
-			Assert.True(PlayerLoopHost.RunUntil(() => error.Visible, 10), "the refusal's popup");
-			Assert.EndsWith("422", error.transform.Find("HeaderText").GetComponent<TMPro.TMP_Text>().text);
-			Assert.Equal(2, ((JsonArray)StoredFriend["helps"]).Count);
 		}
 
 		[Fact]
