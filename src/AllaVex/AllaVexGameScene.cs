@@ -1046,6 +1046,10 @@ namespace AllaVex
 			foreach (var part in trade.GetComponentsInChildren<UIPanelView>(true).Where(p => p != trade))
 			{
 				SetField(part, "_panelType", part is BaseTradePanelView ? PanelType.ChildTab : PanelType.Child); // its tabs and popups stay in it
+				if (part is ConfirmTradeItemPopup || part is SaleSubView)
+				{
+					part.gameObject.SetActive(false); // the purchase's and the lot's removal's confirmations, the sale panel: shown when asked for
+				}
 			}
 			var removeLot = Field<ConfirmTradeItemPopup>(marketTab, "_removeTradeItemView");
 			Field<Button>(removeLot, "_removeByPremButton").onClick.AddListener(removeLot.OnConfirmButtonClick);

@@ -137,6 +137,7 @@ namespace AllaVex.Tests
 			var cards = Cards(shop, 3); // the supply filter's lots
 			Assert.Equal(new[] { "30", "40", "5000" }, cards.Select(c => Text(c.GetComponentInChildren<DefaultLotView>(), "_sellPriceText")).OrderBy(p => p.Length));
 			var confirm = shop.GetComponentInChildren<ConfirmTradeItemPopup>(true);
+			Assert.False(confirm.Visible, "the purchase's confirmation waits for a lot to be bought");
 
 			Press(cards.Single(c => c.CurrentLot.LotId.Value == 101).GetComponentInChildren<DefaultLotView>(), "_purchaseButton");
 			Assert.True(confirm.Visible, "the purchase is to be confirmed");
