@@ -93,6 +93,21 @@ namespace AllaVex
 			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Quests, typeof(QuestsBuildingView) },
 		};
 
+		/// <summary>The panels left by a tap on the fade round them or the back key (auto-closing): those whose code has no close button.</summary>
+		private static readonly HashSet<Type> AutoClosingPanels = new HashSet<Type>
+		{
+			typeof(AllaVex.Engine.UI.Views.SettingsPanel.SettingsPanelView), typeof(Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.NanoGemsPanelView),
+			typeof(Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseView), typeof(AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestsBuildingPanelView),
+			typeof(AllaVex.Engine.UI.Extensions.AchievementPanel.AchievementPanelView), typeof(AllaVex.Engine.UI.Views.FactoryPanelView.FactoryPanelView),
+			typeof(AllaVex.GameLogic.MinePanel.MinePanelView), typeof(AllaVex.Engine.UI.Extensions.Agricultural.AgriculturalPanelView),
+			typeof(Assets.Scripts.Engine.UI.Views.HQsView), typeof(AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel.CinemaPanelView),
+			typeof(AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.CityHallTaxesView), typeof(AllaVex.Engine.UI.Views.Casino.CasinoPanelView),
+			typeof(TradeView), typeof(SaleSubView), typeof(Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.CityOrderDeskPanelView),
+			typeof(FoodSupplyPanelView), typeof(SoftTabView), typeof(HardTabView), typeof(AllaVex.Engine.UI.Extensions.FriendListPanel.FriendListPanelView),
+			typeof(AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView), typeof(Assets.Scripts.Engine.UI.Views.UpgradePanel.UpgradePanelView),
+			typeof(AllaVex.GameLogic.Upgrade.UpgradeWithProductsPanelView), typeof(RepairBuildingPanel), typeof(RepairBuildingSoonPanel), typeof(RepairHQBuildingPanel),
+		};
+
 		private readonly GameObject _holder;
 		private readonly GameObject _prefabs;
 
@@ -847,6 +862,11 @@ namespace AllaVex
 				_inactiveAtStart.Add(panel.gameObject); // their hides tell the buildings' attention views, which read the player, not loaded yet
 			}
 
+			foreach (var panel in _holder.GetComponentsInChildren<UIPanelView>(true).Where(p => AutoClosingPanels.Contains(p.GetType())))
+			{
+				SetField(panel, "_isAutoClosing", true);
+			}
+
 			foreach (var holder in new[] { _holder, _prefabs })
 			{
 				foreach (var component in holder.GetComponentsInChildren<MonoBehaviour>(true))
@@ -1075,6 +1095,7 @@ namespace AllaVex
 			Field<Component>(desk.OrderInfoPopup, "_orderRequirementItemPrefab").transform.SetParent(_prefabs.transform, false);
 			desk.OrderInfoPopup.SendOrderButton.onClick.AddListener(desk.OrderInfoPopup.OnSendOrderButtonClick);
 			Field<Button>(desk, "_watchVideoButton").onClick.AddListener(desk.OnWatchAdButtonClick);
+			Child("CloseButton", desk.gameObject).AddComponent<Button>().onClick.AddListener(desk.OnCloseButtonClick); // its close button (no field)
 
 			// the food supply station's panel (its mediator shows it on the station's tap: it awakes with the scene, then hides):
 			// an item for each of the station's slots (dragged onto its drag receiver), the claim button

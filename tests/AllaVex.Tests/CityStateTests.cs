@@ -65,6 +65,8 @@ namespace AllaVex.Tests
 			panel.CollectButton.onClick.Invoke();
 			PlayerLoopHost.Advance(2f);
 			Assert.Equal(coins + taxes, ServerCoins);
+			PressBack(); // the panel is left
+			Assert.False(panel.gameObject.activeSelf);
 
 			// an hour later, on the HUD's population tooltip
 			_server.State.AdvanceTime(3600);

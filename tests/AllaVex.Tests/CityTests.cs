@@ -354,6 +354,8 @@ namespace AllaVex.Tests
 			Assert.Equal("Nova Vex", Get<IPlayerProfile>().UserCity.CityName);
 			Assert.Equal("Nova Vex", (string)_server.State.Profile["city"]["name"]);
 			Assert.Contains(settings.GetComponentsInChildren<Text>(true), t => t.text == "Nova Vex");
+			PressBack(); // the panel is left
+			Assert.False(settings.Visible);
 		}
 
 		[Fact]

@@ -123,6 +123,14 @@ namespace AllaVex.Tests
 			button.OnPointerClick(null);
 		}
 
+		/// <summary>The player presses the back key: the top panel closes if it closes by itself, else the exit popup shows.</summary>
+		protected static void PressBack()
+		{
+			Input.KeyReleased = KeyCode.Escape;
+			PlayerLoopHost.Frame(0.02f);
+			Input.KeyReleased = KeyCode.None;
+		}
+
 		/// <summary>The input waits for the loader's clouds to lift (after the start).</summary>
 		private static void WhenTheCloudsHaveLifted() =>
 			PlayerLoopHost.RunUntil(() => !Get<AllaVex.Engine.UI.IUIManager>().IsPreloaderCloudsActive, 10);

@@ -109,6 +109,8 @@ namespace AllaVex.Tests
 			Assert.Empty(StoredSlot(1)!["products"]!.AsArray());
 			Assert.True(GameState.Long(StoredSlot(1)!["time_next_order"]) > _server.State.Now);
 			Assert.True(Desk.OrderSlotsDictionary[1].IsWaitingNewOrder);
+			Click(UIManager.GetPanel<OrderDeskPanelView>().transform.Find("CloseButton").GetComponent<Button>()); // the desk is left
+			Assert.False(UIManager.GetPanel<OrderDeskPanelView>().Visible);
 		}
 
 		[Fact]

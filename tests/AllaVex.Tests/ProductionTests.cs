@@ -150,6 +150,8 @@ namespace AllaVex.Tests
 			Assert.Equal(2, Resources.GetProductCount(Bars));
 			Assert.Equal(2, StoredProduct(327));
 			Assert.Equal(0, ServerSlots);
+			PressBack(); // the panel is left
+			Assert.False(panel.Visible);
 		}
 
 		[Fact]
@@ -182,6 +184,8 @@ namespace AllaVex.Tests
 			Assert.Equal(1, GameState.Int(_server.State.FindMapObject(warehouse.MapID.Value)["building_level"]));
 			Assert.Equal(soft - 300, GameState.Int(_server.State.Profile["nano_coins"]));
 			Assert.Equal(soft - 300, Resources.SoftCurrency);
+			PressBack(); // the panel is left
+			Assert.False(warehousePanel.Visible);
 
 			PassTime(61); // the upgrade's max_construction_time
 			Assert.Equal(400, Resources.WarehouseCapacity); // game/building.json: the level-1 warehouse's max_capacity

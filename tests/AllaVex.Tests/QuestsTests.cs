@@ -121,12 +121,15 @@ namespace AllaVex.Tests
 			Assert.Equal(Quest(FirstQuest).Title, Text(cards[0], "_headerTitle"));
 			Assert.False(cards[0].CollectButton.interactable);
 			Assert.False(cards[1].CollectButton.gameObject.activeSelf);
+			PressBack(); // the panel is left
+			Assert.False(panel.Visible);
 		}
 
 		[Fact]
 		public void TheAchievementsPanelFollowsAnAchievementAndGivesItsEarnedAwardOnce()
 		{
 			StoreQuest(2, GameState.QuestAchieved); // its award: 100 experience, level 2
+			DailyBonusTakenToday();
 			Assert.True(Start());
 			var achievement = Get<IUserAchievementsData>().UserAchievements.Single(a => a.BalanceID.Value == 1); // level 2: 5 premium coins
 			var panel = UIManager.GetPanel<AchievementPanelView>();
@@ -146,6 +149,7 @@ namespace AllaVex.Tests
 			Hud.transform.Find("QuestsButton").GetComponent<Button>().onClick.Invoke();
 			UIManager.GetPanel<QuestPanelView>().ClaimButton.onClick.Invoke();
 			Settle();
+			Click(UIManager.GetPanel<QuestPanelView>().transform.Find("_closeButton").GetComponent<Button>()); // back to the achievements
 			Assert.True(achievement.IsEarned);
 			Assert.True(claim.gameObject.activeSelf);
 
@@ -158,6 +162,8 @@ namespace AllaVex.Tests
 
 			Assert.Equal(1, achievement.AwardTaken);
 			Assert.DoesNotContain(panel.GetComponentsInChildren<AchievementItemView>(), i => i.CurrentAchivement == achievement);
+			PressBack(); // the panel is left
+			Assert.False(panel.Visible);
 			Assert.Equal(premium + 5, Resources.HardCurrency);
 			Assert.Equal(storedPremium + 5, GameState.Int(Stored["premium_coins"]));
 			var stored = Assert.Single((JsonArray)_server.State.Player("achievements")["completed"]);

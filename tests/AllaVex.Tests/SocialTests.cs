@@ -194,6 +194,8 @@ namespace AllaVex.Tests
 			Assert.Equal(10, GameState.Int(_server.State.Profile["nano_gems"]));
 			var bought = _server.State.Profile["_gift_cards"][0];
 			Assert.Equal(("ann@example.com", "Ann", 5, "US"), ((string)bought["email"], (string)bought["name"], GameState.Int(bought["amount"]), (string)bought["country"]));
+			PressBack(); // the panel is left
+			Assert.False(panel.Visible);
 		}
 
 		[Fact]

@@ -193,7 +193,7 @@ namespace AllaVex.Tests
 
 			// another city buys it: the market tab, opened again, shows it sold; its coins are collected
 			stored["status"] = 5;
-			UIManager.GetPanel<TradeView>().Hide();
+			PressBack(); // the trade panel is left
 			Assert.True(PlayerLoopHost.RunUntil(() => !UIManager.GetPanel<TradeView>().Visible, 5));
 			market = OpenTrade<MarketPanelView>(GlobalMap.TradingMarketBuildingView);
 			card = Cards(market, 4)[0];
@@ -339,8 +339,9 @@ namespace AllaVex.Tests
 			Assert.Equal((50 - 10, 1000 + 500), (Stored("premium_coins"), Stored("nano_coins")));
 
 			// the premium coins' tab: the billing stand-in is not supported, its popup says so, no pack is offered nor paid
-			soft.Hide();
+			PressBack(); // the coins' tab is left
 			PlayerLoopHost.Advance(1);
+			Assert.False(soft.Visible);
 			hud.transform.Find("BankButton").GetComponent<Button>().onClick.Invoke();
 			var notSupported = Popups.Get<PopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => notSupported.Visible, 5), "the billing is not supported");

@@ -142,12 +142,6 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			var exit = Popups.Get<GameExitPopupView>();
-			void PressBack()
-			{
-				Input.KeyReleased = KeyCode.Escape;
-				PlayerLoopHost.Frame(0.02f);
-				Input.KeyReleased = KeyCode.None;
-			}
 
 			PressBack();
 			Assert.True(exit.Visible);
