@@ -204,6 +204,20 @@ namespace AllaVex
 			}
 			var hudCounters = Child("HudCounters", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudCountersAnimationView>();
 			SetField(hudCounters, "_hudPanelView", Hud);
+			// the flights over the UI to the HUD's counters (their prefab: a picture, an amount): a counter counts once its flight lands
+			var flights = Child("HudFlyingObjects", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudFlyingObjectsView>();
+			var flying = Child("FlyingObject", _prefabs);
+			flying.AddComponent<RectTransform>();
+			flying.AddComponent<Image>();
+			Child("Amount", flying).AddComponent<TextMeshProUGUI>();
+			SetField(flights, "_flyingObjectPrefab", flying.AddComponent<CanvasObjectFlyEffect>());
+			SetField(flights, "_destinations", new[]
+			{
+				(FlyDestinationType.SoftCoins, "_softAmountCurrency"), (FlyDestinationType.PremiumCoins, "_hardAmountCurrency"),
+				(FlyDestinationType.NanoGems, "_nanoGemsAmount"), (FlyDestinationType.Warehouse, "_warehouseCounter"),
+				(FlyDestinationType.Citizens, "_populationAmount"), (FlyDestinationType.Workers, "_populationAmount"),
+				(FlyDestinationType.Experience, "_playerExpProgressBar")
+			}.Select(d => new Assets.Scripts.Engine.UI.Views.Hud.HudFlyingObjectsView.FlyDestination { FlyDestinationType = d.Item1, Counter = Field<Component>(Hud, d.Item2).transform }).ToList());
 			// the HUD's road and town build buttons (their clicks as the prefab wires them): the road container, the road
 			// mode, the buildings shop on the town
 			Hud.ButtonRoad.onClick.AddListener(Hud.OnRoadButtonClick);

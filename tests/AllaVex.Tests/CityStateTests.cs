@@ -54,9 +54,10 @@ namespace AllaVex.Tests
 			Assert.True(panel.gameObject.activeSelf);
 			var taxes = int.Parse(Text(panel, "_taxesToCollect"));
 			Assert.InRange(taxes, 10, 11);
-			panel.CollectButton.onClick.Invoke();
+			Click(panel.CollectButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency > coins, 10));
 			Assert.Equal(coins + taxes, ServerCoins);
+			Assert.True(PlayerLoopHost.RunUntil(() => Text(UIManager.GetPanel<HudView>(), "_softAmountCurrency") == (coins + taxes).ToString(), 5), "the HUD's coins once the flight has landed");
 			Assert.Equal(ServerCoins, Resources.SoftCurrency);
 			Assert.Equal("0", Text(panel, "_taxesToCollect"));
 
@@ -72,7 +73,7 @@ namespace AllaVex.Tests
 			_server.State.AdvanceTime(3600);
 			coins = ServerCoins;
 			var tooltip = UIManager.GetPanel<HudView>().GetComponentInChildren<HudTooltipPopulation>(true);
-			UIManager.GetPanel<HudView>().transform.Find("PopulationButton").GetComponent<Button>().onClick.Invoke();
+			Click(UIManager.GetPanel<HudView>().transform.Find("PopulationButton").GetComponent<Button>());
 			Assert.True(tooltip.Visible);
 			tooltip.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
 			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency > coins, 10));
