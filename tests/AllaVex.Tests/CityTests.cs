@@ -341,7 +341,7 @@ namespace AllaVex.Tests
 			Get<OnCityNameChangedOnServerSignal>().AddListener(() => renamed++);
 
 			// the HUD's settings button, the panel's rename button, the name typed, OK
-			UIManager.GetPanel<HudView>().transform.Find("_settingsButton").GetComponent<Button>().onClick.Invoke();
+			Click(UIManager.GetPanel<HudView>().transform.Find("_settingsButton").GetComponent<Button>());
 			var settings = UIManager.GetPanel<SettingsPanelView>();
 			Assert.True(settings.Visible);
 			settings.OnChangeCityNameButtonClick();

@@ -84,8 +84,8 @@ namespace AllaVex.Tests
 			Get<SignalOnSectorsOrderSended>().AddListener((s, sector) => sent = s);
 
 			// 1 x 327: the player has none; the popup of the lacking products, nothing sent
-			Boxes[2].GetComponent<Button>().onClick.Invoke();
-			info.SendOrderButton.onClick.Invoke();
+			Click(Boxes[2].GetComponent<Button>());
+			Click(info.SendOrderButton);
 			var lacking = Popups.Get<NotEnoughtResourcesPanel>();
 			Assert.True(PlayerLoopHost.RunUntil(() => lacking.Visible, 5), "the lacking products are shown");
 			lacking.Hide();
@@ -95,8 +95,8 @@ namespace AllaVex.Tests
 			Assert.Equal(1000, StoredInt("nano_coins"));
 
 			// 3 x 157 of 10
-			Boxes[0].GetComponent<Button>().onClick.Invoke();
-			info.SendOrderButton.onClick.Invoke();
+			Click(Boxes[0].GetComponent<Button>());
+			Click(info.SendOrderButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => sent != null, 10));
 
 			Assert.Equal(7, Resources.GetProductCount(Ore));

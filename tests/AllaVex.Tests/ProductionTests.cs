@@ -91,7 +91,7 @@ namespace AllaVex.Tests
 		{
 			var buy = Popups.Get<BuyPopupView>();
 			Assert.True(buy.Visible, "the premium purchase popup is shown");
-			buy.OnConfirmPressed();
+			Click(buy.YesButton);
 			Settle();
 		}
 
@@ -116,7 +116,7 @@ namespace AllaVex.Tests
 
 			// a second slot for premium coins (slot_hard_cost x the open slots)
 			Assert.Equal("5", panel.BuyNewSlotButtonPriceText.text);
-			panel.BuyNewSlotButton.onClick.Invoke();
+			Click(panel.BuyNewSlotButton);
 			ConfirmPremiumPurchase();
 			Assert.Equal(2, Factory().AvailableSlotsCount);
 			Assert.Equal(2, GameState.Int(_server.State.FindMapObject(FactoryMapId)["slots_avaible"]));
@@ -134,7 +134,7 @@ namespace AllaVex.Tests
 			// and its bubble collects it into the warehouse
 			PassTime(10);
 			var first = panel.SlotsContainer.CurrentItems.Cast<ProduceSlotView>().Single(v => v.IsFirstInSlotQueue);
-			first.SkipButton.onClick.Invoke();
+			Click(first.SkipButton);
 			ConfirmPremiumPurchase();
 			Assert.Equal(hard - 5 - 1, Resources.HardCurrency);
 			Assert.Equal(hard - 5 - 1, GameState.Int(_server.State.Profile["premium_coins"]));
@@ -172,12 +172,12 @@ namespace AllaVex.Tests
 			Assert.Equal(1, Bubbles);
 
 			// its upgrade button opens the warehouse's panel, whose upgrade (for soft coins) the player presses
-			popup.transform.Find("_confirmButton").GetComponent<Button>().onClick.Invoke();
+			Click(popup.transform.Find("_confirmButton").GetComponent<Button>());
 			Settle();
 			var warehousePanel = UIManager.GetPanel<WarehouseView>();
 			Assert.True(warehousePanel.Visible);
 			Assert.EndsWith(">200</color>/200", warehousePanel.transform.Find("_warehouseCapthity").GetComponent<TMPro.TextMeshProUGUI>().text);
-			warehousePanel.transform.Find("_upgradePanel/_buttonUpgradeSoft").GetComponent<Button>().onClick.Invoke();
+			Click(warehousePanel.transform.Find("_upgradePanel/_buttonUpgradeSoft").GetComponent<Button>());
 			Settle();
 			var warehouse = warehousePanel.Warehouse;
 			Assert.NotNull(warehouse);

@@ -135,7 +135,7 @@ namespace AllaVex.Tests
 			var panel = UIManager.GetPanel<AchievementPanelView>();
 
 			// the HUD's achievements button: the achievement not yet earned, its claim button hidden and refusing
-			Hud.transform.Find("_achievementButton").GetComponent<Button>().onClick.Invoke();
+			Click(Hud.transform.Find("_achievementButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(panel.Visible);
 			var item = Assert.Single(panel.GetComponentsInChildren<AchievementItemView>(), i => i.CurrentAchivement == achievement);
@@ -146,8 +146,8 @@ namespace AllaVex.Tests
 			Assert.Equal(0, achievement.AwardTaken);
 
 			// the second quest's award (the quest panel's claim button) levels the player up: the panel shows it earned
-			Hud.transform.Find("QuestsButton").GetComponent<Button>().onClick.Invoke();
-			UIManager.GetPanel<QuestPanelView>().ClaimButton.onClick.Invoke();
+			Click(Hud.transform.Find("QuestsButton").GetComponent<Button>());
+			Click(UIManager.GetPanel<QuestPanelView>().ClaimButton);
 			Settle();
 			Click(UIManager.GetPanel<QuestPanelView>().transform.Find("_closeButton").GetComponent<Button>()); // back to the achievements
 			Assert.True(achievement.IsEarned);
@@ -155,7 +155,7 @@ namespace AllaVex.Tests
 
 			var premium = Resources.HardCurrency;
 			var storedPremium = GameState.Int(Stored["premium_coins"]);
-			claim.onClick.Invoke();
+			Click(claim);
 			Settle();
 			claim.onClick.Invoke(); // taken already: its item is gone
 			Settle();

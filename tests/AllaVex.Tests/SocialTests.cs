@@ -167,7 +167,7 @@ namespace AllaVex.Tests
 		{
 			_server.State.Profile["nano_gems"] = 60;
 			Assert.True(Start());
-			UIManager.GetPanel<HudView>().transform.Find("_gameObjectNanoGems").GetComponent<Button>().onClick.Invoke(); // the HUD's gems button
+			Click(UIManager.GetPanel<HudView>().transform.Find("_gameObjectNanoGems").GetComponent<Button>()); // the HUD's gems button
 			var panel = UIManager.GetPanel<NanoGemsPanelView>();
 			Assert.True(panel.Visible);
 
@@ -175,7 +175,7 @@ namespace AllaVex.Tests
 			panel.GetComponentInChildren<DropDownListItem>(true).GetComponent<Button>().onClick.Invoke();
 			var card = panel.GetComponentsInChildren<GiftCardItemView>(true).Single(c => c.Quantity == "5");
 			Assert.True(card.gameObject.activeSelf);
-			card.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
+			Click(card.transform.Find("_collectButton").GetComponent<Button>());
 			var confirmation = UIManager.GetPanel<GiftConfirmationPopUp>();
 			Assert.True(confirmation.Visible);
 			Assert.Equal("$5", confirmation.transform.Find("_giftQuantityText").GetComponent<TMP_Text>().text);
@@ -184,11 +184,11 @@ namespace AllaVex.Tests
 
 			// without an e-mail nothing is bought; with it the card is bought for its gems
 			Input("_userNameInput").text = "Ann";
-			confirm.onClick.Invoke();
+			Click(confirm);
 			PlayerLoopHost.Advance(1f);
 			Assert.True(confirmation.Visible);
 			Input("_emailInput").text = "ann@example.com";
-			confirm.onClick.Invoke();
+			Click(confirm);
 			Assert.True(PlayerLoopHost.RunUntil(() => !confirmation.Visible, 10), "the gift card bought");
 			Assert.Equal(10, Get<IPlayerProfile>().PlayerResources.NanoGems);
 			Assert.Equal(10, GameState.Int(_server.State.Profile["nano_gems"]));

@@ -117,7 +117,7 @@ namespace AllaVex.Tests
 		}
 
 		/// <summary>The player's tap on a button of a screen's part.</summary>
-		private static void Press(Component part, string button) => part.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+		private static void Press(Component part, string button) => Click(part.transform.Find(button).GetComponent<Button>());
 
 		private static string Text(Component part, string text) => part.transform.Find(text).GetComponent<TextMeshProUGUI>().text;
 
@@ -126,7 +126,7 @@ namespace AllaVex.Tests
 		{
 			var buy = Popups.Get<BuyPopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => buy.Visible, 5), "the premium purchase popup is shown");
-			buy.OnConfirmPressed();
+			Click(buy.YesButton);
 		}
 
 		[Fact]
@@ -171,7 +171,7 @@ namespace AllaVex.Tests
 			Assert.True(sale.Visible, "the sale panel is shown");
 			sale.CountDiscreteInput.GetComponentInChildren<TMP_InputField>().onEndEdit.Invoke(count);
 			sale.BuyNowPriceDiscreteInput.GetComponentInChildren<TMP_InputField>().onEndEdit.Invoke(price);
-			sale.SaleButton.onClick.Invoke();
+			Click(sale.SaleButton);
 			var card = Cards(market, 4)[0];
 			Assert.True(PlayerLoopHost.RunUntil(() => card.ItemState == AuctionItemState.Selling, 10), "the lot is on sale");
 			return card;
@@ -320,7 +320,7 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			var hud = UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>();
-			hud.transform.Find("SoftBankButton").GetComponent<Button>().onClick.Invoke();
+			Click(hud.transform.Find("SoftBankButton").GetComponent<Button>());
 			var soft = UIManager.GetPanel<SoftTabView>();
 			Assert.True(soft.Visible, "the bank's coins tab is shown");
 			var packs = soft.GetComponentsInChildren<SoftItem>();
@@ -342,7 +342,7 @@ namespace AllaVex.Tests
 			PressBack(); // the coins' tab is left
 			PlayerLoopHost.Advance(1);
 			Assert.False(soft.Visible);
-			hud.transform.Find("BankButton").GetComponent<Button>().onClick.Invoke();
+			Click(hud.transform.Find("BankButton").GetComponent<Button>());
 			var notSupported = Popups.Get<PopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => notSupported.Visible, 5), "the billing is not supported");
 			Assert.False(UIManager.GetPanel<HardTabView>().Visible);

@@ -145,13 +145,13 @@ namespace AllaVex.Tests
 
 			PressBack();
 			Assert.True(exit.Visible);
-			exit.transform.Find("CancelButton").GetComponent<Button>().onClick.Invoke();
+			Click(exit.transform.Find("CancelButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(1f);
 			Assert.False(exit.Visible);
 			Assert.False(PlayerLoopHost.QuitRequested);
 
 			PressBack();
-			exit.transform.Find("OkButton").GetComponent<Button>().onClick.Invoke();
+			Click(exit.transform.Find("OkButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(1f);
 			Assert.True(PlayerLoopHost.QuitRequested);
 		}
