@@ -93,6 +93,21 @@ namespace AllaVex
 			{ AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Quests, typeof(QuestsBuildingView) },
 		};
 
+		/// <summary>The panels left by a tap on the fade round them or the back key (auto-closing): those whose code has no close button.</summary>
+		private static readonly HashSet<Type> AutoClosingPanels = new HashSet<Type>
+		{
+			typeof(AllaVex.Engine.UI.Views.SettingsPanel.SettingsPanelView), typeof(Assets.Scripts.Engine.UI.Views.NanoGems.NanoGemsPanel.NanoGemsPanelView),
+			typeof(Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseView), typeof(AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestsBuildingPanelView),
+			typeof(AllaVex.Engine.UI.Extensions.AchievementPanel.AchievementPanelView), typeof(AllaVex.Engine.UI.Views.FactoryPanelView.FactoryPanelView),
+			typeof(AllaVex.GameLogic.MinePanel.MinePanelView), typeof(AllaVex.Engine.UI.Extensions.Agricultural.AgriculturalPanelView),
+			typeof(Assets.Scripts.Engine.UI.Views.HQsView), typeof(AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel.CinemaPanelView),
+			typeof(AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.CityHallTaxesView), typeof(AllaVex.Engine.UI.Views.Casino.CasinoPanelView),
+			typeof(TradeView), typeof(SaleSubView), typeof(Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.CityOrderDeskPanelView),
+			typeof(FoodSupplyPanelView), typeof(SoftTabView), typeof(HardTabView), typeof(AllaVex.Engine.UI.Extensions.FriendListPanel.FriendListPanelView),
+			typeof(AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView), typeof(Assets.Scripts.Engine.UI.Views.UpgradePanel.UpgradePanelView),
+			typeof(AllaVex.GameLogic.Upgrade.UpgradeWithProductsPanelView), typeof(RepairBuildingPanel), typeof(RepairBuildingSoonPanel), typeof(RepairHQBuildingPanel),
+		};
+
 		private readonly GameObject _holder;
 		private readonly GameObject _prefabs;
 
@@ -193,6 +208,20 @@ namespace AllaVex
 			}
 			var hudCounters = Child("HudCounters", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudCountersAnimationView>();
 			SetField(hudCounters, "_hudPanelView", Hud);
+			// the flights over the UI to the HUD's counters (their prefab: a picture, an amount): a counter counts once its flight lands
+			var flights = Child("HudFlyingObjects", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudFlyingObjectsView>();
+			var flying = Child("FlyingObject", _prefabs);
+			flying.AddComponent<RectTransform>();
+			flying.AddComponent<Image>();
+			Child("Amount", flying).AddComponent<TextMeshProUGUI>();
+			SetField(flights, "_flyingObjectPrefab", flying.AddComponent<CanvasObjectFlyEffect>());
+			SetField(flights, "_destinations", new[]
+			{
+				(FlyDestinationType.SoftCoins, "_softAmountCurrency"), (FlyDestinationType.PremiumCoins, "_hardAmountCurrency"),
+				(FlyDestinationType.NanoGems, "_nanoGemsAmount"), (FlyDestinationType.Warehouse, "_warehouseCounter"),
+				(FlyDestinationType.Citizens, "_populationAmount"), (FlyDestinationType.Workers, "_populationAmount"),
+				(FlyDestinationType.Experience, "_playerExpProgressBar")
+			}.Select(d => new Assets.Scripts.Engine.UI.Views.Hud.HudFlyingObjectsView.FlyDestination { FlyDestinationType = d.Item1, Counter = Field<Component>(Hud, d.Item2).transform }).ToList());
 			// the HUD's road and town build buttons (their clicks as the prefab wires them): the road container, the road
 			// mode, the buildings shop on the town
 			Hud.ButtonRoad.onClick.AddListener(Hud.OnRoadButtonClick);
@@ -907,6 +936,11 @@ namespace AllaVex
 				_inactiveAtStart.Add(panel.gameObject); // their hides tell the buildings' attention views, which read the player, not loaded yet
 			}
 
+			foreach (var panel in _holder.GetComponentsInChildren<UIPanelView>(true).Where(p => AutoClosingPanels.Contains(p.GetType())))
+			{
+				SetField(panel, "_isAutoClosing", true);
+			}
+
 			foreach (var holder in new[] { _holder, _prefabs })
 			{
 				foreach (var component in holder.GetComponentsInChildren<MonoBehaviour>(true))
@@ -1121,6 +1155,10 @@ namespace AllaVex
 			foreach (var part in trade.GetComponentsInChildren<UIPanelView>(true).Where(p => p != trade))
 			{
 				SetField(part, "_panelType", part is BaseTradePanelView ? PanelType.ChildTab : PanelType.Child); // its tabs and popups stay in it
+				if (part is ConfirmTradeItemPopup || part is SaleSubView)
+				{
+					part.gameObject.SetActive(false); // the purchase's and the lot's removal's confirmations, the sale panel: shown when asked for
+				}
 			}
 			var removeLot = Field<ConfirmTradeItemPopup>(marketTab, "_removeTradeItemView");
 			Field<Button>(removeLot, "_removeByPremButton").onClick.AddListener(removeLot.OnConfirmButtonClick);
@@ -1146,6 +1184,7 @@ namespace AllaVex
 			Field<Component>(desk.OrderInfoPopup, "_orderRequirementItemPrefab").transform.SetParent(_prefabs.transform, false);
 			desk.OrderInfoPopup.SendOrderButton.onClick.AddListener(desk.OrderInfoPopup.OnSendOrderButtonClick);
 			Field<Button>(desk, "_watchVideoButton").onClick.AddListener(desk.OnWatchAdButtonClick);
+			Child("CloseButton", desk.gameObject).AddComponent<Button>().onClick.AddListener(desk.OnCloseButtonClick); // its close button (no field)
 
 			// the food supply station's panel (its mediator shows it on the station's tap: it awakes with the scene, then hides):
 			// an item for each of the station's slots (dragged onto its drag receiver), the claim button

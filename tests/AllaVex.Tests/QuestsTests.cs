@@ -121,18 +121,21 @@ namespace AllaVex.Tests
 			Assert.Equal(Quest(FirstQuest).Title, Text(cards[0], "_headerTitle"));
 			Assert.False(cards[0].CollectButton.interactable);
 			Assert.False(cards[1].CollectButton.gameObject.activeSelf);
+			PressBack(); // the panel is left
+			Assert.False(panel.Visible);
 		}
 
 		[Fact]
 		public void TheAchievementsPanelFollowsAnAchievementAndGivesItsEarnedAwardOnce()
 		{
 			StoreQuest(2, GameState.QuestAchieved); // its award: 100 experience, level 2
+			DailyBonusTakenToday();
 			Assert.True(Start());
 			var achievement = Get<IUserAchievementsData>().UserAchievements.Single(a => a.BalanceID.Value == 1); // level 2: 5 premium coins
 			var panel = UIManager.GetPanel<AchievementPanelView>();
 
 			// the HUD's achievements button: the achievement not yet earned, its claim button hidden and refusing
-			Hud.transform.Find("_achievementButton").GetComponent<Button>().onClick.Invoke();
+			Click(Hud.transform.Find("_achievementButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(panel.Visible);
 			var item = Assert.Single(panel.GetComponentsInChildren<AchievementItemView>(), i => i.CurrentAchivement == achievement);
@@ -143,21 +146,24 @@ namespace AllaVex.Tests
 			Assert.Equal(0, achievement.AwardTaken);
 
 			// the second quest's award (the quest panel's claim button) levels the player up: the panel shows it earned
-			Hud.transform.Find("QuestsButton").GetComponent<Button>().onClick.Invoke();
-			UIManager.GetPanel<QuestPanelView>().ClaimButton.onClick.Invoke();
+			Click(Hud.transform.Find("QuestsButton").GetComponent<Button>());
+			Click(UIManager.GetPanel<QuestPanelView>().ClaimButton);
 			Settle();
+			Click(UIManager.GetPanel<QuestPanelView>().transform.Find("_closeButton").GetComponent<Button>()); // back to the achievements
 			Assert.True(achievement.IsEarned);
 			Assert.True(claim.gameObject.activeSelf);
 
 			var premium = Resources.HardCurrency;
 			var storedPremium = GameState.Int(Stored["premium_coins"]);
-			claim.onClick.Invoke();
+			Click(claim);
 			Settle();
 			claim.onClick.Invoke(); // taken already: its item is gone
 			Settle();
 
 			Assert.Equal(1, achievement.AwardTaken);
 			Assert.DoesNotContain(panel.GetComponentsInChildren<AchievementItemView>(), i => i.CurrentAchivement == achievement);
+			PressBack(); // the panel is left
+			Assert.False(panel.Visible);
 			Assert.Equal(premium + 5, Resources.HardCurrency);
 			Assert.Equal(storedPremium + 5, GameState.Int(Stored["premium_coins"]));
 			var stored = Assert.Single((JsonArray)_server.State.Player("achievements")["completed"]);

@@ -117,7 +117,7 @@ namespace AllaVex.Tests
 		}
 
 		/// <summary>The player's tap on a button of a screen's part.</summary>
-		private static void Press(Component part, string button) => part.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+		private static void Press(Component part, string button) => Click(part.transform.Find(button).GetComponent<Button>());
 
 		private static string Text(Component part, string text) => part.transform.Find(text).GetComponent<TextMeshProUGUI>().text;
 
@@ -126,7 +126,7 @@ namespace AllaVex.Tests
 		{
 			var buy = Popups.Get<BuyPopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => buy.Visible, 5), "the premium purchase popup is shown");
-			buy.OnConfirmPressed();
+			Click(buy.YesButton);
 		}
 
 		[Fact]
@@ -137,6 +137,7 @@ namespace AllaVex.Tests
 			var cards = Cards(shop, 3); // the supply filter's lots
 			Assert.Equal(new[] { "30", "40", "5000" }, cards.Select(c => Text(c.GetComponentInChildren<DefaultLotView>(), "_sellPriceText")).OrderBy(p => p.Length));
 			var confirm = shop.GetComponentInChildren<ConfirmTradeItemPopup>(true);
+			Assert.False(confirm.Visible, "the purchase's confirmation waits for a lot to be bought");
 
 			Press(cards.Single(c => c.CurrentLot.LotId.Value == 101).GetComponentInChildren<DefaultLotView>(), "_purchaseButton");
 			Assert.True(confirm.Visible, "the purchase is to be confirmed");
@@ -170,7 +171,7 @@ namespace AllaVex.Tests
 			Assert.True(sale.Visible, "the sale panel is shown");
 			sale.CountDiscreteInput.GetComponentInChildren<TMP_InputField>().onEndEdit.Invoke(count);
 			sale.BuyNowPriceDiscreteInput.GetComponentInChildren<TMP_InputField>().onEndEdit.Invoke(price);
-			sale.SaleButton.onClick.Invoke();
+			Click(sale.SaleButton);
 			var card = Cards(market, 4)[0];
 			Assert.True(PlayerLoopHost.RunUntil(() => card.ItemState == AuctionItemState.Selling, 10), "the lot is on sale");
 			return card;
@@ -192,7 +193,7 @@ namespace AllaVex.Tests
 
 			// another city buys it: the market tab, opened again, shows it sold; its coins are collected
 			stored["status"] = 5;
-			UIManager.GetPanel<TradeView>().Hide();
+			PressBack(); // the trade panel is left
 			Assert.True(PlayerLoopHost.RunUntil(() => !UIManager.GetPanel<TradeView>().Visible, 5));
 			market = OpenTrade<MarketPanelView>(GlobalMap.TradingMarketBuildingView);
 			card = Cards(market, 4)[0];
@@ -318,7 +319,7 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			var hud = UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>();
-			hud.transform.Find("SoftBankButton").GetComponent<Button>().onClick.Invoke();
+			Click(hud.transform.Find("SoftBankButton").GetComponent<Button>());
 			var soft = UIManager.GetPanel<SoftTabView>();
 			Assert.True(soft.Visible, "the bank's coins tab is shown");
 			var packs = soft.GetComponentsInChildren<SoftItem>();
@@ -337,9 +338,10 @@ namespace AllaVex.Tests
 			Assert.Equal((50 - 10, 1000 + 500), (Stored("premium_coins"), Stored("nano_coins")));
 
 			// the premium coins' tab: the billing stand-in is not supported, its popup says so, no pack is offered nor paid
-			soft.Hide();
+			PressBack(); // the coins' tab is left
 			PlayerLoopHost.Advance(1);
-			hud.transform.Find("BankButton").GetComponent<Button>().onClick.Invoke();
+			Assert.False(soft.Visible);
+			Click(hud.transform.Find("BankButton").GetComponent<Button>());
 			var notSupported = Popups.Get<PopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => notSupported.Visible, 5), "the billing is not supported");
 			Assert.False(UIManager.GetPanel<HardTabView>().Visible);

@@ -142,22 +142,16 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			var exit = Popups.Get<GameExitPopupView>();
-			void PressBack()
-			{
-				Input.KeyReleased = KeyCode.Escape;
-				PlayerLoopHost.Frame(0.02f);
-				Input.KeyReleased = KeyCode.None;
-			}
 
 			PressBack();
 			Assert.True(exit.Visible);
-			exit.transform.Find("CancelButton").GetComponent<Button>().onClick.Invoke();
+			Click(exit.transform.Find("CancelButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(1f);
 			Assert.False(exit.Visible);
 			Assert.False(PlayerLoopHost.QuitRequested);
 
 			PressBack();
-			exit.transform.Find("OkButton").GetComponent<Button>().onClick.Invoke();
+			Click(exit.transform.Find("OkButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(1f);
 			Assert.True(PlayerLoopHost.QuitRequested);
 		}
