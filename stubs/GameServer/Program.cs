@@ -881,14 +881,14 @@ public static class GameServerHost
     private const long DailyBonusDay = 86400;
 
     /// <summary>The daily bonus of the profile as PlayerProfile reads it: "daily_bonus_collected_at" the seconds since the
-    /// last collection (0 = none), "daily_bonus_day" the days collected before today's (the last one's day less one while it
-    /// is today's, 0 once the streak is lost after 48 h).</summary>
+    /// last collection (0 = none), "daily_bonus_day" the last day collected (0 = none, which PlayerProfile.Init reads as never
+    /// collected; 0 once the streak is lost after 48 h).</summary>
     private static JsonNode DailyBonusOfProfile(GameState st, JsonNode profile)
     {
         if (st.Profile["_daily_bonus_time"] == null) return profile;
         var since = Math.Max(1, st.Now - GameState.Long(st.Profile["_daily_bonus_time"]));
         var day = GameState.Int(st.Profile["daily_bonus_day"]);
-        profile["daily_bonus_day"] = since < DailyBonusDay ? day - 1 : since < 2 * DailyBonusDay ? day : 0;
+        profile["daily_bonus_day"] = since < 2 * DailyBonusDay ? day : 0;
         profile["daily_bonus_collected_at"] = since < 2 * DailyBonusDay ? since : 0;
         return profile;
     }

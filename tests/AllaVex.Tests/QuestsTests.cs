@@ -179,8 +179,15 @@ namespace AllaVex.Tests
 			Assert.Equal(Resources.SoftCurrency, GameState.Int(Stored["nano_coins"]));
 			Assert.Equal(1, GameState.Int(Stored["daily_bonus_day"]));
 			Assert.True(Profile.IsDailyBonusColletedToday);
-			Collect(panel); // collected today: nothing is sent
-			Assert.Equal(coins + 50, Resources.SoftCurrency);
+
+			// the game starts again the same day: when the preloader hides, the panel is not shown again; nothing is sent
+			PlayerLoopHost.Reset();
+			var hidden = false;
+			Assert.True(Start(() => Get<HidePreloaderSignal>().AddOnce(() => hidden = true)));
+			Assert.True(PlayerLoopHost.RunUntil(() => hidden, 10));
+			Assert.True(Profile.IsDailyBonusColletedToday);
+			Assert.False(UIManager.GetPanel<DailyBonusView>().Visible);
+			Assert.Equal(coins + 50, GameState.Int(Stored["nano_coins"]));
 			Assert.Equal(1, GameState.Int(Stored["daily_bonus_day"]));
 
 			// the next day the game starts again: day 2's bonus is offered
@@ -203,7 +210,7 @@ namespace AllaVex.Tests
 
 		private static void Collect(DailyBonusView panel)
 		{
-			panel.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
+			Click(panel.transform.Find("_collectButton").GetComponent<Button>());
 			Settle();
 		}
 
