@@ -44,6 +44,7 @@ public static class FieldsAndPowerRoutes
             var crop = Growing(st, req, out var field);
             if (SecondsLeft(st, crop) > 0) throw new GameError(422, "the crop of field " + req.Str("id") + " is not ripe yet");
             st.AddProduct(GameState.Int(crop["product_id"]), GameState.Int(crop["amount"]));
+            st.AddProductExperience(GameState.Int(crop["product_id"]), GameState.Int(crop["amount"]));
             field["current_producing_good"] = null;
             return new JsonObject { ["nano_gems"] = 0 };
         });

@@ -532,6 +532,7 @@ public static class GameServerHost
             if (GameState.Long(packet["_end"]) > st.Now) throw new GameError(422, "packet " + req.Str("id") + " is not produced yet");
             var item = packet["producing_item"]!;
             st.AddProduct(GameState.Int(item["out_coming_good"]), Math.Max(1, GameState.Int(item["amount"])));
+            st.AddProductExperience(GameState.Int(item["out_coming_good"]), GameState.Int(item["amount"]));
             slots.Remove(packet);
             return new JsonObject { ["nano_gems"] = 0 };
         });

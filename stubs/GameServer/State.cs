@@ -176,6 +176,11 @@ public sealed class GameState
         foreach (var awards in reached) GiveAwards(awards);
     }
 
+    /// <summary>The experience of <paramref name="amount"/> of a product produced and collected: its "exp_up" each (game/product),
+    /// as the client adds it (FactoryObject/MineObject.ShipProduct, AgriculturalField's harvest).</summary>
+    public void AddProductExperience(int productId, int amount) => AddExperience(amount * Int((Balance("product").Node["products"] as JsonArray ?? new JsonArray())
+        .FirstOrDefault(p => Int(p?["id"]) == productId)?["exp_up"]));
+
     public void AddProduct(int productId, int amount)
     {
         var products = Profile["user_products"] as JsonObject ?? new JsonObject();
@@ -298,7 +303,8 @@ public sealed class GameState
         return obj;
     }
 
-    /// <summary>Starts building (or upgrading) <paramref name="obj"/> for <paramref name="seconds"/>; 0 = done at once.</summary>
+    /// <summary>Starts building (or upgrading) <paramref name="obj"/> for <paramref name="seconds"/>; 0 = done at once. A
+    /// construction that ends gives the player the level built's "user_exp_for_up" (as MapBuilding.FinishBuildingLocal).</summary>
     public void StartConstruction(JsonObject obj, int seconds)
     {
         if (seconds > 0)
@@ -308,6 +314,7 @@ public sealed class GameState
         }
         else
         {
+            if (Int(obj["building_build_time"]) != -1) AddExperience(Int(BuildingModel(Int(obj["building_id"]), Int(obj["building_level"]))?["user_exp_for_up"]));
             obj.Remove("_build_end");
             obj["building_build_time"] = -1;
         }

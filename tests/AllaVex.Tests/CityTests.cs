@@ -93,6 +93,7 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			var coins = Resources.SoftCurrency;
+			var experience = Get<IPlayerProfile>().CurrentLevelData.CurrentExp;
 			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
 			var hall = Town.FindMapObject(MapObjectintTypes.CityHall);
 
@@ -113,6 +114,8 @@ namespace AllaVex.Tests
 			_server.State.AdvanceTime(30);
 			Assert.True(PlayerLoopHost.RunUntil(() => plant.IsConstructed && ((MapBuilding)plant).IsVerificated, 40));
 			Assert.Equal(-1, GameState.Int(_server.State.View(stored)["building_build_time"]));
+			Assert.Equal(experience + 10, Get<IPlayerProfile>().CurrentLevelData.CurrentExp); // its user_exp_for_up, on both sides
+			Assert.Equal(experience + 10, GameState.Int(_server.State.Profile["experience"]));
 		}
 
 		[Fact]

@@ -111,11 +111,14 @@ namespace AllaVex.Tests
 			Assert.Equal(hard - 1, GameState.Int(_server.State.Profile["premium_coins"]));
 
 			// the crop harvested into the warehouse
+			var experience = Get<IPlayerProfile>().CurrentLevelData.CurrentExp;
 			TapField();
 			DragToField(panel.DraggableCropItem);
 			Assert.Equal(AgriculturalFieldState.Empty, field.CurrentState);
 			Assert.Equal(2, Resources.GetProductCount(new Id<Product>(Wheat)));
 			Assert.Equal(2, Stored(Wheat));
+			Assert.Equal(experience + 2, Get<IPlayerProfile>().CurrentLevelData.CurrentExp); // the wheat's exp_up, on both sides
+			Assert.Equal(experience + 2, GameState.Int(_server.State.Profile["experience"]));
 			Assert.Null(StoredCrop);
 		}
 

@@ -110,6 +110,7 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			var hard = Resources.HardCurrency;
+			var experience = Get<IPlayerProfile>().CurrentLevelData.CurrentExp;
 			Tap(3, FactoryMapId);
 			var panel = UIManager.GetPanel<FactoryPanelView>();
 			Assert.True(panel.Visible);
@@ -143,6 +144,8 @@ namespace AllaVex.Tests
 			Assert.Equal(1, Resources.GetProductCount(Bars));
 			Assert.Equal(1, StoredProduct(327));
 			Assert.Equal(0, Bubbles);
+			Assert.Equal(experience + 2, Get<IPlayerProfile>().CurrentLevelData.CurrentExp); // the bars' exp_up, on both sides
+			Assert.Equal(experience + 2, GameState.Int(_server.State.Profile["experience"]));
 
 			// the second, moved earlier by the skip, is ready 60 s later for both, and its bubble collects it
 			PassTime(60);
