@@ -391,10 +391,11 @@ public static class GameServerHost
             var model = st.BuildingModel(GameState.Int(obj["building_id"]), level);
             switch (req.Str("action"))
             {
-                case "moving": // MoveMapObject -> MoveMapObjectResponce
+                case "moving": // MoveMapObject -> MoveMapObjectResponce (a food supply station as its build check gives it)
                     obj["building_position"] = new JsonObject { ["x"] = req.Int("x"), ["y"] = req.Int("y") };
                     st.RoadExits(buildings);
-                    return Connections(st, new JsonObject { ["exit_to_main_road"] = obj["exit_to_main_road"]?.DeepClone(), ["energy"] = 1, ["happiness_connected"] = 1 }, obj);
+                    var moved = GameState.Int(obj["building_logic_type"]) == OrderRoutes.SupplyFood ? OrderRoutes.Station(st, obj) : st.View(obj);
+                    return Connections(st, new JsonObject { ["exit_to_main_road"] = obj["exit_to_main_road"]?.DeepClone(), ["energy"] = 1, ["happiness_connected"] = 1, ["model"] = moved });
                 case "upgrade": // UpgradeMapObject: pays the next level's cost, builds it for its max_construction_time
                     var next = st.BuildingModel(GameState.Int(obj["building_id"]), level + 1)
                                ?? throw new GameError(422, "building " + obj["building_id"] + " has no level " + (level + 1));

@@ -14,6 +14,7 @@ using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Impl;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
@@ -230,28 +231,35 @@ namespace AllaVex.Tests
 		public void AMapObjectIsMovedAndOneRemoved()
 		{
 			Assert.True(Start());
-			var warehouse = Town.FindMapObject(MapObjectintTypes.Warehouse);
-			var old = warehouse.MapPosition;
+			var station = (ISupplyFoodMapBuilding)Town.FindMapObject(MapObjectintTypes.SupplyFood); // at (16, 5), covering the dwelling
+			var house = (IDwellingHouseMapObject)Town.FindMapObject(MapObjectintTypes.DwellingHouse);
+			var old = station.MapPosition;
+			var moved = new List<IMapObject>();
+			Get<SignalOnMovedMapObjectOnServer>().AddListener(moved.Add);
 
-			// the player zooms out, holds the warehouse (a long tap selects it and turns building mode on), drags it and confirms
-			// on the confirm panel
+			// the player zooms out, holds the station (a long tap selects it and turns building mode on), drags it away from the
+			// dwelling and confirms on the confirm panel
 			Wheel(1000f);
-			var view = Get<IGameManager>().GetMapView(warehouse.SectorId).GetMapObjectById(warehouse.MapID);
+			var view = Get<IGameManager>().GetMapView(station.SectorId).GetMapObjectById(station.MapID);
 			var from = ScreenPoint(view);
-			var to = Camera.main.WorldToScreenPoint(view.transform.parent.TransformPoint(new Vector3(26, 0, 13))); // over cell (25, 12), the centre of its 3x3
+			var to = Camera.main.WorldToScreenPoint(view.transform.parent.TransformPoint(new Vector3(28, 0, 13))); // over cell (27, 12), the centre of its 2x2
 			LongTapAndDrag(view, (from + to) / 2, to, to);
-			UIManager.GetPanel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>().OnOkButtonClick();
-			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["x"]) == 25, 10));
-			Assert.Equal(12, GameState.Int(Stored(warehouse.MapID.Value)["building_position"]["y"]));
-			Assert.Same(warehouse, Town.GetMapObjectByPosition(new Vector2F(26, 13)));
+			Click(UIManager.GetPanel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>().BuildButton);
+			Assert.True(PlayerLoopHost.RunUntil(() => moved.Contains(station), 10)); // the server's answer read
+			Assert.Equal(27, GameState.Int(Stored(station.MapID.Value)["building_position"]["x"]));
+			Assert.Equal(12, GameState.Int(Stored(station.MapID.Value)["building_position"]["y"]));
+			Assert.Same(station, Town.GetMapObjectByPosition(new Vector2F(28, 13)));
 			Assert.Null(Town.GetMapObjectByPosition(old));
+			Assert.Empty(station.CoveredBuildings); // the dwelling is out of its area now, on both sides
+			Assert.Empty(house.FoodSupplyBuildings);
+			Assert.Empty(Stored(house.MapID.Value)["food_supply_cover"].AsArray());
 
 			var removed = new List<IMapObject>();
 			Get<SignalOnMapObjectRemoved>().AddListener(removed.Add);
-			Town.RemoveMapObjectById(warehouse.MapID);
-			Assert.Equal(new[] { warehouse }, removed);
-			Assert.Null(Town.GetMapObjectByPosition(new Vector2F(25, 12)));
-			Assert.DoesNotContain(warehouse, Town.MapObjects);
+			Town.RemoveMapObjectById(station.MapID);
+			Assert.Equal(new[] { station }, removed);
+			Assert.Null(Town.GetMapObjectByPosition(new Vector2F(27, 12)));
+			Assert.DoesNotContain(station, Town.MapObjects);
 		}
 
 		[Theory]
