@@ -391,10 +391,11 @@ public static class GameServerHost
             var model = st.BuildingModel(GameState.Int(obj["building_id"]), level);
             switch (req.Str("action"))
             {
-                case "moving": // MoveMapObject -> MoveMapObjectResponce
+                case "moving": // MoveMapObject -> MoveMapObjectResponce (a food supply station as its build check gives it)
                     obj["building_position"] = new JsonObject { ["x"] = req.Int("x"), ["y"] = req.Int("y") };
                     st.RoadExits(buildings);
-                    return Connections(st, new JsonObject { ["exit_to_main_road"] = obj["exit_to_main_road"]?.DeepClone(), ["energy"] = 1, ["happiness_connected"] = 1 }, obj);
+                    var moved = GameState.Int(obj["building_logic_type"]) == OrderRoutes.SupplyFood ? OrderRoutes.Station(st, obj) : st.View(obj);
+                    return Connections(st, new JsonObject { ["exit_to_main_road"] = obj["exit_to_main_road"]?.DeepClone(), ["energy"] = 1, ["happiness_connected"] = 1, ["model"] = moved });
                 case "upgrade": // UpgradeMapObject: pays the next level's cost, builds it for its max_construction_time
                     var next = st.BuildingModel(GameState.Int(obj["building_id"]), level + 1)
                                ?? throw new GameError(422, "building " + obj["building_id"] + " has no level " + (level + 1));
@@ -532,6 +533,7 @@ public static class GameServerHost
             if (GameState.Long(packet["_end"]) > st.Now) throw new GameError(422, "packet " + req.Str("id") + " is not produced yet");
             var item = packet["producing_item"]!;
             st.AddProduct(GameState.Int(item["out_coming_good"]), Math.Max(1, GameState.Int(item["amount"])));
+            st.AddProductExperience(GameState.Int(item["out_coming_good"]), GameState.Int(item["amount"]));
             slots.Remove(packet);
             return new JsonObject { ["nano_gems"] = 0 };
         });
@@ -881,14 +883,14 @@ public static class GameServerHost
     private const long DailyBonusDay = 86400;
 
     /// <summary>The daily bonus of the profile as PlayerProfile reads it: "daily_bonus_collected_at" the seconds since the
-    /// last collection (0 = none), "daily_bonus_day" the days collected before today's (the last one's day less one while it
-    /// is today's, 0 once the streak is lost after 48 h).</summary>
+    /// last collection (0 = none), "daily_bonus_day" the last day collected (0 = none, which PlayerProfile.Init reads as never
+    /// collected; 0 once the streak is lost after 48 h).</summary>
     private static JsonNode DailyBonusOfProfile(GameState st, JsonNode profile)
     {
         if (st.Profile["_daily_bonus_time"] == null) return profile;
         var since = Math.Max(1, st.Now - GameState.Long(st.Profile["_daily_bonus_time"]));
         var day = GameState.Int(st.Profile["daily_bonus_day"]);
-        profile["daily_bonus_day"] = since < DailyBonusDay ? day - 1 : since < 2 * DailyBonusDay ? day : 0;
+        profile["daily_bonus_day"] = since < 2 * DailyBonusDay ? day : 0;
         profile["daily_bonus_collected_at"] = since < 2 * DailyBonusDay ? since : 0;
         return profile;
     }
