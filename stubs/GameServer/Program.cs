@@ -406,13 +406,7 @@ public static class GameServerHost
                     return st.View(obj);
                 case "skip": // BuildingSkip: the construction ends now, for the premium coins of the time left (game/skip.json)
                     var left = GameState.Long(obj["_build_end"]) - st.Now;
-                    if (left > 0)
-                    {
-                        var intervals = (st.Balance("skip").Node["skip_intervals"] as JsonArray ?? new JsonArray())
-                            .OrderBy(i => GameState.Long(i?["time_skip"])).ToList();
-                        var interval = intervals.FirstOrDefault(i => left < GameState.Long(i?["time_skip"])) ?? intervals.LastOrDefault();
-                        st.AddHard(-GameState.Int(interval?["price"]));
-                    }
+                    if (left > 0) st.AddHard(-st.SkipPrice(left, true));
                     st.StartConstruction(obj, 0);
                     return true;
                 case "refresh": // RefreshUpgradeProducts -> [IProductForUpgrade]
@@ -543,7 +537,7 @@ public static class GameServerHost
                          ?? throw new GameError(404, "no production in slot " + req.Str("slot"), 609);
             var left = GameState.Long(packet["_end"]) - st.Now;
             if (left <= 0) return false;
-            st.AddHard(-st.SkipPrice(left));
+            st.AddHard(-st.SkipPrice(left, true));
             packet["_end"] = st.Now;
             // a factory's later slots move earlier by the time skipped (the client's queue; a blue crystal's slot runs apart)
             if (GameState.Int(st.FindMapObject(req.Int("id"))["building_logic_type"]) == GameState.Factory)

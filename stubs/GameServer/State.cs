@@ -216,9 +216,12 @@ public sealed class GameState
     }
 
     /// <summary>The premium coins that skip a wait of <paramref name="seconds"/> (game/skip: the first interval longer than
-    /// the wait, else the last; as MSkipIntervalsData.GetCurrencyForTime).</summary>
-    public int SkipPrice(long seconds)
+    /// the wait, else the last; as MSkipIntervalsData.GetCurrencyForTime). A construction's, a mine's or a factory's skip
+    /// (<paramref name="freeInTutorial"/>) is free until the hard tutorial has ended (tutorial_step 1000), as the client
+    /// prices it (MapBuilding.CurrentSkipPrice, MineObject, FactoryObject).</summary>
+    public int SkipPrice(long seconds, bool freeInTutorial = false)
     {
+        if (freeInTutorial && Int(Profile["tutorial_step"]) < 1000) return 0;
         var intervals = (Balance("skip").Node["skip_intervals"] as JsonArray ?? new JsonArray()).OrderBy(i => Int(i?["time_skip"])).ToList();
         var interval = intervals.FirstOrDefault(i => seconds < Int(i?["time_skip"])) ?? intervals.LastOrDefault();
         return Int(interval?["price"]);

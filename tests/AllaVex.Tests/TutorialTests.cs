@@ -174,7 +174,8 @@ namespace AllaVex.Tests
 			Assert.True(GameState.Int(built["building_build_time"]) > 0);
 			Assert.Equal((int)StepType.FastFinishBuildResidental, ServerStep);
 
-			// the dwelling's fast finish: a tap on the studio, its construction bar's speed-up button, the buy popup's confirm
+			// the dwelling's fast finish: a tap on the studio, its construction bar's speed-up button (free in the tutorial: no buy
+			// popup, no premium coins taken by the server either)
 			Assert.True(PlayerLoopHost.RunUntil(() => _started.Count == 4, 10));
 			Assert.IsType<HardTutorialViewFastFinishBuildResidental>(tutorial.CurrentTutorialView);
 			void FastFinish(int id, int done, Assets.Scripts.Engine.BuildingSystem.CityMap.CityMapView map = null)
@@ -182,12 +183,14 @@ namespace AllaVex.Tests
 				PlayerLoopHost.Advance(0.5f);
 				map ??= town;
 				var view = map.GetMapObjectById(map.CityMapModel.MapObjects.Single(o => o.ObjectTypeID.Value == id && !o.IsConstructed).MapID);
+				var premium = GameState.Int(_server.State.Profile["premium_coins"]);
 				Tap(view);
 				PlayerLoopHost.Advance(0.5f);
-				view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
+				Click(view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>());
 				PlayerLoopHost.Advance(0.5f);
-				UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
 				Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == done, 10));
+				Assert.False(UIManager.GetPanel<BuyPopupView>().Visible);
+				Assert.Equal(premium, GameState.Int(_server.State.Profile["premium_coins"]));
 			}
 			FastFinish(TutorialConst.StudioID, 5);
 			Assert.Equal(-1, GameState.Int(built["building_build_time"]));
