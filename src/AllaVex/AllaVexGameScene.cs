@@ -940,7 +940,13 @@ namespace AllaVex
 			// the restaurant panel: hidden without its hide (whose reset reads the restaurant config, loaded at start)
 			_restaurantPanel.gameObject.SetActive(false);
 			_cityHallTaxes.gameObject.SetActive(false);
-			_inactiveAtStart.ForEach(panel => panel.SetActive(false)); // awake, hidden without their hides (as the restaurant's)
+			// awake, hidden without their hides (as the restaurant's), and not shown (their Awake took them for shown: the tutorial's
+			// wait for the dwelling's upgrade panel passed before the player's tap)
+			foreach (var panel in _inactiveAtStart)
+			{
+				panel.SetActive(false);
+				SetField(panel.GetComponent<UIPanelView>(), "<Visible>k__BackingField", false);
+			}
 		}
 
 		private T GlobalBuilding<T>(string name) where T : AGlobalCityBuildingView

@@ -187,7 +187,7 @@ namespace AllaVex.Tests
 				Tap(view);
 				PlayerLoopHost.Advance(0.5f);
 				Click(view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>());
-				PlayerLoopHost.Advance(0.5f);
+				PassTime(3); // the player waits before the next step's tap (its own waits run on the wall clock)
 				Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == done, 10));
 				Assert.False(UIManager.GetPanel<BuyPopupView>().Visible);
 				Assert.Equal(premium, GameState.Int(_server.State.Profile["premium_coins"]));
