@@ -460,6 +460,9 @@ namespace AllaVex
 			questsScroll.viewport = Child("Viewport", questsScroll.gameObject).AddComponent<RectTransform>();
 			// the hard tutorial's goals: a quest card's collect button (the box of its rewards, a popup: its reward items' prefab an asset)
 			questInfo.CollectButton.onClick.AddListener(questInfo.CollectReward);
+			// the button that the tutorials switch off while they lead to a card: the sample card's icon (a tap on it leads away);
+			// the cards and their collect buttons, which their steps point at, stay
+			SetField(questsBuildingPanel, "_buttonsToEnableDisable", new List<Selectable> { Field<Button>(Field<AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestConditionIcon>(questInfo, "_questConditionIcon"), "_button") });
 			var rewardBox = Panel<RewardBoxPopupView>("RewardBoxPopup", hidden);
 			rewardBox.transform.Find("_rewardItemPrefab").SetParent(_prefabs.transform, false);
 			popups.Add(rewardBox);
@@ -799,6 +802,10 @@ namespace AllaVex
 			{
 				(hud.transform.Find(button)?.gameObject ?? Child(button, hud)).AddComponent<Button>().onClick.AddListener(click);
 			}
+			// the buttons that the tutorials switch off while they lead: all but the road and build buttons, which their steps
+			// point at (and switch themselves)
+			SetField(Hud, "_buttonsToEnableDisable", hud.GetComponentsInChildren<Button>(true)
+				.Except(new[] { Hud.ButtonRoad, Hud.ButtonRoadAdd, Hud.ButtonCity, Hud.ButtonAgro, Hud.ButtonIndustrial }).ToList<Selectable>());
 			var progressBar = WorldSpaceCanvas.ConstractionProgressBarPrefab;
 			progressBar.SpeedUpButton.GetComponent<Button>().onClick.AddListener(progressBar.OnSpeedUp);
 			buyPopup.YesButton.onClick.AddListener(buyPopup.OnConfirmPressed);

@@ -105,11 +105,11 @@ namespace AllaVex.Tests
 			var hud = UIManager.GetPanel<HudView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
 			PlayerLoopHost.Advance(0.1f);
-			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+			Click(controls.FullBlockerGUI.BlockerButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => hud.AnimationButtonRoad.enabled, 10));
-			hud.ButtonRoad.onClick.Invoke();
+			Click(hud.ButtonRoad);
 			PlayerLoopHost.Advance(0.1f);
-			hud.ButtonRoadAdd.onClick.Invoke();
+			Click(hud.ButtonRoadAdd);
 			PlayerLoopHost.Advance(0.1f);
 			var construction = Get<IConstructionController>();
 			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
@@ -119,7 +119,7 @@ namespace AllaVex.Tests
 			Get<SignalOnReleaseTouch>().Dispatch();
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
-			confirm.BuildButton.onClick.Invoke();
+			Click(confirm.BuildButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 2, 10));
 			Assert.All(path, cell => Assert.Contains(_server.State.Map(1)["map_buildings"].AsArray(), b => On(b, cell)));
 			Assert.Equal((int)StepType.MoveWarehouseToRoad, ServerStep);
@@ -141,34 +141,34 @@ namespace AllaVex.Tests
 			}
 			DragTo(warehouseView, TutorialConst.WarehousePos, 1);
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.IsInteractable(), 10));
-			confirm.BuildButton.OnPointerClick(null);
+			Click(confirm.BuildButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 3, 10));
 			Assert.True(PlayerLoopHost.RunUntil(() => On(warehouse, TutorialConst.WarehousePos), 10)); // the move's own request
 			Assert.Equal((int)StepType.BuildResidental, ServerStep);
 
 			// the first dwelling: the HUD's town build button (the shop, on its residential tab), the studio's buy button, the
-			// hint (a tap), the studio dragged to its marked place, the confirm panel's build button
+			// hint (a tap; the dwellings' have one), the studio dragged to its marked place, the confirm panel's build button
 			Assert.IsType<HardTutorialViewBuildResidental>(tutorial.CurrentTutorialView);
 			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
-			void BuildFromShop(int id, Vector2F place, int done, bool heavy = false)
+			void BuildFromShop(int id, Vector2F place, int done, bool heavy = false, bool hint = false)
 			{
 				Assert.True(PlayerLoopHost.RunUntil(() => (heavy ? hud.AnimationButtonIndustrial : hud.AnimationButtonCity).enabled, 10));
 				PlayerLoopHost.Advance(0.1f);
-				(heavy ? hud.ButtonIndustrial : hud.ButtonCity).onClick.Invoke();
+				Click(heavy ? hud.ButtonIndustrial : hud.ButtonCity);
 				BuildingItem item = null;
 				Assert.True(PlayerLoopHost.RunUntil(() => (item = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
 					.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == id)) != null, 10));
 				PlayerLoopHost.Advance(0.1f);
-				item.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+				Click(item.GetBuyButtonGameObject().GetComponent<Button>());
 				PlayerLoopHost.Advance(0.1f);
-				controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+				if (hint) Click(controls.FullBlockerGUI.BlockerButton);
 				PlayerLoopHost.Advance(0.1f);
 				DragTo(Get<IGameManager>().CurrentSelectedObjectView, place, 2);
 				Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.IsInteractable(), 10));
-				confirm.BuildButton.OnPointerClick(null);
+				Click(confirm.BuildButton);
 				Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == done, 10));
 			}
-			BuildFromShop(TutorialConst.StudioID, TutorialConst.ResidentalPos, 4);
+			BuildFromShop(TutorialConst.StudioID, TutorialConst.ResidentalPos, 4, hint: true);
 			var built = Assert.Single(_server.State.Map(1)["map_buildings"].AsArray(), b => GameState.Int(b["building_id"]) == TutorialConst.StudioID);
 			Assert.True(On(built, TutorialConst.ResidentalPos));
 			Assert.True(GameState.Int(built["building_build_time"]) > 0);
@@ -215,9 +215,9 @@ namespace AllaVex.Tests
 				Assert.Equal(DraggableUpgradeItemStatus.ProductNotEnough, slot.CurrentStatus);
 				upgrade.DragReceiver.PutObject(slot);
 				PlayerLoopHost.Advance(0.5f);
-				UIManager.GetPanel<NotEnoughtResourcesPanel>().BuyButton.onClick.Invoke();
+				Click(UIManager.GetPanel<NotEnoughtResourcesPanel>().BuyButton);
 				PlayerLoopHost.Advance(0.5f);
-				UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
+				Click(UIManager.GetPanel<BuyPopupView>().YesButton);
 				PlayerLoopHost.Advance(0.5f);
 			}
 			UpgradeWithProducts(dwelling);
@@ -226,7 +226,7 @@ namespace AllaVex.Tests
 			Assert.Equal((int)StepType.BuildSecondResidental, ServerStep);
 
 			// the second dwelling (a duplex) built from the shop and finished fast as the first
-			BuildFromShop(142, TutorialConst.Residental2Pos, 7);
+			BuildFromShop(142, TutorialConst.Residental2Pos, 7, hint: true);
 			Assert.Equal((int)StepType.FastFinishBuildSecondResidental, ServerStep);
 			FastFinish(142, 8);
 			Assert.Equal((int)StepType.CollectTaxes, ServerStep);
@@ -246,9 +246,9 @@ namespace AllaVex.Tests
 			var questsPanel = UIManager.GetPanel<AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestsBuildingPanelView>();
 			Assert.True(questsPanel.Visible);
 			// the goal's replic (a tap), its card pressed, then the park built from the shop's entertainment tab
-			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+			Click(controls.FullBlockerGUI.BlockerButton);
 			PlayerLoopHost.Advance(0.5f);
-			questsPanel.GetQuestItem(TutorialConst.QuestFirstGoalID).GetComponent<Button>().onClick.Invoke();
+			Click(questsPanel.GetQuestItem(TutorialConst.QuestFirstGoalID).GetComponent<Button>());
 			PlayerLoopHost.Advance(0.5f);
 			Assert.False(questsPanel.Visible);
 			BuildFromShop(TutorialConst.ParkID, TutorialConst.ParkPos, 10);
@@ -273,19 +273,19 @@ namespace AllaVex.Tests
 			Tap(town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Quests).MapID));
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(questsPanel.Visible);
-			questsPanel.GetQuestItem(TutorialConst.QuestFirstGoalID).CollectButton.onClick.Invoke();
+			Click(questsPanel.GetQuestItem(TutorialConst.QuestFirstGoalID).CollectButton);
 			PlayerLoopHost.Advance(1.5f);
-			UIManager.GetPanel<RewardBoxPopupView>().ClaimButton.onClick.Invoke();
+			Click(UIManager.GetPanel<RewardBoxPopupView>().ClaimButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 13, 10));
 			Assert.Equal(GameState.QuestCompleted, StoredQuestStatus(1));
 			Assert.Equal((int)StepType.BuildThirdResidental, ServerStep);
 
 			// the second goal: its card pressed (after the step's waits on the wall clock), then a third dwelling
 			PassTime(3);
-			controls.FullBlockerGUI.BlockerButton.onClick.Invoke(); // its replic
+			Click(controls.FullBlockerGUI.BlockerButton); // its replic
 			PlayerLoopHost.Advance(0.1f);
 			PassTime(3);
-			questsPanel.GetQuestItem(TutorialConst.QuestSecondGoalID).GetComponent<Button>().onClick.Invoke();
+			Click(questsPanel.GetQuestItem(TutorialConst.QuestSecondGoalID).GetComponent<Button>());
 			PlayerLoopHost.Advance(0.5f);
 			BuildFromShop(TutorialConst.StudioID, TutorialConst.Residental3Pos, 14);
 			Assert.Equal((int)StepType.FastFinishBuildThirdResidental, ServerStep);
@@ -295,7 +295,7 @@ namespace AllaVex.Tests
 			// the third dwelling's upgrade: the replic (a tap), then as the first's
 			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
 			PlayerLoopHost.Advance(0.1f);
-			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+			Click(controls.FullBlockerGUI.BlockerButton);
 			PlayerLoopHost.Advance(2.5f);
 			var third = Assert.Single(_server.State.Map(1)["map_buildings"].AsArray(), b => On(b, TutorialConst.Residental3Pos));
 			UpgradeWithProducts(town.GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(GameState.Int(third["building_map_id"]))));
@@ -307,7 +307,7 @@ namespace AllaVex.Tests
 			{
 				Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
 				PlayerLoopHost.Advance(0.5f);
-				controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+				Click(controls.FullBlockerGUI.BlockerButton);
 				PlayerLoopHost.Advance(0.5f);
 			}
 			// the intercity road tapped (where the camera has gone): its repair panel, its repair button
@@ -318,7 +318,7 @@ namespace AllaVex.Tests
 			var repair = UIManager.GetPanel<RepairBuildingPanel>();
 			Assert.True(repair.Visible);
 			Assert.Equal(16, completed.Count);
-			repair.RepairButton.onClick.Invoke();
+			Click(repair.RepairButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 17, 10));
 			Assert.False(Get<IGameManager>().GlobalCityMap.IntercityRoad.IsLocked);
 			Assert.False(Get<IGameManager>().IsSectorLocked(new Id<IBusinessSector>(3)));
@@ -330,7 +330,7 @@ namespace AllaVex.Tests
 			PassTime(1);
 			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
 			PlayerLoopHost.Advance(0.5f);
-			controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+			Click(controls.FullBlockerGUI.BlockerButton);
 			PlayerLoopHost.Advance(2.5f);
 			var heavy = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3));
 			var mineView = heavy.GetMapObjectById(heavy.CityMapModel.FindMapObject(MapObjectintTypes.Mine).MapID);
@@ -353,7 +353,7 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(2.5f);
 			Tap(town.GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(GameState.Int(built["building_map_id"]))));
 			PlayerLoopHost.Advance(0.5f);
-			UIManager.GetPanel<DwellingPanelView>().UpgradeButton.onClick.Invoke();
+			Click(UIManager.GetPanel<DwellingPanelView>().UpgradeButton);
 			PlayerLoopHost.Advance(0.5f);
 			PassTime(1);
 			var ironSlot = UIManager.GetPanel<UpgradeWithProductsPanelView>().UpgradeItems[0];
@@ -364,7 +364,7 @@ namespace AllaVex.Tests
 			Assert.Equal((int)StepType.UnlockSecondSlotInMine, ServerStep);
 
 			// the mine's second slot: after the step's wait, the replic (a tap), a tap on the third dwelling, its panel's upgrade
-			// button, the replic (a tap), a tap on the mine, its new slot's button, the buy popup's confirm
+			// button, the replic (a tap), a tap on the mine, its new slot's button (free in the tutorial: no buy popup)
 			void Done(int count)
 			{
 				Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == count, 10));
@@ -373,7 +373,7 @@ namespace AllaVex.Tests
 			{
 				Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
 				PlayerLoopHost.Advance(0.5f);
-				controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+				Click(controls.FullBlockerGUI.BlockerButton);
 				PlayerLoopHost.Advance(0.5f);
 			}
 			PassTime(2);
@@ -381,15 +381,13 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(2f);
 			Tap(town.GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(GameState.Int(third["building_map_id"]))));
 			PlayerLoopHost.Advance(0.5f);
-			UIManager.GetPanel<DwellingPanelView>().UpgradeButton.onClick.Invoke();
+			Click(UIManager.GetPanel<DwellingPanelView>().UpgradeButton);
 			PlayerLoopHost.Advance(0.5f);
 			Replic();
 			PlayerLoopHost.Advance(2f);
 			Tap(mineView);
 			PlayerLoopHost.Advance(0.5f);
-			minePanel.BuyNewSlotButton.onClick.Invoke();
-			PlayerLoopHost.Advance(0.5f);
-			UIManager.GetPanel<BuyPopupView>().YesButton.onClick.Invoke();
+			Click(minePanel.BuyNewSlotButton);
 			Done(21);
 			var mine = _server.State.Map(3)["map_buildings"].AsArray().Single(b => GameState.Int(b["building_logic_type"]) == 14);
 			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(mine["slots_avaible"]) == 2, 10));
@@ -424,14 +422,14 @@ namespace AllaVex.Tests
 			Assert.Equal((int)StepType.ChangeSolarPanelAoe, ServerStep);
 			var levelUp = UIManager.GetPanel<AllaVex.Engine.UI.Views.LevelUpPanel.LevelUpPanelView>(); // its experience: the next level
 			Assert.True(levelUp.Visible);
-			levelUp.CloseButton.onClick.Invoke();
+			Click(levelUp.CloseButton);
 
 			// the factory's power: after the step's wait, its attention's popup pressed, a tap on the power plant, its area's
 			// bottom-right toggle
 			PassTime(2);
 			PlayerLoopHost.Advance(1f);
 			var factoryView = (AllaVex.Engine.BuildingSystem.MapObjects.FactoryMapObjectView)heavy.GetMapObjectById(heavy.CityMapModel.FindMapObject(MapObjectintTypes.Factory).MapID);
-			factoryView.GetAttentionGameObject().GetComponent<AllaVex.Engine.UI.Views.WorldSpaceUI.BuildingStatesAttentionView>().ShortPopup.GetComponent<Button>().onClick.Invoke();
+			Click(factoryView.GetAttentionGameObject().GetComponent<AllaVex.Engine.UI.Views.WorldSpaceUI.BuildingStatesAttentionView>().ShortPopup.GetComponent<Button>());
 			PlayerLoopHost.Advance(2.5f);
 			Tap(heavy.GetMapObjectById(heavy.CityMapModel.FindMapObject(MapObjectintTypes.PowerPlant).MapID));
 			PlayerLoopHost.Advance(0.5f);
@@ -466,7 +464,7 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(5f);
 			Tap(town.GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(GameState.Int(third["building_map_id"]))));
 			PlayerLoopHost.Advance(0.5f);
-			UIManager.GetPanel<DwellingPanelView>().UpgradeButton.onClick.Invoke();
+			Click(UIManager.GetPanel<DwellingPanelView>().UpgradeButton);
 			PlayerLoopHost.Advance(0.5f);
 			PassTime(1);
 			UIManager.GetPanel<UpgradeWithProductsPanelView>().DragReceiver.PutObject(UIManager.GetPanel<UpgradeWithProductsPanelView>().UpgradeItems[0]);
@@ -474,11 +472,13 @@ namespace AllaVex.Tests
 			Done(29);
 			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(third["building_level"]) == 2, 10));
 			Assert.Equal((int)StepType.Congrats, ServerStep);
-			// an hour passes: the city hall's taxes (the second goal asks for them), collected on the HUD's population tooltip
+			// an hour passes: the city hall's taxes (the second goal asks for them), which the city learns of when the third
+			// dwelling's upgrade ends (its population grows), collected on the HUD's population tooltip
 			PassTime(3600);
-			var populationTooltip = hud.GetComponentInChildren<HudTooltipPopulation>(true);
-			hud.transform.Find("PopulationButton").GetComponent<Button>().onClick.Invoke();
-			populationTooltip.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
+			Assert.True(PlayerLoopHost.RunUntil(() => Get<IPlayerProfile>().UserCity.CityTaxes.IsReadyToCollect, 20));
+			var collectTaxes = hud.GetComponentInChildren<HudTooltipPopulation>(true).transform.Find("_collectButton").GetComponent<Button>();
+			Click(hud.transform.Find("PopulationButton").GetComponent<Button>());
+			Click(collectTaxes);
 			PlayerLoopHost.Advance(0.5f);
 
 			// the congratulations (a tap); the second goal's rewards: the replic (a tap), a tap on the quests building, the goal's
@@ -490,9 +490,9 @@ namespace AllaVex.Tests
 			Tap(town.GetMapObjectById(town.CityMapModel.FindMapObject(MapObjectintTypes.Quests).MapID));
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(questsPanel.GetQuestItem(TutorialConst.QuestSecondGoalID).CollectButton.interactable); // achieved
-			questsPanel.GetQuestItem(TutorialConst.QuestSecondGoalID).CollectButton.onClick.Invoke();
+			Click(questsPanel.GetQuestItem(TutorialConst.QuestSecondGoalID).CollectButton);
 			PassTime(2);
-			UIManager.GetPanel<RewardBoxPopupView>().ClaimButton.onClick.Invoke();
+			Click(UIManager.GetPanel<RewardBoxPopupView>().ClaimButton);
 			Done(31);
 			Assert.True(PlayerLoopHost.RunUntil(() => tutorial.IsTutorialCompleted, 10));
 			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
@@ -542,7 +542,7 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => skip.activeSelf, 10));
 			PlayerLoopHost.Advance(0.5f);
 
-			skip.GetComponent<Button>().onClick.Invoke();
+			Click(skip.GetComponent<Button>());
 
 			Assert.True(PlayerLoopHost.RunUntil(() => finished, 10));
 			Assert.False(skip.activeSelf);
