@@ -65,7 +65,7 @@ namespace AllaVex.Tests
 		{
 			Assert.True(PlayerLoopHost.RunUntil(() => Controls.ReplicsController.Visible && Controls.FullBlockerGUI.Visible, 10));
 			PlayerLoopHost.Advance(2f);
-			Controls.FullBlockerGUI.BlockerButton.onClick.Invoke();
+			Click(Controls.FullBlockerGUI.BlockerButton);
 			PlayerLoopHost.Advance(0.5f);
 		}
 
@@ -86,7 +86,7 @@ namespace AllaVex.Tests
 
 			// launched once the clouds lift: the replic over the dwelling, then its bubble (the power station's upgrade: batteries)
 			TapTheReplic();
-			View(1, 3).GetAttentionButton().onClick.Invoke();
+			Click(View(1, 3).GetAttentionButton());
 			var upgrade = UIManager.GetPanel<UpgradePanelView>();
 			Assert.True(upgrade.Visible);
 			Assert.False(upgrade.IsProducsEnough);
@@ -114,7 +114,7 @@ namespace AllaVex.Tests
 
 			// the iron (the desk still shown): the battery's order pressed, 3 s, the mine tapped, the iron dropped on its panel
 			var desk = UIManager.GetPanel<OrderDeskPanelView>();
-			desk.GetOrderBoxStandByProduct(TutorialConst.BatteryID).GetComponent<Button>().onClick.Invoke();
+			Click(desk.GetOrderBoxStandByProduct(TutorialConst.BatteryID).GetComponent<Button>());
 			PlayerLoopHost.Advance(0.5f);
 			PassTime(3);
 			Assert.False(desk.Visible);
@@ -135,15 +135,16 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(2.5f);
 			Tap(View(3, 60));
 			PlayerLoopHost.Advance(0.5f);
-			desk.GetOrderBoxStandByProduct(TutorialConst.BatteryID).GetComponent<Button>().onClick.Invoke();
+			Click(desk.GetOrderBoxStandByProduct(TutorialConst.BatteryID).GetComponent<Button>());
 			PlayerLoopHost.Advance(0.5f);
-			desk.OrderInfoPopup.SendOrderButton.onClick.Invoke();
+			Click(desk.OrderInfoPopup.SendOrderButton);
+			Assert.True(PlayerLoopHost.RunUntil(() => !desk.Visible, 10)); // sent: the camera goes to the power station
 			PlayerLoopHost.Advance(2.5f);
 			Tap(Get<IGameManager>().GlobalCityMapView.PowerStationView);
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(upgrade.Visible);
 			TapTheReplic();
-			upgrade.ButtonUpgrade.onClick.Invoke();
+			Click(upgrade.ButtonUpgrade);
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(PlayerLoopHost.RunUntil(() => Reported(SoftTutorialType.IndustrialOrderDesk_CollectIron) != null, 10));
 			Assert.Equal(new[] { SoftTutorialType.Electricity, SoftTutorialType.IndustrialOrderDesk_ProduceIron, SoftTutorialType.IndustrialOrderDesk_CollectIron }, _completed);
@@ -195,7 +196,7 @@ namespace AllaVex.Tests
 				Tap(View(sector, questsBuilding));
 				PlayerLoopHost.Advance(1.5f);
 				Assert.True(quests.Visible);
-				quests.GetQuestItem(new Id<IQuest>(quest)).GetComponent<Button>().onClick.Invoke();
+				Click(quests.GetQuestItem(new Id<IQuest>(quest)).GetComponent<Button>());
 				Assert.True(PlayerLoopHost.RunUntil(() => !quests.Visible, 5));
 			}
 			TapTheGoal(1, 70, 14);
@@ -213,12 +214,12 @@ namespace AllaVex.Tests
 			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
 			var hud = UIManager.GetPanel<HudView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => hud.AnimationButtonAgro.enabled, 10));
-			hud.ButtonAgro.onClick.Invoke();
+			Click(hud.ButtonAgro);
 			BuildingItem field = null;
 			Assert.True(PlayerLoopHost.RunUntil(() => (field = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
 				.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == TutorialConst.AgriculturalFieldID)) != null, 10));
 			Assert.Empty(_completed);
-			field.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+			Click(field.GetBuyButtonGameObject().GetComponent<Button>());
 
 			Assert.True(PlayerLoopHost.RunUntil(() => Reported(SoftTutorialType.IntroLevel4) != null, 10));
 			Assert.Equal(1, GameState.Int(Reported(SoftTutorialType.IntroLevel4)));
@@ -254,11 +255,11 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(2.5f);
 			var casino = UIManager.GetPanel<CasinoPanelView>();
 			Assert.True(casino.Visible);
-			casino.FreeSpinButton.onClick.Invoke();
+			Click(casino.FreeSpinButton);
 			var reward = UIManager.GetPanel<CasinoRewardPopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => reward.Visible, 15));
 			PlayerLoopHost.Advance(2f);
-			reward.ClaimButton.onClick.Invoke();
+			Click(reward.ClaimButton);
 			var gems = UIManager.GetPanel<NanoGemsPopupView>();
 			var shown = false;
 			Assert.True(PlayerLoopHost.RunUntil(() => (shown |= gems.Visible) && !gems.Visible && !casino.Visible, 15));
@@ -267,7 +268,7 @@ namespace AllaVex.Tests
 			// the HUD's nano gems (shown now): their panel, the last replic
 			var hud = UIManager.GetPanel<HudView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => hud.GameObjectNanoGems.activeSelf, 5));
-			hud.GameObjectNanoGems.GetComponent<Button>().onClick.Invoke();
+			Click(hud.GameObjectNanoGems.GetComponent<Button>());
 			Assert.True(UIManager.GetPanel<NanoGemsPanelView>().Visible);
 			TapTheReplic();
 
@@ -294,18 +295,18 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(0.5f);
 			var desk = UIManager.GetPanel<CityOrderDeskPanelView>();
 			Assert.True(desk.Visible);
-			desk.TrackViews[0].TruckSlotViews[0].SlotButton.onClick.Invoke();
+			Click(desk.TrackViews[0].TruckSlotViews[0].SlotButton);
 			PlayerLoopHost.Advance(0.5f);
-			desk.InfoPanel.LoadProductButton.GetComponent<Button>().onClick.Invoke();
+			Click(desk.InfoPanel.LoadProductButton.GetComponent<Button>());
 
 			// the trip's skip button pointed at (3 s later), pressed, its premium price confirmed
 			bool Pointing() => Controls.TutorialLookAtControllerOverlay.Visible || Controls.TutorialLookAtControllerWorldSpace.Visible;
 			Assert.True(PlayerLoopHost.RunUntil(Pointing, 10));
 			Assert.Equal(1, GameState.Int(truck["status"]));
-			desk.TrackViews[0].SkipTripTimeButton.onClick.Invoke();
+			Click(desk.TrackViews[0].SkipTripTimeButton);
 			var buy = ((PopupsManager)Get<IPopupManager>()).Get<BuyPopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => buy.Visible, 5));
-			buy.YesButton.onClick.Invoke();
+			Click(buy.YesButton);
 
 			// the truck back (the desk still shown): its award in the first slot, pointed at 3 s later, taken
 			Assert.True(PlayerLoopHost.RunUntil(() => !Pointing(), 10));
@@ -313,7 +314,7 @@ namespace AllaVex.Tests
 			Assert.Equal(2, GameState.Int(truck["status"]));
 			Assert.True(desk.TrackViews[0].TruckSlotViews[0].IsAward);
 			Assert.Empty(_completed);
-			desk.TrackViews[0].TruckSlotViews[0].SlotButton.onClick.Invoke();
+			Click(desk.TrackViews[0].TruckSlotViews[0].SlotButton);
 
 			Assert.True(PlayerLoopHost.RunUntil(() => Reported(SoftTutorialType.CityOrderDeskSendOrders) != null, 10));
 			Assert.Equal(new[] { SoftTutorialType.CityOrderDeskSendOrders }, _completed);
@@ -336,9 +337,9 @@ namespace AllaVex.Tests
 			var quests = UIManager.GetPanel<QuestsBuildingPanelView>();
 			Assert.True(quests.Visible);
 			Assert.False(Get<ISoftTutorial>().IsSomeTutorialNowWorking);
-			quests.GetQuestItem(TutorialConst.QuestSendOrdersInCityOD).CollectButton.onClick.Invoke();
+			Click(quests.GetQuestItem(TutorialConst.QuestSendOrdersInCityOD).CollectButton);
 			PlayerLoopHost.Advance(1.5f);
-			UIManager.GetPanel<RewardBoxPopupView>().ClaimButton.onClick.Invoke();
+			Click(UIManager.GetPanel<RewardBoxPopupView>().ClaimButton);
 
 			// launched: the cinema's goal shown (3 s on the wall clock), the quests closed; the cinema held: chosen
 			Assert.True(PlayerLoopHost.RunUntil(() => Get<ISoftTutorial>().IsSomeTutorialNowWorking, 10));
