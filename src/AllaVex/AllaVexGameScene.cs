@@ -544,6 +544,9 @@ namespace AllaVex
 			questsScroll.viewport = Child("Viewport", questsScroll.gameObject).AddComponent<RectTransform>();
 			// the hard tutorial's goals: a quest card's collect button (the box of its rewards, a popup: its reward items' prefab an asset)
 			questInfo.CollectButton.onClick.AddListener(questInfo.CollectReward);
+			// the button that the tutorials switch off while they lead to a card: the sample card's icon (a tap on it leads away);
+			// the cards and their collect buttons, which their steps point at, stay
+			SetField(questsBuildingPanel, "_buttonsToEnableDisable", new List<Selectable> { Field<Button>(Field<AllaVex.Engine.UI.Extensions.QuestsBuildingPanel.QuestConditionIcon>(questInfo, "_questConditionIcon"), "_button") });
 			var rewardBox = Panel<RewardBoxPopupView>("RewardBoxPopup", hidden);
 			rewardBox.transform.Find("_rewardItemPrefab").SetParent(_prefabs.transform, false);
 			popups.Add(rewardBox);
@@ -887,6 +890,10 @@ namespace AllaVex
 			{
 				(hud.transform.Find(button)?.gameObject ?? Child(button, hud)).AddComponent<Button>().onClick.AddListener(click);
 			}
+			// the buttons that the tutorials switch off while they lead: all but the road and build buttons, which their steps
+			// point at (and switch themselves)
+			SetField(Hud, "_buttonsToEnableDisable", hud.GetComponentsInChildren<Button>(true)
+				.Except(new[] { Hud.ButtonRoad, Hud.ButtonRoadAdd, Hud.ButtonCity, Hud.ButtonAgro, Hud.ButtonIndustrial }).ToList<Selectable>());
 			var progressBar = WorldSpaceCanvas.ConstractionProgressBarPrefab;
 			progressBar.SpeedUpButton.GetComponent<Button>().onClick.AddListener(progressBar.OnSpeedUp);
 			buyPopup.YesButton.onClick.AddListener(buyPopup.OnConfirmPressed);
@@ -1034,7 +1041,13 @@ namespace AllaVex
 			// the restaurant panel: hidden without its hide (whose reset reads the restaurant config, loaded at start)
 			_restaurantPanel.gameObject.SetActive(false);
 			_cityHallTaxes.gameObject.SetActive(false);
-			_inactiveAtStart.ForEach(panel => panel.SetActive(false)); // awake, hidden without their hides (as the restaurant's)
+			// awake, hidden without their hides (as the restaurant's), and not shown (their Awake took them for shown: the tutorial's
+			// wait for the dwelling's upgrade panel passed before the player's tap)
+			foreach (var panel in _inactiveAtStart)
+			{
+				panel.SetActive(false);
+				SetField(panel.GetComponent<UIPanelView>(), "<Visible>k__BackingField", false);
+			}
 		}
 
 		private T GlobalBuilding<T>(string name) where T : AGlobalCityBuildingView
