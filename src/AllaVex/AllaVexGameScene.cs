@@ -113,8 +113,6 @@ namespace AllaVex
 
 		public UIManager UIManager { get; }
 		public PopupsManager PopupsManager { get; }
-		private readonly RestaurantPanelView _restaurantPanel;
-		private readonly AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.CityHallTaxesView _cityHallTaxes;
 		private readonly List<UIPanelView> _awakeAtStart = new List<UIPanelView>();
 		private readonly List<GameObject> _inactiveAtStart = new List<GameObject>();
 		public LoaderPanelView LoaderPanel { get; }
@@ -430,7 +428,7 @@ namespace AllaVex
 			SetField(casinoPanel, "_items", wheelItems);
 			SetField(casinoPanel, "_spinStartingCurve", new AnimationCurve());
 			SetField(casinoPanel, "_spinStoppingCurve", new AnimationCurve());
-			_restaurantPanel = RestaurantPanel(hidden);
+			_inactiveAtStart.Add(RestaurantPanel(hidden).gameObject); // hidden without its hide (whose reset reads the restaurant config, loaded at start)
 			OrdersTradeAndBank(hidden, popups); // the order desks', the food supply's, the trade's and the bank's screens
 			// the confirm panel of building and road mode (the hard tutorial's steps lead the player to its build button, the
 			// one the tutorial's shared controls point at)
@@ -441,7 +439,7 @@ namespace AllaVex
 			// the city's state screens: the city hall's taxes, the sub-sector unlock popup, the power plants' and the entertainment
 			// buildings' panels with their area layouts, the HQs' panel. Their mediators hear the taps on the buildings (or
 			// the layouts' show signals) from the start: they awake with the scene, then hide
-			var cityHall = _cityHallTaxes = Panel<AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.CityHallTaxesView>("CityHallTaxesPanel", hidden);
+			var cityHall = Panel<AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.CityHallTaxesView>("CityHallTaxesPanel", hidden);
 			SetField(cityHall, "_happinessColumns", new List<AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.HappyColumn> { Child("HappyColumn", cityHall.gameObject).AddComponent<AllaVex.Engine.UI.Extensions.MapObjects.CityHallTaxes.HappyColumn>() });
 			cityHall.CollectButton.onClick.AddListener(cityHall.OnCollectButtonClick);
 			cityHall.transform.Find("_upgradeButton").GetComponent<Button>().onClick.AddListener(cityHall.OnUpgradeButtonClick);
@@ -498,7 +496,8 @@ namespace AllaVex
 				sectorFilters[sectorFilters.Count - 1].Toggle.group = sectorsGroup;
 			}
 			SetField(sectorsFilter, "_sectorFilterList", sectorFilters);
-			cityHall.gameObject.SetActive(true); // hidden without its hide (it reads the player's city, loaded at start)
+			cityHall.gameObject.SetActive(true);
+			_inactiveAtStart.Add(cityHall.gameObject); // hidden without its hide (it reads the player's city, loaded at start)
 			foreach (var panel in new UIPanelView[] { unlockArea, energyPanel, energyLayout, funPanel, funLayout, hqs })
 			{
 				panel.gameObject.SetActive(true);
@@ -1038,10 +1037,7 @@ namespace AllaVex
 			{
 				panel.Hide();
 			}
-			// the restaurant panel: hidden without its hide (whose reset reads the restaurant config, loaded at start)
-			_restaurantPanel.gameObject.SetActive(false);
-			_cityHallTaxes.gameObject.SetActive(false);
-			// awake, hidden without their hides (as the restaurant's), and not shown (their Awake took them for shown: the tutorial's
+			// awake, hidden without their hides, and not shown (their Awake took them for shown: the tutorial's
 			// wait for the dwelling's upgrade panel passed before the player's tap)
 			foreach (var panel in _inactiveAtStart)
 			{
