@@ -208,7 +208,8 @@ namespace AllaVex
 			}
 			var hudCounters = Child("HudCounters", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudCountersAnimationView>();
 			SetField(hudCounters, "_hudPanelView", Hud);
-			// the flights over the UI to the HUD's counters (their prefab: a picture, an amount): a counter counts once its flight lands
+			// the flights over the UI to the HUD's counters, and of the spent products from the warehouse's (their prefab: a picture, an
+			// amount): a counter counts once its flight lands
 			var flights = Child("HudFlyingObjects", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudFlyingObjectsView>();
 			var flying = Child("FlyingObject", _prefabs);
 			flying.AddComponent<RectTransform>();

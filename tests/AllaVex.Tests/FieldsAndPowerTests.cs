@@ -103,8 +103,8 @@ namespace AllaVex.Tests
 			PassTime(5);
 			var hard = Resources.HardCurrency;
 			TapField();
-			panel.SkipButton.onClick.Invoke();
-			((PopupsManager)Get<IPopupManager>()).Get<BuyPopupView>().OnConfirmPressed();
+			Click(panel.SkipButton);
+			Click(((PopupsManager)Get<IPopupManager>()).Get<BuyPopupView>().YesButton);
 			Settle();
 			Assert.Equal(AgriculturalFieldState.Progress3, field.CurrentState);
 			Assert.Equal(hard - 1, Resources.HardCurrency);
@@ -117,6 +117,8 @@ namespace AllaVex.Tests
 			Assert.Equal(2, Resources.GetProductCount(new Id<Product>(Wheat)));
 			Assert.Equal(2, Stored(Wheat));
 			Assert.Null(StoredCrop);
+			Assert.True(PlayerLoopHost.RunUntil(() => UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>().transform.Find("_warehouseCounter/ValueLabel")
+				.GetComponent<TMPro.TextMeshProUGUI>().text == Resources.ProductsCount.ToString(), 5), "the HUD's warehouse counter once the crop has flown");
 		}
 
 		[Fact]

@@ -127,6 +127,8 @@ namespace AllaVex.Tests
 			Assert.Equal(6, Resources.GetProductCount(Ore));
 			Assert.Equal(6, StoredProduct(157));
 			Assert.Equal(2, ServerSlots);
+			Assert.True(PlayerLoopHost.RunUntil(() => UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>().transform.Find("_warehouseCounter/ValueLabel")
+				.GetComponent<TMPro.TextMeshProUGUI>().text == Resources.ProductsCount.ToString(), 5), "the HUD's warehouse counter once the spent ore has flown");
 			var times = Factory().CurrentProduceSlots.Where(s => s.Id != 0).Select(s => s.CurrentProducingTime).OrderBy(t => t).ToList();
 			Assert.InRange(times[1] - times[0], 59, 62); // the second waits for the first (whole seconds on the server)
 
