@@ -103,8 +103,8 @@ namespace AllaVex.Tests
 			PassTime(5);
 			var hard = Resources.HardCurrency;
 			TapField();
-			panel.SkipButton.onClick.Invoke();
-			((PopupsManager)Get<IPopupManager>()).Get<BuyPopupView>().OnConfirmPressed();
+			Click(panel.SkipButton);
+			Click(((PopupsManager)Get<IPopupManager>()).Get<BuyPopupView>().YesButton);
 			Settle();
 			Assert.Equal(AgriculturalFieldState.Progress3, field.CurrentState);
 			Assert.Equal(hard - 1, Resources.HardCurrency);
@@ -120,6 +120,8 @@ namespace AllaVex.Tests
 			Assert.Equal(experience + 2, Get<IPlayerProfile>().CurrentLevelData.CurrentExp); // the wheat's exp_up, on both sides
 			Assert.Equal(experience + 2, GameState.Int(_server.State.Profile["experience"]));
 			Assert.Null(StoredCrop);
+			Assert.True(PlayerLoopHost.RunUntil(() => UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>().transform.Find("_warehouseCounter/ValueLabel")
+				.GetComponent<TMPro.TextMeshProUGUI>().text == Resources.ProductsCount.ToString(), 5), "the HUD's warehouse counter once the crop has flown");
 		}
 
 		[Fact]
