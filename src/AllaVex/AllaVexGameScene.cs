@@ -194,11 +194,13 @@ namespace AllaVex
 			Hud.ButtonRoad.onClick.AddListener(Hud.OnRoadButtonClick);
 			Hud.ButtonRoadAdd.onClick.AddListener(Hud.OnBuildRoadButtonClick);
 			Hud.ButtonCity.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.Town));
-			// the hint panel on the HUD (the phone): it awakes with the scene and listens for the hints launched; its go-to
-			// button leads the hint's tutorial view on
+			// the hint panel on the HUD (the phone): it awakes with the scene and listens for the hints launched; its phone
+			// (the hint's button) picks the call up, its go-to button leads the hint's tutorial view on
 			var hintPanel = Child("HintPanel", ui).AddComponent<HintPanelView>();
 			hintPanel.ViewHud = Hud;
 			FillReferences(hintPanel, 2);
+			Field<GameObject>(hintPanel, "_buttonHint").AddComponent<Button>().onClick.AddListener(hintPanel.OnPhoneButtonClicked);
+			Field<Button>(hintPanel, "_goToButton").onClick.AddListener(hintPanel.OnGoToClicked);
 			// the buildings shop (the HUD's build buttons show it on a sector, a hint's go-to picks its tab): the town's
 			// category tabs (a toggle and its notification each); the icons of its items come from the icons manager
 			var shop = Panel<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView>("BuildingsShopPanel", hidden);
@@ -545,6 +547,13 @@ namespace AllaVex
 					if (tutorialView is HintTutorialViewLetsWatchVideos videos)
 					{
 						videos.CinemaPanelView = cinemaPanel;
+					}
+					if (tutorialView is HintTutorialViewShouldConnectBuildingToMainRoad roadHint)
+					{
+						// the HUD's road buttons it leads the player to
+						SetField(roadHint, "_roadButton", Hud.ButtonRoad.gameObject);
+						SetField(roadHint, "_addRoadButton", Hud.ButtonRoadAdd.gameObject);
+						SetField(roadHint, "_removeRoadButton", hud.transform.Find("_removeRoadImage").gameObject);
 					}
 					FillReferences(tutorialView, 1);
 				}

@@ -20,6 +20,7 @@ using AllaVex.GameLogic.PlayerProfile.Models.Api;
 using AllaVex.GameLogic.ServerCommunication.Controllers;
 using AllaVex.GameLogic.ServerCommunication.Models.Api;
 using AllaVex.GameLogic.StartApplicationSequence.Controllers.Signals;
+using AllaVex.GameLogic.TutorialAndHintsSystem.Hints;
 using AllaVex.GameServer;
 using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
@@ -179,6 +180,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void RoadsAreBuiltAndDeletedByTheHudsRoadButtonsAndJoinABuildingToTheMainRoad()
 		{
+			_server.State.FindMapObject(41)["energy"] = true; // the industry's unpowered factory powered: the hints drawn first are the roads' alone
 			Assert.True(Start());
 			var coins = Resources.SoftCurrency;
 			var hud = UIManager.GetPanel<HudView>();
@@ -190,14 +192,14 @@ namespace AllaVex.Tests
 				&& GameState.Int(b["building_position"]["x"]) > 10).ToList();
 
 			// the road button, its add button, the road drawn from the street to the station (a touch, a swipe), build
-			hud.ButtonRoad.onClick.Invoke();
-			hud.ButtonRoadAdd.onClick.Invoke();
+			Click(hud.ButtonRoad);
+			Click(hud.ButtonRoadAdd);
 			var construction = Get<IConstructionController>();
 			Assert.True(construction.CreateMapObject(construction.SelectedModel.ObjectTypeID, 0, town.SectorID, Screen(11, 4)));
 			Get<SignalOnSwipe>().Dispatch(Screen(16, 4));
 			Get<SignalOnReleaseTouch>().Dispatch();
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
-			confirm.BuildButton.onClick.Invoke();
+			Click(confirm.BuildButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => Town.GetMapObjectByPosition(new Vector2F(16, 4))?.MapID.Value > 0, 10)); // the server's answer
 			Assert.Equal(6, Roads().Count);
 			Assert.All(Roads(), r => Assert.Equal(GameState.Road, GameState.Int(r["building_logic_type"])));
@@ -208,19 +210,34 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(0.5f);
 
 			// the remove button: the town's entry (the main road) is not taken; a tap on the new road takes its segment, build
-			var remove = hud.transform.Find("_removeRoadImage").GetComponent<Button>();
-			remove.onClick.Invoke();
+			Click(hud.transform.Find("_removeRoadImage").GetComponent<Button>());
 			var entry = town.GetMapObjectByPosition(new Vector2(10, 0));
 			Tap(entry);
 			Assert.False(entry.SelectComponent.IsSelected);
 			Tap(town.GetMapObjectByPosition(new Vector2(13, 4)));
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.Visible && confirm.BuildButton.interactable, 10));
-			confirm.BuildButton.onClick.Invoke();
+			Click(confirm.BuildButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => !station.IsConnectedToGeneralRoad, 10)); // the server's answer
 			Assert.Empty(Roads());
 			Assert.False(Stored(station.MapID.Value)["exit_to_main_road"].GetValue<bool>());
 			Assert.Null(Town.GetMapObjectByPosition(new Vector2F(13, 4)));
 			Assert.NotNull(Town.GetMapObjectByPosition(new Vector2F(10, 0)));
+
+			// a building left without a road (of those the stand-in's answers name): the hint's phone rings; picked up, its go-to
+			// leads the camera to the building (the ground under the view's centre: its corner past its size)
+			var hints = Get<IHintsSystem>();
+			Assert.True(PlayerLoopHost.RunUntil(() => hints.IsSomeHintNowWorking && hints.CurrentHint.HintType == HintType.ShouldConnectBuildingToMainRoad, 20));
+			var unjoined = Town.GetMapObjectById(hints.CurrentHint.TroubleBuildingID);
+			Assert.False(unjoined.IsConnectedToGeneralRoad);
+			PlayerLoopHost.Advance(1); // the hint's view waits for the go-to
+			var hintPanel = UnityEngine.Object.FindObjectOfType<HintPanelView>();
+			Click(hintPanel.transform.Find("_buttonHint").GetComponent<Button>());
+			Click(hintPanel.transform.Find("_goToButton").GetComponent<Button>());
+			PlayerLoopHost.Advance(3f); // the building shown
+			var camera = Camera.main.transform;
+			var ground = camera.position + camera.forward * (camera.position.y / -camera.forward.y);
+			Assert.Equal(unjoined.MapPosition.X + unjoined.Dimensions.X, ground.x, 1);
+			Assert.Equal(unjoined.MapPosition.Y + unjoined.Dimensions.Y, ground.z, 1);
 		}
 
 		[Fact]

@@ -627,10 +627,10 @@ namespace AllaVex.Tests
 			Assert.True(panel.GoToButtonEnable);
 			var info = panel.transform.Find("_infoPanel").gameObject;
 			Assert.True(panel.transform.Find("_phoneCallsImage").gameObject.activeSelf);
-			panel.OnPhoneButtonClicked();
+			Click(panel.transform.Find("_buttonHint").GetComponent<Button>()); // the phone
 			Assert.True(info.activeSelf);
 
-			panel.OnGoToClicked();
+			Click(panel.transform.Find("_goToButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(3);
 			Assert.Equal(1, goTo);
 			Assert.False(info.activeSelf);
