@@ -400,6 +400,11 @@ namespace AllaVex
 			var hqSlot = hqItem.transform.Find("_slotItemPrefab").GetComponent<SlotItem>();
 			hqSlot.transform.SetParent(_prefabs.transform, false);
 			FillReferences(hqSlot, 2);
+			// a building's item is selected by its background (its slots shown, in their container); a producing slot's skip button
+			Field<Image>(hqItem, "_buildingBackground").gameObject.AddComponent<Button>().onClick.AddListener(hqItem.OnBackgroundClick);
+			var hqSlots = Field<ItemContainer>(hqItem, "_slotItemContainer");
+			hqSlots.Container = hqSlots.transform;
+			Child("SkipButton", Field<GameObject>(hqSlot, "_producingProductView")).AddComponent<Button>().onClick.AddListener(hqSlot.OnSkipButtonClick);
 			var blankSprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 			SetField(hqItem, "_activeBuildingBackground", blankSprite);
 			SetField(hqItem, "_unactiveBuildingBackground", blankSprite);
@@ -918,6 +923,12 @@ namespace AllaVex
 					blanks.Add(view);
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
+				// the products' pictures (art: blank, as the buildings' sprites)
+				var productSprites = binder.GetInstance<AllaVex.GameLogic.BuildingSystem.Products.Models.Api.IProductTextureContainer>();
+				foreach (var product in binder.GetInstance<Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api.IProductsData>().Products)
+				{
+					productSprites.AddProductSprite(product.ProductTypeID, Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+				}
 			});
 			// the warehouse's panel (no mediator of it in src/): SignalShowWarehousePanel shows it with the city's warehouse
 			binder.GetInstance<AllaVex.Engine.UI.Extensions.MapObjects.Warehouse.SignalShowWarehousePanel>().AddListener(full =>

@@ -7,6 +7,7 @@ using AllaVex.GameLogic.BuildingSystem.CityMap.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.Factories;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness;
 using AllaVex.GameLogic.GameManager.Models.api;
 using AllaVex.GameLogic.PlayerProfile.Models.Api;
@@ -197,11 +198,25 @@ namespace AllaVex.Tests
 		public void TheHeadquartersPanelListsItsSectorsFactories()
 		{
 			Assert.True(Start());
+			var factory = (IFactoryObject)Map(3).GetMapObjectById(new Id<IMapObject>(11)); // the metal bars factory: its bars in production (60 s)
+			var slot = factory.CurrentProduceSlots.First(s => s.IsUnlocked);
+			factory.StartProduceGood(factory.AvaliableProducingGoods[0], slot.SlotId);
+			Assert.True(PlayerLoopHost.RunUntil(() => slot.Id != 0, 10));
 			Tap(Map(3).FindMapObject(MapObjectintTypes.HeadQuarter));
 			var panel = UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.HQsView>();
 			Assert.True(panel.Visible);
 			PlayerLoopHost.Advance(1f);
 			Assert.Equal(new[] { 11, 41, 50 }, panel.GetComponentsInChildren<ProductionBuildingItem>().Select(i => i.CurrentMapObject.MapID.Value).OrderBy(i => i));
+
+			// the factory's item selected (its background) shows its slot; the slot's skip button, the purchase confirmed: the bars are ready
+			var item = panel.GetComponentsInChildren<ProductionBuildingItem>().Single(i => i.CurrentMapObject == factory);
+			Click(item.transform.Find("_buildingBackground").GetComponent<Button>());
+			Click(item.GetComponentInChildren<SlotItem>().transform.Find("_producingProductView/SkipButton").GetComponent<Button>());
+			var buy = ((PopupsManager)Get<IPopupManager>()).Get<BuyPopupView>();
+			Assert.True(buy.Visible);
+			Click(buy.YesButton);
+			Assert.True(PlayerLoopHost.RunUntil(() => slot.IsFinishedProduce && GameState.Int(_server.State.Profile["premium_coins"]) < 50, 10)); // the server's answer
+			Assert.Equal(GameState.Int(_server.State.Profile["premium_coins"]), Resources.HardCurrency);
 		}
 	}
 }
