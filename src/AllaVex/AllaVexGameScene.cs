@@ -150,6 +150,9 @@ namespace AllaVex
 			popup.SetActive(false);
 			var popupView = popup.AddComponent<PopupView>();
 			FillReferences(popupView, 1);
+			// its ok and cancel buttons (a server's error shows the first alone)
+			popupView.transform.Find("OkButton").gameObject.AddComponent<Button>().onClick.AddListener(popupView.OnConfirmPressed);
+			popupView.transform.Find("CancelButton").gameObject.AddComponent<Button>().onClick.AddListener(popupView.OnCancelPressed);
 			var popups = new List<BasePopupView> { popupView };
 			SetField(PopupsManager, "_popupList", popups);
 			popups.Add(Panel<ConfirmPopupView>("ConfirmPopup", hidden));
@@ -247,6 +250,8 @@ namespace AllaVex
 			// inactive until one is asked for
 			var tooltipsManager = Child("Tooltips", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Tooltips.TooltipsManager>();
 			FillReferences(tooltipsManager, 2);
+			var specialItems = tooltipsManager.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Tooltips.SpecialItemsTooltip>(true);
+			Child("GoToButton", specialItems.gameObject).AddComponent<Button>().onClick.AddListener(specialItems.OnGoToButtonClick); // leads to where the item is had
 			foreach (Transform tooltip in tooltipsManager.transform)
 			{
 				tooltip.gameObject.AddComponent<RectTransform>();
@@ -257,7 +262,11 @@ namespace AllaVex
 			// (these read injected parts when PopupsManager initializes them before showing: they awake with the scene, then hide)
 			var buyPopup = Panel<BuyPopupView>("BuyPopup", hidden);
 			_awakeAtStart.Add(buyPopup);
-			_awakeAtStart.Add(Panel<NotEnoughMoneyPopupView>("NotEnoughMoneyPopup", hidden));
+			var notEnoughMoney = Panel<NotEnoughMoneyPopupView>("NotEnoughMoneyPopup", hidden);
+			_awakeAtStart.Add(notEnoughMoney);
+			// the popup of the money too few: its get-more button leads to the bank, its close button closes it
+			Child("GetMoreButton", notEnoughMoney.gameObject).AddComponent<Button>().onClick.AddListener(notEnoughMoney.OnGetMoreButtonClick);
+			Child("CloseButton", notEnoughMoney.gameObject).AddComponent<Button>().onClick.AddListener(notEnoughMoney.Hide);
 			_awakeAtStart.Add(Panel<CasinoRewardPopupView>("CasinoRewardPopup", hidden));
 			foreach (var awake in _awakeAtStart)
 			{
@@ -362,6 +371,7 @@ namespace AllaVex
 			constractConfirm.gameObject.SetActive(true); // its mediator follows building mode: it awakes with the scene, then hides
 			_awakeAtStart.Add(constractConfirm);
 			constractConfirm.BuildButton.onClick.AddListener(constractConfirm.OnOkButtonClick);
+			Child("CancelButton", constractConfirm.gameObject).AddComponent<Button>().onClick.AddListener(constractConfirm.OnCancelButtonClick);
 			// the city's state screens: the city hall's taxes, the sub-sector unlock popup, the power plants' and the entertainment
 			// buildings' panels with their area layouts, the HQs' panel. Their mediators hear the taps on the buildings (or
 			// the layouts' show signals) from the start: they awake with the scene, then hide
@@ -816,6 +826,7 @@ namespace AllaVex
 			var progressBar = WorldSpaceCanvas.ConstractionProgressBarPrefab;
 			progressBar.SpeedUpButton.GetComponent<Button>().onClick.AddListener(progressBar.OnSpeedUp);
 			buyPopup.YesButton.onClick.AddListener(buyPopup.OnConfirmPressed);
+			Child("CancelButton", buyPopup.gameObject).AddComponent<Button>().onClick.AddListener(buyPopup.OnCancelPressed);
 			// the repair panel's repair button; the popup of the products too few (repair, the shop): its Initialize reads
 			// injected parts, so it awakes with the scene, then hides; its items' prefab (the repair panel's too) is an asset
 			repairPanel.RepairButton.onClick.AddListener(repairPanel.OnRepairBuildingButtonClick);
@@ -826,6 +837,7 @@ namespace AllaVex
 			notEnough.transform.Find("_productCountCard").SetParent(_prefabs.transform, false);
 			notEnough.BuyButton.onClick.AddListener(notEnough.Buy);
 			notEnough.transform.Find("_tradeButton").GetComponent<Button>().onClick.AddListener(notEnough.OnTradeButtonClick);
+			Child("CloseButton", notEnough.gameObject).AddComponent<Button>().onClick.AddListener(notEnough.HideNotEnoughResourcesPanel);
 			notEnough.gameObject.SetActive(true);
 			_awakeAtStart.Add(notEnough);
 			popups.Add(notEnough);
@@ -1069,6 +1081,8 @@ namespace AllaVex
 			}
 			var removeLot = Field<ConfirmTradeItemPopup>(marketTab, "_removeTradeItemView");
 			Field<Button>(removeLot, "_removeByPremButton").onClick.AddListener(removeLot.OnConfirmButtonClick);
+			var purchaseLot = Field<ConfirmTradeItemPopup>(shopTab, "_purchaseItemView"); // the shop's purchase confirmation: its price button buys
+			Field<Button>(purchaseLot, "_removeByPremButton").onClick.AddListener(purchaseLot.OnConfirmButtonClick);
 			foreach (var counter in trade.GetComponentsInChildren<TextCounterEffect>(true))
 			{
 				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
@@ -1145,6 +1159,7 @@ namespace AllaVex
 					truckAnimation.AddClip(clip, clipName);
 				}
 				Field<Button>(trucks[i], "_skipTripTimeButton").onClick.AddListener(trucks[i].OnSkipTruckWaitingButtonClick);
+				Child("BuyCarButton", Field<GameObject>(trucks[i], "_unlockCarElements")).AddComponent<Button>().onClick.AddListener(trucks[i].OnBuyCarButtonClick); // a locked truck's
 			}
 			SetField(cityDesk, "_truckViews", trucks);
 			FillReferences(cityDesk, 2);
@@ -1166,6 +1181,8 @@ namespace AllaVex
 			hardTab.gameObject.SetActive(true);
 			_awakeAtStart.Add(softTab);
 			_awakeAtStart.Add(hardTab);
+			Child("CloseButton", softTab.gameObject).AddComponent<Button>().onClick.AddListener(softTab.Hide); // the window's close button over either tab
+			Child("CloseButton", hardTab.gameObject).AddComponent<Button>().onClick.AddListener(hardTab.Hide);
 			softTab.ItemPrefab = Child("SoftItem", _prefabs).AddComponent<Assets.Scripts.Engine.UI.Views.Bank.SoftItem>(); // their items' prefabs
 			FillReferences(softTab.ItemPrefab, 1);
 			hardTab.ItemPrefab.transform.SetParent(_prefabs.transform, false);

@@ -64,12 +64,12 @@ namespace AllaVex.Tests
 		/// (its centre), the confirm panel's build button if it is interactable there; false where it is not.</summary>
 		private static bool BuyAndPlace(int type, int x, int y)
 		{
-			UIManager.GetPanel<HudView>().ButtonCity.onClick.Invoke();
+			Click(UIManager.GetPanel<HudView>().ButtonCity);
 			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
 			BuildingItem item = null;
 			Assert.True(PlayerLoopHost.RunUntil(() => (item = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
 				.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == type)) != null, 10));
-			item.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+			Click(item.GetBuyButtonGameObject().GetComponent<Button>());
 			PlayerLoopHost.Advance(0.1f);
 			var selected = Get<IGameManager>().CurrentSelectedObjectView;
 			if (selected == null)
@@ -85,7 +85,7 @@ namespace AllaVex.Tests
 			{
 				return false;
 			}
-			confirm.BuildButton.onClick.Invoke();
+			Click(confirm.BuildButton);
 			return true;
 		}
 
@@ -99,7 +99,7 @@ namespace AllaVex.Tests
 
 			// not on the city hall: the confirm panel's build button stays disabled
 			Assert.False(BuyAndPlace(PowerPlant, (int)hall.MapPosition.X + 2, (int)hall.MapPosition.Y + 2));
-			Get<IConstructionController>().CancelChangeObject();
+			Click(UIManager.GetPanel<ConstractConfirmPanelView>().transform.Find("CancelButton").GetComponent<Button>()); // the building taken back
 			Assert.True(BuyAndPlace(PowerPlant, 23, 23));
 			IMapObject plant = null;
 			Assert.True(PlayerLoopHost.RunUntil(() => (plant = Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));

@@ -84,19 +84,19 @@ namespace AllaVex.Tests
 			Get<SignalOnSectorsOrderSended>().AddListener((s, sector) => sent = s);
 
 			// 1 x 327: the player has none; the popup of the lacking products, nothing sent
-			Boxes[2].GetComponent<Button>().onClick.Invoke();
-			info.SendOrderButton.onClick.Invoke();
+			Click(Boxes[2].GetComponent<Button>());
+			Click(info.SendOrderButton);
 			var lacking = Popups.Get<NotEnoughtResourcesPanel>();
 			Assert.True(PlayerLoopHost.RunUntil(() => lacking.Visible, 5), "the lacking products are shown");
-			lacking.Hide();
+			Click(lacking.transform.Find("CloseButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(1);
 			Assert.Null(sent);
 			Assert.Single(StoredSlot(3)!["products"]!.AsArray());
 			Assert.Equal(1000, StoredInt("nano_coins"));
 
 			// 3 x 157 of 10
-			Boxes[0].GetComponent<Button>().onClick.Invoke();
-			info.SendOrderButton.onClick.Invoke();
+			Click(Boxes[0].GetComponent<Button>());
+			Click(info.SendOrderButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => sent != null, 10));
 
 			Assert.Equal(7, Resources.GetProductCount(Ore));
@@ -184,7 +184,7 @@ namespace AllaVex.Tests
 			return panel;
 		}
 
-		private static void Press(Component part, string button) => part.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+		private static void Press(Component part, string button) => Click(part.transform.Find(button).GetComponent<Button>());
 
 		/// <summary>Each slot's button (its info), the info's load button: the last one loaded sends the truck.</summary>
 		private static void LoadAndSend(CityOrderDeskPanelView panel, IOrderTruck truck)
@@ -209,7 +209,7 @@ namespace AllaVex.Tests
 		{
 			var buy = Popups.Get<BuyPopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => buy.Visible, 5), "the premium purchase popup is shown");
-			buy.OnConfirmPressed();
+			Click(buy.YesButton);
 		}
 
 		[Fact]
@@ -253,7 +253,13 @@ namespace AllaVex.Tests
 			var panel = OpenCityDesk();
 			Assert.Equal(TruckStatus.Locked, Truck(2).CurrentStatus);
 
-			panel.TrackViews[1].OnBuyCarButtonClick(); // its buy button
+			// its buy button: the purchase cancelled, then confirmed
+			Press(panel.TrackViews[1], "_unlockCarElements/BuyCarButton");
+			Assert.True(PlayerLoopHost.RunUntil(() => Popups.Get<BuyPopupView>().Visible, 5));
+			Press(Popups.Get<BuyPopupView>(), "CancelButton");
+			PlayerLoopHost.Advance(1);
+			Assert.Equal(TruckStatus.Locked, Truck(2).CurrentStatus);
+			Press(panel.TrackViews[1], "_unlockCarElements/BuyCarButton");
 			ConfirmPremiumPurchase();
 			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(StoredTruck(2)!["status"]) == 0, 10));
 

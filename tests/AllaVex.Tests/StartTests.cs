@@ -68,6 +68,8 @@ namespace AllaVex.Tests
 
 			var texts = popup.Get<PopupView>().GetComponentsInChildren<TextMeshProUGUI>(true).Select(t => t.text).ToList();
 			Assert.Contains(texts, t => t != null && t.Contains("404"));
+			Click(popup.Get<PopupView>().transform.Find("OkButton").GetComponent<UnityEngine.UI.Button>()); // the popup's one button closes it
+			Assert.False(popup.Get<PopupView>().Visible);
 		}
 	}
 }

@@ -117,7 +117,7 @@ namespace AllaVex.Tests
 		}
 
 		/// <summary>The player's tap on a button of a screen's part.</summary>
-		private static void Press(Component part, string button) => part.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+		private static void Press(Component part, string button) => Click(part.transform.Find(button).GetComponent<Button>());
 
 		private static string Text(Component part, string text) => part.transform.Find(text).GetComponent<TextMeshProUGUI>().text;
 
@@ -126,7 +126,7 @@ namespace AllaVex.Tests
 		{
 			var buy = Popups.Get<BuyPopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => buy.Visible, 5), "the premium purchase popup is shown");
-			buy.OnConfirmPressed();
+			Click(buy.YesButton);
 		}
 
 		[Fact]
@@ -140,7 +140,7 @@ namespace AllaVex.Tests
 
 			Press(cards.Single(c => c.CurrentLot.LotId.Value == 101).GetComponentInChildren<DefaultLotView>(), "_purchaseButton");
 			Assert.True(confirm.Visible, "the purchase is to be confirmed");
-			confirm.OnConfirmButtonClick();
+			Press(confirm, "_removeByPremButton"); // its price button
 			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency == 1000 - 30, 10));
 
 			Assert.Equal(10 + 3, Count(157));
@@ -150,10 +150,10 @@ namespace AllaVex.Tests
 
 			// 5000 coins: refused, the not-enough-money popup leads to the bank's coins tab
 			Press(Cards(shop, 2).Single(c => c.CurrentLot.LotId.Value == 103).GetComponentInChildren<DefaultLotView>(), "_purchaseButton");
-			confirm.OnConfirmButtonClick();
+			Press(confirm, "_removeByPremButton");
 			var popup = Popups.Get<NotEnoughMoneyPopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => popup.Visible, 5));
-			popup.OnGetMoreButtonClick();
+			Press(popup, "GetMoreButton");
 			Assert.True(PlayerLoopHost.RunUntil(() => UIManager.GetPanel<SoftTabView>().Visible, 5), "the bank's coins tab is shown");
 			Assert.Equal(1000 - 30, Resources.SoftCurrency);
 			Assert.Equal(5, Count(145));
@@ -170,7 +170,7 @@ namespace AllaVex.Tests
 			Assert.True(sale.Visible, "the sale panel is shown");
 			sale.CountDiscreteInput.GetComponentInChildren<TMP_InputField>().onEndEdit.Invoke(count);
 			sale.BuyNowPriceDiscreteInput.GetComponentInChildren<TMP_InputField>().onEndEdit.Invoke(price);
-			sale.SaleButton.onClick.Invoke();
+			Click(sale.SaleButton);
 			var card = Cards(market, 4)[0];
 			Assert.True(PlayerLoopHost.RunUntil(() => card.ItemState == AuctionItemState.Selling, 10), "the lot is on sale");
 			return card;
@@ -319,7 +319,7 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			var hud = UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>();
-			hud.transform.Find("SoftBankButton").GetComponent<Button>().onClick.Invoke();
+			Press(hud, "SoftBankButton");
 			var soft = UIManager.GetPanel<SoftTabView>();
 			Assert.True(soft.Visible, "the bank's coins tab is shown");
 			var packs = soft.GetComponentsInChildren<SoftItem>();
@@ -334,18 +334,20 @@ namespace AllaVex.Tests
 			// 60 premium coins: more than the player has, the not-enough-money popup
 			Press(packs[1], "PurchaseButton");
 			Assert.True(PlayerLoopHost.RunUntil(() => Popups.Get<NotEnoughMoneyPopupView>().Visible, 5));
-			Popups.Get<NotEnoughMoneyPopupView>().Hide();
+			Press(Popups.Get<NotEnoughMoneyPopupView>(), "CloseButton");
 			Assert.Equal((50 - 10, 1000 + 500), (Stored("premium_coins"), Stored("nano_coins")));
 
 			// the premium coins' tab: the billing stand-in is not supported, its popup says so, no pack is offered nor paid
-			soft.Hide();
+			Press(soft, "CloseButton");
 			PlayerLoopHost.Advance(1);
-			hud.transform.Find("BankButton").GetComponent<Button>().onClick.Invoke();
+			Press(hud, "BankButton");
 			var notSupported = Popups.Get<PopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => notSupported.Visible, 5), "the billing is not supported");
 			Assert.False(UIManager.GetPanel<HardTabView>().Visible);
 			Assert.Empty(UIManager.GetPanel<HardTabView>().GetComponentsInChildren<PremiumItem>(true));
 			Assert.Equal(50 - 10, Stored("premium_coins"));
+			Press(notSupported, "CancelButton"); // its cancel button closes it
+			Assert.False(notSupported.Visible);
 		}
 	}
 }

@@ -77,7 +77,7 @@ namespace AllaVex.Tests
 			Assert.False(popup.Visible);
 			Assert.False(ui.IsAllPanelsClosed);
 
-			Popups.Get<PopupView>().OnConfirmPressed();
+			Click(Popups.Get<PopupView>().transform.Find("OkButton").GetComponent<Button>());
 			Assert.True(popup.Visible);
 			Assert.True(PlayerLoopHost.RunUntil(() => !popup.Visible, 10));
 			Assert.Equal(gems + 3, resources.NanoGems);
@@ -236,7 +236,7 @@ namespace AllaVex.Tests
 			Assert.Equal("6", Label(tooltip, "_hardCost")); // 2 lacking at 3 premium each
 
 			// go to: the camera flies to the trading shop, which is tapped (its panel opens), and the tooltip closes
-			tooltip.GetComponent<SpecialItemsTooltip>().OnGoToButtonClick();
+			Click(tooltip.Find("GoToButton").GetComponent<Button>());
 			Assert.True(closed);
 			Assert.False(tooltip.gameObject.activeSelf);
 			Assert.Equal(1, opened);
