@@ -678,6 +678,14 @@ namespace AllaVex
 			warehousePanel.transform.Find("_resourceItemPrefab").SetParent(_prefabs.transform, false); // its products' cards' prefab: an asset
 			warehouseUpgrade.ButtonUpgrade.onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
 			warehouseUpgrade.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
+			// the bank buttons of the panels that show the player's coins and premium coins: the bank's tab of either
+			foreach (var (panel, soft, premium) in new (UIPanelView, UnityEngine.Events.UnityAction, UnityEngine.Events.UnityAction)[]
+			         { (factoryPanel, factoryPanel.OnSoftBankButtonClick, factoryPanel.OnPremiumBankButtonClick), (minePanel, minePanel.OnSoftBankButtonClick, minePanel.OnPremiumBankButtonClick),
+				         (warehousePanel, warehousePanel.OnSoftBankButtonClick, warehousePanel.OnPremiumBankButtonClick), (shop, shop.OnBankButtonClick, shop.OnPremiumBankButtonClick) })
+			{
+				Child("SoftBankButton", panel.gameObject).AddComponent<Button>().onClick.AddListener(soft);
+				Child("PremiumBankButton", panel.gameObject).AddComponent<Button>().onClick.AddListener(premium);
+			}
 			var warehousePopup = Panel<WarehousePopUpView>("WarehousePopUp", hidden);
 			warehousePopup.transform.Find("_confirmButton").gameObject.AddComponent<Button>().onClick.AddListener(warehousePopup.OnConfirmClick);
 			warehousePopup.transform.Find("_cancelButton").gameObject.AddComponent<Button>().onClick.AddListener(warehousePopup.OnCancelClick);
@@ -1061,6 +1069,8 @@ namespace AllaVex
 			SetField(trade, "_marketPanel", marketTab);
 			SetField(trade, "_tradeAdView", tradeAd);
 			FillReferences(trade, 2);
+			Child("SoftBankButton", trade.gameObject).AddComponent<Button>().onClick.AddListener(trade.OnSoftBankButtonClick);
+			Child("PremiumBankButton", trade.gameObject).AddComponent<Button>().onClick.AddListener(trade.OnPremiumBankButtonClick);
 			FillReferences(tradeAd, 1);
 			FillReferences(sale, 3);
 			sale.SaleNewItemCard.transform.SetParent(_prefabs.transform, false);

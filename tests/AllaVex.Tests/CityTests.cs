@@ -128,6 +128,17 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(1f);
 			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
 			Assert.Equal(50, GameState.Int(_server.State.Profile["nano_coins"]));
+
+			// the popup closed, the shop's bank buttons lead to the bank: its coins' tab, its premium coins' one (the billing not supported)
+			Click(UIManager.GetPanel<NotEnoughMoneyPopupView>().transform.Find("CloseButton").GetComponent<Button>());
+			foreach (var bank in new[] { "SoftBankButton", "PremiumBankButton" })
+			{
+				Click(UIManager.GetPanel<HudView>().ButtonCity);
+				Click(UIManager.GetPanel<BuildingsShopPanelView>().transform.Find(bank).GetComponent<Button>());
+			}
+			Assert.True(UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Bank.Tabs.SoftTabView>().Visible);
+			Assert.True(((PopupsManager)Get<IPopupManager>()).Get<PopupView>().Visible);
+			Assert.False(UIManager.GetPanel<BuildingsShopPanelView>().Visible);
 		}
 
 		[Fact]

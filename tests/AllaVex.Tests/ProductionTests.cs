@@ -91,7 +91,7 @@ namespace AllaVex.Tests
 		{
 			var buy = Popups.Get<BuyPopupView>();
 			Assert.True(buy.Visible, "the premium purchase popup is shown");
-			buy.OnConfirmPressed();
+			Click(buy.YesButton);
 			Settle();
 		}
 
@@ -116,7 +116,7 @@ namespace AllaVex.Tests
 
 			// a second slot for premium coins (slot_hard_cost x the open slots)
 			Assert.Equal("5", panel.BuyNewSlotButtonPriceText.text);
-			panel.BuyNewSlotButton.onClick.Invoke();
+			Click(panel.BuyNewSlotButton);
 			ConfirmPremiumPurchase();
 			Assert.Equal(2, Factory().AvailableSlotsCount);
 			Assert.Equal(2, GameState.Int(_server.State.FindMapObject(FactoryMapId)["slots_avaible"]));
@@ -134,7 +134,7 @@ namespace AllaVex.Tests
 			// and its bubble collects it into the warehouse
 			PassTime(10);
 			var first = panel.SlotsContainer.CurrentItems.Cast<ProduceSlotView>().Single(v => v.IsFirstInSlotQueue);
-			first.SkipButton.onClick.Invoke();
+			Click(first.SkipButton);
 			ConfirmPremiumPurchase();
 			Assert.Equal(hard - 5 - 1, Resources.HardCurrency);
 			Assert.Equal(hard - 5 - 1, GameState.Int(_server.State.Profile["premium_coins"]));
@@ -150,6 +150,11 @@ namespace AllaVex.Tests
 			Assert.Equal(2, Resources.GetProductCount(Bars));
 			Assert.Equal(2, StoredProduct(327));
 			Assert.Equal(0, ServerSlots);
+
+			// the premium coins' bank button: the panel closes for the bank's premium tab (the billing not supported)
+			Click(panel.transform.Find("PremiumBankButton").GetComponent<Button>());
+			Assert.False(panel.Visible);
+			Assert.True(Popups.Get<PopupView>().Visible);
 		}
 
 		[Fact]
@@ -170,12 +175,12 @@ namespace AllaVex.Tests
 			Assert.Equal(1, Bubbles);
 
 			// its upgrade button opens the warehouse's panel, whose upgrade (for soft coins) the player presses
-			popup.transform.Find("_confirmButton").GetComponent<Button>().onClick.Invoke();
+			Click(popup.transform.Find("_confirmButton").GetComponent<Button>());
 			Settle();
 			var warehousePanel = UIManager.GetPanel<WarehouseView>();
 			Assert.True(warehousePanel.Visible);
 			Assert.EndsWith(">200</color>/200", warehousePanel.transform.Find("_warehouseCapthity").GetComponent<TMPro.TextMeshProUGUI>().text);
-			warehousePanel.transform.Find("_upgradePanel/_buttonUpgradeSoft").GetComponent<Button>().onClick.Invoke();
+			Click(warehousePanel.transform.Find("_upgradePanel/_buttonUpgradeSoft").GetComponent<Button>());
 			Settle();
 			var warehouse = warehousePanel.Warehouse;
 			Assert.NotNull(warehouse);
@@ -187,6 +192,13 @@ namespace AllaVex.Tests
 			Assert.Equal(400, Resources.WarehouseCapacity); // game/building.json: the level-1 warehouse's max_capacity
 			TapBubble(FactoryMapId);
 			Assert.Equal(188, StoredProduct(327));
+
+			// the HUD's warehouse button shows the panel again; its premium coins' bank button closes it for the bank's premium
+			// tab (the billing not supported)
+			Click(UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>().transform.Find("_gameObjectWarehouseSlider").GetComponent<Button>());
+			Click(warehousePanel.transform.Find("PremiumBankButton").GetComponent<Button>());
+			Assert.False(warehousePanel.Visible);
+			Assert.True(Popups.Get<PopupView>().Visible);
 		}
 
 		[Fact]
@@ -198,7 +210,7 @@ namespace AllaVex.Tests
 			var panel = UIManager.GetPanel<MinePanelView>();
 			Assert.True(panel.Visible);
 
-			panel.BuyNewSlotButton.onClick.Invoke();
+			Click(panel.BuyNewSlotButton);
 			ConfirmPremiumPurchase();
 			Assert.Equal(hard - 5, Resources.HardCurrency); // the mine's slot_hard_cost
 			Assert.Equal(hard - 5, GameState.Int(_server.State.Profile["premium_coins"]));
@@ -211,6 +223,11 @@ namespace AllaVex.Tests
 			Assert.Equal(11, Resources.GetProductCount(Ore));
 			Assert.Equal(11, StoredProduct(157));
 			Assert.Empty((JsonArray)_server.State.FindMapObject(MineMapId)["produce_slot"]);
+
+			// the premium coins' bank button: the panel closes for the bank's premium tab (the billing not supported)
+			Click(panel.transform.Find("PremiumBankButton").GetComponent<Button>());
+			Assert.False(panel.Visible);
+			Assert.True(Popups.Get<PopupView>().Visible);
 		}
 
 		[Fact]

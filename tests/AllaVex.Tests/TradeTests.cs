@@ -230,6 +230,11 @@ namespace AllaVex.Tests
 			Assert.Equal(50 - 1 - 5, Resources.HardCurrency);
 			Assert.Equal(50 - 1 - 5, Stored("premium_coins"));
 			Assert.Equal("10", Text(Cards(market, 5)[4].GetComponentInChildren<NewSlotView>(), "_newSlotPrice"));
+
+			// the premium coins' bank button: the panel closes for the bank's premium tab (the billing not supported)
+			Press(UIManager.GetPanel<TradeView>(), "PremiumBankButton");
+			Assert.True(PlayerLoopHost.RunUntil(() => Popups.Get<PopupView>().Visible, 5));
+			Assert.False(UIManager.GetPanel<TradeView>().Visible);
 		}
 
 
