@@ -163,6 +163,9 @@ namespace AllaVex
 			popup.SetActive(false);
 			var popupView = popup.AddComponent<PopupView>();
 			FillReferences(popupView, 1);
+			// its ok and cancel buttons (a server's error shows the first alone)
+			popupView.transform.Find("OkButton").gameObject.AddComponent<Button>().onClick.AddListener(popupView.OnConfirmPressed);
+			popupView.transform.Find("CancelButton").gameObject.AddComponent<Button>().onClick.AddListener(popupView.OnCancelPressed);
 			var popups = new List<BasePopupView> { popupView };
 			SetField(PopupsManager, "_popupList", popups);
 			// the confirm popup (the restaurant's leave asks it): its confirm and cancel buttons
@@ -226,11 +229,13 @@ namespace AllaVex
 			Hud.ButtonRoad.onClick.AddListener(Hud.OnRoadButtonClick);
 			Hud.ButtonRoadAdd.onClick.AddListener(Hud.OnBuildRoadButtonClick);
 			Hud.ButtonCity.onClick.AddListener(() => Hud.OnBuildButtonClick((int)BusinessSectorsTypes.Town));
-			// the hint panel on the HUD (the phone): it awakes with the scene and listens for the hints launched; its go-to
-			// button leads the hint's tutorial view on
+			// the hint panel on the HUD (the phone): it awakes with the scene and listens for the hints launched; its phone
+			// (the hint's button) picks the call up, its go-to button leads the hint's tutorial view on
 			var hintPanel = Child("HintPanel", ui).AddComponent<HintPanelView>();
 			hintPanel.ViewHud = Hud;
 			FillReferences(hintPanel, 2);
+			Field<GameObject>(hintPanel, "_buttonHint").AddComponent<Button>().onClick.AddListener(hintPanel.OnPhoneButtonClicked);
+			Field<Button>(hintPanel, "_goToButton").onClick.AddListener(hintPanel.OnGoToClicked);
 			// the buildings shop (the HUD's build buttons show it on a sector, a hint's go-to picks its tab): the town's
 			// category tabs (a toggle and its notification each); the icons of its items come from the icons manager
 			var shop = Panel<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView>("BuildingsShopPanel", hidden);
@@ -277,6 +282,8 @@ namespace AllaVex
 			// inactive until one is asked for
 			var tooltipsManager = Child("Tooltips", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Tooltips.TooltipsManager>();
 			FillReferences(tooltipsManager, 2);
+			var specialItems = tooltipsManager.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Tooltips.SpecialItemsTooltip>(true);
+			Child("GoToButton", specialItems.gameObject).AddComponent<Button>().onClick.AddListener(specialItems.OnGoToButtonClick); // leads to where the item is had
 			foreach (Transform tooltip in tooltipsManager.transform)
 			{
 				tooltip.gameObject.AddComponent<RectTransform>();
@@ -287,7 +294,11 @@ namespace AllaVex
 			// (these read injected parts when PopupsManager initializes them before showing: they awake with the scene, then hide)
 			var buyPopup = Panel<BuyPopupView>("BuyPopup", hidden);
 			_awakeAtStart.Add(buyPopup);
-			_awakeAtStart.Add(Panel<NotEnoughMoneyPopupView>("NotEnoughMoneyPopup", hidden));
+			var notEnoughMoney = Panel<NotEnoughMoneyPopupView>("NotEnoughMoneyPopup", hidden);
+			_awakeAtStart.Add(notEnoughMoney);
+			// the popup of the money too few: its get-more button leads to the bank, its close button closes it
+			Child("GetMoreButton", notEnoughMoney.gameObject).AddComponent<Button>().onClick.AddListener(notEnoughMoney.OnGetMoreButtonClick);
+			Child("CloseButton", notEnoughMoney.gameObject).AddComponent<Button>().onClick.AddListener(notEnoughMoney.Hide);
 			_awakeAtStart.Add(Panel<CasinoRewardPopupView>("CasinoRewardPopup", hidden));
 			foreach (var awake in _awakeAtStart)
 			{
@@ -437,6 +448,7 @@ namespace AllaVex
 			constractConfirm.gameObject.SetActive(true); // its mediator follows building mode: it awakes with the scene, then hides
 			_awakeAtStart.Add(constractConfirm);
 			constractConfirm.BuildButton.onClick.AddListener(constractConfirm.OnOkButtonClick);
+			Child("CancelButton", constractConfirm.gameObject).AddComponent<Button>().onClick.AddListener(constractConfirm.OnCancelButtonClick);
 			// the city's state screens: the city hall's taxes, the sub-sector unlock popup, the power plants' and the entertainment
 			// buildings' panels with their area layouts, the HQs' panel. Their mediators hear the taps on the buildings (or
 			// the layouts' show signals) from the start: they awake with the scene, then hide
@@ -474,10 +486,14 @@ namespace AllaVex
 			var hqs = Panel<Assets.Scripts.Engine.UI.Views.HQsView>("HQsPanel", hidden);
 			var hqItem = hqs.transform.Find("_buildingItemPrefab").GetComponent<ProductionBuildingItem>();
 			hqItem.transform.SetParent(_prefabs.transform, false); // its items' prefab (a building's production slots): an asset
-			Field<Image>(hqItem, "_buildingBackground").gameObject.AddComponent<Button>().onClick.AddListener(hqItem.OnBackgroundClick); // an item's press selects it
 			var hqSlot = hqItem.transform.Find("_slotItemPrefab").GetComponent<SlotItem>();
 			hqSlot.transform.SetParent(_prefabs.transform, false);
 			FillReferences(hqSlot, 2);
+			// a building's item is selected by its press on its background (its slots shown, in their container); a producing slot's skip button
+			Field<Image>(hqItem, "_buildingBackground").gameObject.AddComponent<Button>().onClick.AddListener(hqItem.OnBackgroundClick);
+			var hqSlots = Field<ItemContainer>(hqItem, "_slotItemContainer");
+			hqSlots.Container = hqSlots.transform;
+			Child("SkipButton", Field<GameObject>(hqSlot, "_producingProductView")).AddComponent<Button>().onClick.AddListener(hqSlot.OnSkipButtonClick);
 			var blankSprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 			SetField(hqItem, "_activeBuildingBackground", blankSprite);
 			SetField(hqItem, "_unactiveBuildingBackground", blankSprite);
@@ -637,6 +653,13 @@ namespace AllaVex
 					{
 						videos.CinemaPanelView = cinemaPanel;
 					}
+					if (tutorialView is HintTutorialViewShouldConnectBuildingToMainRoad roadHint)
+					{
+						// the HUD's road buttons it leads the player to
+						SetField(roadHint, "_roadButton", Hud.ButtonRoad.gameObject);
+						SetField(roadHint, "_addRoadButton", Hud.ButtonRoadAdd.gameObject);
+						SetField(roadHint, "_removeRoadButton", hud.transform.Find("_removeRoadImage").gameObject);
+					}
 					FillReferences(tutorialView, 1);
 				}
 			}
@@ -745,6 +768,14 @@ namespace AllaVex
 			warehousePanel.transform.Find("_resourceItemPrefab").SetParent(_prefabs.transform, false); // its products' cards' prefab: an asset
 			warehouseUpgrade.ButtonUpgrade.onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
 			warehouseUpgrade.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
+			// the bank buttons of the panels that show the player's coins and premium coins: the bank's tab of either
+			foreach (var (panel, soft, premium) in new (UIPanelView, UnityEngine.Events.UnityAction, UnityEngine.Events.UnityAction)[]
+			         { (factoryPanel, factoryPanel.OnSoftBankButtonClick, factoryPanel.OnPremiumBankButtonClick), (minePanel, minePanel.OnSoftBankButtonClick, minePanel.OnPremiumBankButtonClick),
+				         (warehousePanel, warehousePanel.OnSoftBankButtonClick, warehousePanel.OnPremiumBankButtonClick), (shop, shop.OnBankButtonClick, shop.OnPremiumBankButtonClick) })
+			{
+				Child("SoftBankButton", panel.gameObject).AddComponent<Button>().onClick.AddListener(soft);
+				Child("PremiumBankButton", panel.gameObject).AddComponent<Button>().onClick.AddListener(premium);
+			}
 			var warehousePopup = Panel<WarehousePopUpView>("WarehousePopUp", hidden);
 			warehousePopup.transform.Find("_confirmButton").gameObject.AddComponent<Button>().onClick.AddListener(warehousePopup.OnConfirmClick);
 			warehousePopup.transform.Find("_cancelButton").gameObject.AddComponent<Button>().onClick.AddListener(warehousePopup.OnCancelClick);
@@ -897,6 +928,7 @@ namespace AllaVex
 			var progressBar = WorldSpaceCanvas.ConstractionProgressBarPrefab;
 			progressBar.SpeedUpButton.GetComponent<Button>().onClick.AddListener(progressBar.OnSpeedUp);
 			buyPopup.YesButton.onClick.AddListener(buyPopup.OnConfirmPressed);
+			Child("CancelButton", buyPopup.gameObject).AddComponent<Button>().onClick.AddListener(buyPopup.OnCancelPressed);
 			// the repair panel's repair button; the popup of the products too few (repair, the shop): its Initialize reads
 			// injected parts, so it awakes with the scene, then hides; its items' prefab (the repair panel's too) is an asset
 			repairPanel.RepairButton.onClick.AddListener(repairPanel.OnRepairBuildingButtonClick);
@@ -907,6 +939,7 @@ namespace AllaVex
 			notEnough.transform.Find("_productCountCard").SetParent(_prefabs.transform, false);
 			notEnough.BuyButton.onClick.AddListener(notEnough.Buy);
 			notEnough.transform.Find("_tradeButton").GetComponent<Button>().onClick.AddListener(notEnough.OnTradeButtonClick);
+			Child("CloseButton", notEnough.gameObject).AddComponent<Button>().onClick.AddListener(notEnough.HideNotEnoughResourcesPanel);
 			notEnough.gameObject.SetActive(true);
 			_awakeAtStart.Add(notEnough);
 			popups.Add(notEnough);
@@ -1010,6 +1043,12 @@ namespace AllaVex
 					blanks.Add(view);
 				}
 				SetField(BuildingsPrefabManager, "_preloadedPrefabs", blanks);
+				// the products' pictures (art: blank, as the buildings' sprites)
+				var productSprites = binder.GetInstance<AllaVex.GameLogic.BuildingSystem.Products.Models.Api.IProductTextureContainer>();
+				foreach (var product in binder.GetInstance<Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api.IProductsData>().Products)
+				{
+					productSprites.AddProductSprite(product.ProductTypeID, Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+				}
 			});
 			// the warehouse's panel (no mediator of it in src/): SignalShowWarehousePanel shows it with the city's warehouse
 			binder.GetInstance<AllaVex.Engine.UI.Extensions.MapObjects.Warehouse.SignalShowWarehousePanel>().AddListener(full =>
@@ -1148,6 +1187,8 @@ namespace AllaVex
 			SetField(trade, "_marketPanel", marketTab);
 			SetField(trade, "_tradeAdView", tradeAd);
 			FillReferences(trade, 2);
+			Child("SoftBankButton", trade.gameObject).AddComponent<Button>().onClick.AddListener(trade.OnSoftBankButtonClick);
+			Child("PremiumBankButton", trade.gameObject).AddComponent<Button>().onClick.AddListener(trade.OnPremiumBankButtonClick);
 			FillReferences(tradeAd, 1);
 			FillReferences(sale, 3);
 			sale.SaleNewItemCard.transform.SetParent(_prefabs.transform, false);
@@ -1172,6 +1213,8 @@ namespace AllaVex
 			}
 			var removeLot = Field<ConfirmTradeItemPopup>(marketTab, "_removeTradeItemView");
 			Field<Button>(removeLot, "_removeByPremButton").onClick.AddListener(removeLot.OnConfirmButtonClick);
+			var purchaseLot = Field<ConfirmTradeItemPopup>(shopTab, "_purchaseItemView"); // the shop's purchase confirmation: its price button buys
+			Field<Button>(purchaseLot, "_removeByPremButton").onClick.AddListener(purchaseLot.OnConfirmButtonClick);
 			foreach (var counter in trade.GetComponentsInChildren<TextCounterEffect>(true))
 			{
 				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
@@ -1249,6 +1292,7 @@ namespace AllaVex
 					truckAnimation.AddClip(clip, clipName);
 				}
 				Field<Button>(trucks[i], "_skipTripTimeButton").onClick.AddListener(trucks[i].OnSkipTruckWaitingButtonClick);
+				Child("BuyCarButton", Field<GameObject>(trucks[i], "_unlockCarElements")).AddComponent<Button>().onClick.AddListener(trucks[i].OnBuyCarButtonClick); // a locked truck's
 			}
 			SetField(cityDesk, "_truckViews", trucks);
 			FillReferences(cityDesk, 2);
@@ -1270,6 +1314,8 @@ namespace AllaVex
 			hardTab.gameObject.SetActive(true);
 			_awakeAtStart.Add(softTab);
 			_awakeAtStart.Add(hardTab);
+			Child("CloseButton", softTab.gameObject).AddComponent<Button>().onClick.AddListener(softTab.Hide); // the window's close button over either tab
+			Child("CloseButton", hardTab.gameObject).AddComponent<Button>().onClick.AddListener(hardTab.Hide);
 			softTab.ItemPrefab = Child("SoftItem", _prefabs).AddComponent<Assets.Scripts.Engine.UI.Views.Bank.SoftItem>(); // their items' prefabs
 			FillReferences(softTab.ItemPrefab, 1);
 			hardTab.ItemPrefab.transform.SetParent(_prefabs.transform, false);

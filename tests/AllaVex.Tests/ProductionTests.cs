@@ -157,6 +157,13 @@ namespace AllaVex.Tests
 			Assert.Equal(0, ServerSlots);
 			PressBack(); // the panel is left
 			Assert.False(panel.Visible);
+
+			// opened again, its premium coins' bank button: the panel closes for the bank's premium tab (the billing not supported)
+			Tap(3, FactoryMapId);
+			Assert.True(panel.Visible);
+			Click(panel.transform.Find("PremiumBankButton").GetComponent<Button>());
+			Assert.False(panel.Visible);
+			Assert.True(Popups.Get<PopupView>().Visible);
 		}
 
 		[Fact]
@@ -196,6 +203,13 @@ namespace AllaVex.Tests
 			Assert.Equal(400, Resources.WarehouseCapacity); // game/building.json: the level-1 warehouse's max_capacity
 			TapBubble(FactoryMapId);
 			Assert.Equal(188, StoredProduct(327));
+
+			// the HUD's warehouse button shows the panel again; its premium coins' bank button closes it for the bank's premium
+			// tab (the billing not supported)
+			Click(UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>().transform.Find("_gameObjectWarehouseSlider").GetComponent<Button>());
+			Click(warehousePanel.transform.Find("PremiumBankButton").GetComponent<Button>());
+			Assert.False(warehousePanel.Visible);
+			Assert.True(Popups.Get<PopupView>().Visible);
 		}
 
 		[Fact]
@@ -207,7 +221,7 @@ namespace AllaVex.Tests
 			var panel = UIManager.GetPanel<MinePanelView>();
 			Assert.True(panel.Visible);
 
-			panel.BuyNewSlotButton.onClick.Invoke();
+			Click(panel.BuyNewSlotButton);
 			ConfirmPremiumPurchase();
 			Assert.Equal(hard - 5, Resources.HardCurrency); // the mine's slot_hard_cost
 			Assert.Equal(hard - 5, GameState.Int(_server.State.Profile["premium_coins"]));
@@ -220,6 +234,11 @@ namespace AllaVex.Tests
 			Assert.Equal(11, Resources.GetProductCount(Ore));
 			Assert.Equal(11, StoredProduct(157));
 			Assert.Empty((JsonArray)_server.State.FindMapObject(MineMapId)["produce_slot"]);
+
+			// the premium coins' bank button: the panel closes for the bank's premium tab (the billing not supported)
+			Click(panel.transform.Find("PremiumBankButton").GetComponent<Button>());
+			Assert.False(panel.Visible);
+			Assert.True(Popups.Get<PopupView>().Visible);
 		}
 
 		[Fact]

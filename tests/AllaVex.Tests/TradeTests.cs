@@ -141,7 +141,7 @@ namespace AllaVex.Tests
 
 			Press(cards.Single(c => c.CurrentLot.LotId.Value == 101).GetComponentInChildren<DefaultLotView>(), "_purchaseButton");
 			Assert.True(confirm.Visible, "the purchase is to be confirmed");
-			confirm.OnConfirmButtonClick();
+			Press(confirm, "_removeByPremButton"); // its price button
 			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency == 1000 - 30, 10));
 
 			Assert.Equal(10 + 3, Count(157));
@@ -151,10 +151,10 @@ namespace AllaVex.Tests
 
 			// 5000 coins: refused, the not-enough-money popup leads to the bank's coins tab
 			Press(Cards(shop, 2).Single(c => c.CurrentLot.LotId.Value == 103).GetComponentInChildren<DefaultLotView>(), "_purchaseButton");
-			confirm.OnConfirmButtonClick();
+			Press(confirm, "_removeByPremButton");
 			var popup = Popups.Get<NotEnoughMoneyPopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => popup.Visible, 5));
-			popup.OnGetMoreButtonClick();
+			Press(popup, "GetMoreButton");
 			Assert.True(PlayerLoopHost.RunUntil(() => UIManager.GetPanel<SoftTabView>().Visible, 5), "the bank's coins tab is shown");
 			Assert.Equal(1000 - 30, Resources.SoftCurrency);
 			Assert.Equal(5, Count(145));
@@ -231,6 +231,11 @@ namespace AllaVex.Tests
 			Assert.Equal(50 - 1 - 5, Resources.HardCurrency);
 			Assert.Equal(50 - 1 - 5, Stored("premium_coins"));
 			Assert.Equal("10", Text(Cards(market, 5)[4].GetComponentInChildren<NewSlotView>(), "_newSlotPrice"));
+
+			// the premium coins' bank button: the panel closes for the bank's premium tab (the billing not supported)
+			Press(UIManager.GetPanel<TradeView>(), "PremiumBankButton");
+			Assert.True(PlayerLoopHost.RunUntil(() => Popups.Get<PopupView>().Visible, 5));
+			Assert.False(UIManager.GetPanel<TradeView>().Visible);
 		}
 
 
@@ -319,7 +324,7 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			var hud = UIManager.GetPanel<Assets.Scripts.Engine.UI.Views.Hud.HudView>();
-			Click(hud.transform.Find("SoftBankButton").GetComponent<Button>());
+			Press(hud, "SoftBankButton");
 			var soft = UIManager.GetPanel<SoftTabView>();
 			Assert.True(soft.Visible, "the bank's coins tab is shown");
 			var packs = soft.GetComponentsInChildren<SoftItem>();
@@ -334,19 +339,20 @@ namespace AllaVex.Tests
 			// 60 premium coins: more than the player has, the not-enough-money popup
 			Press(packs[1], "PurchaseButton");
 			Assert.True(PlayerLoopHost.RunUntil(() => Popups.Get<NotEnoughMoneyPopupView>().Visible, 5));
-			Popups.Get<NotEnoughMoneyPopupView>().Hide();
+			Press(Popups.Get<NotEnoughMoneyPopupView>(), "CloseButton");
 			Assert.Equal((50 - 10, 1000 + 500), (Stored("premium_coins"), Stored("nano_coins")));
 
 			// the premium coins' tab: the billing stand-in is not supported, its popup says so, no pack is offered nor paid
-			PressBack(); // the coins' tab is left
+			Press(soft, "CloseButton");
 			PlayerLoopHost.Advance(1);
-			Assert.False(soft.Visible);
-			Click(hud.transform.Find("BankButton").GetComponent<Button>());
+			Press(hud, "BankButton");
 			var notSupported = Popups.Get<PopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => notSupported.Visible, 5), "the billing is not supported");
 			Assert.False(UIManager.GetPanel<HardTabView>().Visible);
 			Assert.Empty(UIManager.GetPanel<HardTabView>().GetComponentsInChildren<PremiumItem>(true));
 			Assert.Equal(50 - 10, Stored("premium_coins"));
+			Press(notSupported, "CancelButton"); // its cancel button closes it
+			Assert.False(notSupported.Visible);
 		}
 	}
 }
