@@ -186,7 +186,7 @@ namespace AllaVex
 			SetField(Hud, "_hudHappinessTooltip", Child("_hudHappinessTooltip", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipSatisfaction>());
 			SetField(Hud, "_hudPopulationTooltip", Child("_hudPopulationTooltip", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipPopulation>());
 			FillReferences(Hud, 2);
-			// the city's state on the HUD: the electricity tooltip (its icon shows it); the happiness tooltip's scale (a column);
+			// the city's state on the HUD: the electricity tooltip (no code of the build shows it); the happiness tooltip's scale (a column);
 			// the population tooltip's collect button, a UI rect (a touch outside it hides the tooltip)
 			Child("HudTooltipElecticity", hud).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipElecticity>();
 			var happinessTooltip = hud.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Hud.HudTooltipSatisfaction>(true);
@@ -1240,12 +1240,13 @@ namespace AllaVex
 			Child("CloseButton", desk.gameObject).AddComponent<Button>().onClick.AddListener(desk.OnCloseButtonClick); // its close button (no field)
 
 			// the food supply station's panel (its mediator shows it on the station's tap: it awakes with the scene, then hides):
-			// an item for each of the station's slots (dragged onto its drag receiver), the claim button
+			// an item for each of the station's slots, in its place (hidden while its slot is empty; dragged onto the drag
+			// receiver), the claim button
 			var foodSupply = Panel<FoodSupplyPanelView>("FoodSupplyPanel", hidden);
 			var foodItems = new List<DraggableSupplyFoodItem>();
 			for (var i = 0; i < 4; i++)
 			{
-				foodItems.Add(Child("SupplyFoodItem" + i, foodSupply.gameObject).AddComponent<DraggableSupplyFoodItem>());
+				foodItems.Add(Child("SupplyFoodItem", Child("Slot" + i, foodSupply.gameObject)).AddComponent<DraggableSupplyFoodItem>());
 				foodItems[i].gameObject.AddComponent<Image>(); // its product's picture
 				FillReferences(foodItems[i], 1);
 			}

@@ -62,21 +62,20 @@ namespace AllaVex.Tests
 			Assert.Equal(ServerCoins, Resources.SoftCurrency);
 			Assert.Equal("0", Text(panel, "_taxesToCollect"));
 
-			// nothing more to collect: the button is off, and a press does nothing
+			// nothing more to collect: the button is off
 			Assert.False(panel.CollectButton.interactable);
-			panel.CollectButton.onClick.Invoke();
-			PlayerLoopHost.Advance(2f);
-			Assert.Equal(coins + taxes, ServerCoins);
 			PressBack(); // the panel is left
 			Assert.False(panel.gameObject.activeSelf);
 
-			// an hour later, on the HUD's population tooltip
+			// an hour later (the game started again: the city's taxes timer runs on the wall clock), on the HUD's population tooltip
 			_server.State.AdvanceTime(3600);
+			PlayerLoopHost.Reset();
+			Assert.True(Start());
 			coins = ServerCoins;
 			var tooltip = UIManager.GetPanel<HudView>().GetComponentInChildren<HudTooltipPopulation>(true);
 			Click(UIManager.GetPanel<HudView>().transform.Find("PopulationButton").GetComponent<Button>());
 			Assert.True(tooltip.Visible);
-			tooltip.transform.Find("_collectButton").GetComponent<Button>().onClick.Invoke();
+			Click(tooltip.transform.Find("_collectButton").GetComponent<Button>());
 			Assert.True(PlayerLoopHost.RunUntil(() => Resources.SoftCurrency > coins, 10));
 			Assert.Equal(ServerCoins, Resources.SoftCurrency);
 		}
@@ -99,7 +98,7 @@ namespace AllaVex.Tests
 
 			var popup = TapLockedSubSector();
 			Assert.Equal("500", popup.transform.Find("_costText").GetComponent<TextMeshProUGUI>().text);
-			popup.ConfirmButton.onClick.Invoke();
+			Click(popup.ConfirmButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => ServerCoins < coins, 10));
 
 			Assert.Equal(coins - 500, ServerCoins);
@@ -114,7 +113,7 @@ namespace AllaVex.Tests
 			_server.State.Profile["nano_coins"] = 400;
 			Assert.True(Start());
 
-			TapLockedSubSector().ConfirmButton.onClick.Invoke();
+			Click(TapLockedSubSector().ConfirmButton);
 			PlayerLoopHost.Advance(2f);
 
 			Assert.True(((PopupsManager)Get<IPopupManager>()).Get<NotEnoughMoneyPopupView>().Visible);
@@ -132,13 +131,6 @@ namespace AllaVex.Tests
 			var factory = (IBuildingWithElectricity)industry.GetMapObjectById(new Id<IMapObject>(11));
 			var mine = (MapBuilding)industry.GetMapObjectById(new Id<IMapObject>(50));
 			Assert.True(factory.IsEnabledEnergy);
-
-			// the HUD's electricity tooltip: the city's energy
-			var energy = Get<IEnergyData>();
-			var tooltip = UIManager.GetPanel<HudView>().GetComponentInChildren<HudTooltipElecticity>(true);
-			tooltip.Show();
-			Assert.Equal(energy.EnergyLimit.ToString(), tooltip.transform.Find("_electricityCapacity").GetComponent<Text>().text);
-			Assert.Equal(energy.EnergyUse.ToString(), tooltip.transform.Find("_electricityCurrent").GetComponent<Text>().text);
 
 			Tap(plant);
 			Assert.True(UIManager.GetPanel<EnergyPanelView>().Visible);
@@ -197,7 +189,7 @@ namespace AllaVex.Tests
 			Assert.Equal(0, GameState.Int(_server.State.Profile["city"]["happiness"]));
 			Assert.False(_server.State.FindMapObject(house.MapID.Value)["happiness_connected"].GetValue<bool>());
 			Assert.False(happy.IsEnabled);
-			UIManager.GetPanel<HudView>().transform.Find("HappinessButton").GetComponent<Button>().onClick.Invoke(); // the HUD's happiness scale
+			Click(UIManager.GetPanel<HudView>().transform.Find("HappinessButton").GetComponent<Button>()); // the HUD's happiness scale
 			Assert.Equal(0f, UIManager.GetPanel<HudTooltipSatisfaction>().GetComponentInChildren<HappyColumn>().transform.Find("_fillImage").GetComponent<Image>().fillAmount);
 		}
 

@@ -162,10 +162,10 @@ namespace AllaVex.Tests
 			var bar = view.ProgressBarComponent.ConstructionProgressBar;
 			Assert.True(bar.SpeedUpButton.gameObject.activeInHierarchy);
 			Assert.Equal(price.ToString(), bar.SpeedUpButton.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
-			bar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
+			Click(bar.SpeedUpButton.GetComponent<Button>());
 			var popup = UIManager.GetPanel<BuyPopupView>();
 			Assert.True(popup.Visible);
-			popup.YesButton.onClick.Invoke();
+			Click(popup.YesButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => house.IsVerificated && house.IsConstructed, 10));
 
 			Assert.Equal(premium - price, Resources.HardCurrency);
@@ -184,7 +184,7 @@ namespace AllaVex.Tests
 
 			var view = Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID);
 			Tap(view);
-			view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>().onClick.Invoke();
+			Click(view.ProgressBarComponent.ConstructionProgressBar.SpeedUpButton.GetComponent<Button>());
 			Assert.True(UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
 			Assert.False(UIManager.GetPanel<BuyPopupView>().Visible);
 			PlayerLoopHost.Advance(1f);
@@ -308,7 +308,7 @@ namespace AllaVex.Tests
 			var panel = UIManager.GetPanel<UpgradePanelView>();
 			Assert.True(panel.gameObject.activeSelf);
 			Assert.Equal("400", panel.transform.Find("_upgradeSoftCost").GetComponent<TMPro.TextMeshProUGUI>().text);
-			panel.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.Invoke();
+			Click(panel.transform.Find("_buttonUpgradeSoft").GetComponent<Button>());
 			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => GameState.Int(Stored(plant.MapID.Value)["building_level"]) == 1, 5));
 
 			Assert.Equal(!upgraded, UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
@@ -365,7 +365,7 @@ namespace AllaVex.Tests
 			Tap(Get<IGameManager>().GetMapView(house.SectorId).GetMapObjectById(house.MapID));
 			var panel = UIManager.GetPanel<RepairBuildingPanel>();
 			Assert.True(panel.Visible);
-			panel.RepairButton.onClick.Invoke();
+			Click(panel.RepairButton);
 			Assert.Equal(repaired, PlayerLoopHost.RunUntil(() => done.Count > 0, 5));
 
 			Assert.Equal(repaired, UIManager.GetPanel<NotEnoughtResourcesPanel>() is var popup && !popup.Visible);

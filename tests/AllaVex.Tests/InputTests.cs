@@ -35,7 +35,7 @@ namespace AllaVex.Tests
 			var collected = -1;
 			Get<IPlayerProfile>().UserCity.CityTaxes.TaxesCollected.AddOnce(c => collected = c);
 
-			hall.GetAttentionButton().onClick.Invoke(); // the bubble is a UI button over the city hall
+			Click(hall.GetAttentionButton()); // the bubble is a UI button over the city hall
 			Assert.True(PlayerLoopHost.RunUntil(() => collected >= 0, 10));
 
 			Assert.InRange(collected, 10, 11);

@@ -198,7 +198,7 @@ namespace AllaVex.Tests
 			for (var i = 0; i < truck.TruckSlots.Count; i++)
 			{
 				Press(panel.TrackViews[truck.Position - 1].TruckSlotViews[i], "_slotButton");
-				panel.InfoPanel.LoadProductButton.GetComponent<Button>().onClick.Invoke();
+				Click(panel.InfoPanel.LoadProductButton.GetComponent<Button>());
 				var slot = truck.TruckSlots[i];
 				Assert.True(PlayerLoopHost.RunUntil(() => slot.IsLoaded && confirmed == i + 1, 10));
 			}
@@ -302,11 +302,11 @@ namespace AllaVex.Tests
 			Assert.True(Start());
 			// the HUD's town build button (the shop, on its residential tab), the station's buy button, a drag to its place
 			// beside the house, the confirm panel's build button
-			UIManager.GetPanel<HudView>().ButtonCity.onClick.Invoke();
+			Click(UIManager.GetPanel<HudView>().ButtonCity);
 			BuildingItem item = null;
 			Assert.True(PlayerLoopHost.RunUntil(() => (item = UIManager.GetPanel<BuildingsShopPanelView>().BuildingsContainer.CurrentItems.Cast<BuildingItem>()
 				.FirstOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == 139)) != null, 10), "the station is offered");
-			item.GetBuyButtonGameObject().GetComponent<Button>().onClick.Invoke();
+			Click(item.GetBuyButtonGameObject().GetComponent<Button>());
 			PlayerLoopHost.Advance(0.1f);
 			var selected = Get<IGameManager>().CurrentSelectedObjectView;
 			var from = ScreenPoint(selected);
@@ -314,7 +314,7 @@ namespace AllaVex.Tests
 			Swipe(from, (from + to) / 2, to, to);
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
-			confirm.BuildButton.onClick.Invoke();
+			Click(confirm.BuildButton);
 			JsonNode built = null;
 			ISupplyFoodMapBuilding station = null; // the server stores it before its answer gives the client the new map id
 			Assert.True(PlayerLoopHost.RunUntil(() => (built = _server.State.Map(1)["map_buildings"]!.AsArray()
@@ -368,15 +368,12 @@ namespace AllaVex.Tests
 			Assert.InRange(Station.FoodSupplyInfo.TimeOff - _server.State.Now, 595, 600);
 			var ready = false;
 			Get<SignalOnSupplyReadyForReward>().AddListener(() => ready = true);
-
-			PassTime(601);
-
-			Assert.True(ready);
-			Assert.Equal(SupplyFoodInfoStatus.ReadyToCollectReward, Station.FoodSupplyInfo.Status);
 			ISupplyFoodMapBuilding claimed = null;
 			Get<SignalOnSupplyRewardClaimed>().AddListener(b => claimed = b);
 
-			panel.transform.Find("_claimButton").GetComponent<Button>().onClick.Invoke();
+			// its time over, the station's view claims the reward (the panel's claim button stays hidden: its Init hides it)
+			PassTime(601);
+			Assert.True(ready);
 			Assert.True(PlayerLoopHost.RunUntil(() => claimed != null, 10));
 
 			Assert.Same(Station, claimed);

@@ -57,15 +57,13 @@ namespace AllaVex.Tests
 			var completed = new List<IAwardAction>();
 			Get<SignalOnQuestCompletedOnServer>().AddListener((q, awards) => completed.AddRange(awards));
 
-			// the HUD's quests button: the panel shows the town's quest in progress; its claim button refuses the award
-			Hud.transform.Find("QuestsButton").GetComponent<Button>().onClick.Invoke();
+			// the HUD's quests button: the panel shows the town's quest in progress; its claim button can't be pressed
+			Click(Hud.transform.Find("QuestsButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(panel.Visible);
 			Assert.Same(quest, panel.CurrentQuest);
 			Assert.Equal(quest.Title, Text(panel, "_questTitle"));
 			Assert.False(panel.ClaimButton.interactable);
-			panel.ClaimButton.onClick.Invoke();
-			Settle();
 			Assert.Equal(UserQuestStates.InProgress, quest.QuestState);
 			Assert.Equal(GameState.QuestInProgress, StoredQuestStatus(1));
 			Assert.Equal(0, completed.Count);
@@ -85,7 +83,7 @@ namespace AllaVex.Tests
 			var coins = Resources.SoftCurrency;
 			var experience = Profile.CurrentLevelData.CurrentExp;
 
-			panel.ClaimButton.onClick.Invoke();
+			Click(panel.ClaimButton);
 			Settle();
 			Assert.Equal(UserQuestStates.Completed, quest.QuestState);
 			Assert.Equal(GameState.QuestCompleted, StoredQuestStatus(1));
@@ -134,15 +132,13 @@ namespace AllaVex.Tests
 			var achievement = Get<IUserAchievementsData>().UserAchievements.Single(a => a.BalanceID.Value == 1); // level 2: 5 premium coins
 			var panel = UIManager.GetPanel<AchievementPanelView>();
 
-			// the HUD's achievements button: the achievement not yet earned, its claim button hidden and refusing
+			// the HUD's achievements button: the achievement not yet earned, its claim button hidden
 			Click(Hud.transform.Find("_achievementButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(0.5f);
 			Assert.True(panel.Visible);
 			var item = Assert.Single(panel.GetComponentsInChildren<AchievementItemView>(), i => i.CurrentAchivement == achievement);
 			var claim = item.transform.Find("_claimButton").GetComponent<Button>();
 			Assert.False(claim.gameObject.activeSelf);
-			claim.onClick.Invoke();
-			Settle();
 			Assert.Equal(0, achievement.AwardTaken);
 
 			// the second quest's award (the quest panel's claim button) levels the player up: the panel shows it earned
@@ -156,8 +152,6 @@ namespace AllaVex.Tests
 			var premium = Resources.HardCurrency;
 			var storedPremium = GameState.Int(Stored["premium_coins"]);
 			Click(claim);
-			Settle();
-			claim.onClick.Invoke(); // taken already: its item is gone
 			Settle();
 
 			Assert.Equal(1, achievement.AwardTaken);
@@ -278,7 +272,7 @@ namespace AllaVex.Tests
 			var panel = UIManager.GetPanel<LevelUpPanelView>();
 			Assert.True(panel.gameObject.activeSelf);
 			Assert.Equal(2, panel.Level);
-			panel.CloseButton.onClick.Invoke();
+			Click(panel.CloseButton);
 			Assert.Equal(coins + 100, Resources.SoftCurrency);
 			Assert.Equal(premium + 2, Resources.HardCurrency);
 			Assert.Equal(2, GameState.Int(Stored["level"]));

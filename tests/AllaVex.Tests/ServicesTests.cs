@@ -44,7 +44,7 @@ namespace AllaVex.Tests
 			Assert.True(MusicPlays());
 
 			// the HUD's settings button, then the player switches the music toggle off
-			UIManager.GetPanel<HudView>().transform.Find("_settingsButton").GetComponent<Button>().onClick.Invoke();
+			Click(UIManager.GetPanel<HudView>().transform.Find("_settingsButton").GetComponent<Button>());
 			var music = UIManager.GetPanel<SettingsPanelView>().GetComponentsInChildren<SettingsToggleChange>(true)
 				.Single(t => t.ToggleType == SettingsToggleType.Music);
 			music.GetComponentInChildren<Toggle>(true).isOn = false;

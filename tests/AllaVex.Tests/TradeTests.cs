@@ -249,13 +249,13 @@ namespace AllaVex.Tests
 			Get<IUIManager>().ShowPanel<CasinoPanelView>();
 			var casino = UIManager.GetPanel<CasinoPanelView>();
 			Assert.True(casino.FreeSpinButton.gameObject.activeSelf, "a free spin is offered");
-			casino.FreeSpinButton.onClick.Invoke();
+			Click(casino.FreeSpinButton);
 
 			var reward = Popups.Get<CasinoRewardPopupView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => reward.Visible, 20), "the reward is shown once the wheel stops");
 			Assert.True(spun);
 			Assert.InRange(GameState.Long(Profile["casino_last"]), _server.State.Now - 60, _server.State.Now);
-			reward.ClaimButton.onClick.Invoke();
+			Click(reward.ClaimButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => !reward.Visible && Resources.SoftCurrency == 1000 + 100, 10));
 
 			Assert.Equal(1000 + 100, Stored("nano_coins"));

@@ -93,10 +93,10 @@ namespace AllaVex.Tests
 			popups.Show(new ConfirmPopupSettings { Title = "Sell?", Message = "Sure?" }, answers.Add);
 			var confirm = popups.Get<ConfirmPopupView>();
 			Assert.True(confirm.Visible);
-			confirm.OnConfirmClick();
+			Click(confirm.transform.Find("_confirmButton").GetComponent<Button>());
 
 			popups.Show(new ConfirmPopupSettings { Title = "Sell?", Message = "Sure?" }, answers.Add);
-			confirm.OnCancelClick();
+			Click(confirm.transform.Find("_cancelButton").GetComponent<Button>());
 
 			Assert.Equal(new[] { PopupResult.Ok, PopupResult.Cancel }, answers);
 			Assert.False(confirm.Visible);
@@ -121,7 +121,7 @@ namespace AllaVex.Tests
 			var rateUs = Popups.Get<RateUsPopupView>();
 
 			Assert.True(AdvanceUntil(() => rateUs.Visible, 1100), "the rate-us popup within its time"); // up to 1000 s once the loader has gone
-			rateUs.transform.Find("RateButton").GetComponent<Button>().onClick.Invoke();
+			Click(rateUs.transform.Find("RateButton").GetComponent<Button>());
 			PlayerLoopHost.Advance(1f);
 			Assert.False(rateUs.Visible);
 			Assert.Equal("market://details?id=com.example.cityapp", PlayerLoopHost.LastOpenedUrl);
