@@ -106,6 +106,7 @@ namespace AllaVex
 			typeof(FoodSupplyPanelView), typeof(SoftTabView), typeof(HardTabView), typeof(AllaVex.Engine.UI.Extensions.FriendListPanel.FriendListPanelView),
 			typeof(AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView), typeof(Assets.Scripts.Engine.UI.Views.UpgradePanel.UpgradePanelView),
 			typeof(AllaVex.GameLogic.Upgrade.UpgradeWithProductsPanelView), typeof(RepairBuildingPanel), typeof(RepairBuildingSoonPanel), typeof(RepairHQBuildingPanel),
+			typeof(RestaurantPanelView), // its close button leaves a game, not the panel
 		};
 
 		private readonly GameObject _holder;
@@ -284,6 +285,7 @@ namespace AllaVex
 			FillReferences(tooltipsManager, 2);
 			var specialItems = tooltipsManager.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Tooltips.SpecialItemsTooltip>(true);
 			Child("GoToButton", specialItems.gameObject).AddComponent<Button>().onClick.AddListener(specialItems.OnGoToButtonClick); // leads to where the item is had
+			Field<Button>(specialItems, "_buyButton").onClick.AddListener(specialItems.OnBuyButtonClick); // the item missing: the products' popup
 			foreach (Transform tooltip in tooltipsManager.transform)
 			{
 				tooltip.gameObject.AddComponent<RectTransform>();
@@ -421,6 +423,7 @@ namespace AllaVex
 			Child("HelpButton", settingsPanel.gameObject).AddComponent<Button>().onClick.AddListener(settingsPanel.OnHeplButtonClick);
 			var renameCity = settingsPanel.GetComponentInChildren<AllaVex.Engine.UI.Views.SettingsPanel.RenameCityPanelView>(true);
 			renameCity.OkButton.onClick.AddListener(renameCity.OnOkButtonClick);
+			Child("CancelButton", renameCity.gameObject).AddComponent<Button>().onClick.AddListener(renameCity.OnCancelClick);
 			renameCity.gameObject.SetActive(false);
 			// its sign-in buttons: the social network's (Facebook) and the game service's
 			Field<Button>(settingsPanel, "_socialButton").onClick.AddListener(settingsPanel.OnSocialNetworkButtonClick);
@@ -1215,6 +1218,10 @@ namespace AllaVex
 			Field<Button>(removeLot, "_removeByPremButton").onClick.AddListener(removeLot.OnConfirmButtonClick);
 			var purchaseLot = Field<ConfirmTradeItemPopup>(shopTab, "_purchaseItemView"); // the shop's purchase confirmation: its price button buys
 			Field<Button>(purchaseLot, "_removeByPremButton").onClick.AddListener(purchaseLot.OnConfirmButtonClick);
+			foreach (var confirmation in new[] { removeLot, purchaseLot })
+			{
+				Child("CloseButton", confirmation.gameObject).AddComponent<Button>().onClick.AddListener(confirmation.Hide); // its close button
+			}
 			foreach (var counter in trade.GetComponentsInChildren<TextCounterEffect>(true))
 			{
 				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes

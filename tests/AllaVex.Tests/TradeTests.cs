@@ -57,7 +57,7 @@ namespace AllaVex.Tests
 		/// them, then the game's time runs out and the server has its result. The results screen.</summary>
 		private ResultsSubview PlayBurgers(params int[] burgerIds)
 		{
-			Get<SignalShowRestaurantPanel>().Dispatch();
+			TapGlobal(GlobalMap.BurgerBuildingView);
 			var panel = UnityEngine.Object.FindObjectOfType<RestaurantPanelView>();
 			Assert.True(panel != null, "the restaurant is shown");
 			Click(panel.GetComponentsInChildren<ModeItem>()[0].GetComponentInChildren<Button>()); // its play button
@@ -88,6 +88,15 @@ namespace AllaVex.Tests
 		/// <summary>The player's tap on a building of the global city: the trade panel on the shop's or the market's tab.</summary>
 		private static T OpenTrade<T>(MapObjectView building) where T : BaseTradePanelView
 		{
+			TapGlobal(building);
+			var tab = UIManager.GetPanel<TradeView>().GetComponentInChildren<T>();
+			Assert.True(tab != null && tab.Visible, "the trade panel shows its tab");
+			return tab;
+		}
+
+		/// <summary>The player swipes a building of the global city into view and taps it.</summary>
+		private static void TapGlobal(MapObjectView building)
+		{
 			PlayerLoopHost.Advance(3f); // the camera at rest (a tap flies it to the building)
 			var centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 			for (var swipes = 0; swipes < 10 && !OnScreen(building); swipes++) // the player swipes the global city into view
@@ -98,9 +107,6 @@ namespace AllaVex.Tests
 			}
 			Assert.True(OnScreen(building), "the building is in view");
 			Tap(building);
-			var tab = UIManager.GetPanel<TradeView>().GetComponentInChildren<T>();
-			Assert.True(tab != null && tab.Visible, "the trade panel shows its tab");
-			return tab;
 		}
 
 		private static bool OnScreen(Component building) =>
@@ -246,7 +252,7 @@ namespace AllaVex.Tests
 			var spun = false;
 			Get<SignalOnFreeSpinCompleted>().AddOnce(() => spun = true);
 
-			Get<IUIManager>().ShowPanel<CasinoPanelView>();
+			TapGlobal(GlobalMap.CasinoBuildingView);
 			var casino = UIManager.GetPanel<CasinoPanelView>();
 			Assert.True(casino.FreeSpinButton.gameObject.activeSelf, "a free spin is offered");
 			Click(casino.FreeSpinButton);
@@ -280,6 +286,8 @@ namespace AllaVex.Tests
 			Click(results.transform.Find("_buttonCollect").GetComponent<Button>());
 			Assert.Equal((1000 - 50 + 120, 4), (Resources.SoftCurrency, Get<IPlayerProfile>().BurgersEnergy));
 			Assert.True(UnityEngine.Object.FindObjectOfType<ChooseModeSubview>() != null, "back to the choice of mode");
+			PressBack(); // the restaurant is left
+			Assert.Null(UnityEngine.Object.FindObjectOfType<RestaurantPanelView>());
 		}
 
 		[Fact]
