@@ -549,8 +549,8 @@ public static class GameServerHost
         });
 
         // UnlockFactorySlot (factory or mine): one more production slot for premium coins (a mine's slot_hard_cost, a
-        // factory's slot_hard_cost x the slots it has, as the clients price them) -> the count of slots (bare number);
-        // 611 = no slot left to open
+        // factory's slot_hard_cost x the slots it has, as the clients price them; a mine's is free until the hard tutorial
+        // has ended, as its ProduceSlot.UnlockPremiumPrice) -> the count of slots (bare number); 611 = no slot left to open
         Map(app, "PUT", "/v1/user/product/{id}", (req, st) =>
         {
             var building = st.FindMapObject(req.Int("id"));
@@ -558,7 +558,8 @@ public static class GameServerHost
             var slots = GameState.Int(building["slots_avaible"], 1);
             if (slots >= GameState.Int(model?["slots_count"], 1)) throw new GameError(422, "no production slot left to open", 611);
             var price = GameState.Int(model?["rules"]?["slot_hard_cost"]);
-            st.AddHard(-(GameState.Int(building["building_logic_type"]) == GameState.Factory ? price * slots : price));
+            st.AddHard(-(GameState.Int(building["building_logic_type"]) == GameState.Factory ? price * slots
+                : GameState.Int(st.Profile["tutorial_step"]) < 1000 ? 0 : price));
             building["slots_avaible"] = slots + 1;
             return slots + 1;
         });

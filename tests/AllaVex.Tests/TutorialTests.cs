@@ -392,6 +392,8 @@ namespace AllaVex.Tests
 			var mine = _server.State.Map(3)["map_buildings"].AsArray().Single(b => GameState.Int(b["building_logic_type"]) == 14);
 			Assert.True(PlayerLoopHost.RunUntil(() => GameState.Int(mine["slots_avaible"]) == 2, 10));
 			Assert.Equal((int)StepType.ProduceTwoIron, ServerStep);
+			// free in the tutorial (no buy popup) on both sides
+			Assert.Equal(Get<IPlayerProfile>().PlayerResources.HardCurrency, GameState.Int(_server.State.Profile["premium_coins"]));
 
 			// two iron at once: a tap on the mine, the iron dropped twice; its time passes; the replic (a tap), its bubbles tapped
 			PlayerLoopHost.Advance(2.5f);
