@@ -111,12 +111,9 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(0.1f);
 			Click(hud.ButtonRoadAdd);
 			PlayerLoopHost.Advance(0.1f);
-			var construction = Get<IConstructionController>();
 			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
-			Vector3F Screen(Vector2F cell) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(cell.X + 0.5f, 0f, cell.Y + 0.5f)).ToVector3F();
-			Assert.True(construction.CreateMapObject(construction.SelectedModel.ObjectTypeID, 0, town.SectorID, Screen(path[0])));
-			Get<SignalOnSwipe>().Dispatch(Screen(path[path.Count - 1]));
-			Get<SignalOnReleaseTouch>().Dispatch();
+			Vector3 Screen(Vector2F cell) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(cell.X + 0.5f, 0f, cell.Y + 0.5f));
+			Swipe(Screen(path[0]), Screen(path[path.Count - 1]), Screen(path[path.Count - 1]));
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
 			Click(confirm.BuildButton);
