@@ -202,17 +202,16 @@ namespace AllaVex.Tests
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
 			var station = Town.FindMapObject(MapObjectintTypes.SupplyFood); // at (16, 5), away from the town's street (x 10)
-			Vector3F Screen(int x, int y) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(x + 0.5f, 0f, y + 0.5f)).ToVector3F();
+			Vector3 Screen(int x, int y) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(x + 0.5f, 0f, y + 0.5f));
 			List<JsonNode> Roads() => _server.State.Map(1)["map_buildings"].AsArray().Where(b => GameState.Int(b["building_position"]["y"]) == 4
 				&& GameState.Int(b["building_position"]["x"]) > 10).ToList();
 
-			// the road button, its add button, the road drawn from the street to the station (a touch, a swipe), build
+			// zoomed out (the wheel), the road button, its add button, the road drawn from the street to the station (a touch, a
+			// swipe), build
+			Wheel(1000f);
 			Click(hud.ButtonRoad);
 			Click(hud.ButtonRoadAdd);
-			var construction = Get<IConstructionController>();
-			Assert.True(construction.CreateMapObject(construction.SelectedModel.ObjectTypeID, 0, town.SectorID, Screen(11, 4)));
-			Get<SignalOnSwipe>().Dispatch(Screen(16, 4));
-			Get<SignalOnReleaseTouch>().Dispatch();
+			Swipe(Screen(11, 4), Screen(16, 4), Screen(16, 4));
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
 			Click(confirm.BuildButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => Town.GetMapObjectByPosition(new Vector2F(16, 4))?.MapID.Value > 0, 10)); // the server's answer

@@ -25,6 +25,7 @@ namespace Assets.LanraRa.Input.InputController
         private DateTime _touchStartTime = DateTime.MaxValue;
         private Vector3 _touchStartPosition;
         private Vector3 _lastPosition;
+        private Action _onTouchRelease;
 
         public Vector3 CurrentTouchPosition { get; private set; }
 
@@ -58,6 +59,7 @@ namespace Assets.LanraRa.Input.InputController
 
         public void CheckForTouchRelease(Action onTouchRelease)
         {
+            _onTouchRelease = onTouchRelease;
             if (!_isTouching || !UnityInput.GetMouseButtonUp(0))
             {
                 return;
@@ -82,6 +84,11 @@ namespace Assets.LanraRa.Input.InputController
             if (Math.Abs(wheel) > float.Epsilon)
             {
                 onPinch(wheel);
+                // the wheel is a pinch without a touch: it ends at once, as two fingers lifted end theirs
+                if (!_isTouching && _onTouchRelease != null)
+                {
+                    _onTouchRelease();
+                }
             }
         }
 
