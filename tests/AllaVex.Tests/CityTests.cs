@@ -29,6 +29,7 @@ using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.UpgradePanel;
+using Assets.Scripts.Engine.UI.Views.Warehouse;
 using AllaVex.GameLogic.Upgrade;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using UnityEngine;
@@ -295,23 +296,27 @@ namespace AllaVex.Tests
 
 		[Theory]
 		[InlineData(1000, true)]
-		[InlineData(100, false)] // too few coins: the panel shows the popup of the money missing
+		[InlineData(100, false)] // too few coins: the plant shows no upgrade bubble; the warehouse's upgrade (300) shows the popup of the money missing
 		public void ABuildingIsUpgradedForTheCoinsOfItsNextLevelByTheUpgradePanelsButton(int coins, bool upgraded)
 		{
 			_server.State.Profile["nano_coins"] = coins;
 			Assert.True(Start());
 			var plant = (MapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).FindMapObject(MapObjectintTypes.PowerPlant); // the heavy industry's
+			var view = Get<IGameManager>().GetMapView(plant.SectorId).GetMapObjectById(plant.MapID);
+			var building = upgraded ? plant : (MapBuilding)Town.FindMapObject(MapObjectintTypes.Warehouse);
 
-			// a tap on its upgrade arrow (its attention view's): the building's view shows its upgrade panel; the panel's button
-			Get<SignalOnBuildingUpgradeAttentionTap>().Dispatch(plant);
-			var panel = UIManager.GetPanel<UpgradePanelView>();
-			Assert.True(panel.gameObject.activeSelf);
-			Assert.Equal("400", panel.transform.Find("_upgradeSoftCost").GetComponent<TMPro.TextMeshProUGUI>().text);
-			Click(panel.transform.Find("_buttonUpgradeSoft").GetComponent<Button>());
-			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => GameState.Int(Stored(plant.MapID.Value)["building_level"]) == 1, 5));
+			// a tap on its upgrade bubble (shown while the coins are enough): the building's view shows its upgrade panel; without
+			// the coins, the HUD's warehouse button shows the warehouse's panel with its upgrade part; the panel's button
+			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => view.GetAttentionButton()?.IsActive() == true, 2));
+			Click(upgraded ? view.GetAttentionButton() : UIManager.GetPanel<HudView>().transform.Find("_gameObjectWarehouseSlider").GetComponent<Button>());
+			var panel = upgraded ? UIManager.GetPanel<UpgradePanelView>().transform : UIManager.GetPanel<WarehouseView>().transform.Find("_upgradePanel");
+			Assert.True(panel.gameObject.activeInHierarchy);
+			Assert.Equal(upgraded ? "400" : "300", panel.Find("_upgradeSoftCost").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Click(panel.Find("_buttonUpgradeSoft").GetComponent<Button>());
+			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => GameState.Int(Stored(building.MapID.Value)["building_level"]) == 1, 5));
 
 			Assert.Equal(!upgraded, UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
-			Assert.Equal(upgraded ? 1 : 0, plant.Level);
+			Assert.Equal(upgraded ? 1 : 0, building.Level);
 			Assert.Equal(upgraded ? coins - 400 : coins, Resources.SoftCurrency);
 			Assert.Equal(upgraded ? coins - 400 : coins, GameState.Int(_server.State.Profile["nano_coins"]));
 		}
