@@ -61,10 +61,13 @@ namespace AllaVex.Tests
 
 		// ------------------------------------------------------------ order desk
 
-		/// <summary>The heavy industry's order desk, shown by the tap on its building's attention (an order can be completed); its order boxes.</summary>
+		/// <summary>The heavy industry's order desk, shown by the tap on its building's bubble (an order can be completed); its order boxes.</summary>
 		private static List<OrderBoxStand> OpenDesk()
 		{
-			Get<SignalOnSectorsOrderDeskAttentionTap>().Dispatch(new Id<IBusinessSector>(Industry)); // BuildingStatesAttentionView.OnShowFullPopupButtonClick
+			var map = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(Industry));
+			var desk = map.GetMapObjectById(map.CityMapModel.FindMapObject(MapObjectintTypes.OrderDesk).MapID);
+			Assert.True(PlayerLoopHost.RunUntil(() => desk.GetAttentionButton()?.IsActive() == true, 2), "the desk's bubble is shown");
+			Click(desk.GetAttentionButton());
 			var panel = UIManager.GetPanel<OrderDeskPanelView>();
 			Assert.True(panel.Visible, "the order desk is shown");
 			return Boxes;
