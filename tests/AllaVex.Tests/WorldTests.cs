@@ -14,6 +14,7 @@ using AllaVex.GameLogic.TrafficSystem;
 using AllaVex.GameLogic.TrafficSystem.Citizens;
 using AllaVex.GameLogic.TrafficSystem.Graph;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using AllaVex.GameServer;
@@ -82,9 +83,11 @@ namespace AllaVex.Tests
 			Assert.False(Get<AllaVex.Engine.UI.IUIManager>().IsPreloaderCloudsActive);
 		}
 		[Fact]
-		public void ALockedIntercityRoadKeepsTheHeavyIndustryUnderCloudsUntilTheTutorialHasItRepaired()
+		public void ALockedIntercityRoadKeepsTheHeavyIndustryUnderCloudsUntilItIsRepairedFromItsPanel()
 		{
-			Stored(0, (int)MapObjectintTypes.IntercityRoad)["lock"] = true;
+			var stored = Stored(0, (int)MapObjectintTypes.IntercityRoad);
+			stored["lock"] = true;
+			stored["unlock_products"] = new JsonObject { ["products_both"] = new JsonArray(new JsonObject { ["product_id"] = 157, ["count"] = 2 }) }; // two ore
 			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
 			var clouds = new List<string>();
 			Get<SignalShowMapClouds>().AddListener(s => clouds.Add("over " + s));
@@ -100,9 +103,11 @@ namespace AllaVex.Tests
 			var heavyBuildings = manager.GetMapView(Heavy).Objects;
 			Assert.All(heavyBuildings, b => Assert.False(b.GetComponent<Collider>().enabled)); // not to be tapped
 
-			// the tutorial's repair panel reports the intercity road repaired: its view takes the clouds off
-			var road = manager.GlobalCityMap.IntercityRoad;
-			Get<SignalOnBuildingRepaired>().Dispatch(road.ObjectTypeID, road.MapID);
+			// the intercity road tapped: its repair panel, its repair button; repaired on the server's answer, its view takes the
+			// clouds off
+			Tap(manager.GlobalCityMapView.IntercityRoadView);
+			Click(UIManager.GetPanel<RepairBuildingPanel>().RepairButton);
+			Assert.True(PlayerLoopHost.RunUntil(() => clouds.Count == 2, 10));
 			Assert.Equal(new[] { "over HeavyIndustry", "off HeavyIndustry" }, clouds);
 			Assert.All(heavyBuildings, b => Assert.True(b.GetComponent<Collider>().enabled));
 		}
@@ -123,11 +128,13 @@ namespace AllaVex.Tests
 			Assert.Equal(expected, chunks.Length);
 			Assert.All(chunks, c => Assert.Equal(drawer.TilesPerChunkX * drawer.TilesPerChunkY * 4, c.GetComponent<MeshFilter>().mesh.vertexCount));
 
-			// hidden on the map; the construction mode shows it and leaving it hides it again
+			// hidden on the map; the construction mode (the HUD's road add button) shows it and leaving it (pressed again) hides it
+			// again
 			Assert.False(drawer.gameObject.activeSelf);
-			Get<SignalOnConstructControllerChangeState>().Dispatch(true);
+			var add = UIManager.GetPanel<HudView>().ButtonRoadAdd;
+			Click(add);
 			Assert.True(drawer.gameObject.activeSelf);
-			Get<SignalOnConstructControllerChangeState>().Dispatch(false);
+			Click(add);
 			Assert.False(drawer.gameObject.activeSelf);
 		}
 
@@ -177,26 +184,22 @@ namespace AllaVex.Tests
 			Assert.Equal(cells.Count * 4, sidewalks.Vertices.Count());
 			var lanes = roads.Edges.Count();
 
-			// in road mode (the HUD's road button) the player builds a road of two cells off the street (a crossroad where
-			// they join, with its traffic light); the graphs follow when the mode is turned off, and again after the road is deleted
+			// in road mode (the HUD's road add button; zoomed out, the wheel) the player draws a road of two cells off the street
+			// (a touch, a swipe: a crossroad where they join, with its traffic light) and builds it, which leaves the mode: the
+			// graphs follow, and again after the road is deleted
 			var hud = UIManager.GetPanel<HudView>();
 			var construction = Get<IConstructionController>();
+			var view = Get<IGameManager>().GetMapView(Town);
+			Vector3 Screen(int x) => Camera.main.WorldToScreenPoint(view.transform.position + new Vector3(x + 0.5f, 0f, 4.5f));
+			Wheel(1000f);
 			Click(hud.ButtonRoadAdd);
 			Assert.True(construction.IsRoadBuildingMode);
-			var generator = Get<IMapObjectsGenerator>();
-			var built = Enumerable.Range(0, 2).Select(i =>
-			{
-				var road = generator.GetMapObjectModel(new Id<IMapObjectType>(1), 0);
-				road.MapID = new Id<IMapObject>(-10 - i);
-				road.SectorId = Town;
-				road.MapPosition = new Vector2F(11 + i, 4);
-				return road;
-			}).ToList();
-			// each tapped cell's road is set on the map (the constructor's tap needs a physics raycast), then mounted
-			built.ForEach(r => Get<SignalOnMapObjectSettedOnMap>().Dispatch(r.MapPosition, r, () => { }));
-			town.MountObjects(built);
-			Assert.True(PlayerLoopHost.RunUntil(() => built.All(r => r.MapID.Value > 0), 10));
-			Click(hud.ButtonRoadAdd);
+			Swipe(Screen(11), Screen(12), Screen(12));
+			var confirm = UIManager.GetPanel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
+			Click(confirm.BuildButton);
+			List<IMapObject> built = null;
+			Assert.True(PlayerLoopHost.RunUntil(() => (built = new[] { 11, 12 }.Select(x => town.GetMapObjectByPosition(new Vector2F(x, 4))).ToList()).All(r => r?.MapID.Value > 0), 10));
 			Assert.False(construction.IsBuildModeEnabled);
 			Assert.Equal((cells.Count + 2) * 4, roads.Vertices.Count());
 			Assert.NotNull(roads.GetVerticesByMapPosition(new Vector2(12, 4)));
@@ -205,8 +208,7 @@ namespace AllaVex.Tests
 
 			// in remove mode the player taps the road (it takes its segment, the two cells) and confirms on the confirm panel
 			Click(hud.transform.Find("_removeRoadImage").GetComponent<Button>());
-			Tap(Get<IGameManager>().GetMapView(Town).GetMapObjectById(built[0].MapID));
-			var confirm = UIManager.GetPanel<AllaVex.Engine.UI.Views.ConstractConfirmPanel.ConstractConfirmPanelView>();
+			Tap(view.GetMapObjectById(built[0].MapID));
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.Visible && confirm.BuildButton.interactable, 10));
 			Click(confirm.BuildButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => !_server.State.Maps.SelectMany(m => m.Buildings).Any(b => GameState.Int(b["building_map_id"]) == built[0].MapID.Value), 10));
