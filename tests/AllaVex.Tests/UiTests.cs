@@ -1,6 +1,8 @@
+using System.Text.Json.Nodes;
 using AllaVex.GameLogic.BuildingSystem.City.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.CityCamera.Models.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
+using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.BuildingSystem.Products.Models.Api;
 using AllaVex.GameLogic.Common.Controllers.Signals;
 using AllaVex.GameLogic.GameManager.Models.api;
@@ -11,6 +13,7 @@ using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.Engine.UI.Views.Tooltips;
+using Assets.Scripts.Engine.UI.Views.Trade.Items;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using Assets.Scripts.GameLogic.BuildingSystem.Products.Models.api;
 using TMPro;
@@ -21,6 +24,7 @@ using Assets.Scripts.Engine.UI.Views.Popups.Settings;
 using AllaVex.Engine.UI;
 using UnityEngine;
 using AllaVex.Engine.UI.Views.WorldSpaceUI;
+using AllaVex.GameServer;
 using Xunit;
 
 namespace AllaVex.Tests
@@ -72,6 +76,8 @@ namespace AllaVex.Tests
 			var gems = resources.NanoGems;
 			Get<IPopupManager>().Show(new ErrorMessagePopupSettings("t", "m"));
 
+			// the program drops them with a server's answer (a product, an order, a casino award: SoftTutorialTests' casino test
+			// claims one by its button); the UI manager holds their popup while a panel is open
 			Get<SignalOnNanoGemsDropped>().Dispatch(3);
 			var popup = UIManager.GetPanel<NanoGemsPopupView>();
 			Assert.False(popup.Visible);
@@ -212,26 +218,29 @@ namespace AllaVex.Tests
 		[Fact]
 		public void AProductsTooltipShowsItsDataAndItsGoToLeadsToTheTradingShop()
 		{
+			// the locked intercity road's repair asks for two of a special item the trading shop offers (600; the list of a player
+			// without the farm)
+			var road = _server.State.Map(0)["map_buildings"].AsArray().Single(b => GameState.Int(b["building_logic_type"]) == (int)MapObjectintTypes.IntercityRoad);
+			road["lock"] = true;
+			road["unlock_products"] = new JsonObject { ["products_farm"] = new JsonArray(new JsonObject { ["product_id"] = 600, ["count"] = 2 }) };
 			Assert.True(Start());
-			var product = Get<IProductsData>().GetProduct(new Id<Product>(600)); // a special item the trading shop offers
 			var tooltip = UnityEngine.Object.FindObjectOfType<TooltipsManager>().transform.Find("_specialItemsTooltip");
-			var closed = false;
 			var opened = 0;
 			Get<OnPlayerOpenedPanelSignal>().AddListener(() => opened++);
 
-			Get<SignalOnNeedToShowTooltip>().Dispatch(new TooltipData
-			{
-				Type = TooltipType.ProductItems, ProductItem = product, ProductAmount = 2, OnGoToClickAction = () => closed = true,
-				ItemTransform = (RectTransform)new GameObject("ProductCard", typeof(RectTransform)).transform
-			});
+			// the road tapped: its repair panel; its product's card pressed shows the product's tooltip
+			Tap(Get<IGameManager>().GlobalCityMapView.IntercityRoadView);
+			var repair = UIManager.GetPanel<RepairBuildingPanel>();
+			Assert.True(repair.Visible);
+			repair.GetComponentInChildren<ProductCountCard>().OnPointerDown(null);
 			Assert.True(tooltip.gameObject.activeSelf);
 			Assert.Equal("Golden Ticket", Label(tooltip, "_tooltipTitle"));
 			Assert.Equal("Buy it at the trading shop.", Label(tooltip, "_tooltipDescription"));
 			Assert.Equal("6", Label(tooltip, "_hardCost")); // 2 lacking at 3 premium each
 
-			// go to: the camera flies to the trading shop, which is tapped (its panel opens), and the tooltip closes
+			// go to: the repair panel and the tooltip close, the camera flies to the trading shop, which is tapped (its panel opens)
 			Click(tooltip.Find("GoToButton").GetComponent<Button>());
-			Assert.True(closed);
+			Assert.False(repair.Visible);
 			Assert.False(tooltip.gameObject.activeSelf);
 			Assert.Equal(1, opened);
 			var camera = Get<ICamera>();
