@@ -29,6 +29,7 @@ using Assets.LanraRa.Utilities;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.UpgradePanel;
+using Assets.Scripts.Engine.UI.Views.Warehouse;
 using AllaVex.GameLogic.Upgrade;
 using Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl;
 using UnityEngine;
@@ -202,17 +203,16 @@ namespace AllaVex.Tests
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
 			var station = Town.FindMapObject(MapObjectintTypes.SupplyFood); // at (16, 5), away from the town's street (x 10)
-			Vector3F Screen(int x, int y) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(x + 0.5f, 0f, y + 0.5f)).ToVector3F();
+			Vector3 Screen(int x, int y) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(x + 0.5f, 0f, y + 0.5f));
 			List<JsonNode> Roads() => _server.State.Map(1)["map_buildings"].AsArray().Where(b => GameState.Int(b["building_position"]["y"]) == 4
 				&& GameState.Int(b["building_position"]["x"]) > 10).ToList();
 
-			// the road button, its add button, the road drawn from the street to the station (a touch, a swipe), build
+			// zoomed out (the wheel), the road button, its add button, the road drawn from the street to the station (a touch, a
+			// swipe), build
+			Wheel(1000f);
 			Click(hud.ButtonRoad);
 			Click(hud.ButtonRoadAdd);
-			var construction = Get<IConstructionController>();
-			Assert.True(construction.CreateMapObject(construction.SelectedModel.ObjectTypeID, 0, town.SectorID, Screen(11, 4)));
-			Get<SignalOnSwipe>().Dispatch(Screen(16, 4));
-			Get<SignalOnReleaseTouch>().Dispatch();
+			Swipe(Screen(11, 4), Screen(16, 4), Screen(16, 4));
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
 			Click(confirm.BuildButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => Town.GetMapObjectByPosition(new Vector2F(16, 4))?.MapID.Value > 0, 10)); // the server's answer
@@ -296,23 +296,27 @@ namespace AllaVex.Tests
 
 		[Theory]
 		[InlineData(1000, true)]
-		[InlineData(100, false)] // too few coins: the panel shows the popup of the money missing
+		[InlineData(100, false)] // too few coins: the plant shows no upgrade bubble; the warehouse's upgrade (300) shows the popup of the money missing
 		public void ABuildingIsUpgradedForTheCoinsOfItsNextLevelByTheUpgradePanelsButton(int coins, bool upgraded)
 		{
 			_server.State.Profile["nano_coins"] = coins;
 			Assert.True(Start());
 			var plant = (MapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).FindMapObject(MapObjectintTypes.PowerPlant); // the heavy industry's
+			var view = Get<IGameManager>().GetMapView(plant.SectorId).GetMapObjectById(plant.MapID);
+			var building = upgraded ? plant : (MapBuilding)Town.FindMapObject(MapObjectintTypes.Warehouse);
 
-			// a tap on its upgrade arrow (its attention view's): the building's view shows its upgrade panel; the panel's button
-			Get<SignalOnBuildingUpgradeAttentionTap>().Dispatch(plant);
-			var panel = UIManager.GetPanel<UpgradePanelView>();
-			Assert.True(panel.gameObject.activeSelf);
-			Assert.Equal("400", panel.transform.Find("_upgradeSoftCost").GetComponent<TMPro.TextMeshProUGUI>().text);
-			Click(panel.transform.Find("_buttonUpgradeSoft").GetComponent<Button>());
-			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => GameState.Int(Stored(plant.MapID.Value)["building_level"]) == 1, 5));
+			// a tap on its upgrade bubble (shown while the coins are enough): the building's view shows its upgrade panel; without
+			// the coins, the HUD's warehouse button shows the warehouse's panel with its upgrade part; the panel's button
+			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => view.GetAttentionButton()?.IsActive() == true, 2));
+			Click(upgraded ? view.GetAttentionButton() : UIManager.GetPanel<HudView>().transform.Find("_gameObjectWarehouseSlider").GetComponent<Button>());
+			var panel = upgraded ? UIManager.GetPanel<UpgradePanelView>().transform : UIManager.GetPanel<WarehouseView>().transform.Find("_upgradePanel");
+			Assert.True(panel.gameObject.activeInHierarchy);
+			Assert.Equal(upgraded ? "400" : "300", panel.Find("_upgradeSoftCost").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Click(panel.Find("_buttonUpgradeSoft").GetComponent<Button>());
+			Assert.Equal(upgraded, PlayerLoopHost.RunUntil(() => GameState.Int(Stored(building.MapID.Value)["building_level"]) == 1, 5));
 
 			Assert.Equal(!upgraded, UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
-			Assert.Equal(upgraded ? 1 : 0, plant.Level);
+			Assert.Equal(upgraded ? 1 : 0, building.Level);
 			Assert.Equal(upgraded ? coins - 400 : coins, Resources.SoftCurrency);
 			Assert.Equal(upgraded ? coins - 400 : coins, GameState.Int(_server.State.Profile["nano_coins"]));
 		}
