@@ -14,7 +14,7 @@ namespace Assets.Scripts.Engine.UI.Views.Hud
 {
     /// <summary>
     /// The flights over the UI (<see cref="StartUIObjectAnimationSignal"/>, <see cref="StartUIObjectOverlayAnimationSignal"/>):
-    /// an object (the sprite, or the destination's own icon when null, with the amount as text) flies from the world position
+    /// an object (the sprite, with the amount as text) flies from the world position
     /// to the HUD counter of the destination; when it lands, <see cref="StopUIObjectAnimationSignal"/> tells the counters
     /// (<see cref="HudCountersAnimationView"/>) and the panels that wait for it. The flights that the warehouse counter waits
     /// for land it as well: one to a UI element of the caller's (<see cref="StartUIObjectOverlayFreeDestinationAnimationSignal"/>),
@@ -62,7 +62,7 @@ namespace Assets.Scripts.Engine.UI.Views.Hud
         {
             var destination = _destinations.Find(d => d.FlyDestinationType == destinationType);
             Vector2 start = Camera.main.WorldToScreenPoint(worldPosition);
-            Fly(start, destination != null ? (Vector2)destination.Counter.position : start, sprite != null ? sprite : destination != null ? destination.Icon : null, amount, destinationType);
+            Fly(start, destination != null ? (Vector2)destination.Counter.position : start, sprite, amount, destinationType);
         }
 
         /// <summary>The object flies to the caller's UI element; the warehouse counter waits for it.</summary>
@@ -104,9 +104,6 @@ namespace Assets.Scripts.Engine.UI.Views.Hud
 
             /// <summary>The counter on the HUD, where the object lands.</summary>
             public Transform Counter;
-
-            /// <summary>The counter's icon, which flies when the flight brings no sprite.</summary>
-            public Sprite Icon;
         }
     }
 }
