@@ -206,7 +206,7 @@ namespace AllaVex
 			}
 			foreach (var counter in Hud.GetComponentsInChildren<TextCounterEffect>(true))
 			{
-				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
+				SetField(counter, "_label", counter.gameObject.AddComponent<TextMeshProUGUI>()); // the label a counter writes
 			}
 			var hudCounters = Child("HudCounters", ui).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudCountersAnimationView>();
 			SetField(hudCounters, "_hudPanelView", Hud);
@@ -462,6 +462,7 @@ namespace AllaVex
 			var unlockArea = Panel<UnlockAreaPopupView>("UnlockAreaPopup", hidden);
 			unlockArea.transform.Find("_prefab").SetParent(_prefabs.transform, false); // its product items' prefab: an asset
 			unlockArea.ConfirmButton.onClick.AddListener(unlockArea.Buy);
+			Child("CloseButton", unlockArea.gameObject).AddComponent<Button>().onClick.AddListener(unlockArea.HideUnlockAreaPopupPanel);
 			popups.Add(unlockArea);
 			var energyPanel = Panel<EnergyPanelView>("EnergyPanel", hidden);
 			energyPanel.gameObject.AddComponent<RectTransform>(); // placed over the plant on the screen
@@ -763,12 +764,14 @@ namespace AllaVex
 			readyProducts.ReadyProductItem.gameObject.AddComponent<MapObjectLooker>();
 			readyProducts.ReadyProductItem.RawImageGameObject.AddComponent<Image>();
 			readyProducts.ReadyProductItem.transform.SetParent(_prefabs.transform, false);
+			SetField(readyProducts.ReadyProductItem, "_panelType", Assets.LanraRa.UI.Core.Views.PanelType.World); // a bubble of the world-space canvas, not of the UI manager's stack
 			SetField(WorldSpaceCanvas, "_readyProudctsController", readyProducts);
 			var warehousePanel = Panel<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseView>("WarehousePanel", hidden);
 			var warehouseUpgrade = warehousePanel.GetComponentInChildren<Assets.Scripts.Engine.UI.Views.Warehouse.WarehouseUpgradeView>(true);
 			FillReferences(warehouseUpgrade, 2);
 			SetField(warehouseUpgrade, "_panelType", Assets.LanraRa.UI.Core.Views.PanelType.ChildTab); // a part of the warehouse's panel, not the UI manager's upgrade panel
 			warehousePanel.transform.Find("_resourceItemPrefab").SetParent(_prefabs.transform, false); // its products' cards' prefab: an asset
+			warehouseUpgrade.transform.Find("_productCountCard").SetParent(_prefabs.transform, false); // its price's cards' prefab: an asset
 			warehouseUpgrade.ButtonUpgrade.onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
 			warehouseUpgrade.transform.Find("_buttonUpgradeSoft").GetComponent<Button>().onClick.AddListener(warehouseUpgrade.OnUpgradeButtonClick);
 			// the bank buttons of the panels that show the player's coins and premium coins: the bank's tab of either
@@ -982,6 +985,7 @@ namespace AllaVex
 			foreach (var panel in _holder.GetComponentsInChildren<UIPanelView>(true).Where(p => AutoClosingPanels.Contains(p.GetType())))
 			{
 				SetField(panel, "_isAutoClosing", true);
+				SetField(panel, "_isAutoFading", true); // the UI manager's fade lies round it: a tap on it closes the panel
 			}
 
 			foreach (var holder in new[] { _holder, _prefabs })
@@ -1224,7 +1228,7 @@ namespace AllaVex
 			}
 			foreach (var counter in trade.GetComponentsInChildren<TextCounterEffect>(true))
 			{
-				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
+				SetField(counter, "_label", counter.gameObject.AddComponent<TextMeshProUGUI>()); // the label a counter writes
 			}
 
 			// a sector's order desk (its building's attention shows it): the order boxes (their prefab; a tap on a box selects its
@@ -1310,7 +1314,7 @@ namespace AllaVex
 			Field<GameObject>(cityDesk.InfoPanel, "_buyProductButton").AddComponent<Button>().onClick.AddListener(cityDesk.InfoPanel.BuyProductButtonClick);
 			foreach (var counter in cityDesk.GetComponentsInChildren<TextCounterEffect>(true))
 			{
-				counter.gameObject.AddComponent<TextMeshProUGUI>(); // the label a counter writes
+				SetField(counter, "_label", counter.gameObject.AddComponent<TextMeshProUGUI>()); // the label a counter writes
 			}
 			_awakeAtStart.Add(cityDesk);
 

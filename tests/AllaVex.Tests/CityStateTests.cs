@@ -113,13 +113,21 @@ namespace AllaVex.Tests
 			_server.State.Profile["nano_coins"] = 400;
 			Assert.True(Start());
 
-			Click(TapLockedSubSector().ConfirmButton);
+			var popup = TapLockedSubSector();
+			Click(popup.ConfirmButton);
 			PlayerLoopHost.Advance(2f);
 
-			Assert.True(((PopupsManager)Get<IPopupManager>()).Get<NotEnoughMoneyPopupView>().Visible);
+			var money = ((PopupsManager)Get<IPopupManager>()).Get<NotEnoughMoneyPopupView>();
+			Assert.True(money.Visible);
 			Assert.Equal(400, ServerCoins);
 			Assert.Single((JsonArray)_server.State.Player("locked-sectors")["locked_sectors"]);
 			Assert.Single(Map(1).SubSectors.LockedSectors);
+
+			// both popups are left by their close buttons
+			Click(money.transform.Find("CloseButton").GetComponent<Button>());
+			Click(popup.transform.Find("CloseButton").GetComponent<Button>());
+			PlayerLoopHost.Advance(1f);
+			Assert.False(popup.Visible);
 		}
 
 		[Fact]

@@ -384,6 +384,8 @@ namespace AllaVex.Tests
 		public void TheCityIsRenamedThroughTheSettingsPanel()
 		{
 			Assert.True(Start());
+			var hud = UIManager.GetPanel<HudView>(); // its population from the start
+			Assert.Equal(Get<ICityPopulation>().GetTotalCityPopulation().ToString(), hud.transform.Find("_populationAmount").GetComponent<TMPro.TextMeshProUGUI>().text);
 			var renamed = 0;
 			Get<OnCityNameChangedOnServerSignal>().AddListener(() => renamed++);
 
@@ -401,8 +403,16 @@ namespace AllaVex.Tests
 			Assert.Equal("Nova Vex", Get<IPlayerProfile>().UserCity.CityName);
 			Assert.Equal("Nova Vex", (string)_server.State.Profile["city"]["name"]);
 			Assert.Contains(settings.GetComponentsInChildren<Text>(true), t => t.text == "Nova Vex");
-			PressBack(); // the panel is left
+			var fade = ((UIManager)Get<AllaVex.Engine.UI.IUIManager>()).GetComponentInChildren<FadeOuterUIButton>(); // shown round the panel
+			Assert.True(fade.GradientFadeImage.raycastTarget);
+			fade.OnPointerClick(null); // the panel is left by a tap on it
 			Assert.False(settings.Visible);
+
+			// the HUD's profile button: its tooltip shows the new name
+			Click(hud.transform.Find("ProfileButton").GetComponent<Button>());
+			var profile = UIManager.GetPanel<HudTooltipProfile>();
+			Assert.True(profile.Visible);
+			Assert.Equal("NOVA VEX", profile.transform.Find("_cityName").GetComponent<Text>().text);
 		}
 
 		[Fact]

@@ -149,14 +149,17 @@ namespace AllaVex.Tests
 			Assert.Equal(experience + 2, Get<IPlayerProfile>().CurrentLevelData.CurrentExp); // the bars' exp_up, on both sides
 			Assert.Equal(experience + 2, GameState.Int(_server.State.Profile["experience"]));
 
-			// the second, moved earlier by the skip, is ready 60 s later for both, and its bubble collects it
+			// the second, moved earlier by the skip, is ready 60 s later for both: its bubble pops over the map (the back key leaves
+			// the panel, not the bubble: no exit popup) and collects it
 			PassTime(60);
+			Assert.Equal(1, Bubbles);
+			PressBack();
+			Assert.False(panel.Visible);
+			Assert.False(Popups.Get<GameExitPopupView>().Visible);
 			TapBubble(FactoryMapId);
 			Assert.Equal(2, Resources.GetProductCount(Bars));
 			Assert.Equal(2, StoredProduct(327));
 			Assert.Equal(0, ServerSlots);
-			PressBack(); // the panel is left
-			Assert.False(panel.Visible);
 
 			// opened again, its premium coins' bank button: the panel closes for the bank's premium tab (the billing not supported)
 			Tap(3, FactoryMapId);
@@ -189,6 +192,7 @@ namespace AllaVex.Tests
 			var warehousePanel = UIManager.GetPanel<WarehouseView>();
 			Assert.True(warehousePanel.Visible);
 			Assert.EndsWith(">200</color>/200", warehousePanel.transform.Find("_warehouseCapthity").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.All(warehousePanel.GetComponentsInChildren<Assets.Scripts.Engine.UI.Views.Trade.Items.ProductCountCard>(), card => Assert.NotNull(card.Product)); // each card a product of the player's
 			Click(warehousePanel.transform.Find("_upgradePanel/_buttonUpgradeSoft").GetComponent<Button>());
 			Settle();
 			var warehouse = warehousePanel.Warehouse;

@@ -47,7 +47,7 @@ public class HudTooltipProfile : UIPanelView
 	          public ISocialNetworkCommunicator      FacebookSocialNetworkCommunicator { get; set; }
 	[Inject]  public SignalCameraSwipe 				 jSignalCameraSwipe 			   { get; set; }
 
-	[Inject] public virtual SignalOnEnabledPanel jSignalOnPlayerOpenedPanel  			{ get; set; }
+	[Inject] public virtual OnPlayerOpenedPanelSignal jSignalOnPlayerOpenedPanel  			{ get; set; }
 	[Inject] public SignalOnNeedToShowTooltip jSignalOnNeedToShowTooltip     			{ get; set; }
 	[Inject] public SignalOnNeedToHideTooltip jSignalOnNeedToHideTooltip				{ get; set; }
 
@@ -56,7 +56,7 @@ public class HudTooltipProfile : UIPanelView
 		Container1.InstaniteContainer ( ProductCountCard, 0 );
 		defaultAvatarTexture2D = playerAvatar.texture;
 
-		jSignalOnPlayerOpenedPanel.AddListener ( view =>
+		jSignalOnPlayerOpenedPanel.AddListener ( () =>
 		{
 			Hide();
 		});
