@@ -316,16 +316,8 @@ public static class OrderRoutes
     /// it covered before, its supply info (a new station's: its balance's "_products" slots, waiting for products).</summary>
     public static JsonObject Station(GameState st, JsonObject station)
     {
-        var infos = SupplyInfos(st);
         var id = FieldsAndPowerRoutes.Id(station);
-        var model = st.BuildingModel(GameState.Int(station["building_id"]), GameState.Int(station["building_level"]));
-        var slotId = infos.Sum(i => SupplySlots(i.Value!).Count);
-        infos[id.ToString()] ??= new JsonObject
-        {
-            ["status"] = SupplyStandby, ["time_off"] = 0, ["_bank_reward"] = model?["_bank_reward"]?.DeepClone(),
-            ["products"] = new JsonArray((model?["_products"] as JsonArray ?? new JsonArray()).Select(p => (JsonNode)new JsonObject
-                { ["id"] = ++slotId, ["product_id"] = p!["product_id"]!.DeepClone(), ["count"] = p["count"]!.DeepClone(), ["status"] = false }).ToArray()),
-        };
+        var info = SupplyInfo(st, station);
         var before = CoveredHouses(st, station).ToList();
         var now = (st.Map(1)["map_buildings"] as JsonArray ?? new JsonArray()).OfType<JsonObject>()
             .Where(b => GameState.Int(b["building_logic_type"]) == CityHappiness.Dwelling && FieldsAndPowerRoutes.Covers(st, station, b, "distance")).ToList();
@@ -338,8 +330,23 @@ public static class OrderRoutes
         var view = (JsonObject)st.View(station);
         view["cover_buildings"] = HouseInfos(st, now);
         view["uncover_buildings"] = HouseInfos(st, before.Except(now));
-        view["food_supply_info"] = st.View(infos[id.ToString()]);
+        view["food_supply_info"] = st.View(info);
         return view;
+    }
+
+    /// <summary>The station's supply info, made with its purchase (the client reads one for every station, built or not):
+    /// its balance's "_products" slots, waiting for products.</summary>
+    public static JsonNode SupplyInfo(GameState st, JsonObject station)
+    {
+        var infos = SupplyInfos(st);
+        var model = st.BuildingModel(GameState.Int(station["building_id"]), GameState.Int(station["building_level"]));
+        var slotId = infos.Sum(i => SupplySlots(i.Value!).Count);
+        return infos[FieldsAndPowerRoutes.Id(station).ToString()] ??= new JsonObject
+        {
+            ["status"] = SupplyStandby, ["time_off"] = 0, ["_bank_reward"] = model?["_bank_reward"]?.DeepClone(),
+            ["products"] = new JsonArray((model?["_products"] as JsonArray ?? new JsonArray()).Select(p => (JsonNode)new JsonObject
+                { ["id"] = ++slotId, ["product_id"] = p!["product_id"]!.DeepClone(), ["count"] = p["count"]!.DeepClone(), ["status"] = false }).ToArray()),
+        };
     }
 
     /// <summary>A map as the client reads it: each food supply station with its "food_supply_info" and its covered

@@ -322,7 +322,7 @@ public static class GameServerHost
                         .FirstOrDefault(d => GameState.Int(d?["day"]) == day) ?? throw new GameError(404, "no daily bonus of day " + day);
             var since = st.Now - GameState.Long(st.Profile["_daily_bonus_time"], long.MinValue / 2);
             if (since < DailyBonusDay) throw new GameError(422, "the daily bonus was collected today");
-            var expected = (since < 2 * DailyBonusDay ? GameState.Int(st.Profile["daily_bonus_day"]) : 0) + 1;
+            var expected = (since < 2 * DailyBonusDay ? GameState.Int(st.Profile["daily_bonus_day"]) % 30 : 0) + 1; // the streak counts to 30 (PlayerProfile.DailyBonusDay)
             if (day != expected) throw new GameError(422, "the daily bonus to collect is day " + expected + ", not " + day);
             st.Profile["daily_bonus_day"] = day;
             st.Profile["_daily_bonus_time"] = st.Now;
@@ -366,6 +366,7 @@ public static class GameServerHost
             ((JsonArray)map["map_buildings"]).Add(obj);
             st.RoadExits((JsonArray)map["map_buildings"]);
             FieldsAndPowerRoutes.Supply(st, (JsonArray)map["map_buildings"]); // a new factory or mine is supplied where a plant's area covers it
+            if (GameState.Int(obj["building_logic_type"]) == OrderRoutes.SupplyFood) OrderRoutes.SupplyInfo(st, obj); // a new station's supply
             return GameState.Int(obj["building_map_id"]);
         });
         // VerifyBuildingFinished -> BuildingBuildResponce {"model": the map object, ...}

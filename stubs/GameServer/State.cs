@@ -306,12 +306,14 @@ public sealed class GameState
         return obj;
     }
 
-    /// <summary>Starts building (or upgrading) <paramref name="obj"/> for <paramref name="seconds"/>; 0 = done at once. A
+    /// <summary>Starts building (or upgrading) <paramref name="obj"/> for <paramref name="seconds"/>; 0 = done at once; until
+    /// the hard tutorial has ended (tutorial_step 1000), 5 s, as the client times it (MMapObject.CurrentLevelContructionTime). A
     /// construction that ends gives the player the level built's "user_exp_for_up" (as MapBuilding.FinishBuildingLocal).</summary>
     public void StartConstruction(JsonObject obj, int seconds)
     {
         if (seconds > 0)
         {
+            if (Int(Profile["tutorial_step"]) < 1000) seconds = 5;
             obj["_build_end"] = Now + seconds;
             obj["building_build_time"] = seconds;
         }

@@ -12,6 +12,8 @@ namespace UnityEngine
         internal Transform m_Transform;
         internal bool m_ActiveSelf = true;
         internal bool m_Destroying;
+        /// <summary>Kept when a scene is loaded in single mode (Object.DontDestroyOnLoad).</summary>
+        internal bool m_KeptOnLoad;
         private string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }

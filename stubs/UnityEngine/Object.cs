@@ -72,8 +72,12 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
 
-        /// <summary>There are no scene loads: nothing to do.</summary>
-        public static void DontDestroyOnLoad(Object target) { }
+        /// <summary>A root object (or a component of one) is kept when a scene is loaded in single mode; any other, not.</summary>
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null && go.transform.parent == null) go.m_KeptOnLoad = true;
+        }
 
         internal virtual void DestroyNow() => m_Destroyed = true;
 

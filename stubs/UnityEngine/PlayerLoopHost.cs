@@ -32,6 +32,7 @@ namespace UnityEngine
             UnityRuntime.InFrame = true;
             try
             {
+                SceneManagement.SceneManager.LoadPendingFirstScene();
                 SceneManagement.SceneManager.RaiseFirstSceneLoaded();
                 UnityRuntime.RunStarts();
                 UnityRuntime.RunUpdates(UnityRuntime.Updaters, t => t.Update);
@@ -47,6 +48,14 @@ namespace UnityEngine
                 UnityRuntime.InEndOfFrame = false;
                 UnityRuntime.InFrame = false;
             }
+        }
+
+        /// <summary>The host loads the first scene: <paramref name="build"/> creates its objects now, and again when the game
+        /// loads that scene in single mode (SceneManager.LoadScene), once the scene's objects have gone.</summary>
+        public static void LoadFirstScene(Action build)
+        {
+            SceneManagement.SceneManager.s_buildFirstScene = build;
+            build();
         }
 
         /// <summary>Frames paced in real time (sleeping between them) for that many seconds, or until Application.Quit().</summary>
@@ -99,7 +108,7 @@ namespace UnityEngine
         /// <summary>
         /// Destroys every live object now (OnDisable/OnDestroy run), drops pending starts, coroutines, invokes and pending
         /// destroys, the Resources cache, PlayerPrefs, the files in Application.persistentDataPath and the SceneManager's
-        /// listeners (the next frame raises the first scene's sceneLoaded again), and sets Time and Input back to 0.
+        /// listeners and first scene (the next frame raises the first scene's sceneLoaded again), and sets Time and Input back to 0.
         /// </summary>
         public static void Reset()
         {

@@ -48,15 +48,21 @@ namespace AllaVex.Tests
 			_server.State.Profile["_daily_bonus_time"] = _server.State.Now;
 		}
 
-		/// <summary>The first scene's root (<paramref name="listen"/> runs once its context has bound the game, before the
-		/// first frame); true once the start sequence has dispatched FinishApplicationInitSignal.</summary>
+		/// <summary>How many times the start sequence has ended (FinishApplicationInitSignal): a reload of the first scene starts it again.</summary>
+		protected static int Starts { get; private set; }
+
+		/// <summary>The first scene's root, as the host loads it (<paramref name="listen"/> runs once its context has bound the
+		/// game, before the first frame); true once the start sequence has dispatched FinishApplicationInitSignal.</summary>
 		protected static bool Start(Action listen = null)
 		{
-			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
-			var finished = false;
-			Get<FinishApplicationInitSignal>().AddOnce(() => finished = true);
-			listen?.Invoke();
-			return PlayerLoopHost.RunUntil(() => finished, 60);
+			var starts = Starts;
+			PlayerLoopHost.LoadFirstScene(() =>
+			{
+				new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
+				Get<FinishApplicationInitSignal>().AddOnce(() => Starts++);
+				listen?.Invoke();
+			});
+			return PlayerLoopHost.RunUntil(() => Starts > starts, 60);
 		}
 
 		/// <summary>The player's quest <paramref name="id"/> as the server keeps it before the start.</summary>

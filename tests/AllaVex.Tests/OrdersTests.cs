@@ -324,6 +324,11 @@ namespace AllaVex.Tests
 				.FirstOrDefault(b => GameState.Int(b!["building_id"]) == 139 && GameState.Int(b["building_map_id"]) != StationMapId)) != null
 				&& (station = (ISupplyFoodMapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(new Id<IMapObject>(GameState.Int(built["building_map_id"])))) != null, 10));
 
+			// the game started again while it is being built
+			PlayerLoopHost.Reset();
+			Assert.True(Start());
+			station = (ISupplyFoodMapBuilding)Get<IGameManager>().GetMap(new Id<IBusinessSector>(1)).GetMapObjectById(station.MapID);
+			Assert.False(station.IsConstructed);
 			PassTime(31); // its construction ends
 			Assert.True(PlayerLoopHost.RunUntil(() => station.FoodSupplyInfo != null, 10), "the station has its supply");
 			Assert.Equal(new[] { (157, 2), (145, 1) }, station.FoodSupplyInfo.SupplyFoodSlotItems.Select(s => (s.ProductID.Value, s.ProductsCount)));

@@ -167,18 +167,21 @@ namespace AllaVex.Tests
 		[Fact]
 		public void TheDailyBonusPanelGivesTheDaysBonusOnceAndTheNextDayTheNextDays()
 		{
+			Stored["daily_bonus_day"] = 3; // three days taken, the last yesterday: day 4's is offered
+			Stored["_daily_bonus_time"] = _server.State.Now - 25 * 3600;
 			Assert.True(Start());
+			PlayerLoopHost.Run(1f); // frames at the game's pace while the preloader's bar fills: the profile's daily bonus timer (wall clock) ticks
 			var panel = UIManager.GetPanel<DailyBonusView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => panel.Visible, 10)); // shown when the preloader hides
-			Assert.Equal("50", TodaysAward(panel));
+			Assert.Equal("200", TodaysAward(panel));
 			var coins = Resources.SoftCurrency;
 
 			Collect(panel);
 			Assert.False(panel.Visible);
-			Assert.Equal(coins + 50, Resources.SoftCurrency);
+			Assert.Equal(coins + 200, Resources.SoftCurrency);
 			Assert.Equal(Resources.SoftCurrency, GameState.Int(Stored["nano_coins"]));
-			Assert.Equal(1, GameState.Int(Stored["daily_bonus_day"]));
-			Assert.True(Profile.IsDailyBonusColletedToday);
+			Assert.Equal(4, GameState.Int(Stored["daily_bonus_day"]));
+			Assert.True(PlayerLoopHost.RunUntil(() => Profile.IsDailyBonusColletedToday, 2)); // at the timer's next tick
 
 			// the game starts again the same day: when the preloader hides, the panel is not shown again; nothing is sent
 			PlayerLoopHost.Reset();
@@ -187,21 +190,21 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => hidden, 10));
 			Assert.True(Profile.IsDailyBonusColletedToday);
 			Assert.False(UIManager.GetPanel<DailyBonusView>().Visible);
-			Assert.Equal(coins + 50, GameState.Int(Stored["nano_coins"]));
-			Assert.Equal(1, GameState.Int(Stored["daily_bonus_day"]));
+			Assert.Equal(coins + 200, GameState.Int(Stored["nano_coins"]));
+			Assert.Equal(4, GameState.Int(Stored["daily_bonus_day"]));
 
-			// the next day the game starts again: day 2's bonus is offered
+			// the next day the game starts again: day 5's bonus is offered
 			_server.State.AdvanceTime(25 * 3600);
 			PlayerLoopHost.Reset();
 			Assert.True(Start());
 			PlayerLoopHost.Run(1f); // frames at the game's pace while the preloader's bar fills: the profile's daily bonus timer (wall clock) ticks
 			panel = UIManager.GetPanel<DailyBonusView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => panel.Visible, 10));
-			Assert.Equal("100", TodaysAward(panel));
+			Assert.Equal("250", TodaysAward(panel));
 			coins = Resources.SoftCurrency;
 			Collect(panel);
-			Assert.Equal(coins + 100, Resources.SoftCurrency);
-			Assert.Equal(2, GameState.Int(Stored["daily_bonus_day"]));
+			Assert.Equal(coins + 250, Resources.SoftCurrency);
+			Assert.Equal(5, GameState.Int(Stored["daily_bonus_day"]));
 		}
 
 		/// <summary>The award of today's item (its look of the current day) on the daily bonus panel.</summary>

@@ -68,8 +68,11 @@ namespace AllaVex.Tests
 
 			var texts = popup.Get<PopupView>().GetComponentsInChildren<TextMeshProUGUI>(true).Select(t => t.text).ToList();
 			Assert.Contains(texts, t => t != null && t.Contains("404"));
+			var starts = Starts;
 			Click(popup.Get<PopupView>().transform.Find("OkButton").GetComponent<UnityEngine.UI.Button>()); // the popup's one button closes it
 			Assert.False(popup.Get<PopupView>().Visible);
+			Assert.True(PlayerLoopHost.RunUntil(() => Starts > starts, 60), "the game reloaded and started again");
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<AllaVexGameRoot>()); // the old scene gone
 		}
 	}
 }

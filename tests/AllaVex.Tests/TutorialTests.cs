@@ -187,7 +187,7 @@ namespace AllaVex.Tests
 				PassTime(3); // the player waits before the next step's tap (its own waits run on the wall clock)
 				Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == done, 10));
 				Assert.False(UIManager.GetPanel<BuyPopupView>().Visible);
-				Assert.Equal(premium, GameState.Int(_server.State.Profile["premium_coins"]));
+				Assert.True(GameState.Int(_server.State.Profile["premium_coins"]) >= premium); // none taken (a level reached gives some)
 			}
 			FastFinish(TutorialConst.StudioID, 5);
 			Assert.Equal(-1, GameState.Int(built["building_build_time"]));
@@ -496,6 +496,10 @@ namespace AllaVex.Tests
 			Assert.True(PlayerLoopHost.RunUntil(() => tutorial.IsTutorialCompleted, 10));
 			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
 			Assert.Equal(GameState.QuestCompleted, StoredQuestStatus(2));
+			// its constructions (5 s each in the tutorial) gave their experience on both sides
+			Assert.Equal(Get<IPlayerProfile>().CurrentLevelData.CurrentExp, GameState.Int(_server.State.Profile["experience"]));
+			Assert.Equal(Get<IPlayerProfile>().CurrentLevelData.CurrentLevel, GameState.Int(_server.State.Profile["level"]));
+			Assert.Equal(Get<IPlayerProfile>().PlayerResources.HardCurrency, GameState.Int(_server.State.Profile["premium_coins"]));
 		}
 
 		[Fact]

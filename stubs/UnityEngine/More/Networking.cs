@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine (Unity is not rebuilt): UnityEngine.Networking's UnityWebRequest (with its upload and
 // download handlers and async operation) and the legacy WWW, handing on to one shared .NET HttpClient. A request runs
 // asynchronously; its state (isDone, result, error, responseCode, headers, downloaded data) is taken over on the
-// caller's thread when it is polled (isDone, or a coroutine yielding the operation), so the game sees it change
-// between frames as in Unity. Failures read as Unity's: "Cannot connect to destination host",
+// caller's thread when it is polled (isDone, or a coroutine yielding the operation) in a later frame than its send, so
+// the game sees it change between frames as in Unity. Failures read as Unity's: "Cannot connect to destination host",
 // "Cannot resolve destination host", "Request timeout", "Request aborted", "HTTP/1.1 404 Not Found".
 using System;
 using System.Collections.Generic;
@@ -268,6 +268,7 @@ namespace UnityEngine.Networking
         private CancellationTokenSource _abort;
         private UnityWebRequestAsyncOperation _operation;
         private bool _sent;
+        private int _sentFrame;
         private bool _done;
         private bool _disposed;
         private Result _result = Result.InProgress;
@@ -399,6 +400,7 @@ namespace UnityEngine.Networking
             if (_disposed) throw new ObjectDisposedException(nameof(UnityWebRequest));
             if (_sent) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
             _sent = true;
+            _sentFrame = Time.frameCount;
             _operation = new UnityWebRequestAsyncOperation(this);
             _abort = new CancellationTokenSource();
             bool hasBody = uploadHandler != null && uploadHandler.data != null && _method != kHttpVerbGET && _method != kHttpVerbHEAD;
@@ -414,10 +416,10 @@ namespace UnityEngine.Networking
             return _operation;
         }
 
-        /// <summary>Takes the finished exchange over (on the polling thread).</summary>
+        /// <summary>Takes the finished exchange over (on the polling thread), never in the frame of its send, as in Unity.</summary>
         private void Poll()
         {
-            if (_done || _task == null || !_task.IsCompleted) return;
+            if (_done || _task == null || !_task.IsCompleted || Time.frameCount == _sentFrame) return;
             Finish(_task.Result);
         }
 

@@ -2,7 +2,8 @@
 // scene (the one the host builds, build index 0) is active from the start; loading a scene by name or index makes it
 // the active scene and raises sceneLoaded, and the asynchronous load reports done. The first scene raises sceneLoaded
 // on the first frame, as Unity does after its objects' Awake/OnEnable and before their Start (PlayerLoopHost.Frame).
-// Nothing is destroyed or created by a load: a host that wants a fresh start listens to sceneLoaded.
+// A single-mode load of the first scene that the host built (PlayerLoopHost.LoadFirstScene) builds it again at the next
+// frame's start, once its objects have gone; any other load destroys or creates nothing.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -63,6 +64,32 @@ namespace UnityEngine.SceneManagement
 
         private static bool s_firstSceneLoaded;
 
+        /// <summary>Creates the first scene's objects (the host's, PlayerLoopHost.LoadFirstScene); null: the host built it alone.</summary>
+        internal static Action s_buildFirstScene;
+        private static bool s_firstScenePending;
+
+        /// <summary>A single-mode load of the first scene asked since the last frame (PlayerLoopHost.Frame, at its start): the
+        /// scene's objects go (but those DontDestroyOnLoad keeps), the host builds them again, and its sceneLoaded follows.</summary>
+        internal static void LoadPendingFirstScene()
+        {
+            if (!s_firstScenePending) return;
+            s_firstScenePending = false;
+            foreach (GameObject root in UnityRuntime.Roots.ToArray())
+            {
+                if (root.m_KeptOnLoad) continue;
+                try { Object.DestroyImmediate(root); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+            var old = s_active;
+            s_loaded.Clear();
+            sceneUnloaded?.Invoke(old);
+            s_active = NewScene(FirstSceneName, 0);
+            s_loaded.Add(s_active);
+            activeSceneChanged?.Invoke(old, s_active);
+            s_buildFirstScene();
+            s_firstSceneLoaded = false;
+        }
+
         /// <summary>sceneLoaded for the first scene, once (PlayerLoopHost.Frame, before the Start calls).</summary>
         internal static void RaiseFirstSceneLoaded()
         {
@@ -79,6 +106,8 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded = null;
             activeSceneChanged = null;
             s_firstSceneLoaded = false;
+            s_buildFirstScene = null;
+            s_firstScenePending = false;
         }
 
         public static int sceneCount => s_loaded.Count;
@@ -158,6 +187,11 @@ namespace UnityEngine.SceneManagement
 
         private static void Load(string name, int buildIndex, LoadSceneMode mode)
         {
+            if (mode == LoadSceneMode.Single && buildIndex == 0 && s_buildFirstScene != null)
+            {
+                s_firstScenePending = true;
+                return;
+            }
             var scene = NewScene(name, buildIndex);
             if (mode == LoadSceneMode.Single)
             {
