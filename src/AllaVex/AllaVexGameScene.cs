@@ -472,7 +472,8 @@ namespace AllaVex
 			funPanel.gameObject.AddComponent<RectTransform>(); // placed over the building on the screen
 			Child("ExitButton", funPanel.gameObject).AddComponent<Button>().onClick.AddListener(funPanel.OnExitPressed);
 			var funLayout = Panel<AllaVex.Engine.UI.Views.Entertaiment.EntertaimentAoeLayoutPanelView>("EntertaimentAoeLayoutPanel", hidden);
-			foreach (var layoutPanel in new UIPanelView[] { energyLayout, funLayout })
+			var foodLayout = hidden.GetComponentInChildren<FoodSupplyPanelView>(true).SupplyFoodAoeLayoutPanelView; // the station's panel's part
+			foreach (var layoutPanel in new strange.extensions.mediation.impl.View[] { energyLayout, funLayout, foodLayout })
 			{
 				// a toggle of each layout of the area (one on at a time); a change switches the building's layout
 				var group = layoutPanel.gameObject.AddComponent<ToggleGroup>();
@@ -481,8 +482,8 @@ namespace AllaVex
 				{
 					var toggle = Child(layout.ToString(), layoutPanel.gameObject).AddComponent<Toggle>();
 					toggle.group = group;
-					toggle.onValueChanged.AddListener(layoutPanel is AllaVex.Engine.UI.Views.Energy.EnergyLayoutPanelView
-						? energyLayout.OnToggleChanged : funLayout.OnToggleChanged);
+					toggle.onValueChanged.AddListener(layoutPanel == energyLayout ? energyLayout.OnToggleChanged
+						: layoutPanel == funLayout ? funLayout.OnToggleChanged : foodLayout.OnToggleChanged);
 					toggles.Add(new AllaVex.Engine.UI.Views.Energy.AoeToggle { Layout = layout, Toggle = toggle });
 				}
 				SetField(layoutPanel, "_aoeToggles", toggles);
@@ -615,8 +616,10 @@ namespace AllaVex
 			SetField(TutorialControls, "_cloudAnimation", Camera.CloudAnimation);
 			SetField(TutorialControls, "_confirmBuildButton", constractConfirm.BuildButton);
 			FillReferences(TutorialControls, 4);
-			// the skip button (shown in the builds that allow skipping) skips the hard tutorial
-			TutorialControls.transform.Find("_skipTutorialButton").GetComponent<Button>().onClick.AddListener(TutorialControls.SkipTutorial);
+			// the skip button (hidden until a step starts in a build that allows skipping) skips the hard tutorial
+			var skipTutorial = TutorialControls.transform.Find("_skipTutorialButton").GetComponent<Button>();
+			skipTutorial.onClick.AddListener(TutorialControls.SkipTutorial);
+			skipTutorial.gameObject.SetActive(false);
 			// the replics: an anchor of each position, a look (blank picture) and a mouth of each character's expression
 			var replics = TutorialControls.ReplicsController;
 			var anchors = new List<ReplicsController.ReplicAnchor>();

@@ -507,10 +507,12 @@ public static class GameServerHost
                 st.AddProduct(int.Parse(product), -GameState.Int(count));
             var packet = st.Maps.SelectMany(m => m.Buildings).SelectMany(b => b["produce_slot"] as JsonArray ?? new JsonArray())
                              .Select(s => GameState.Int(s?["id"])).DefaultIfEmpty(0).Max() + 1;
-            // a factory's slots run one after another (the client's queue): a new one ends its time after the last one's end
+            // a factory's slots run one after another (the client's queue): a new one ends its time after the last one's end;
+            // until the hard tutorial has ended (tutorial_step 1000), a production lasts 5 s, as the client times it
+            // (ProducingItemData.ProducingTime)
             var start = GameState.Int(factory["building_logic_type"]) != GameState.Factory ? st.Now
                 : slots.Select(s => GameState.Long(s?["_end"])).Append(st.Now).Max();
-            var seconds = start - st.Now + GameState.Int(rule["producing_time"]);
+            var seconds = start - st.Now + (GameState.Int(st.Profile["tutorial_step"]) < 1000 ? 5 : GameState.Int(rule["producing_time"]));
             slots.Add(new JsonObject
             {
                 ["id"] = packet, ["slot_id"] = slotId, ["producing_item"] = rule.DeepClone(), ["boost_crystal"] = 0,

@@ -26,6 +26,7 @@ using AllaVex.GameServer;
 using Assets.LanraRa.Input.InputController;
 using Assets.LanraRa.UI.Core.Views;
 using Assets.LanraRa.Utilities;
+using Assets.Scripts.Engine.BuildingSystem.CityMap;
 using Assets.Scripts.Engine.UI.Views.Hud;
 using Assets.Scripts.Engine.UI.Views.Popups;
 using Assets.Scripts.Engine.UI.Views.UpgradePanel;
@@ -202,48 +203,34 @@ namespace AllaVex.Tests
 			var hud = UIManager.GetPanel<HudView>();
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
-			var station = Town.FindMapObject(MapObjectintTypes.SupplyFood); // at (16, 5), away from the town's street (x 10)
-			Vector3 Screen(int x, int y) => Camera.main.WorldToScreenPoint(town.transform.position + new Vector3(x + 0.5f, 0f, y + 0.5f));
+			var station = Town.FindMapObject(MapObjectintTypes.SupplyFood); // at (16, 5), its road below it off the street (x 10)
+			Vector3 Screen(CityMapView map, int x, int y) => Camera.main.WorldToScreenPoint(map.transform.position + new Vector3(x + 0.5f, 0f, y + 0.5f));
 			List<JsonNode> Roads() => _server.State.Map(1)["map_buildings"].AsArray().Where(b => GameState.Int(b["building_position"]["y"]) == 4
 				&& GameState.Int(b["building_position"]["x"]) > 10).ToList();
 
-			// zoomed out (the wheel), the road button, its add button, the road drawn from the street to the station (a touch, a
-			// swipe), build
+			// zoomed out (the wheel), the road button, its remove button: the town's entry (the main road) is not taken; a tap on
+			// the station's road takes its straight segment (up to the turn), build: the station alone is left without a road
 			Wheel(1000f);
 			Click(hud.ButtonRoad);
-			Click(hud.ButtonRoadAdd);
-			Swipe(Screen(11, 4), Screen(16, 4), Screen(16, 4));
-			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
-			Click(confirm.BuildButton);
-			Assert.True(PlayerLoopHost.RunUntil(() => Town.GetMapObjectByPosition(new Vector2F(16, 4))?.MapID.Value > 0, 10)); // the server's answer
-			Assert.Equal(6, Roads().Count);
-			Assert.All(Roads(), r => Assert.Equal(GameState.Road, GameState.Int(r["building_logic_type"])));
-			Assert.Equal(coins - 60, GameState.Int(_server.State.Profile["nano_coins"]));
-			Assert.True(station.IsConnectedToGeneralRoad);
-			Assert.True(Stored(station.MapID.Value)["exit_to_main_road"].GetValue<bool>());
-			Assert.False(Stored(51)["exit_to_main_road"].GetValue<bool>()); // the laboratory, far from any road
-			PlayerLoopHost.Advance(0.5f);
-
-			// the remove button: the town's entry (the main road) is not taken; a tap on the new road takes its segment, build
 			Click(hud.transform.Find("_removeRoadImage").GetComponent<Button>());
 			var entry = town.GetMapObjectByPosition(new Vector2(10, 0));
 			Tap(entry);
 			Assert.False(entry.SelectComponent.IsSelected);
-			Tap(town.GetMapObjectByPosition(new Vector2(13, 4)));
+			Tap(town.GetMapObjectByPosition(new Vector2(16, 8)));
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.Visible && confirm.BuildButton.interactable, 10));
 			Click(confirm.BuildButton);
 			Assert.True(PlayerLoopHost.RunUntil(() => !station.IsConnectedToGeneralRoad, 10)); // the server's answer
-			Assert.Empty(Roads());
 			Assert.False(Stored(station.MapID.Value)["exit_to_main_road"].GetValue<bool>());
-			Assert.Null(Town.GetMapObjectByPosition(new Vector2F(13, 4)));
-			Assert.NotNull(Town.GetMapObjectByPosition(new Vector2F(10, 0)));
+			Assert.Null(Town.GetMapObjectByPosition(new Vector2F(16, 7)));
+			Assert.NotNull(Town.GetMapObjectByPosition(new Vector2F(16, 9)));
+			Assert.All(new[] { 3, 62 }, id => Assert.True(Town.GetMapObjectById(new Id<IMapObject>(id)).IsConnectedToGeneralRoad)); // the dwelling, the cinema
 
 			// a building left without a road (of those the stand-in's answers name): the hint's phone rings; picked up, its go-to
 			// leads the camera to the building (the ground under the view's centre: its corner past its size)
 			var hints = Get<IHintsSystem>();
 			Assert.True(PlayerLoopHost.RunUntil(() => hints.IsSomeHintNowWorking && hints.CurrentHint.HintType == HintType.ShouldConnectBuildingToMainRoad, 20));
 			var unjoined = Town.GetMapObjectById(hints.CurrentHint.TroubleBuildingID);
-			Assert.False(unjoined.IsConnectedToGeneralRoad);
+			Assert.Same(station, unjoined);
 			PlayerLoopHost.Advance(1); // the hint's view waits for the go-to
 			var hintPanel = UnityEngine.Object.FindObjectOfType<HintPanelView>();
 			Click(hintPanel.transform.Find("_buttonHint").GetComponent<Button>());
@@ -253,6 +240,51 @@ namespace AllaVex.Tests
 			var ground = camera.position + camera.forward * (camera.position.y / -camera.forward.y);
 			Assert.Equal(unjoined.MapPosition.X + unjoined.Dimensions.X, ground.x, 1);
 			Assert.Equal(unjoined.MapPosition.Y + unjoined.Dimensions.Y, ground.z, 1);
+
+			// its add button, a road drawn from the street to the station (a touch, a swipe), build: the station is joined again
+			Click(hud.ButtonRoadAdd);
+			Swipe(Screen(town, 11, 4), Screen(town, 16, 4), Screen(town, 16, 4));
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
+			Click(confirm.BuildButton);
+			Assert.True(PlayerLoopHost.RunUntil(() => Town.GetMapObjectByPosition(new Vector2F(16, 4))?.MapID.Value > 0, 10)); // the server's answer
+			Assert.Equal(6, Roads().Count);
+			Assert.All(Roads(), r => Assert.Equal(GameState.Road, GameState.Int(r["building_logic_type"])));
+			Assert.Equal(coins - 60, GameState.Int(_server.State.Profile["nano_coins"]));
+			Assert.True(station.IsConnectedToGeneralRoad);
+			Assert.True(Stored(station.MapID.Value)["exit_to_main_road"].GetValue<bool>());
+			Assert.False(Stored(51)["exit_to_main_road"].GetValue<bool>()); // the laboratory, far from any road
+
+			// a road built in the heavy industry too (beside its street's end); then each building that needs a road opens its
+			// panel on a tap, in both sectors, and again after a restart
+			var heavy = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3));
+			var heavyRoads = _server.State.Map(3)["map_buildings"].AsArray().Count;
+			PlayerLoopHost.Advance(0.5f);
+			Click(hud.ButtonRoadAdd);
+			Swipe(Screen(heavy, 20, 4), Screen(heavy, 22, 4), Screen(heavy, 22, 4));
+			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
+			Click(confirm.BuildButton);
+			Assert.True(PlayerLoopHost.RunUntil(() => _server.State.Map(3)["map_buildings"].AsArray().Count == heavyRoads + 3, 10));
+			void Open(CityMapView map, int id, UIPanelView panel)
+			{
+				PlayerLoopHost.Advance(0.5f);
+				Tap(map.GetMapObjectById(new Id<IMapObject>(id)));
+				Assert.True(panel.Visible, panel.name + " is shown");
+				PressBack();
+			}
+			foreach (var restarted in new[] { false, true })
+			{
+				if (restarted)
+				{
+					PlayerLoopHost.Reset();
+					Assert.True(Start());
+				}
+				town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
+				heavy = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3));
+				Open(town, 30, UIManager.GetPanel<AllaVex.GameLogic.FoodSupply.FoodSupplyPanelView>());
+				Open(town, 62, UIManager.GetPanel<AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel.CinemaPanelView>());
+				Open(heavy, 41, UIManager.GetPanel<AllaVex.Engine.UI.Views.FactoryPanelView.FactoryPanelView>());
+				Open(heavy, 50, UIManager.GetPanel<AllaVex.GameLogic.MinePanel.MinePanelView>());
+			}
 		}
 
 		[Fact]

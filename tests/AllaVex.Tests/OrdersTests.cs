@@ -304,7 +304,7 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			// the HUD's town build button (the shop, on its residential tab), the station's buy button, a drag to its place
-			// beside the house, the confirm panel's build button
+			// beside the house and the road, the confirm panel's build button
 			Click(UIManager.GetPanel<HudView>().ButtonCity);
 			BuildingItem item = null;
 			Assert.True(PlayerLoopHost.RunUntil(() => (item = UIManager.GetPanel<BuildingsShopPanelView>().BuildingsContainer.CurrentItems.Cast<BuildingItem>()
@@ -313,7 +313,7 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(0.1f);
 			var selected = Get<IGameManager>().CurrentSelectedObjectView;
 			var from = ScreenPoint(selected);
-			var to = Camera.main.WorldToScreenPoint(selected.transform.parent.TransformPoint(new Vector3(17, 0, 12)));
+			var to = Camera.main.WorldToScreenPoint(selected.transform.parent.TransformPoint(new Vector3(17, 0, 11)));
 			Swipe(from, (from + to) / 2, to, to);
 			var confirm = UIManager.GetPanel<ConstractConfirmPanelView>();
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.enabled, 10));
@@ -334,6 +334,20 @@ namespace AllaVex.Tests
 			Assert.Equal(new[] { (157, 2), (145, 1) }, station.FoodSupplyInfo.SupplyFoodSlotItems.Select(s => (s.ProductID.Value, s.ProductsCount)));
 			Assert.Equal(HouseMapId, station.CoveredBuildings.Single().BuildingId.Value);
 			Assert.NotNull(Stored("food-supply")["supply_infos"]![built["building_map_id"]!.ToString()]);
+
+			// a tap on it: its panel lays its area to the bottom left (away from the house); its area's top left toggle: over the
+			// house again, on both sides
+			Tap(Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1)).GetMapObjectById(station.MapID));
+			var layout = UIManager.GetPanel<FoodSupplyPanelView>().SupplyFoodAoeLayoutPanelView;
+			Assert.True(layout.GetToggleFor(AllaVex.GameLogic.BuildingSystem.MapObjects.AoeLayout.BottomLeft).isOn);
+			Assert.True(PlayerLoopHost.RunUntil(() => station.CoveredBuildings.Count == 0, 10));
+			Assert.Empty(_server.State.FindMapObject(station.MapID.Value)["cover_buildings"]!.AsArray());
+			var topLeft = layout.GetToggleFor(AllaVex.GameLogic.BuildingSystem.MapObjects.AoeLayout.TopLeft);
+			Assert.True(topLeft.IsActive() && topLeft.IsInteractable());
+			topLeft.isOn = true;
+			Assert.True(PlayerLoopHost.RunUntil(() => station.CoveredBuildings.Count == 1, 10));
+			Assert.Equal(HouseMapId, station.CoveredBuildings.Single().BuildingId.Value);
+			Assert.Equal(HouseMapId, GameState.Int(_server.State.FindMapObject(station.MapID.Value)["cover_buildings"]![0]!["building_map_id"]));
 		}
 
 		[Fact]

@@ -323,7 +323,7 @@ namespace AllaVex.Tests
 			Assert.Equal((int)StepType.ProduceIron, ServerStep);
 
 			// the iron: after the step's wait, the replic (a tap), a tap on the mine (its panel), the iron dropped on it; its
-			// time passes; its bubble tapped
+			// time passes (5 s in the tutorial, on both sides); its bubble tapped
 			PassTime(1);
 			Assert.True(PlayerLoopHost.RunUntil(() => controls.ReplicsController.Visible, 10));
 			PlayerLoopHost.Advance(0.5f);
@@ -337,7 +337,7 @@ namespace AllaVex.Tests
 			Assert.True(minePanel.Visible);
 			minePanel.MineDragReceiver.PutObject(minePanel.DraggableProductItems[0]);
 			PlayerLoopHost.Advance(0.5f);
-			PassTime(60);
+			PassTime(5);
 			Assert.True(PlayerLoopHost.RunUntil(() => completed.Count == 18, 10));
 			Assert.Equal((int)StepType.CollectIron, ServerStep);
 			PlayerLoopHost.Advance(2.5f);
@@ -402,7 +402,7 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Advance(0.5f);
 			Done(22);
 			Assert.Equal((int)StepType.CollectTwoIron, ServerStep);
-			PassTime(60);
+			PassTime(5);
 			Replic();
 			foreach (var _ in new[] { 1, 2 })
 			{
@@ -446,7 +446,7 @@ namespace AllaVex.Tests
 			var factoryPanel = UIManager.GetPanel<AllaVex.Engine.UI.Views.FactoryPanelView.FactoryPanelView>();
 			factoryPanel.FactoryDragReceiver.PutObject(factoryPanel.DraggableProductItems[0]);
 			PlayerLoopHost.Advance(0.5f);
-			PassTime(70);
+			PassTime(5);
 			Done(27);
 			Assert.Equal((int)StepType.CollectMetalbar, ServerStep);
 			PlayerLoopHost.Advance(2.5f);
@@ -500,6 +500,7 @@ namespace AllaVex.Tests
 			Assert.Equal(Get<IPlayerProfile>().CurrentLevelData.CurrentExp, GameState.Int(_server.State.Profile["experience"]));
 			Assert.Equal(Get<IPlayerProfile>().CurrentLevelData.CurrentLevel, GameState.Int(_server.State.Profile["level"]));
 			Assert.Equal(Get<IPlayerProfile>().PlayerResources.HardCurrency, GameState.Int(_server.State.Profile["premium_coins"]));
+			Assert.False(((PopupsManager)Get<IPopupManager>()).Get<PopupView>().Visible); // no request was refused
 		}
 
 		[Fact]
@@ -529,6 +530,7 @@ namespace AllaVex.Tests
 			Assert.True(Get<IHardTutorial>().IsTutorialCompleted);
 			Assert.Empty(_started);
 			Assert.Equal((int)StepType.TutorialFinished, ServerStep);
+			Assert.False(((Component)Get<ITutorialViewSharedControls>()).transform.Find("_skipTutorialButton").gameObject.activeSelf); // no skip button
 		}
 
 		[Theory]
