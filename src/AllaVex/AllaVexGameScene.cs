@@ -473,7 +473,8 @@ namespace AllaVex
 			Child("ExitButton", funPanel.gameObject).AddComponent<Button>().onClick.AddListener(funPanel.OnExitPressed);
 			var funLayout = Panel<AllaVex.Engine.UI.Views.Entertaiment.EntertaimentAoeLayoutPanelView>("EntertaimentAoeLayoutPanel", hidden);
 			var foodLayout = hidden.GetComponentInChildren<FoodSupplyPanelView>(true).SupplyFoodAoeLayoutPanelView; // the station's panel's part
-			foreach (var layoutPanel in new strange.extensions.mediation.impl.View[] { energyLayout, funLayout, foodLayout })
+			foreach (var (layoutPanel, changed) in new (strange.extensions.mediation.impl.View, UnityEngine.Events.UnityAction<bool>)[]
+			         { (energyLayout, energyLayout.OnToggleChanged), (funLayout, funLayout.OnToggleChanged), (foodLayout, foodLayout.OnToggleChanged) })
 			{
 				// a toggle of each layout of the area (one on at a time); a change switches the building's layout
 				var group = layoutPanel.gameObject.AddComponent<ToggleGroup>();
@@ -482,8 +483,7 @@ namespace AllaVex
 				{
 					var toggle = Child(layout.ToString(), layoutPanel.gameObject).AddComponent<Toggle>();
 					toggle.group = group;
-					toggle.onValueChanged.AddListener(layoutPanel == energyLayout ? energyLayout.OnToggleChanged
-						: layoutPanel == funLayout ? funLayout.OnToggleChanged : foodLayout.OnToggleChanged);
+					toggle.onValueChanged.AddListener(changed);
 					toggles.Add(new AllaVex.Engine.UI.Views.Energy.AoeToggle { Layout = layout, Toggle = toggle });
 				}
 				SetField(layoutPanel, "_aoeToggles", toggles);

@@ -512,7 +512,7 @@ public static class GameServerHost
             // (ProducingItemData.ProducingTime)
             var start = GameState.Int(factory["building_logic_type"]) != GameState.Factory ? st.Now
                 : slots.Select(s => GameState.Long(s?["_end"])).Append(st.Now).Max();
-            var seconds = start - st.Now + (GameState.Int(st.Profile["tutorial_step"]) < 1000 ? 5 : GameState.Int(rule["producing_time"]));
+            var seconds = start - st.Now + (st.InHardTutorial ? 5 : GameState.Int(rule["producing_time"]));
             slots.Add(new JsonObject
             {
                 ["id"] = packet, ["slot_id"] = slotId, ["producing_item"] = rule.DeepClone(), ["boost_crystal"] = 0,
@@ -562,7 +562,7 @@ public static class GameServerHost
             if (slots >= GameState.Int(model?["slots_count"], 1)) throw new GameError(422, "no production slot left to open", 611);
             var price = GameState.Int(model?["rules"]?["slot_hard_cost"]);
             st.AddHard(-(GameState.Int(building["building_logic_type"]) == GameState.Factory ? price * slots
-                : GameState.Int(st.Profile["tutorial_step"]) < 1000 ? 0 : price));
+                : st.InHardTutorial ? 0 : price));
             building["slots_avaible"] = slots + 1;
             return slots + 1;
         });

@@ -120,6 +120,10 @@ public sealed class GameState
 
     public JsonObject Profile => (JsonObject)Player("profile");
 
+    /// <summary>The player's hard tutorial has not ended yet (tutorial_step 1000): the client times constructions and
+    /// productions at 5 s and prices skips and a mine's new slot at nothing.</summary>
+    public bool InHardTutorial => Int(Profile["tutorial_step"]) < 1000;
+
     // ---------------------------------------------------------------- numbers in JSON
 
     public static int Int(JsonNode node, int fallback = 0) => (int)Long(node, fallback);
@@ -226,7 +230,7 @@ public sealed class GameState
     /// prices it (MapBuilding.CurrentSkipPrice, MineObject, FactoryObject).</summary>
     public int SkipPrice(long seconds, bool freeInTutorial = false)
     {
-        if (freeInTutorial && Int(Profile["tutorial_step"]) < 1000) return 0;
+        if (freeInTutorial && InHardTutorial) return 0;
         var intervals = (Balance("skip").Node["skip_intervals"] as JsonArray ?? new JsonArray()).OrderBy(i => Int(i?["time_skip"])).ToList();
         var interval = intervals.FirstOrDefault(i => seconds < Int(i?["time_skip"])) ?? intervals.LastOrDefault();
         return Int(interval?["price"]);
@@ -313,7 +317,7 @@ public sealed class GameState
     {
         if (seconds > 0)
         {
-            if (Int(Profile["tutorial_step"]) < 1000) seconds = 5;
+            if (InHardTutorial) seconds = 5;
             obj["_build_end"] = Now + seconds;
             obj["building_build_time"] = seconds;
         }

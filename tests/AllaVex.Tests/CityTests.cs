@@ -257,13 +257,13 @@ namespace AllaVex.Tests
 			// a road built in the heavy industry too (beside its street's end); then each building that needs a road opens its
 			// panel on a tap, in both sectors, and again after a restart
 			var heavy = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3));
-			var heavyRoads = _server.State.Map(3)["map_buildings"].AsArray().Count;
+			var heavyBuildings = _server.State.Map(3)["map_buildings"].AsArray().Count;
 			PlayerLoopHost.Advance(0.5f);
 			Click(hud.ButtonRoadAdd);
 			Swipe(Screen(heavy, 20, 4), Screen(heavy, 22, 4), Screen(heavy, 22, 4));
 			Assert.True(PlayerLoopHost.RunUntil(() => confirm.BuildButton.interactable, 10));
 			Click(confirm.BuildButton);
-			Assert.True(PlayerLoopHost.RunUntil(() => _server.State.Map(3)["map_buildings"].AsArray().Count == heavyRoads + 3, 10));
+			Assert.True(PlayerLoopHost.RunUntil(() => _server.State.Map(3)["map_buildings"].AsArray().Count == heavyBuildings + 3, 10));
 			void Open(CityMapView map, int id, UIPanelView panel)
 			{
 				PlayerLoopHost.Advance(0.5f);
