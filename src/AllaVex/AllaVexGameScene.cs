@@ -251,17 +251,19 @@ namespace AllaVex
 			shopScroll.viewport = Child("Viewport", shopScroll.gameObject).AddComponent<RectTransform>();
 			SetField(shopItem.GetComponent<AllaVex.Engine.UI.Extensions.BuildingsShopPanel.BuildingItem>(), "_grayscaleMaterial", new Material(Shader.Find("Standard")));
 			// each sector's category tabs (a toggle and its notification each): the town's, the heavy industry's (the metal bars
-			// factory is bought on its metal tab), the farm's (the HUD's farm button shows its crops)
+			// factory is bought on its metal tab, the mine and the power plant on its factories' tab), the farm's (the HUD's farm
+			// button shows its crops)
 			shop.SectorDependencieses = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies>();
 			foreach (var (sector, categories) in new[]
 			{
 				(BusinessSectorsTypes.Town, new[] { BuildingsCategories.Residential, BuildingsCategories.Energy, BuildingsCategories.Entertaiment }),
-				(BusinessSectorsTypes.HeavyIndustry, new[] { BuildingsCategories.Stone, BuildingsCategories.Metal, BuildingsCategories.Vehicle }),
+				(BusinessSectorsTypes.HeavyIndustry, new[] { BuildingsCategories.Factories, BuildingsCategories.Stone, BuildingsCategories.Metal, BuildingsCategories.Vehicle }),
 				(BusinessSectorsTypes.Farm, new[] { BuildingsCategories.Crops, BuildingsCategories.Animals })
 			})
 			{
 				var tabs = Child(sector + "Tabs", shop.gameObject).AddComponent<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter>();
 				tabs.Filters = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter>();
+				var tabsGroup = tabs.gameObject.AddComponent<ToggleGroup>(); // one tab on at a time
 				foreach (var category in categories)
 				{
 					var tab = Child(category.ToString(), tabs.gameObject);
@@ -271,6 +273,7 @@ namespace AllaVex
 					{
 						BuildingsCategory = category, Toggle = tab.AddComponent<Toggle>(), Notification = notification
 					});
+					tabs.Filters[tabs.Filters.Count - 1].Toggle.group = tabsGroup;
 				}
 				shop.SectorDependencieses.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies
 				{

@@ -148,13 +148,13 @@ namespace AllaVex.Tests
 			// on the map: the buildings in its area highlighted as supplied
 			bool Supplied(int id) => Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3)).GetMapObjectById(new Id<IMapObject>(id)).GetCachedComponent<PowerNeedHighlightComponent>().IsEnabled;
 			Assert.True(Supplied(11));
-			Assert.False(Supplied(50));
+			Assert.False(Supplied(41)); // in no plant's area (the mine is in its own plant's)
 
 			// its area to the bottom left: over the mine, no longer over the factory
-			layout.GetToggleFor(AoeLayout.BottomLeft).isOn = true;
+			Click(layout.GetToggleFor(AoeLayout.BottomLeft));
 			Assert.True(PlayerLoopHost.RunUntil(() => !factory.IsEnabledEnergy, 10));
 			Assert.Equal(new[] { 50 }, plant.CoveredBuildings.Select(i => i.Value));
-			Assert.Equal(new[] { 40 }, mine.EnergyCoverBuildings.Select(i => i.Value));
+			Assert.Contains(40, mine.EnergyCoverBuildings.Select(i => i.Value));
 			Assert.Equal(new[] { 11 }, plant.UncoveredBuildings.Select(i => i.Value));
 			Assert.False(_server.State.FindMapObject(11)["energy"].GetValue<bool>());
 			Assert.Equal(40, GameState.Int(_server.State.FindMapObject(50)["energy_cover"][0]));
@@ -162,9 +162,27 @@ namespace AllaVex.Tests
 			Assert.True(Supplied(50));
 			Assert.False(Supplied(11));
 
-			// its exit button: the panel and its area's layout leave
+			// its area to the bottom right, over the factory 41: the mine keeps the power of the plant beside it
+			Click(layout.GetToggleFor(AoeLayout.BottomRight));
+			Assert.True(PlayerLoopHost.RunUntil(() => ((IBuildingWithElectricity)industry.GetMapObjectById(new Id<IMapObject>(41))).IsEnabledEnergy, 10));
+			Assert.True(mine.IsFunctional());
+			Assert.True(_server.State.FindMapObject(50)["energy"].GetValue<bool>());
+
+			// its exit button: the panel and its area's layout leave; the mine's panel opens on a tap, also after a restart
 			Click(UIManager.GetPanel<EnergyPanelView>().transform.Find("ExitButton").GetComponent<Button>());
 			Assert.True(PlayerLoopHost.RunUntil(() => !UIManager.GetPanel<EnergyPanelView>().Visible && !layout.Visible, 5));
+			foreach (var restarted in new[] { false, true })
+			{
+				if (restarted)
+				{
+					PlayerLoopHost.Reset();
+					Assert.True(Start());
+				}
+				PlayerLoopHost.Advance(0.5f);
+				Tap(Map(3).GetMapObjectById(new Id<IMapObject>(50)));
+				Assert.True(UIManager.GetPanel<AllaVex.GameLogic.MinePanel.MinePanelView>().Visible, "the mine's panel is shown");
+				PressBack();
+			}
 		}
 
 		[Fact]

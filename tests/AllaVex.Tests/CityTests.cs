@@ -63,11 +63,14 @@ namespace AllaVex.Tests
 			return model;
 		}
 
-		/// <summary>The HUD's town build button, the building's buy button in the shop, the building dragged over the cell
-		/// (its centre), the confirm panel's build button if it is interactable there; false where it is not.</summary>
-		private static bool BuyAndPlace(int type, int x, int y)
+		/// <summary>The HUD's town build button (unless the shop is open), the building's buy button in the shop, the building
+		/// dragged over the cell (its centre), the confirm panel's build button if it is interactable there; false where it is not.</summary>
+		private static bool BuyAndPlace(int type, int x, int y, bool shopOpen = false)
 		{
-			Click(UIManager.GetPanel<HudView>().ButtonCity);
+			if (!shopOpen)
+			{
+				Click(UIManager.GetPanel<HudView>().ButtonCity);
+			}
 			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
 			BuildingItem item = null;
 			Assert.True(PlayerLoopHost.RunUntil(() => (item = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
@@ -120,6 +123,30 @@ namespace AllaVex.Tests
 			Assert.Equal(-1, GameState.Int(_server.State.View(stored)["building_build_time"]));
 			Assert.Equal(experience + 10, Get<IPlayerProfile>().CurrentLevelData.CurrentExp); // its user_exp_for_up, on both sides
 			Assert.Equal(experience + 10, GameState.Int(_server.State.Profile["experience"]));
+
+			// the heavy industry's shop (the HUD's industry build button): a press on a tab lists its buildings alone
+			Click(UIManager.GetPanel<HudView>().ButtonIndustrial);
+			PlayerLoopHost.Advance(4f); // the camera flies to the industry
+			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
+			var tabs = shop.SectorDependencieses.Single(d => d.SectorType == BusinessSectorsTypes.HeavyIndustry).CategoriesFilter;
+			Toggle Tab(BuildingsCategories category) => tabs.Filters.Single(f => f.BuildingsCategory == category).Toggle;
+			int[] Listed() => shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>().Select(i => i.CurrentMapObject.ObjectTypeID.Value).OrderBy(i => i).ToArray();
+			Click(Tab(BuildingsCategories.Metal));
+			Assert.Equal(new[] { BuildingsCategories.Metal }, tabs.Filters.Where(f => f.Toggle.isOn).Select(f => f.BuildingsCategory));
+			Assert.Equal(new[] { 97 }, Listed()); // the metal bars factory
+			Click(Tab(BuildingsCategories.Factories));
+			Assert.Equal(new[] { BuildingsCategories.Factories }, tabs.Filters.Where(f => f.Toggle.isOn).Select(f => f.BuildingsCategory));
+			Assert.Equal(new[] { 105, 120 }, Listed()); // the mine, the power plant
+
+			// the power plant bought from its tab and built, away from the other buildings: the map's power recounted, the mine
+			// keeps its own plant's power
+			var industry = Get<IGameManager>().GetMap(new Id<IBusinessSector>(3));
+			Assert.True(BuyAndPlace(120, 16, 14, shopOpen: true));
+			Assert.True(PlayerLoopHost.RunUntil(() => (plant = industry.GetMapObjectByPosition(new Vector2F(15, 13)))?.MapID.Value > 0, 10));
+			PassTime(60);
+			Assert.True(PlayerLoopHost.RunUntil(() => plant.IsConstructed && ((MapBuilding)plant).IsVerificated, 10));
+			Assert.True(((MapBuilding)industry.GetMapObjectById(new Id<IMapObject>(50))).IsFunctional());
+			Assert.True(Stored(50)["energy"].GetValue<bool>());
 		}
 
 		[Fact]

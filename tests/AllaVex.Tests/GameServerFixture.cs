@@ -122,11 +122,11 @@ namespace AllaVex.Tests
 			PlayerLoopHost.Frame(0.02f);
 		}
 
-		/// <summary>The player presses a UI button: it must be shown and interactable (a click on any other does nothing).</summary>
-		protected static void Click(UnityEngine.UI.Button button)
+		/// <summary>The player presses a UI button or toggle: it must be shown and interactable (a click on any other does nothing).</summary>
+		protected static void Click(UnityEngine.UI.Selectable button)
 		{
 			Assert.True(button.IsActive() && button.IsInteractable(), button.name + " is not shown or not interactable");
-			button.OnPointerClick(null);
+			((UnityEngine.EventSystems.IPointerClickHandler)button).OnPointerClick(null);
 		}
 
 		/// <summary>The player presses the back key: the top panel closes if it closes by itself, else the exit popup shows.</summary>

@@ -118,10 +118,19 @@ namespace AllaVex.Tests
 			Assert.True(Start());
 			Assert.False(Sound.IsSfxMuted);
 			Assert.Equal(0f, Mixer("SfxVol"));
+			var levels = (Mixer("SfxVol"), Mixer("MusicVol"));
 
-			// what the settings panel's toggles do (SettingsToggleChange)
-			Get<IGameSettings>().IsEffectsEnabled = false;
-			Get<IGameSettings>().IsMusicEnabled = false;
+			// the HUD's settings button, then the player presses the panel's effects and music toggles
+			static void PressEffectsAndMusic()
+			{
+				Click(UIManager.GetPanel<HudView>().transform.Find("_settingsButton").GetComponent<Button>());
+				foreach (var type in new[] { SettingsToggleType.Effects, SettingsToggleType.Music })
+				{
+					Click(UIManager.GetPanel<SettingsPanelView>().GetComponentsInChildren<SettingsToggleChange>(true)
+						.Single(t => t.ToggleType == type).GetComponentInChildren<Toggle>(true));
+				}
+			}
+			PressEffectsAndMusic();
 
 			Assert.True(Sound.IsSfxMuted);
 			Assert.True(Sound.IsMusicMuted);
@@ -136,6 +145,11 @@ namespace AllaVex.Tests
 			Assert.True(Get<IGameSettings>().IsPushNotificationsEnabled);
 			Assert.True(Sound.IsSfxMuted);
 			Assert.True(Sound.IsMusicMuted);
+
+			// both on again: the mixer's levels back where they were before the mute, the music heard
+			PressEffectsAndMusic();
+			Assert.Equal(levels, (Mixer("SfxVol"), Mixer("MusicVol")));
+			Assert.True(MusicPlays());
 		}
 	}
 }

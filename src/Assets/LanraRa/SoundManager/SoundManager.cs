@@ -163,7 +163,7 @@ namespace Assets.LanraRa.SoundManager
         {
             if (isMuted)
             {
-                mixer.GetFloat(channelName, out savedVolume);
+                if (!toggle) mixer.GetFloat(channelName, out savedVolume); // the level to restore: kept only as the channel goes from unmuted to muted
                 mixer.SetFloat(channelName, minValue);
             }
             else
