@@ -250,14 +250,14 @@ namespace AllaVex
 			var shopScroll = shop.transform.Find("_scroll").GetComponent<ScrollRect>(); // the items' row, scrolled to an item
 			shopScroll.viewport = Child("Viewport", shopScroll.gameObject).AddComponent<RectTransform>();
 			SetField(shopItem.GetComponent<AllaVex.Engine.UI.Extensions.BuildingsShopPanel.BuildingItem>(), "_grayscaleMaterial", new Material(Shader.Find("Standard")));
-			// each sector's category tabs (a toggle and its notification each): the town's, the heavy industry's (the metal bars
-			// factory is bought on its metal tab, the mine and the power plant on its factories' tab), the farm's (the HUD's farm
-			// button shows its crops)
+			// each sector's category tabs (a toggle and its notification each): the town's, the heavy industry's (the power plant
+			// is bought on its energy tab, which the electricity hint opens, the mine on its factories' tab, the metal bars factory
+			// on its metal tab), the farm's (the HUD's farm button shows its crops)
 			shop.SectorDependencieses = new List<AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies>();
 			foreach (var (sector, categories) in new[]
 			{
 				(BusinessSectorsTypes.Town, new[] { BuildingsCategories.Residential, BuildingsCategories.Energy, BuildingsCategories.Entertaiment }),
-				(BusinessSectorsTypes.HeavyIndustry, new[] { BuildingsCategories.Factories, BuildingsCategories.Stone, BuildingsCategories.Metal, BuildingsCategories.Vehicle }),
+				(BusinessSectorsTypes.HeavyIndustry, new[] { BuildingsCategories.Energy, BuildingsCategories.Factories, BuildingsCategories.Stone, BuildingsCategories.Metal, BuildingsCategories.Vehicle }),
 				(BusinessSectorsTypes.Farm, new[] { BuildingsCategories.Crops, BuildingsCategories.Animals })
 			})
 			{

@@ -63,15 +63,17 @@ namespace AllaVex.Tests
 			return model;
 		}
 
-		/// <summary>The HUD's town build button (unless the shop is open), the building's buy button in the shop, the building
-		/// dragged over the cell (its centre), the confirm panel's build button if it is interactable there; false where it is not.</summary>
-		private static bool BuyAndPlace(int type, int x, int y, bool shopOpen = false)
+		/// <summary>The HUD's town build button (unless the shop is open), the tab of the shown sector, the building's buy button
+		/// in the shop, the building dragged over the cell (its centre), the confirm panel's build button if it is interactable
+		/// there; false where it is not.</summary>
+		private static bool BuyAndPlace(int type, BuildingsCategories tab, int x, int y, bool shopOpen = false)
 		{
 			if (!shopOpen)
 			{
 				Click(UIManager.GetPanel<HudView>().ButtonCity);
 			}
 			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
+			Click(Tab(shop.SectorDependencieses.Single(d => d.CategoriesFilter.gameObject.activeInHierarchy).SectorType, tab));
 			BuildingItem item = null;
 			Assert.True(PlayerLoopHost.RunUntil(() => (item = shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>()
 				.SingleOrDefault(i => i.CurrentMapObject.ObjectTypeID.Value == type)) != null, 10));
@@ -95,6 +97,10 @@ namespace AllaVex.Tests
 			return true;
 		}
 
+		/// <summary>The shop's tab of a sector's category.</summary>
+		private static Toggle Tab(BusinessSectorsTypes sector, BuildingsCategories category) => UIManager.GetPanel<BuildingsShopPanelView>()
+			.SectorDependencieses.Single(d => d.SectorType == sector).CategoriesFilter.Filters.Single(f => f.BuildingsCategory == category).Toggle;
+
 		[Fact]
 		public void ABuildingOfTheShopIsBuiltOnFreeCellsAndFinishedWhenItsTimeHasPassed()
 		{
@@ -104,10 +110,19 @@ namespace AllaVex.Tests
 			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
 			var hall = Town.FindMapObject(MapObjectintTypes.CityHall);
 
+			// the town's shop (the HUD's town build button): a press on a tab lists its buildings alone
+			Click(UIManager.GetPanel<HudView>().ButtonCity);
+			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
+			int[] Listed() => shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>().Select(i => i.CurrentMapObject.ObjectTypeID.Value).OrderBy(i => i).ToArray();
+			Click(Tab(BusinessSectorsTypes.Town, BuildingsCategories.Entertaiment));
+			Assert.Equal(new[] { 63, Entertainment }, Listed()); // the cinema, the park
+			Click(Tab(BusinessSectorsTypes.Town, BuildingsCategories.Energy));
+			Assert.Equal(new[] { PowerPlant }, Listed());
+
 			// not on the city hall: the confirm panel's build button stays disabled
-			Assert.False(BuyAndPlace(PowerPlant, (int)hall.MapPosition.X + 2, (int)hall.MapPosition.Y + 2));
+			Assert.False(BuyAndPlace(PowerPlant, BuildingsCategories.Energy, (int)hall.MapPosition.X + 2, (int)hall.MapPosition.Y + 2, shopOpen: true));
 			Click(UIManager.GetPanel<ConstractConfirmPanelView>().transform.Find("CancelButton").GetComponent<Button>()); // the building taken back
-			Assert.True(BuyAndPlace(PowerPlant, 23, 23));
+			Assert.True(BuyAndPlace(PowerPlant, BuildingsCategories.Energy, 23, 23));
 			IMapObject plant = null;
 			Assert.True(PlayerLoopHost.RunUntil(() => (plant = Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));
 
@@ -127,21 +142,20 @@ namespace AllaVex.Tests
 			// the heavy industry's shop (the HUD's industry build button): a press on a tab lists its buildings alone
 			Click(UIManager.GetPanel<HudView>().ButtonIndustrial);
 			PlayerLoopHost.Advance(4f); // the camera flies to the industry
-			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
 			var tabs = shop.SectorDependencieses.Single(d => d.SectorType == BusinessSectorsTypes.HeavyIndustry).CategoriesFilter;
-			Toggle Tab(BuildingsCategories category) => tabs.Filters.Single(f => f.BuildingsCategory == category).Toggle;
-			int[] Listed() => shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>().Select(i => i.CurrentMapObject.ObjectTypeID.Value).OrderBy(i => i).ToArray();
-			Click(Tab(BuildingsCategories.Metal));
+			Click(Tab(BusinessSectorsTypes.HeavyIndustry, BuildingsCategories.Metal));
 			Assert.Equal(new[] { BuildingsCategories.Metal }, tabs.Filters.Where(f => f.Toggle.isOn).Select(f => f.BuildingsCategory));
 			Assert.Equal(new[] { 97 }, Listed()); // the metal bars factory
-			Click(Tab(BuildingsCategories.Factories));
+			Click(Tab(BusinessSectorsTypes.HeavyIndustry, BuildingsCategories.Factories));
 			Assert.Equal(new[] { BuildingsCategories.Factories }, tabs.Filters.Where(f => f.Toggle.isOn).Select(f => f.BuildingsCategory));
-			Assert.Equal(new[] { 105, 120 }, Listed()); // the mine, the power plant
+			Assert.Equal(new[] { 105 }, Listed()); // the mine
+			Click(Tab(BusinessSectorsTypes.HeavyIndustry, BuildingsCategories.Energy));
+			Assert.Equal(new[] { 120 }, Listed()); // the power plant
 
 			// the power plant bought from its tab and built, away from the other buildings: the map's power recounted, the mine
 			// keeps its own plant's power
 			var industry = Get<IGameManager>().GetMap(new Id<IBusinessSector>(3));
-			Assert.True(BuyAndPlace(120, 16, 14, shopOpen: true));
+			Assert.True(BuyAndPlace(120, BuildingsCategories.Energy, 16, 14, shopOpen: true));
 			Assert.True(PlayerLoopHost.RunUntil(() => (plant = industry.GetMapObjectByPosition(new Vector2F(15, 13)))?.MapID.Value > 0, 10));
 			PassTime(60);
 			Assert.True(PlayerLoopHost.RunUntil(() => plant.IsConstructed && ((MapBuilding)plant).IsVerificated, 10));
@@ -156,7 +170,7 @@ namespace AllaVex.Tests
 			Assert.True(Start());
 			var count = _server.State.Map(1)["map_buildings"].AsArray().Count;
 
-			Assert.False(BuyAndPlace(PowerPlant, 23, 23));
+			Assert.False(BuyAndPlace(PowerPlant, BuildingsCategories.Energy, 23, 23));
 			Assert.True(UIManager.GetPanel<NotEnoughMoneyPopupView>().Visible);
 			PlayerLoopHost.Advance(1f);
 			Assert.Equal(count, _server.State.Map(1)["map_buildings"].AsArray().Count);
@@ -179,7 +193,7 @@ namespace AllaVex.Tests
 		{
 			Assert.True(Start());
 			var premium = Resources.HardCurrency;
-			Assert.True(BuyAndPlace(Dwelling, 24, 24));
+			Assert.True(BuyAndPlace(Dwelling, BuildingsCategories.Residential, 24, 24));
 			MapBuilding house = null;
 			Assert.True(PlayerLoopHost.RunUntil(() => (house = (MapBuilding)Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));
 			var price = house.CurrentSkipPrice;
@@ -207,7 +221,7 @@ namespace AllaVex.Tests
 		{
 			_server.State.Profile["premium_coins"] = 0;
 			Assert.True(Start());
-			Assert.True(BuyAndPlace(Dwelling, 24, 24));
+			Assert.True(BuyAndPlace(Dwelling, BuildingsCategories.Residential, 24, 24));
 			MapBuilding house = null;
 			Assert.True(PlayerLoopHost.RunUntil(() => (house = (MapBuilding)Town.GetMapObjectByPosition(new Vector2F(22, 22)))?.MapID.Value > 0, 10));
 

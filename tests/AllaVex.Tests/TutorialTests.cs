@@ -617,11 +617,7 @@ namespace AllaVex.Tests
 		[Fact]
 		public void ALaunchedHintRingsOnTheHintPanelWhoseGoToLeadsTheHintOn()
 		{
-			// the player's factory without power stands in the town
-			var factory = _server.State.FindMapObject(41, out var industry);
-			industry.Remove(factory);
-			factory["building_position"] = new JsonObject { ["x"] = 28, ["y"] = 28 };
-			_server.State.Map(1)["map_buildings"].AsArray().Add(factory);
+			// the player's factory 41 in the heavy industry is without power
 			Assert.True(Start((int)StepType.TutorialFinished));
 			var panel = UnityEngine.Object.FindObjectOfType<HintPanelView>();
 			var goTo = 0;
@@ -643,11 +639,20 @@ namespace AllaVex.Tests
 			Assert.Equal(1, goTo);
 			Assert.False(info.activeSelf);
 			Assert.True(Get<IHintsSystem>().IsSomeHintNowWorking);
-			// the camera flies to the factory (the ground under the view's centre: its corner past its size, on the town's map)
+			// the camera flies to the factory (the ground under the view's centre: its corner past its size, on the industry's map)
 			var camera = Camera.main.transform;
-			var ground = camera.position + camera.forward * (camera.position.y / -camera.forward.y);
-			Assert.Equal(32f, ground.x, 1);
-			Assert.Equal(32f, ground.z, 1);
+			var ground = camera.position + camera.forward * (camera.position.y / -camera.forward.y)
+				- Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3)).transform.position;
+			Assert.Equal(24f, ground.x, 1);
+			Assert.Equal(16f, ground.z, 1);
+
+			// the industry's build button that the hint points at: its shop opens on the energy tab, with the power plant
+			Click(UIManager.GetPanel<HudView>().ButtonIndustrial);
+			var shop = UIManager.GetPanel<BuildingsShopPanelView>();
+			Assert.True(PlayerLoopHost.RunUntil(() => shop.Visible, 5));
+			var tabs = shop.SectorDependencieses.Single(d => d.SectorType == BusinessSectorsTypes.HeavyIndustry).CategoriesFilter;
+			Assert.Equal(new[] { BuildingsCategories.Energy }, tabs.Filters.Where(f => f.Toggle.isOn).Select(f => f.BuildingsCategory));
+			Assert.Equal(new[] { 120 }, shop.BuildingsContainer.CurrentItems.Cast<BuildingItem>().Select(i => i.CurrentMapObject.ObjectTypeID.Value));
 		}
 
 		[Fact]
