@@ -643,8 +643,9 @@ namespace AllaVex.Tests
 			var camera = Camera.main.transform;
 			var ground = camera.position + camera.forward * (camera.position.y / -camera.forward.y)
 				- Get<IGameManager>().GetMapView(new Id<IBusinessSector>(3)).transform.position;
-			Assert.Equal(24f, ground.x, 1);
-			Assert.Equal(16f, ground.z, 1);
+			var factory = Get<IGameManager>().GetMap(new Id<IBusinessSector>(3)).GetMapObjectById(new Id<AllaVex.GameLogic.BuildingSystem.MapObjects.Api.IMapObject>(41));
+			Assert.Equal(factory.MapPosition.X + factory.Dimensions.X, ground.x, 1);
+			Assert.Equal(factory.MapPosition.Y + factory.Dimensions.Y, ground.z, 1);
 
 			// the industry's build button that the hint points at: its shop opens on the energy tab, with the power plant
 			Click(UIManager.GetPanel<HudView>().ButtonIndustrial);
