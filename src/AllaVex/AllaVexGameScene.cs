@@ -269,11 +269,12 @@ namespace AllaVex
 					var tab = Child(category.ToString(), tabs.gameObject);
 					var notification = Child("Notification", tab).AddComponent<Assets.Scripts.Engine.UI.Views.Hud.HudNotificationButton>();
 					FillReferences(notification, 1);
+					var toggle = tab.AddComponent<Toggle>();
+					toggle.group = tabsGroup;
 					tabs.Filters.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsFilter.Filter
 					{
-						BuildingsCategory = category, Toggle = tab.AddComponent<Toggle>(), Notification = notification
+						BuildingsCategory = category, Toggle = toggle, Notification = notification
 					});
-					tabs.Filters[tabs.Filters.Count - 1].Toggle.group = tabsGroup;
 				}
 				shop.SectorDependencieses.Add(new AllaVex.Engine.UI.Views.BuildingsShopPanel.BuildingsShopPanelView.SectorDependencies
 				{
