@@ -44,7 +44,10 @@ public class AssetBundlesTileMapLoader : IAsyncTileMapLoader
 
     public void CancelLoading(string path, int version)
     {
-        this.bundlesQueue.RemoveAll((curr) => curr.path == path && curr.version == version);
+        if (this.bundlesQueue.RemoveAll((curr) => curr.path == path && curr.version == version) > 0)
+        {
+            this.loadedBundles.Remove(path);
+        }
     }
 
     private void LoadQueueBundle()
