@@ -118,7 +118,7 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
         {
             foreach (var e in ObjectModelsPulls)
             {
-                if (e.Key == mapObject.ObjectTypeID)
+                if (e.Key == mapObject.ObjectTypeID && e.Value.Level == mapObject.Level)
                     e.Value.PushInstance(mapObject);
             }
         }
@@ -172,7 +172,7 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
         {
             foreach (var e in ObjectViewsPulls)
             {
-                if (e.Key == mapObject.ObjectTypeId)
+                if (e.Key == mapObject.ObjectTypeId && e.Value.Level == mapObject.Level)
                     e.Value.PushInstance(mapObject);
             }
         }
