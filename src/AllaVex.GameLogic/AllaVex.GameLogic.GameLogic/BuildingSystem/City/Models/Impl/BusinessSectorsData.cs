@@ -73,7 +73,8 @@ namespace AllaVex.GameLogic.City.Models.Impl
     public Id<IMapObjectType> GetUnlockBuildingType(Id<IBusinessSector> sectorId)
     {
       var sector = GetBusinessSector(sectorId);
-      return sector != null ? _unlockBuildingsIds[sector.BusinessSectorName] : null;
+      Id<IMapObjectType> unlockBuildingId;
+      return sector != null && _unlockBuildingsIds.TryGetValue(sector.BusinessSectorName, out unlockBuildingId) ? unlockBuildingId : null;
     }
 
     public Id<IBusinessSector> GetSectorIdUnlocedByBuilding(Id<IMapObjectType> mapObjectId)
