@@ -1303,7 +1303,7 @@ namespace AllaVex
 				SetField(trucks[i], "_carAnimationEventsReceiver", truckAnimation.gameObject.AddComponent<Assets.Scripts.Engine.UI.Views.CityOrderDeskPanel.CarAnimationEventsReceiver>());
 				foreach (var (clipName, functions) in new[] { ("SendOrder", new[] { "ShowCarInTripElements" }), ("ResultArrived", new[] { "HideCarInTripElements", "OnResultArrivedAnimationEnds" }), ("GetNewOrder", new[] { "OnGetNewOrderAnimationEnds" }) })
 				{
-					var clip = new AnimationClip { name = clipName };
+					var clip = new AnimationClip { name = clipName, legacy = true };
 					foreach (var function in functions)
 					{
 						clip.AddEvent(new AnimationEvent { functionName = function });
