@@ -177,10 +177,17 @@ namespace AllaVex.Tests
 			_server.State.FindMapObject(62)["building_position"] = new JsonObject { ["x"] = 32, ["y"] = 32 };
 			Assert.True(StartReleaseBuild());
 
-			// launched once the clouds lift: the locked area (where the cinema is), tapped: its popup, two replics
-			TapTheReplic();
+			// launched once the clouds lift: the locked area (where the cinema is), the camera on its centre, tapped: its popup, two replics
 			var town = Get<IGameManager>().GetMapView(new Id<IBusinessSector>(1));
-			Tap(town.GetLockedSubSectorView(town.CityMapModel.SubSectors.LockedSectors[0].SubSector.Id));
+			var locked = town.CityMapModel.SubSectors.LockedSectors[0].SubSector;
+			Assert.True(PlayerLoopHost.RunUntil(() => Controls.ReplicsController.Visible, 10));
+			PlayerLoopHost.Advance(4f);
+			var camera = Camera.main.transform;
+			var ground = camera.position + camera.forward * (camera.position.y / -camera.forward.y);
+			Assert.Equal(locked.X + locked.Width / 2f, ground.x, 1);
+			Assert.Equal(locked.Y + locked.Height / 2f, ground.z, 1);
+			TapTheReplic();
+			Tap(town.GetLockedSubSectorView(locked.Id));
 			PlayerLoopHost.Advance(0.5f);
 			var unlock = UIManager.GetPanel<UnlockAreaPopupView>();
 			Assert.True(unlock.Visible);

@@ -59,7 +59,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
             {
                 return _mapCenterPosition = _mapCenterPosition != Vector2F.zero
                     ? _mapCenterPosition
-                    : new Vector2F((X + Width)/2, (Y + Height)/2);
+                    : new Vector2F(X + Width*0.5F, Y + Height*0.5F);
             }
             set { _mapCenterPosition = value; }
         }
@@ -156,7 +156,8 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
 
                     if (currentSector.Y + currentSector.Height == map.MapSize.Height)
                     {
-                        continue;
+                        if (isNeighbour) continue;
+                        break;
                     }
 
                     if (isNeighbour)
@@ -188,6 +189,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
 
                     if (currentSector.X + currentSector.Width == map.MapSize.Width)
                     {
+                        if (isNeighbour) continue;
                         break;
                     }
 
