@@ -201,6 +201,7 @@ public partial class ServerCommunicator : IServerCommunicator
             if (result > 0f)
             {
                 onFailed(result);
+                return;
             }
             onSucces();
         };
