@@ -193,6 +193,7 @@ namespace Assets.Scripts.Engine.UI.Views.FriendVisit
                     jServerCommunicator.GetFriendCitiesList(fbIds, SocialNetworkCommunicator.SocialNetworkName, friendCitiesList =>
                     {
                         this._friendsContainer.ClearCurrentItems();
+                        _currentVisitPlayer = null;
 
                         var friendsCount = 0;
                         foreach (var profile in profiles)
@@ -242,6 +243,11 @@ namespace Assets.Scripts.Engine.UI.Views.FriendVisit
         private FriendVisitItem _currentVisitPlayer;
         private void SetCurrentPlayer()
         {
+            if (_currentVisitPlayer == null)
+            {
+                return;
+            }
+
             _currentVisitPlayer.SetVisitStatus(jGameManager.FriendCityInfo.friend_level);
             _currentVisitPlayer.transform.SetAsFirstSibling();
         }
