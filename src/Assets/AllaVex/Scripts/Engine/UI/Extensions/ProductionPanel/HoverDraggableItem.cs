@@ -38,6 +38,7 @@ namespace Assets.Scripts.Engine.UI.Extensions.ProductionPanel
 	        if (_lastHoverTarget != null)
 	        {
 	            _lastHoverTarget.OnDragObjectExit(this);
+	            _lastHoverTarget = null;
 	        }
             base.OnEndDrag(eventData);
         }
