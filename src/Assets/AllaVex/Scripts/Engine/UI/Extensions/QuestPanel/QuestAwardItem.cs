@@ -23,6 +23,7 @@ namespace AllaVex.Engine.UI.Extensions.QuestPanel
         public Sprite PremiumCurrencySprite;
         public Sprite ExperienceSprite;
         public Sprite NanoGemsSprite;
+        public Sprite RandomProductSprite;
 
         private IAwardAction _currentAwardAction;
 
@@ -59,6 +60,9 @@ namespace AllaVex.Engine.UI.Extensions.QuestPanel
                     break;
                 case AllaVex.GameLogic.Quests.AwardActionTypes.Resources:
                     RewardIcon.sprite = productTextureContainer.GetProductSprite(((GiveProductAward)_currentAwardAction).Product);
+                    break;
+                case AllaVex.GameLogic.Quests.AwardActionTypes.GiveRandomProduct:
+                    RewardIcon.sprite = RandomProductSprite;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
