@@ -54,7 +54,8 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects.Components
             if (HighlightingMaterial != null)
                 Target.CacheMonobehavior.CachedRender.material = HighlightingMaterial;
 
-            Target.StaticAnimationsComponent.SwitchAnimationsRenders(false);
+            if (Target.StaticAnimationsComponent != null && Target.StaticAnimationsComponent.IsInitilized)
+                Target.StaticAnimationsComponent.SwitchAnimationsRenders(false);
             IsHighlightActive = true;
         }
 
