@@ -26,7 +26,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects.Components
         {
             base.InitializeComponent(target);
 
-            if (TargetModel.MapObjectType == MapObjectintTypes.Road)
+            if (TargetModel != null && TargetModel.MapObjectType == MapObjectintTypes.Road)
                 return;
 
             if (TargetModel != null)
