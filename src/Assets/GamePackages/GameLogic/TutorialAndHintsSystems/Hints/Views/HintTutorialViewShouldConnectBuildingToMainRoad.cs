@@ -35,6 +35,8 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
 
         private IHint _hint;
 
+        private Action<IMapObject> _onBuildingRoadConnectionChanged;
+
         public override HintType HintType => HintType.ShouldConnectBuildingToMainRoad;
 
         [Inject]
@@ -56,7 +58,9 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
             _roadButton.GetComponent<Button>().onClick.RemoveListener(OnRoadButtonClick);
             _removeRoadButton.GetComponent<Button>().onClick.RemoveListener(OnRemoveRoadButtonClick);
 
-            jSignalOnBuildingRoadConnectionChanged.AddListener((IMapObject mapObject) =>
+            if (_onBuildingRoadConnectionChanged != null)
+                jSignalOnBuildingRoadConnectionChanged.RemoveListener(_onBuildingRoadConnectionChanged);
+            _onBuildingRoadConnectionChanged = (IMapObject mapObject) =>
             {
                 if (CheckRoadBuilded())
                 {
@@ -67,7 +71,8 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
                             break;
                         }
                 }
-            });
+            };
+            jSignalOnBuildingRoadConnectionChanged.AddListener(_onBuildingRoadConnectionChanged);
             jSignalOnRoadControlsSetVisible.AddListener((state) => { _roadOpenedState = state; });
             ActionsToDoList[0].OnActivate += () =>
                                              {
@@ -136,7 +141,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
         private bool CheckRoadBuilded()
         {
             IMapObject builingMapObject = FindMapObjectByID(_hint.TroubleBuildingID);
-            return builingMapObject.IsConnectedToGeneralRoad;
+            return builingMapObject != null && builingMapObject.IsConnectedToGeneralRoad;
         }
 
         public void OnRemoveRoadButtonClick()
