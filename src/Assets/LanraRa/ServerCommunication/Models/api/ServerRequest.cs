@@ -158,9 +158,23 @@ namespace Assets.LanraRa.ServerCommunication.Models
             while (generation == _queueGeneration && _requestQueue.Count > 0)
             {
                 var request = _requestQueue.Peek();
-                request.Prepare();
+                LocalRequestData localData;
+                UnityWebRequest preparedRequest;
+                try
+                {
+                    request.Prepare();
 
-                LocalRequestData localData = request.IsHashRequest ? GetLocalRequestData(request.GetURL()) : null;
+                    localData = request.IsHashRequest ? GetLocalRequestData(request.GetURL()) : null;
+                    preparedRequest = localData != null && localData.IsActual ? null : CreateWebRequest(request);
+                }
+                catch (Exception exception)
+                {
+                    // A request that cannot be built is answered with an error; the ones behind it still run.
+                    Debug.LogException(exception);
+                    Complete(request, new ErrorData(request.ServerStatusCode, exception.Message));
+                    continue;
+                }
+
                 if (localData != null && localData.IsActual)
                 {
                     request.ServerAnswer = localData.Data;
@@ -171,7 +185,7 @@ namespace Assets.LanraRa.ServerCommunication.Models
                 }
 
                 IErrorData error;
-                using (var webRequest = CreateWebRequest(request))
+                using (var webRequest = preparedRequest)
                 {
                     _currentWebRequest = webRequest;
                     jSignalOnSendRequestToServer.Dispatch(request);
