@@ -313,7 +313,7 @@ namespace Assets.LanraRa.SoundManager
             if (!_playingClips.ContainsKey(clip))
                 return;
 
-            for (var i = 0; i < _playingClips[clip].Count; i++)
+            for (var i = _playingClips[clip].Count - 1; i >= 0; i--)
             {
                 var obj = _playingClips[clip][i];
                 OnSfxFinished(obj);
