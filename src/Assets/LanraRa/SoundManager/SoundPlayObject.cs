@@ -58,6 +58,7 @@ namespace Assets.LanraRa.SoundManager
         {
             CacheAudioSource.Stop();
             CacheAudioSource.clip = clip;
+            CacheAudioSource.volume = IsFade && !_isFinishdeFadeIn ? 0f : FadeVolume;
             CacheAudioSource.Play();
             IsPlaying = true;
         }
@@ -119,6 +120,8 @@ namespace Assets.LanraRa.SoundManager
             else
             {
                 FadeOutTime = stopFadeTime;
+                if (!_isStartedFadeOut || _isFinishFadeOut)
+                    _currentFadeOutTime = 0f;
                 IsFade = true;
                 _isStartedFadeIn = true;
                 _isFinishdeFadeIn = true;
@@ -213,6 +216,10 @@ namespace Assets.LanraRa.SoundManager
             CacheAudioSource.outputAudioMixerGroup = null;
             IsPlaying = false;
             FadeVolume = 1f;
+            IsFade = false;
+            CacheAudioSource.loop = false;
+            _currentFadeInTime = _currentFadeOutTime = 0f;
+            _isStartedFadeIn = _isFinishdeFadeIn = _isStartedFadeOut = _isFinishFadeOut = false;
             SignalOnClipPlayFinished = new Signal<SoundPlayObject>();
             SignalOnStartFadeIn = new Signal<SoundPlayObject>();
             SignalOnFinishFadeIn = new Signal<SoundPlayObject>();
