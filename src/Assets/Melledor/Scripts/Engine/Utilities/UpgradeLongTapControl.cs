@@ -60,7 +60,7 @@ namespace AllaVex.Engine.Utilities
                     break;
 
                 case UpgradeControlType.DwellingHousesMaxCount:
-                    ControlName = "UPGRADEPANEL_TOOLTIP_INCREASE_DWELLING_HOUSES";
+                    ControlName = Singleton<LocalizationMLS>.Instance.GetText("UPGRADEPANEL_TOOLTIP_INCREASE_DWELLING_HOUSES");
                     break;                 
 
                 default:
