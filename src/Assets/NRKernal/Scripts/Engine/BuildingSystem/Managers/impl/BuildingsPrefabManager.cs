@@ -304,7 +304,7 @@ public class BuildingsPrefabManager : AViewMediator, IBuildingsPrefabManager
             foreach (var id in ids)
             {
                 SectorViews[id].Add(mapObjectView);
-                isLoadedSectors[id] = SectorTypes[id].Count <= SectorViews[id].Count;
+                isLoadedSectors[id] = SectorTypes[id].All(t => SectorViews[id].Any(v => v.ObjectTypeId == t) || MapObjectsData.MapObjects.Any(o => o.ObjectTypeID == t && o is IRoad));
             }
         }
     }
