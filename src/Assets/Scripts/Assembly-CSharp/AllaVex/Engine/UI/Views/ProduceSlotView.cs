@@ -348,8 +348,10 @@ namespace AllaVex.Engine.UI.Views.ProduceSlotView
         {
             var produceSlotView = Instantiate(this);
             produceSlotView.IsFirstInSlotQueue = IsFirstInSlotQueue;
-            produceSlotView.CurrentSlotCondition = CurrentSlotCondition;
+            produceSlotView._hardTutorial = _hardTutorial;
+            produceSlotView._globalMapObjectViewSettings = _globalMapObjectViewSettings;
             produceSlotView.ProduceSlot = ProduceSlot;
+            produceSlotView.CurrentSlotCondition = CurrentSlotCondition;
             produceSlotView._textureImage.sprite = _textureImage.sprite;
             return produceSlotView;
         }
