@@ -62,7 +62,7 @@ namespace Assets.LanraRa.Utilities.Pulls
 
 		public virtual void DestroyObject()
 		{
-			Destroy(this);
+			Destroy(this.gameObject);
 		}
 	}
 }
