@@ -96,7 +96,7 @@ namespace Assets.LanraRa.Utilities.Pulls
 			{
 				var instance = this.objectPrototype.Clone() as IPullableObject;
 				instance.pullSource = this;
-				this.pull.Push(instance);
+				this.PushInstance(instance);
 			}
 
 			this.IsExtendable = isExtendable;
