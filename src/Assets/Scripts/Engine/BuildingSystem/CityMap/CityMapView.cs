@@ -296,7 +296,9 @@ namespace Assets.Scripts.Engine.BuildingSystem.CityMap
         public void MoveMapObject(Vector3 position, IMapObject mapObject)
         {
             var mapObjectView = GetMapObjectById(mapObject.MapID);
+            _mapObjectsByPosition.Remove(mapObjectView.MapObjectPosition);
             SetObjectPosition(mapObjectView, position);
+            _mapObjectsByPosition[mapObjectView.MapObjectPosition] = mapObjectView;
             mapObjectView.OnMoved();
         }
 
