@@ -158,8 +158,9 @@ namespace Assets.Scripts.Engine.BuildingSystem.CityMap.Highlightings
                     }
                     else
                     {
-                        highlighter.IsEnabled = (dx < powerRadiusX && dy <= powerRadiusY) ||
-                                                (dx <= powerRadiusX && dy < powerRadiusY);
+                        highlighter.IsEnabled = ((dx < powerRadiusX && dy <= powerRadiusY) ||
+                                                (dx <= powerRadiusX && dy < powerRadiusY)) &&
+                                                powerPlant.IsConstructed;
                         _highlightComponents.Add(tObj.MapID, highlighter);
                     }
                 }
