@@ -136,7 +136,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.CityMap
 
         public void DestroyObject()
         {
-            Destroy(this);
+            Destroy(gameObject);
         }
 
 
