@@ -228,6 +228,7 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects
             _dynaimcAtlassesInspector.Clear();
             _dynamicMeshesInspector.Clear();
             _dynamicAtlasShaderMaterial.Clear();
+            _isAtlasInResources.Clear();
         }
 
         public void ClearDependecies(string atlasName)
