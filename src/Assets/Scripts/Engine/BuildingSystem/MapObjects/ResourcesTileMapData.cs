@@ -15,7 +15,7 @@ public class ResourcesTileMapData : ITileMapData, IGameBalanceData
         _depthRoots = new Dictionary<int, string>();
         for (var i = 0; i < 6; i++)
         {
-            _depthRoots.Add(i, "TileMap\\" + i + "\\tiles_");
+            _depthRoots.Add(i, "TileMap/" + i + "/tiles_");
         }
     }
 
