@@ -196,6 +196,7 @@ namespace AllaVex.Engine.EnviromentMap
             if (_isCurrentlyLoading)
             {
                 Loader.CancelLoading(_currentPath, _currentVersion);
+                _isCurrentlyLoading = false;
             }
         }
 
