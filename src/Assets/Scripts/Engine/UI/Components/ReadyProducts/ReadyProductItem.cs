@@ -200,6 +200,12 @@ public class ReadyProductItem : UIPanelView, IPullableObject, IPointerClickHandl
 
     private void WaitUntilProductLoaded()
     {
+        if (_produceSlot == null || _produceSlot.ItemDataIsProducing == null)
+        {
+            _signalOnProductTexturesLoadEnd.RemoveListener(WaitUntilProductLoaded);
+            return;
+        }
+
         var sprite = _productTextureContainer.GetProductSprite(_produceSlot.ItemDataIsProducing.OutcomingProducts);
         ProductImage.sprite = sprite;
         _outlineProductImage.sprite = sprite;
@@ -291,7 +297,7 @@ public class ReadyProductItem : UIPanelView, IPullableObject, IPointerClickHandl
 
     public void DestroyObject()
     {
-        Destroy(this);
+        Destroy(gameObject);
     }
 
     public override void Hide()
@@ -374,10 +380,11 @@ public class ReadyProductItem : UIPanelView, IPullableObject, IPointerClickHandl
         StartAnimations(_produceSlot);
         _itemContainer.RemoveItem(this);
 
-        factoryModel.ShipProduct(_produceSlot.Id, (slot) =>
+        var shippedSlot = _produceSlot;
+        factoryModel.ShipProduct(shippedSlot.Id, (slot) =>
         {
-            _produceSlot.ItemDataIsProducing = null;
-            jCollectProductAboveBuildingCompleteSignal.Dispatch(_produceSlot);
+            shippedSlot.ItemDataIsProducing = null;
+            jCollectProductAboveBuildingCompleteSignal.Dispatch(shippedSlot);
         });
     }
 
@@ -410,10 +417,11 @@ public class ReadyProductItem : UIPanelView, IPullableObject, IPointerClickHandl
         StartAnimations(_produceSlot);
         _itemContainer.RemoveItem(this);
 
-        factoryModel.ShipProduct(_produceSlot.Id, (slot) =>
+        var shippedSlot = _produceSlot;
+        factoryModel.ShipProduct(shippedSlot.Id, (slot) =>
         {
-            _produceSlot.ItemDataIsProducing = null;
-            jCollectProductAboveBuildingCompleteSignal.Dispatch(_produceSlot);
+            shippedSlot.ItemDataIsProducing = null;
+            jCollectProductAboveBuildingCompleteSignal.Dispatch(shippedSlot);
         });
     }
 
