@@ -125,6 +125,7 @@ namespace Assets.Scripts.Engine.UI.Views.Popups
                         int lack = pair.Value - productCount;
                         int productCost = jProductsData.GetProduct(pair.Key).HardPrice * lack;
                         jPopupManager.Show(new NotEnoughMoneyPopupSettings(PriceType.OnlyHard, productCost - jPlayerProfile.PlayerResources.HardCurrency), null);
+                        _isBuyAvailable = true;
                     }
                     return result;
                 }
