@@ -64,6 +64,12 @@ namespace Assets.Scripts.Engine.UI.Views.Restaurant
 		{
 			base.OnRemove();
 			this.jSignalOnRestaurantConfigLoaded.RemoveListener(this.OnRestaurantConfigLoaded);
+			this.jSignalShowRestaurantPanel.RemoveListener(this.View.Show);
+			this.jAdsWrapper.VideoVatched.RemoveListener(this.VideoWatchedCallback);
+			this.jAdsWrapper.VideoEnabled.RemoveListener(this.VideoEnabledCallback);
+
+			this.View.OnShown.RemoveListener(this.ViewShownHandler);
+			this.View.OnHide.RemoveListener(this.ViewHideHandler);
 		}
 
 		public void OnRestaurantConfigLoaded(RestaurantConfig config)
