@@ -213,6 +213,20 @@ namespace AllaVex.Tests
 		}
 
 		[Fact]
+		public void APlayerWithoutProductsPutsNoLotOnSale()
+		{
+			Profile["user_products"] = new JsonObject();
+			Assert.True(Start());
+			var market = OpenTrade<MarketPanelView>(GlobalMap.TradingMarketBuildingView);
+
+			Press(Cards(market, 4)[0].GetComponentInChildren<EmptyLotView>(), "_emptySlotButton");
+			var sale = UIManager.GetPanel<TradeView>().GetComponentInChildren<SaleSubView>();
+			Assert.True(sale.Visible, "the sale panel is shown");
+			Assert.False(sale.SaleButton.IsInteractable());
+			Assert.Empty(MarketLots);
+		}
+
+		[Fact]
 		public void AnOwnLotIsClosedForItsPremiumPriceAndATradeSlotAdded()
 		{
 			Assert.True(Start());

@@ -184,7 +184,7 @@ namespace Assets.Scripts.Engine.UI.Views.Trade
                 AddListenersForTooltips(card);
             }
 
-            SaleButton.interactable = true;
+            SaleButton.interactable = productsCount.Count > 0;
 
             if (_currentSelectedCard != null)
             {
