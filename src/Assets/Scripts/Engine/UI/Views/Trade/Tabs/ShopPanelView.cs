@@ -137,6 +137,8 @@ namespace Assets.Scripts.Engine.UI.Views.Trade.Tabs
 
         private void UpdateRefreshProgressBar()
         {
+            if (!_sectionData.ContainsKey(ProductsFilter))
+                return;
             _refreshTimeCounter.text = ((int) _sectionData[ProductsFilter].FilterTimer.TimeLeft).ToString();
             _refreshProgressBar.FillAmount = _sectionData[ProductsFilter].FilterTimer.TimeLeft / jAuctionConfigData.RefreshTimerDuration;
         }
@@ -271,7 +273,8 @@ namespace Assets.Scripts.Engine.UI.Views.Trade.Tabs
         private void OnFilterTimerEnd()
         {
             SetButtonState();
-            SetRefreshButtonState(_sectionData[ProductsFilter].IsRefreshButtonAvailable);
+            if (_sectionData.ContainsKey(ProductsFilter))
+                SetRefreshButtonState(_sectionData[ProductsFilter].IsRefreshButtonAvailable);
             CheckAvailableLots();
         }
 
