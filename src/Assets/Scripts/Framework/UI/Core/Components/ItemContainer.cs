@@ -63,6 +63,7 @@ namespace Assets.LanraRa.UI.Core.Components
             {
                 item.FreeObject();
             }
+            CurrentItems.Clear();
         }
 
         public IPullableObject AddItem()
