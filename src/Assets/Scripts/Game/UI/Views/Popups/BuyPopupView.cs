@@ -68,7 +68,15 @@ namespace Assets.Scripts.Engine.UI.Views.Popups
 
             if (jHardTutorial.IsTutorialCompleted)
             {
-                CheckForZeroPrice();
+                if (Visible && _currentPrice <= 0)
+                {
+                    CurrentPopupResult = PopupResult.Ok;
+                    Hide();
+                }
+                else
+                {
+                    CheckForZeroPrice();
+                }
             }
         }
 
