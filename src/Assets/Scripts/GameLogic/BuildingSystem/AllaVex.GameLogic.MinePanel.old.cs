@@ -567,7 +567,7 @@ namespace AllaVex.GameLogic.MinePanel
         {
             foreach (var slot in _mineObject.CurrentProduceSlots)
             {
-                if (slot != null && slot.ItemDataIsProducing == null)
+                if (slot != null && slot.IsUnlocked && slot.ItemDataIsProducing == null)
                 {
                     return slot;
                 }
@@ -625,7 +625,11 @@ namespace AllaVex.GameLogic.MinePanel
             }
             else
             {
-                _previewSlot.ShowProductPreview((receivedObject as DraggableProductItem).ItemImage.sprite);
+                var productItem = receivedObject as DraggableProductItem;
+                if (productItem != null)
+                {
+                    _previewSlot.ShowProductPreview(productItem.ItemImage.sprite);
+                }
                 HighlightBuilding();
             }
         }
@@ -641,7 +645,11 @@ namespace AllaVex.GameLogic.MinePanel
             }
             else
             {
-                _previewSlot.ShowProductPreview((receivedObject as DraggableProductItem).ItemImage.sprite);
+                var productItem = receivedObject as DraggableProductItem;
+                if (productItem != null)
+                {
+                    _previewSlot.ShowProductPreview(productItem.ItemImage.sprite);
+                }
             }
         }
 
