@@ -199,6 +199,9 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.SupplyFood
 
         private void UpdateDwellingHouses(List<CoveredBuildingInfo> buildings)
         {
+            if (buildings == null)
+                return;
+
             var map = jGameManager.GetMap(BusinessSectorsTypes.Town.GetBusinessSectorId());
             for (int i = 0; i < buildings.Count; i++)
             {
