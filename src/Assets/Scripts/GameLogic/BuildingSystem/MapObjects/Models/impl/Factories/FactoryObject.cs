@@ -252,8 +252,8 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl.Factories
 
             factory.ProductionRules = ProductionRules;
             factory.MaximalSlotsCount = MaximalSlotsCount;
-            factory.AvailableSlotsCount = AvailableSlotsCount = 1;
-            factory.CurrentProduceSlots = CurrentProduceSlots;
+            factory.AvailableSlotsCount = AvailableSlotsCount;
+            factory.CurrentProduceSlots = new List<IProduceSlot>(CurrentProduceSlots);
             factory.AvaliableProducingGoods = AvaliableProducingGoods;
             factory.EnergyUsage = EnergyUsage;
             factory.FreeSlotsCout = FreeSlotsCout;
@@ -466,7 +466,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl.Factories
                     for (int i = 0; i < CurrentProduceSlots.Count; i++)
                     {
                         var slot = CurrentProduceSlots[i];
-                        if (slot.SlotId.Value < AvailableSlotsCount)
+                        if (slot.SlotId.Value <= AvailableSlotsCount)
                         {
                             slotsList.Add(slot);
                         }
