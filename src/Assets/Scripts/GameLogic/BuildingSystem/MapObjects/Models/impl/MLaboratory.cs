@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Api;
 using AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api;
 using AllaVex.GameLogic.Common.Controllers.Signals;
@@ -40,17 +41,17 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
 
         public double ChanceRed
         {
-            get { return double.Parse(LaboratoryRules.chance_red); }
+            get { return double.Parse(LaboratoryRules.chance_red, CultureInfo.InvariantCulture); }
         }
 
         public double ChanceGreen
         {
-            get { return double.Parse(LaboratoryRules.chance_green); }
+            get { return double.Parse(LaboratoryRules.chance_green, CultureInfo.InvariantCulture); }
         }
 
         public double ChanceBlue
         {
-            get { return double.Parse(LaboratoryRules.chance_blue); }
+            get { return double.Parse(LaboratoryRules.chance_blue, CultureInfo.InvariantCulture); }
         }
 
         private float _currentProducingTime = -1;
@@ -66,7 +67,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl
 
         public double CurrentBuildTime
         {
-            get { return double.Parse(LaboratoryRules.generation_time); }
+            get { return double.Parse(LaboratoryRules.generation_time, CultureInfo.InvariantCulture); }
         }
 
         public override void InitFromPrototype(IMapObject prototype)
