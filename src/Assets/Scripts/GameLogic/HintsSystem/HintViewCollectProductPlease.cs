@@ -56,7 +56,10 @@ namespace Assets.Scripts.GameLogic.HintsSystem
                 actionShip.SetCamera(troubleBuildingMapObject.MapPosition + troubleBuildingMapObject.Dimensions, CameraZoomValue);
             };
             actionShip.BuildingWithReadyProducts = hint.TroubleBuildingID;
-            ActionsToDoList[0].SetDependencyWithAction(actionShip.PreActivateIsCompletedCheck);
+            if (ActionsToDoList.Count > 0)
+            {
+                ActionsToDoList[0].SetDependencyWithAction(actionShip.PreActivateIsCompletedCheck);
+            }
             ActionsToDoList.Add(actionShip);
             ActionCompletedCallback();
         }
