@@ -52,10 +52,13 @@ namespace Assets.Scripts.GameLogic.HintsSystem
             actionSendOrder.Init(ActionCompletedCallback, TutorialViewSharedControls.TutorialLookAtControllerOverlay, null, false, this, VeilParams.Default);
             actionSendOrder.OnActivate = delegate ()
             {
-                jSignalOnOrderCompleted.AddListener(delegate (IOrderSlot slot, Id<AllaVex.GameLogic.BuildingSystem.City.Models.Api.IBusinessSector> sectorID)
+                Action<IOrderSlot, Id<AllaVex.GameLogic.BuildingSystem.City.Models.Api.IBusinessSector>> onOrderCompleted = null;
+                onOrderCompleted = delegate (IOrderSlot slot, Id<AllaVex.GameLogic.BuildingSystem.City.Models.Api.IBusinessSector> sectorID)
                 {
+                    jSignalOnOrderCompleted.RemoveListener(onOrderCompleted);
                     actionSendOrder.DoCompleteAction(false);
-                });
+                };
+                jSignalOnOrderCompleted.AddListener(onOrderCompleted);
             };
             ActionsToDoList.Add(actionSendOrder);
 
