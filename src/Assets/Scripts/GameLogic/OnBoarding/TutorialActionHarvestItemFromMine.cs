@@ -52,7 +52,7 @@ public class TutorialActionHarvestItemFromMine : TutorialAction
         base.Activate(fullGUIBlocker);
         if (_mine != null)
         {
-            _mine.jOnProductProduceAndCollectSignal.AddOnce(OnMineCollected);
+            _mine.jOnProductProduceAndCollectSignal.AddListener(OnMineCollected);
             return;
         }
         DoCompleteAction();
@@ -62,6 +62,7 @@ public class TutorialActionHarvestItemFromMine : TutorialAction
     {
         if (mapObject == _mine && id == ProductId)
         {
+            _mine.jOnProductProduceAndCollectSignal.RemoveListener(OnMineCollected);
             DoCompleteAction();
         }
     }
