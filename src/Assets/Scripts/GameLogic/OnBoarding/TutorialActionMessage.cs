@@ -67,7 +67,8 @@ public class TutorialActionMessage : TutorialAction
         if(_currentTimer!=null)
             _currentTimer.CancelTimeout();
         _currentTimer = null;
-        _cachedFullGUIBlockerButton.onClick.RemoveListener(OnTapInput);
+        if(_cachedFullGUIBlockerButton!=null)
+            _cachedFullGUIBlockerButton.onClick.RemoveListener(OnTapInput);
         ((Component) (FullGUIBlocker)).GetComponent<UIPanelView>().Hide();
         RemoveListeners();
         base.DoCompleteAction(isCancel);
