@@ -318,6 +318,10 @@ namespace AllaVex.GameLogic.ServerCommunication.Models.Api
             {
                 jDebug.Log("BindDeviceIdToSocialNetwork response: " + responseText, true);
                 AccessToken = GetAccessTokenFromResponce(responseText);
+                if (callbackAction != null)
+                {
+                    callbackAction();
+                }
             };
 
             Dictionary<string, string> parameters = new Dictionary<string, string>
