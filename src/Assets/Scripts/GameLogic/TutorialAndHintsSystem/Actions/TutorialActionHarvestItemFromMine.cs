@@ -55,6 +55,8 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
         {
             if (mapObject == _mine && id == ProductId)
                 DoCompleteAction();
+            else if (!IsCompleted)
+                _mine.jOnProductProduceAndCollectSignal.AddOnce(OnMineCollected);
         }
     }
 }
