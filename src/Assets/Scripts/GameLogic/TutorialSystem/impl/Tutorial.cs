@@ -126,6 +126,8 @@ namespace Assets.Scripts.GameLogic.TutorialSystem.impl
 					jSignalOnTutorialStepChanged.Dispatch(CurrentStep);
 					onJumped();
 				});
+			else
+				onJumped();
 		}
 
 		public GameObject FindObjectInShop(BuildingsShopPanelView buildingsShopPanelView, Id_IMapObjectType typeToFind)
