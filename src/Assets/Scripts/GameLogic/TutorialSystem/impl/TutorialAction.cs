@@ -355,6 +355,15 @@ namespace Assets.Scripts.GameLogic.TutorialSystem.impl
             {
                 jSignalMineProduceSlotFinished.RemoveListener(OnSlotFinished);
             }
+            if ((_additionalSignalsToCompleteAction & AdditionalSignalsToCompleteType.CropsGrowing) == AdditionalSignalsToCompleteType.CropsGrowing && jOnChangeGrowingState != null)
+            {
+                jOnChangeGrowingState.RemoveListener(OnCropReady);
+            }
+            if (_callFuncTimer != null)
+            {
+                _callFuncTimer.CancelTimeout();
+                _callFuncTimer = null;
+            }
             if (IsCompleted)
             {
                 return;
