@@ -52,6 +52,11 @@ public class TutorialActionRoadBuilded : TutorialAction
     {
         base.Activate(fullGUIBlocker);
         _currentPositions = new List<Vector2>();
+        foreach (var obj in jGameManager.CurrentCityMapView.Objects)
+            if (obj.MapObjectModel != null &&
+                obj.MapObjectModel.MapObjectType == AllaVex.GameLogic.BuildingSystem.MapObjects.Models.api.MapObjectintTypes.Road &&
+                NeedPositionsList.Contains(obj.MapObjectPosition) && !_currentPositions.Contains(obj.MapObjectPosition))
+                _currentPositions.Add(obj.MapObjectPosition);
         jSignalRoadCreate.AddListener(OnRoadWasCreated);
         jSignalRoadRemove.AddListener(OnRoadWasRemoved);
         ChangeCollidersState(false);
