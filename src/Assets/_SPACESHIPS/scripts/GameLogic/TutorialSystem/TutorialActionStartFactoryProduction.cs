@@ -59,7 +59,7 @@ public class TutorialActionStartFactoryProduction : TutorialAction
                 return;
             }
 		    //if no need product - check target building
-		    else if (TargetBuilding != null && target.MapID == TargetBuilding)
+		    else if (Product == null && TargetBuilding != null && target.MapID == TargetBuilding)
 		    {
 		        jSignalFactoryProduceSlotStarted.RemoveListener(OnStarted);
 		        jSignalOnMineProduceSlotStarted.RemoveListener(OnStarted);
