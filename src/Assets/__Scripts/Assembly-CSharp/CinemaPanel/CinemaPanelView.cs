@@ -181,6 +181,7 @@ namespace AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel
                 if (rewards == null)
                 {
                     jDebug.LogError("Get video reward form server returns null");
+                    _isWaitForServer = false;
                     return;
                 }
 
@@ -234,6 +235,7 @@ namespace AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel
                     if (rewards == null)
                     {
                         jDebug.LogError("Get video enabled rewards form server returns null");
+                        _isWaitForServer = false;
                         return;
                     }
 
@@ -261,6 +263,14 @@ namespace AllaVex.Engine.UI.Extensions.MapObjects.CinemaPanel
                 jBuildSettings.FiberVideoSecretKey,
                 delegate (List<IAwardAction> rewards)
                 {
+                    if (rewards == null)
+                    {
+                        jDebug.LogError("Clime video reward form server returns null");
+                        _isWaitForServer = false;
+                        UpdatePanel();
+                        return;
+                    }
+
                     for ( int i = 0; i < rewards.Count; i++)
                     {
                         rewards[i].Execute();
