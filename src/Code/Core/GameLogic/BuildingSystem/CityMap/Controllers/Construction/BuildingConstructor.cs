@@ -41,6 +41,7 @@ namespace AllaVex.GameLogic.BuildingSystem
         {
             get
             {
+                if (SelectedModel == null || SelectedObjectView == null) return false;
                 var ignore = new List<IMapObject> {SelectedModel};
                 var finalPosition = SelectedObjectView.DragComponent.NewPosition.ToVector2F();
                 return SelectedModel != null && SelectedObjectView != null 
