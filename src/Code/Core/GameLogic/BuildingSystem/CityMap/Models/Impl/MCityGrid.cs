@@ -191,7 +191,7 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             {
                 for (int y = start.intY; y < end.intY; y++)
                 {
-                    if (this[x, y].Value != null && this[x, y].Value != mapObject)
+                    if (IsPositionCorrect(x, y) && this[x, y].Value != null && this[x, y].Value != mapObject)
                     {
                         isObjectAlreadyThere = false;
                         break;
@@ -233,7 +233,8 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
                 for (int x = start.intX; x < end.intX; x++)
                     for (int y = start.intY; y < end.intY; y++)
                     {
-                        this[x, y].Value = null;
+                        if (IsPositionCorrect(x, y))
+                            this[x, y].Value = null;
                     }
 
                 OnMapCellsSignal.Dispatch(start, end, CellTileType.Free,new ObjectFromSignal<ICityMap>(CityMap));
