@@ -64,10 +64,14 @@ namespace Assets.LanraRa.GeneratedTileMap
             _mesh.triangles = triangles;
             _mesh.RecalculateNormals();
 
-            var meshFilter = GetComponent<MeshFilter>() ?? gameObject.AddComponent<MeshFilter>();
+            var meshFilter = GetComponent<MeshFilter>();
+            if (meshFilter == null)
+                meshFilter = gameObject.AddComponent<MeshFilter>();
             meshFilter.mesh = _mesh;
 
-            var meshRenderer = GetComponent<MeshRenderer>() ?? gameObject.AddComponent<MeshRenderer>();
+            var meshRenderer = GetComponent<MeshRenderer>();
+            if (meshRenderer == null)
+                meshRenderer = gameObject.AddComponent<MeshRenderer>();
             meshRenderer.material = material;
         }
 
