@@ -59,6 +59,10 @@ namespace AllaVex.GameLogic.TrafficSystem
                     currentNodeIndex = minIndex;
                 }
             }
+            if (nodeDatas[end.NodeIndex].Distance == float.MaxValue)
+            {
+                return new List<RoadGraphNode>();
+            }
             nodeDatas[end.NodeIndex].Path.Add(end);
             return nodeDatas[end.NodeIndex].Path;
         }
