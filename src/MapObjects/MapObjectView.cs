@@ -301,7 +301,10 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects {
         }
 
         public virtual void OnPop() {
-            CacheMonobehavior.GetCacheComponent<Collider>().enabled = true;
+            var collider = CacheMonobehavior.GetCacheComponent<Collider>();
+            if (collider != null) {
+                collider.enabled = true;
+            }
             CacheMonobehavior.CachedGameObject.SetActive(true);
         }
 
