@@ -158,7 +158,7 @@ public class OrderBoxStand : View, IPullableObject, ICloneable
 
     public void DestroyObject()
     {
-        Destroy(this);
+        Destroy(gameObject);
     }
 
     #endregion
