@@ -228,7 +228,8 @@ namespace AllaVex.GameLogic.GameManager.Models.api {
                     CurrentProfileId,
                     _currentFriendCityMapData.UserCity,
                     sectorId,
-                    _currentFriendCityMapData.AvaliableSectorsIDs);
+                    _currentFriendCityMapData.AvaliableSectorsIDs,
+                    _friendCityInfo);
             }
             else {
                 LoadCityMapSector(PlayerProfile.Id, cityId, sectorId, PlayerProfile.AvailableBusinessSectors);
