@@ -302,7 +302,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
                             {
                                 CurrentTutorialLookAtController =jTutorialViewSharedControls.TutorialLookAtControllerOverlay;
                             }
-                            else if (canvas.renderMode == RenderMode.WorldSpace)
+                            else
                             {
                                 CurrentTutorialLookAtController =jTutorialViewSharedControls.TutorialLookAtControllerWorldSpace;
                             }
@@ -424,6 +424,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
             {
                 return;
             }
+            _callFuncTimer?.CancelTimeout();
             if (NeedDisableBuildingsColliders)
             {
 				ChangeCollidersState(true, null);
@@ -508,6 +509,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
             IsCameraSet = false;
             _blockOtherElements = false;
             ObjectToHighlight = null;
+            _callFuncTimer?.CancelTimeout();
             GetObjectToHighlight = null;
             OnActivate = null;
             OnActivateCompleted = null;
