@@ -90,7 +90,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 		/// </summary>
 		private void OnRoadWasCreated(RoadMapObjectView obj)
 		{
-			if (!this._currentPositions.Contains(obj.MapObjectPosition))
+			if (!this._currentPositions.Contains(obj.MapObjectPosition) && this.IsNeedPosition(obj.MapObjectPosition))
 			{
 				this._currentPositions.Add(obj.MapObjectPosition);
 			}
@@ -124,6 +124,21 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 			{
 				this.DoCompleteAction(false);
 			}
+		}
+
+		/// <summary>
+		/// Check if position is one of the needed positions.
+		/// </summary>
+		private bool IsNeedPosition(Vector2 position)
+		{
+			foreach (var needPosition in this.NeedPositionsList)
+			{
+				if ((int)position.x == needPosition.intX && (int)position.y == needPosition.intY)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 		#endregion
 	}
