@@ -299,7 +299,7 @@ namespace AllaVex.GameLogic.Quests
 
                         ISupplyFoodMapBuilding building = map.GetMapObject(foodSupplyBuildingId) as ISupplyFoodMapBuilding;
 
-                        if (IsAchievedInFoodSupply(building))
+                        if (building != null && IsAchievedInFoodSupply(building))
                         {
                             return true;
                         }
@@ -316,7 +316,7 @@ namespace AllaVex.GameLogic.Quests
 
                         IEntertainmentBuilding building = map.GetMapObject(happinessCoveredBuildingId) as IEntertainmentBuilding;
 
-                        if (IsAchievedInHappiness(building))
+                        if (building != null && IsAchievedInHappiness(building))
                         {
                             return true;
                         }
@@ -339,7 +339,7 @@ namespace AllaVex.GameLogic.Quests
 
                     IPowerPlantMapObject building = map.GetMapObject(batteryCoveredBuildingId) as IPowerPlantMapObject;
 
-                    if (IsAchievedInElectricity(building))
+                    if (building != null && IsAchievedInElectricity(building))
                     {
                         return true;
                     }
