@@ -47,6 +47,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
         {
             if (!isWaitingForAoeType)
             {
+                isWaitingForAoeType = true;
                 jServerCommunicator.SwitchAoeLayoutType(GetMapIDString, newType, false, HappinessAoeChangedVerificated);
             }
             else
@@ -154,6 +155,8 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
             {
                 var id = buildings[i];
                 var building = (IBuildingNeedHappiness) gameMap.GetMapObjectById(id);
+                if (building.HappinessCoverBuildings == null)
+                    building.HappinessCoverBuildings = new List<Id<IMapObject>>();
                 if (!building.HappinessCoverBuildings.Contains(MapID))
                     building.HappinessCoverBuildings.Add(MapID);
             }
