@@ -13,6 +13,7 @@ namespace AllaVex.Engine.UI.UIAnimations
         public override void Play()
         {
             TargetAnimation.clip = TargetClip;
+            TargetAnimation[TargetClip.name].speed = 1f;
             TargetAnimation.Play();
             base.Play();
         }
