@@ -17,8 +17,8 @@ namespace UnityEngine
             public float duration = 5f;
             public bool loop = true;
             public float simulationSpeed = 1f;
-            public float startDelay;
-            public float startLifetime = 5f;
+            public MinMaxCurve startDelay;
+            public MinMaxCurve startLifetime = 5f;
             public float startSpeed = 5f;
             public float startSize = 1f;
             public Color startColor = Color.white;
@@ -107,6 +107,14 @@ namespace UnityEngine
         private ParticleSystem[] Systems(bool withChildren) =>
             withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
 
+        /// <summary>A module's value that Unity lets be a curve; the stand-in keeps its constant.</summary>
+        public struct MinMaxCurve
+        {
+            public float constantMax;
+
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve { constantMax = constant };
+        }
+
         public struct MainModule
         {
             private readonly ParticleSystem _ps;
@@ -115,8 +123,8 @@ namespace UnityEngine
             public float duration { get => _ps._s.duration; set => _ps._s.duration = value; }
             public bool loop { get => _ps._s.loop; set => _ps._s.loop = value; }
             public float simulationSpeed { get => _ps._s.simulationSpeed; set => _ps._s.simulationSpeed = value; }
-            public float startDelay { get => _ps._s.startDelay; set => _ps._s.startDelay = value; }
-            public float startLifetime { get => _ps._s.startLifetime; set => _ps._s.startLifetime = value; }
+            public MinMaxCurve startDelay { get => _ps._s.startDelay; set => _ps._s.startDelay = value; }
+            public MinMaxCurve startLifetime { get => _ps._s.startLifetime; set => _ps._s.startLifetime = value; }
             public float startSpeed { get => _ps._s.startSpeed; set => _ps._s.startSpeed = value; }
             public float startSize { get => _ps._s.startSize; set => _ps._s.startSize = value; }
             public Color startColor { get => _ps._s.startColor; set => _ps._s.startColor = value; }

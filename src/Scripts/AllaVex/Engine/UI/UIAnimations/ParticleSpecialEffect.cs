@@ -133,7 +133,7 @@ namespace AllaVex.Engine.UI.UIAnimations
             }
 
             _elapsed += Time.deltaTime;
-            if (_elapsed >= main.startDelay + main.duration + main.startLifetime)
+            if (_elapsed >= main.startDelay.constantMax + main.duration + main.startLifetime.constantMax)
             {
                 Stop();
             }
