@@ -99,10 +99,8 @@ public class ProductsProducedCondition : Condition, IProductsProducedCondition
             }
 
             _currentCount += count;
-            if (!CheckIsAchieved())
-            {
-                jOnAchievementUpdateSignal.Dispatch(this);
-            }
+            CheckIsAchieved();
+            jOnAchievementUpdateSignal.Dispatch(this);
         }
     }
 
