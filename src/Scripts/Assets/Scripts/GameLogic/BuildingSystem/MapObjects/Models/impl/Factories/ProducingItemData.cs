@@ -77,7 +77,8 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.impl.Factories
             result.IncomingProducts = new Dictionary<Id<Product>, int>(this.IncomingProducts);
             result.OutcomingProducts = this.OutcomingProducts;
             result.Amount = this.Amount;
-            result.ProducingTime = this.ProducingTime;
+            result._producingTime = this._producingTime;
+            result.jHardTutorial = this.jHardTutorial;
             result.IsBoosted = this.IsBoosted;
             return result;
         }
