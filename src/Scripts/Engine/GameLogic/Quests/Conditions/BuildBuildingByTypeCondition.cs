@@ -163,7 +163,7 @@ namespace AllaVex.GameLogic.Quests
                 CurrentCount += map.MapObjects.Count(b => {
 
                     return b.MapObjectType == BuildingType 
-                        && b.Level == Level 
+                        && b.Level >= Level 
                         && b.IsConstructed;                
                 });
             }
