@@ -142,22 +142,27 @@ namespace AllaVex.Engine.UI.Extensions.Agricultural
 
         public void Switch(bool forward)
         {
-            if(forward)
+            var startField = _currentField;
+            do
             {
-                _currentField = _currentField.Next;
-                if (_currentField == null)
+                if(forward)
                 {
-                    _currentField = _fieldList.First;
+                    _currentField = _currentField.Next;
+                    if (_currentField == null)
+                    {
+                        _currentField = _fieldList.First;
+                    }
+                }
+                else
+                {
+                    _currentField = _currentField.Previous;
+                    if (_currentField == null)
+                    {
+                        _currentField = _fieldList.Last;
+                    }
                 }
             }
-            else
-            {
-                _currentField = _currentField.Previous;
-                if (_currentField == null)
-                {
-                    _currentField = _fieldList.Last;
-                }
-            }
+            while (_currentField != startField && _currentField.Value.IsHarvesting);
             CurrentModel = _currentField.Value;
             _isSwitched = true;
             RemoveListeners();
