@@ -419,6 +419,9 @@ namespace AllaVex.Engine.UI.Extensions.BuildingsShopPanel
             SignalOnBuyBuilding.RemoveAllListeners();
             SignalOnBuyBuilding.RemoveAllOnceListeners();
 
+            SignalOnInfoButtonClick.RemoveAllListeners();
+            SignalOnInfoButtonClick.RemoveAllOnceListeners();
+
             // Удалить данные.
             CurrentMapObject = null;
             _currnetBuildingAtlasSprite = null;
