@@ -158,11 +158,7 @@ namespace  AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             for (int i = 0, iMax = CityMaps.Count; i < iMax; i++)
             {
                 ICityMap map = CityMaps[i];
-                IMapObject o = map.MapObjects.Find(o1 => o1.MapObjectType == mapObjectType);
-                if (o != null)
-                {
-                    objects.Add(o);
-                }
+                objects.AddRange(map.MapObjects.FindAll(o1 => o1.MapObjectType == mapObjectType));
             }
             return objects;
         }
