@@ -266,7 +266,7 @@ namespace AllaVex.GameLogic.PlayerProfile.Models.Api
 				else
 				{
 					++BurgersEnergy;
-					StartBurgerTimer(BurgersFullCooldown - jRestaurant.CooldownTime);
+					StartBurgerTimerByCooldown(BurgersFullCooldown - jRestaurant.CooldownTime);
 				}
 			}
 		}
