@@ -619,6 +619,7 @@ namespace AllaVex
 			SetField(TutorialControls, "_loaderPanel", LoaderPanel);
 			SetField(TutorialControls, "_cloudAnimation", Camera.CloudAnimation);
 			SetField(TutorialControls, "_confirmBuildButton", constractConfirm.BuildButton);
+			SetField(TutorialControls, "_popupConfirmButton", buyPopup.YesButton);
 			FillReferences(TutorialControls, 4);
 			// the skip button (hidden until a step starts in a build that allows skipping) skips the hard tutorial
 			var skipTutorial = TutorialControls.transform.Find("_skipTutorialButton").GetComponent<Button>();

@@ -64,7 +64,7 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 
         public Button ConfirmBuildButton => _confirmBuildButton;
 
-        public Button PopupConfirmButton => _confirmBuildButton;
+        public Button PopupConfirmButton => _popupConfirmButton;
 
         public Button CityBuildingsButton
         {
