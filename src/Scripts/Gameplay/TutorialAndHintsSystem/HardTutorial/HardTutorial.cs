@@ -124,6 +124,10 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.HardTutorial
                onJumped();
             });
          }
+         else
+         {
+            onJumped();
+         }
       }
    }
 }
