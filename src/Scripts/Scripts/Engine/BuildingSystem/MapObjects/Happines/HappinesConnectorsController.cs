@@ -64,7 +64,10 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects.Happines
             Vector3[] positions = {Vector3.zero, Vector3.zero};
             RoadGraphNode node;
             var lineTarget = FindBuildingGraphConnector(target, out node);
-            linesToConnect.Add(lineTarget);
+            if (lineTarget != null)
+            {
+                linesToConnect.Add(lineTarget);
+            }
 
             Vector3 centerOffset = new Vector3(0.5f, 0f, 0.5f);
             for (int i = 0; i < linesToConnect.Count; i++)
@@ -130,6 +133,7 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects.Happines
             for (int i = 0; i < 4; i++)
             {
                 startPosition += _roadSearchOffset[i];
+                buildingLength = i % 2 == 0 ? building.Dimensions.X : building.Dimensions.Y;
                 
                 for (int j = 0; j < buildingLength; j++)
                 {
