@@ -155,6 +155,12 @@ namespace AllaVex.GameLogic.SocialCommunicator.impl
 			if (FB.IsLoggedIn)
 			{
 				jDebug.Log("User was logged in some earlier, returning");
+				var loggedInResult = new AuthorizeResult(true, ActiveProfile, this);
+				if (callback != null)
+				{
+					callback(loggedInResult);
+				}
+				jSignalOnAuthorizeSocialProfile.Dispatch(loggedInResult);
 				return;
 			}
 
@@ -235,9 +241,18 @@ namespace AllaVex.GameLogic.SocialCommunicator.impl
                     {
                         Dictionary<string, string> dictionary = (Dictionary<string, string>)_stringSerializer.Deserialize(result.RawResult, typeof(Dictionary<string, string>));
                         user.userName = dictionary["first_name"] + " " + dictionary["last_name"];
-                        user.Gender = dictionary["gender"];
+                        user.Gender = dictionary.ContainsKey("gender") ? dictionary["gender"] : string.Empty;
                         if (!user.isFriend)
                         {
+                            Action dispatchProfileData = delegate
+                            {
+                                jSignalOnProfileDataRecieved.Dispatch(new UserProfileEventData
+                                {
+                                    BirthYear = user.BirthYear,
+                                    Gender = ((user.Gender.ToLower() == "male") ? Gender.Male : ((user.Gender.ToLower() == "female") ? Gender.Female : Gender.Unknown)),
+                                    Name = user.userName
+                                });
+                            };
                             string format = "MM/dd";
                             DateTime result4;
 
@@ -250,6 +265,7 @@ namespace AllaVex.GameLogic.SocialCommunicator.impl
                                     DateTime.TryParseExact(dictionary["birthday"], format, null, DateTimeStyles.None, out result4);
                                 }
                                 user.BirthYear = result4.Year;
+                                dispatchProfileData();
                             }
                             else
                             {
@@ -264,18 +280,14 @@ namespace AllaVex.GameLogic.SocialCommunicator.impl
                                         int num = ageRangeResult.RawResult.IndexOf("age_range");
                                         if (num < 0)
                                         {
+                                            dispatchProfileData();
                                             return;
                                         }
                                         user.BirthYear = DateTime.Now.Year - int.Parse(Regex.Match(ageRangeResult.RawResult.Substring(num), "\\d+").Value, NumberFormatInfo.InvariantInfo);
                                     }
+                                    dispatchProfileData();
                                 });
                             }
-                            jSignalOnProfileDataRecieved.Dispatch(new UserProfileEventData
-                            {
-                                BirthYear = user.BirthYear,
-                                Gender = ((user.Gender.ToLower() == "male") ? Gender.Male : ((user.Gender.ToLower() == "female") ? Gender.Female : Gender.Unknown)),
-                                Name = user.userName
-                            });
                         }
                         FB.API("/" + user.id + "/picture?width=128&height=128", HttpMethod.GET, delegate (IGraphResult fbResult)
                         {
