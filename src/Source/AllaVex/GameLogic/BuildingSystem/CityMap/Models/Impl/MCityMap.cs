@@ -315,6 +315,8 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
             CityGrid.Height  = MapSize.Height;
             CityGrid.CityMap = this;
 
+            ClearCache();
+
             foreach ( IMapObject mapObject in MapObjects )
             {
                 IMapObject mapObjectLocalCopy = mapObject;
@@ -326,6 +328,8 @@ namespace AllaVex.GameLogic.BuildingSystem.CityMap.Models.Impl
 
                     mapObjectLocalCopy.SectorId = BusinessSectorId;
                     mapObjectLocalCopy.InitializeBuildingTimers();
+
+                    CacheMapObject( mapObjectLocalCopy );
                 }
 
                 CityGrid.SetMapObject( mapObjectLocalCopy.MapPosition, mapObjectLocalCopy );
