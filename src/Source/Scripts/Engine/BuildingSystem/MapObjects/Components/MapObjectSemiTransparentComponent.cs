@@ -77,7 +77,10 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects.Components
             Target.CacheMonobehavior.CachedRender.sharedMaterial.color
                                                         =  color;
             
-            Target.StaticAnimationsComponent.SwitchAnimationsRenders(false);
+            if(Target.StaticAnimationsComponent != null)
+            {
+                Target.StaticAnimationsComponent.SwitchAnimationsRenders(false);
+            }
             IsSemiTransparentActive                     =  true;
         }
 
