@@ -133,6 +133,7 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects.Components
             jSignalOnInitMap.RemoveListener(OnCityMapInit);
             jSignalOnConstructControllerChangeState.RemoveListener(OnChangeConstractController);
             jOnProductProduceAndCollectSignal.RemoveListener(OnProductCollect);
+            jUserLevelUpSignal.RemoveListener(OnLevelUp);
 
             if(_attentionComponent != null)
             {
