@@ -129,7 +129,7 @@ namespace AllaVex.GameLogic.Quests
             _currentCount = 0;
             foreach (var cy in jPlayerProfile.UserCity.CityMaps)
             {
-                _currentCount += cy.MapObjects.Count(b => b.ObjectTypeID == BuildingId && b.Level == Level && b.IsConstructed);
+                _currentCount += cy.MapObjects.Count(b => b.ObjectTypeID == BuildingId && b.Level >= Level && b.IsConstructed);
             }
             CheckForAchiev();
         }
