@@ -62,6 +62,7 @@ namespace Assets.Scripts.GameLogic.HintsSystem
 
         private bool _hintsSorted;
         private int _shopNotificationCount;
+        private int _questNotificationCount;
 
         private IHint _hintToLaunch;
         
@@ -126,6 +127,7 @@ namespace Assets.Scripts.GameLogic.HintsSystem
         
         private void SaveQuestNotificationCount(int newValue)
         {
+            _questNotificationCount = newValue;
         }
 
         public void InitSignals()
@@ -175,7 +177,7 @@ namespace Assets.Scripts.GameLogic.HintsSystem
 
             jOnQuestNotificationChanged.RemoveListener(SaveQuestNotificationCount);
             jOnQuestNotificationChanged.AddListener(DispatchNewQuestAvailableHint);
-            jOnQuestNotificationChanged.Dispatch(_shopNotificationCount);
+            jOnQuestNotificationChanged.Dispatch(_questNotificationCount);
 
             jSignalOnCapacityChanged.AddListener(DispatchIncreaseWarehouseHint);
             
@@ -346,7 +348,10 @@ namespace Assets.Scripts.GameLogic.HintsSystem
                 jDebug.Log(string.Format("<color=#99FFFF>HintSystem:</color> data with key {0} and value {1} has been writed to PlayerPrefs", hintKey, PlayerPrefs.GetInt(hintKey)));
             }
 
-            IsSomeHintNowWorking = false;
+            if (IsSomeHintNowWorking && hintToRemove.IsSame(_hintToLaunch))
+            {
+                IsSomeHintNowWorking = false;
+            }
 
             if (_hintsList.Count == 0)
             {
@@ -437,9 +442,10 @@ namespace Assets.Scripts.GameLogic.HintsSystem
             CurrentHintType = _hintToLaunch.HintType;
             IsSomeHintNowWorking = true;
 
-            jSignalLaunchHint.Dispatch(_hintToLaunch, isCancelHint =>
+            var launchedHint = _hintToLaunch;
+            jSignalLaunchHint.Dispatch(launchedHint, isCancelHint =>
             {
-                RemoveHint(_hintToLaunch, isCancelHint);
+                RemoveHint(launchedHint, isCancelHint);
             });
         }
 
