@@ -122,7 +122,11 @@ namespace AllaVex.Engine.Utilities {
         }
 
         protected virtual void Update() {
-            if(!IsEnabled || IsPaused) return;
+            if(!IsEnabled) return;
+            if(IsPaused) {
+                _lastFrameTime = TimeOptimizator.RealtimeSinceStartup;
+                return;
+            }
 
             var deltaTime = DeltaTime;
             _currentTime += deltaTime;
@@ -133,7 +137,8 @@ namespace AllaVex.Engine.Utilities {
 
                 if(_onFinishedAction != null) {
                     _onFinishedAction();
-                    CancelTimeout();
+                    if(!IsEnabled)
+                        CancelTimeout();
                 }
             }
 
