@@ -79,7 +79,7 @@ public class ResearchCondition : Condition, IResearchCondition
 
     public override void InitLocalStateData()
     {
-        _researchesCount = CityStatistics.ResearchCount;
+        _researchesCount = CityStatistics.ResearchCount - 1;
         ResearchComplete();
     }
 
