@@ -92,10 +92,8 @@ public class WinBurgerGameCondition : Condition, IWinBurgerGameCondition
     {
         CurrentCountOfWins += 1;
 
-        if (!CheckForAchieve())
-        {
-            jOnAchievementUpdateSignal.Dispatch(this);
-        }
+        CheckForAchieve();
+        jOnAchievementUpdateSignal.Dispatch(this);
     }
 
     private bool CheckForAchieve()
