@@ -634,6 +634,8 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Hints
                     if (jAdsWrapper.IsVideoAdAvailable)
                     {
                         var building = jGameManager.CurrentUserCity.GetMapObjectInCityByType(MapObjectintTypes.Cinema);
+                        if (building == null)
+                            return null;
                         IHint hint = jInjectionBinder.GetInstance<IHint>();
                         hint.TroubleBuildingID = building.MapID;
                         hint.TroubleBuildingTypeID = building.ObjectTypeID;
