@@ -212,7 +212,7 @@ namespace AllaVex.Engine.EnviromentMap
 
 	    public void DestroyObject()
 	    {
-		    DestroyObject(this);
+		    DestroyObject(gameObject);
 		}
     }
 }

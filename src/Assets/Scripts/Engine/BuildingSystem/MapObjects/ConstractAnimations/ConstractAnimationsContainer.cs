@@ -108,7 +108,7 @@ namespace AllaVex.Engine.BuildingSystem.MapObjects.ConstractAnimations
 
         public void DestroyObject()
         {
-            Destroy(this);
+            Destroy(gameObject);
         }
 
         #endregion

@@ -160,7 +160,7 @@ namespace AllaVex.Engine.UI.Views.WorldSpaceUI
 
         public void DestroyObject()
         {
-            Destroy(obj:this);
+            Destroy(obj:gameObject);
 
         }
         #endregion

@@ -263,7 +263,7 @@ namespace AllaVex.Engine.UI.Views.WorldSpaceUI
 
         public void DestroyObject()
         {
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Assets.Scripts.Engine.UI.Views.WorldSpaceUI
 
         public void DestroyObject()
         {
-            Destroy(this);
+            Destroy(gameObject);
         }
  
 
