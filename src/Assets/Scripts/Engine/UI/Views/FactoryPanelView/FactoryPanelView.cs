@@ -470,7 +470,11 @@ namespace AllaVex.Engine.UI.Views.FactoryPanelView
                 _buyNewSlotPleaseLayout.SetActive(true);
                 return;
             }
-            _previewSlot.ShowProductPreview((receivedObject as DraggableProductItem).ItemImage.sprite);
+            var productItem = receivedObject as DraggableProductItem;
+            if (productItem != null)
+            {
+                _previewSlot.ShowProductPreview(productItem.ItemImage.sprite);
+            }
             HighlightBuilding();
         }
 
@@ -483,7 +487,11 @@ namespace AllaVex.Engine.UI.Views.FactoryPanelView
                 _buyNewSlotPleaseLayout.SetActive(true);
                 return;
             }
-            _previewSlot.ShowProductPreview((receivedObject as DraggableProductItem).ItemImage.sprite);
+            var productItem = receivedObject as DraggableProductItem;
+            if (productItem != null)
+            {
+                _previewSlot.ShowProductPreview(productItem.ItemImage.sprite);
+            }
         }
 
         private void DragObjectExit(IDraggableItem receivedObject, DragReceiver sender)
