@@ -243,7 +243,7 @@ namespace Assets.Scripts.GameLogic.BuildingSystem.MapObjects.Models.impl.Mines
             toCopy.ProductionRules = ProductionRules;
             toCopy.MaximalSlotsCount = MaximalSlotsCount;
             toCopy.AvailableSlotsCount = AvailableSlotsCount = 1;
-            toCopy.CurrentProduceSlots = CurrentProduceSlots;
+            toCopy.CurrentProduceSlots = new List<IProduceSlot>(CurrentProduceSlots);
             toCopy.AvaliableProducingGoods = AvaliableProducingGoods;
             toCopy.EnergyUsage = EnergyUsage;
             toCopy.FreeSlotsCout = FreeSlotsCout;
