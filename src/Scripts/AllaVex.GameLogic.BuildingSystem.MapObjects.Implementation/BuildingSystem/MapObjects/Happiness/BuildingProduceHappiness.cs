@@ -171,7 +171,7 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Models.Happiness
             {
                 var id = buildings[i];
                 var building = (IBuildingNeedHappiness) gameMap.GetMapObjectById(id);
-                if (building.HappinessCoverBuildings.Contains(MapID))
+                if (building.HappinessCoverBuildings != null && building.HappinessCoverBuildings.Contains(MapID))
                     building.HappinessCoverBuildings.Remove(MapID);
             }
 
