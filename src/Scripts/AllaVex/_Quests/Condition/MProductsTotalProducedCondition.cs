@@ -76,8 +76,8 @@ public class MProductsTotalProducedCondition : Condition, IProductsTotalProduced
 
         _currentProducedProducts += count;
 
-        if (!CheckIsAchieved())
-            jOnAchievementUpdateSignal.Dispatch(this);
+        CheckIsAchieved();
+        jOnAchievementUpdateSignal.Dispatch(this);
     }
 
     private bool CheckIsAchieved()

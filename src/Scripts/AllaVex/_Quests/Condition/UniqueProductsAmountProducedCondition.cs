@@ -78,10 +78,8 @@ public class MUniqueProductsAmountProducedCondition : Condition, IUniqueProducts
 
         _currentProducedProducts += count;
         
-        if (!CheckIsAchieved())
-        {
-            jOnAchievementUpdateSignal.Dispatch(this);
-        }
+        CheckIsAchieved();
+        jOnAchievementUpdateSignal.Dispatch(this);
     }
 
     private bool CheckIsAchieved()
