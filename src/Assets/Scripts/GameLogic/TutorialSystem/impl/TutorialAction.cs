@@ -434,6 +434,11 @@ namespace Assets.Scripts.GameLogic.TutorialSystem.impl
             IsCameraSet = false;
             _blockOtherElements = false;
             ObjectToHighlight = null;
+            if (_callFuncTimer != null)
+            {
+                _callFuncTimer.CancelTimeout();
+                _callFuncTimer = null;
+            }
             GetObjectToHighlight = null;
             OnActivate = null;
             OnActivateCompleted = null;
