@@ -755,6 +755,8 @@ namespace Assets.Scripts.GameLogic.HintsSystem
         private void DispatchLetsWatchVideosHint(Id<IPlayerProfile> arg1, IUserCity arg2, ICityMap arg3)
         {
             var targetMapObject = jGameManager.CurrentUserCity.GetMapObjectInCityByType(MapObjectintTypes.Cinema);
+            if (targetMapObject == null)
+                return;
             IHint hint = jInjectionBinder.GetInstance<IHint>();
             hint.TroubleBuildingID = targetMapObject.MapID;
             hint.TroubleBuildingTypeID = targetMapObject.ObjectTypeID;
