@@ -70,6 +70,10 @@ namespace AllaVex.GameLogic.TutorialAndHintsSystem.Common
 			// Required variables initialization.
 			base.Activate();
 			_currentPositions = new List<Vector2>();
+			foreach (var mapObject in jGameManager.GetMapView(SectorID.GetBusinessSectorId()).Objects)
+				if (mapObject.MapObjectModel != null && mapObject.MapObjectModel.MapObjectType == MapObjectintTypes.Road
+				    && !_currentPositions.Contains(mapObject.MapObjectPosition) && IsNeedPosition(mapObject.MapObjectPosition))
+					_currentPositions.Add(mapObject.MapObjectPosition);
 			
 			jSignalRoadCreate.AddListener(OnRoadWasCreated);
 			jSignalRoadRemove.AddListener(OnRoadWasRemoved);					
