@@ -338,7 +338,7 @@ namespace AllaVex
 			Child("VisitButton", friendItem.gameObject).AddComponent<Button>().onClick.AddListener(friendItem.VisitFriendCity);
 			friendList.gameObject.SetActive(true);
 			_awakeAtStart.Add(friendList);
-			// friends' visits, the world choice, the game's exit and rate-us, the indicators (issue 27). The friend visit panel:
+			// friends' visits, the world choice, the game's exit and rate-us, the indicators. The friend visit panel:
 			// its mediator shows it when a friend's city has loaded, so it awakes with the scene, then hides; its back button
 			// leads home, its arrows scroll the friends (their items' prefab: an asset). The world choice panels: their
 			// mediators listen for their signals. The back key's view shows the exit popup, the rate-us controller the rate-us
@@ -866,7 +866,7 @@ namespace AllaVex
 			ConstractAnimations.AnimationViewPrefabs = new List<AllaVex.Engine.BuildingSystem.MapObjects.ConstractAnimations.ConstractAnimationView>();
 			var road = Child("Road", _prefabs);
 			road.AddComponent<BoxCollider>();
-			road.layer = LayerMask.NameToLayer("Buildings"); // taps (issue 20): the input's raycast takes a road for a map object, as the buildings
+			road.layer = LayerMask.NameToLayer("Buildings"); // taps: the input's raycast takes a road for a map object, as the buildings
 			var roadTile = Child("Tile", road);
 			roadTile.AddComponent<MeshFilter>();
 			roadTile.AddComponent<MeshRenderer>();
@@ -918,7 +918,7 @@ namespace AllaVex
 			SetField(Traffic, "_trafficControllers", new List<TrafficController> { townTraffic });
 
 
-			// the city's screens (issue 21): the HUD's other buttons (their clicks as the prefab wires them: the sectors' build
+			// the city's screens: the HUD's other buttons (their clicks as the prefab wires them: the sectors' build
 			// buttons, the remove-road button on its image's object, the gems and warehouse buttons on theirs, the buttons that
 			// have no field: quests, bank, coins, gems' info, auction, hints, chat, home, the population's, happiness' and profile's
 			// tooltips), the construction progress bar's speed-up button, the buy popup's yes button
@@ -1106,7 +1106,7 @@ namespace AllaVex
 			var building = Child(name, GlobalCityMap.gameObject);
 			building.AddComponent<BoxCollider>();
 			building.AddComponent<MeshFilter>(); // its blank mesh, which the lookers over it (its upgrade arrow, its hint) read
-			// the player's tap (issue 24): on the input's Buildings layer, at its place on the global map (the buildings in a row,
+			// the player's tap: on the input's Buildings layer, at its place on the global map (the buildings in a row,
 			// as their map positions; the global map south of the town, inside the camera's bounds)
 			building.layer = LayerMask.NameToLayer("Buildings");
 			building.transform.position = new Vector3(4f + 6f * (GlobalCityMap.transform.childCount - 1), 0f, -5f);

@@ -26,7 +26,7 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>The city's state through its screens (issue 22): taxes, the sub-sector unlock, energy, happiness, the HQs.</summary>
+	/// <summary>The city's state through its screens: taxes, the sub-sector unlock, energy, happiness, the HQs.</summary>
 	[Collection("GameServer")]
 	public class CityStateTests : GameTest
 	{

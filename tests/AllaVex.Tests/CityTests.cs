@@ -39,7 +39,7 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>The city's jobs (issue 6): building, roads, moving, upgrading, sub-sectors, taxes, renaming, the camera.</summary>
+	/// <summary>The city's jobs: building, roads, moving, upgrading, sub-sectors, taxes, renaming, the camera.</summary>
 	[Collection("GameServer")]
 	public class CityTests : GameTest
 	{

@@ -25,7 +25,7 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>Production (issue 7): agricultural fields and power plants, on the industry map of the stand-in's data.</summary>
+	/// <summary>Production: agricultural fields and power plants, on the industry map of the stand-in's data.</summary>
 	[Collection("GameServer")]
 	public class FieldsAndPowerTests : GameTest
 	{

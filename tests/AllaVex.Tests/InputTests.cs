@@ -13,7 +13,7 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>The mouse fed through the Unity stand-in's Input reaches the game (issue 20): InputLayerChecker raycasts the
+	/// <summary>The mouse fed through the Unity stand-in's Input reaches the game: InputLayerChecker raycasts the
 	/// scene's colliders and dispatches the taps, long taps, drags, swipes and the wheel.</summary>
 	[Collection("GameServer")]
 	public class InputTests : GameTest

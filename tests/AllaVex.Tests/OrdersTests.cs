@@ -30,7 +30,7 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>Orders: the sectors' order desks, the city order desk's trucks, the food supply stations (issue 8).</summary>
+	/// <summary>Orders: the sectors' order desks, the city order desk's trucks, the food supply stations.</summary>
 	[Collection("GameServer")]
 	public class OrdersTests : GameTest
 	{

@@ -32,7 +32,7 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>Production: factories, mines, agricultural fields, laboratory, warehouse, power plants (issue 7).</summary>
+	/// <summary>Production: factories, mines, agricultural fields, laboratory, warehouse, power plants.</summary>
 	[Collection("GameServer")]
 	public class ProductionTests : GameTest
 	{

@@ -27,7 +27,7 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>Quests, achievements, the daily bonus and level-up (issue 10); their screens (issue 25).</summary>
+	/// <summary>Quests, achievements, the daily bonus and level-up; their screens.</summary>
 	[Collection("GameServer")]
 	public class QuestsTests : GameTest
 	{

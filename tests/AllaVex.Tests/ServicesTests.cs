@@ -18,7 +18,7 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>Services: push and in-game notifications, sound, localization, settings (issue 13).</summary>
+	/// <summary>Services: push and in-game notifications, sound, localization, settings.</summary>
 	[Collection("GameServer")]
 	public class ServicesTests : GameTest
 	{

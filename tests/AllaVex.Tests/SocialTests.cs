@@ -31,7 +31,7 @@ using Xunit;
 
 namespace AllaVex.Tests
 {
-	/// <summary>The social part of the services (issue 13): Facebook sign-in, the friends and their cities, gifts and
+	/// <summary>The social part of the services: Facebook sign-in, the friends and their cities, gifts and
 	/// asks for help, and the analytics events of the player's actions.</summary>
 	[Collection("GameServer")]
 	public class SocialTests : GameTest
