@@ -36,10 +36,10 @@ namespace Assets.Scripts.GameLogic.SoftTutorial
             actionYouHaveEnoughUpgradeResources.Init(new System.Action(ActionCompletedCallback), this.TutorialViewSharedControls.TutorialLookAtControllerOverlay, null, false, this, veilParams, null);
             actionYouHaveEnoughUpgradeResources.SetReplic(Singleton<LocalizationMLS>.Instance.GetText("SOFT_TUTORIAL_HQUPGRADE1", false), ReplicCharacter.Girl, ReplicPosition.Left, CharacterExpression.LookAt, false);
             actionYouHaveEnoughUpgradeResources.OnActivate = delegate {
-                IMapObject obj2 = this.FindHQ();
-                if (obj2 != null)
+                IMapObject headQuarter = this.FindHQ();
+                if (headQuarter != null)
                 {
-                    actionYouHaveEnoughUpgradeResources.SetCamera(obj2.MapPosition + obj2.Dimensions, base.CameraZoomValue, 5f);
+                    actionYouHaveEnoughUpgradeResources.SetCamera(headQuarter.MapPosition + headQuarter.Dimensions, base.CameraZoomValue, 5f);
                 }
             };
             base.ActionsToDoList.Add(actionYouHaveEnoughUpgradeResources);
@@ -52,10 +52,10 @@ namespace Assets.Scripts.GameLogic.SoftTutorial
             actionLetsCheckHQ.TargetObjectType = MapObjectintTypes.HeadQuarter;
             actionLetsCheckHQ.SetReplic(Singleton<LocalizationMLS>.Instance.GetText("SOFT_TUTORIAL_HQUPGRADE2", false), ReplicCharacter.Girl, ReplicPosition.Left, CharacterExpression.LookAt, false);
             actionLetsCheckHQ.OnActivate = delegate {
-                IMapObject obj2 = this.FindHQ();
-                if (obj2 != null)
+                IMapObject headQuarter = this.FindHQ();
+                if (headQuarter != null)
                 {
-                    actionLetsCheckHQ.SetCamera(obj2.MapPosition + obj2.Dimensions, base.CameraZoomValue, 5f);
+                    actionLetsCheckHQ.SetCamera(headQuarter.MapPosition + headQuarter.Dimensions, base.CameraZoomValue, 5f);
                 }
             };
             base.ActionsToDoList.Add(actionLetsCheckHQ);
