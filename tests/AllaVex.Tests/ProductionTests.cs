@@ -231,8 +231,16 @@ namespace AllaVex.Tests
 			Assert.Equal(hard - 5, GameState.Int(_server.State.Profile["premium_coins"]));
 			Assert.Equal(2, GameState.Int(_server.State.FindMapObject(MineMapId)["slots_avaible"]));
 
+			// the slot's start updates every building's bubble: one with nothing to show takes none (nor its sound) to free it
+			var freed = 0;
+			foreach (var view in UnityEngine.Object.FindObjectsOfType<Assets.Scripts.Engine.BuildingSystem.MapObjects.MapObjectView>()
+				         .Where(v => v.AttentionComponent?.AttentionView == null))
+			{
+				view.AttentionComponent?.SignalOnAttentionViewStateChanged.AddListener(shown => freed += shown ? 0 : 1);
+			}
 			Drag(panel.DraggableProductItems[0], panel.MineDragReceiver);
 			Assert.Single((JsonArray)_server.State.FindMapObject(MineMapId)["produce_slot"]);
+			Assert.Equal(0, freed);
 			PassTime(40);
 			TapBubble(MineMapId);
 			Assert.Equal(11, Resources.GetProductCount(Ore));

@@ -164,12 +164,12 @@ namespace Assets.Scripts.Engine.BuildingSystem.MapObjects.Components
                 return;
             }
 
-            if (!InitBeforeShow())
-                return;
-
             AttentionData attentionData = mapBuilding.GetTroubles();
             if (attentionData.AttentionType != AttentionsTypes.None)
             {
+                if (!InitBeforeShow())
+                    return;
+
                 AttentionView.Show();
                 AttentionView.UpdateState(attentionData, Target);
                 SignalOnAttentionViewStateChanged.Dispatch(true);
