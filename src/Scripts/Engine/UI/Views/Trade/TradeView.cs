@@ -222,8 +222,8 @@ namespace Assets.Scripts.Engine.UI.Views.Trade
 
 			CheckForAd();
 
-			SetVideoButtonStatus();
 			OpenConcreteCategory(_tradeTypeToShow);
+			SetVideoButtonStatus();
 		}
 
 		private void CheckForAd()
