@@ -440,13 +440,13 @@ public static class GameServerHost
         });
         // RepairBuilding: id (map id) of a locked building ("lock") -> true; the building is unlocked for the products of its
         // "unlock_products" list that the client asks of the player's sectors (RepairBuildingPanel.Init: farm and heavy industry
-        // "products_both", farm only "products_heavy", heavy industry only "products_farm")
+        // "products_both", farm only "products_farm", heavy industry only "products_heavy")
         Map(app, "POST", "/v1/user/building-repair", (req, st) =>
         {
             var obj = st.FindMapObject(req.Int("id"));
             if (obj["lock"]?.GetValue<bool>() != true) throw new GameError(422, "map object " + req.Str("id") + " is not locked");
             var sectors = (st.Profile["available_section_types"] as JsonArray ?? new JsonArray()).Select(s => GameState.Int(s)).ToList();
-            var list = sectors.Contains(5) ? (sectors.Contains(3) ? "products_both" : "products_heavy") : sectors.Contains(3) ? "products_farm" : "";
+            var list = sectors.Contains(5) ? (sectors.Contains(3) ? "products_both" : "products_farm") : sectors.Contains(3) ? "products_heavy" : "";
             foreach (var item in obj["unlock_products"]?[list] as JsonArray ?? new JsonArray()) st.AddProduct(GameState.Int(item?["product_id"]), -GameState.Int(item?["count"]));
             obj["lock"] = false;
             return true;

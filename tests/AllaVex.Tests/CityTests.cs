@@ -426,11 +426,11 @@ namespace AllaVex.Tests
 		public void ALockedBuildingIsRepairedForItsProductsByItsPanelsRepairButton(int have, bool repaired)
 		{
 			// the dwelling, locked (as the server sends it) until it is repaired for 2 of product 327 (the player has heavy
-			// industry: its panel asks for the farm's list)
+			// industry: its panel asks for the heavy industry's list)
 			var stored = _server.State.FindMapObject(3);
 			stored["lock"] = true;
 			var wanted = new JsonArray(new JsonObject { ["product_id"] = 327, ["count"] = 2 });
-			stored["unlock_products"] = new JsonObject { ["products_heavy"] = new JsonArray(), ["products_farm"] = wanted, ["products_both"] = new JsonArray() };
+			stored["unlock_products"] = new JsonObject { ["products_heavy"] = wanted, ["products_farm"] = new JsonArray(), ["products_both"] = new JsonArray() };
 			_server.State.AddProduct(327, have);
 			Assert.True(Start());
 			var house = (MapBuilding)Town.FindMapObject(MapObjectintTypes.DwellingHouse);

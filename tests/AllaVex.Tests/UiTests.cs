@@ -219,10 +219,10 @@ namespace AllaVex.Tests
 		public void AProductsTooltipShowsItsDataAndItsGoToLeadsToTheTradingShop()
 		{
 			// the locked intercity road's repair asks for two of a special item the trading shop offers (600; the list of a player
-			// without the farm)
+			// with heavy industry only)
 			var road = _server.State.Map(0)["map_buildings"].AsArray().Single(b => GameState.Int(b["building_logic_type"]) == (int)MapObjectintTypes.IntercityRoad);
 			road["lock"] = true;
-			road["unlock_products"] = new JsonObject { ["products_farm"] = new JsonArray(new JsonObject { ["product_id"] = 600, ["count"] = 2 }) };
+			road["unlock_products"] = new JsonObject { ["products_heavy"] = new JsonArray(new JsonObject { ["product_id"] = 600, ["count"] = 2 }) };
 			Assert.True(Start());
 			var tooltip = UnityEngine.Object.FindObjectOfType<TooltipsManager>().transform.Find("_specialItemsTooltip");
 			var opened = 0;

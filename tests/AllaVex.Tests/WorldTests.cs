@@ -87,9 +87,9 @@ namespace AllaVex.Tests
 		{
 			var stored = Stored(0, (int)MapObjectintTypes.IntercityRoad);
 			stored["lock"] = true;
-			// its repair's price, two ore: the list for both sectors open, and the one shown to a player without the farm
+			// its repair's price, two ore: the list for both sectors open, and the one shown to a player with heavy industry only
 			JsonArray Ore() => new JsonArray(new JsonObject { ["product_id"] = 157, ["count"] = 2 });
-			stored["unlock_products"] = new JsonObject { ["products_both"] = Ore(), ["products_farm"] = Ore() };
+			stored["unlock_products"] = new JsonObject { ["products_both"] = Ore(), ["products_heavy"] = Ore() };
 			new GameObject("AllaVexGameRoot").AddComponent<AllaVexGameRoot>();
 			var clouds = new List<string>();
 			Get<SignalShowMapClouds>().AddListener(s => clouds.Add("over " + s));

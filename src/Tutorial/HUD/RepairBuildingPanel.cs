@@ -107,11 +107,11 @@ public class RepairBuildingPanel : UIPanelView
             }
             else if (isAgroAvailable)
             {
-                FillItems(BuildingToUnlock.ProductsToUnlock.ProductsForHeavy);
+                FillItems(BuildingToUnlock.ProductsToUnlock.ProductsForFarm);
             }
             else if (isHeavyAvailable)
             {
-                FillItems(BuildingToUnlock.ProductsToUnlock.ProductsForFarm);
+                FillItems(BuildingToUnlock.ProductsToUnlock.ProductsForHeavy);
             }
         }
     }
