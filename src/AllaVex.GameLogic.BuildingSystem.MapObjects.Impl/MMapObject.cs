@@ -442,6 +442,9 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
 
         public virtual void RemoveMapObject()
         {
+            if (BuildTimer != null && currentBuildTime > 0)
+                BuildTimer.CancelTimeout();
+            BuildTimer = null;
             SignalOnMapObjectRemoved.Dispatch(this);
         }
 
@@ -480,6 +483,9 @@ namespace AllaVex.GameLogic.BuildingSystem.MapObjects.Impl
 
         public virtual void FreeObject()
         {
+            if (BuildTimer != null && currentBuildTime > 0)
+                BuildTimer.CancelTimeout();
+            BuildTimer = null;
             pullSource.PushInstance(this);
         }
 
