@@ -90,21 +90,26 @@ namespace AllaVex.Tests
 			return popup;
 		}
 
-		[Fact]
-		public void ALockedSubSectorIsUnlockedForItsPriceOnItsPopup()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)] // the server refuses (it has the sub-sector unlocked already): nothing is unlocked or paid here
+		public void ALockedSubSectorIsUnlockedForItsPriceOnItsPopup(bool refused)
 		{
 			Assert.True(Start());
 			var coins = ServerCoins;
+			if (refused)
+			{
+				((JsonArray)_server.State.Player("locked-sectors")["locked_sectors"]).Clear();
+			}
 
 			var popup = TapLockedSubSector();
 			Assert.Equal("500", popup.transform.Find("_costText").GetComponent<TextMeshProUGUI>().text);
 			Click(popup.ConfirmButton);
-			Assert.True(PlayerLoopHost.RunUntil(() => ServerCoins < coins, 10));
+			Assert.Equal(!refused, PlayerLoopHost.RunUntil(() => Map(1).SubSectors.LockedSectors.Count == 0 && ServerCoins < coins, 10));
 
-			Assert.Equal(coins - 500, ServerCoins);
-			Assert.Equal(coins - 500, Resources.SoftCurrency);
+			Assert.Equal(refused ? coins : coins - 500, ServerCoins);
+			Assert.Equal(refused ? coins : coins - 500, Resources.SoftCurrency);
 			Assert.Empty((JsonArray)_server.State.Player("locked-sectors")["locked_sectors"]);
-			Assert.Empty(Map(1).SubSectors.LockedSectors);
 		}
 
 		[Fact]

@@ -193,28 +193,38 @@ namespace AllaVex.Engine.UI.Views.WorldSpaceUI
                 _isWaitForUnlock = true;
                 _loadingIconView.Show();          
                 _unavailobleButton.gameObject.SetActive(false);
-                jServerCommunicator.UnlockSubSector(jPlayerProfile.UserCity.Id, _target.SubSector.Id, (result) => { });
-                ShowDustEffect();
-                jPlayerProfile.PlayerResources.BuyItem(_target.SubSector.Price);
+                jServerCommunicator.UnlockSubSector(jPlayerProfile.UserCity.Id, _target.SubSector.Id, (result) =>
+                {
+                    if (!result)
+                    {
+                        _isWaitForUnlock = false;
+                        _loadingIconView.Hide();
+                        _unavailobleButton.gameObject.SetActive(true);
+                        return;
+                    }
 
-				foreach (var cityMap in jPlayerProfile.UserCity.CityMaps)
-				{
-					var unlockedSubsector = cityMap.SubSectors.LockedSectors.FirstOrDefault(s => s.SubSector.Id == _target.SubSector.Id);
+                    ShowDustEffect();
+                    jPlayerProfile.PlayerResources.BuyItem(_target.SubSector.Price);
 
-					if (unlockedSubsector != null)
+					foreach (var cityMap in jPlayerProfile.UserCity.CityMaps)
 					{
-						cityMap.SubSectors.LockedSectors.Remove(unlockedSubsector);                    
-						cityMap.SubSectors.OrderSubSectors(cityMap);
+						var unlockedSubsector = cityMap.SubSectors.LockedSectors.FirstOrDefault(s => s.SubSector.Id == _target.SubSector.Id);
 
-						CityMapView cityMapView = GameManager.GetMapView(cityMap.BusinessSectorId);
-						cityMapView.RemoveLockedSector(unlockedSubsector.SubSector);
+						if (unlockedSubsector != null)
+						{
+							cityMap.SubSectors.LockedSectors.Remove(unlockedSubsector);                    
+							cityMap.SubSectors.OrderSubSectors(cityMap);
 
-						_isWaitForUnlock = false;
-						_loadingIconView.Hide();
-						jSignalOnSubSectorUnlocked.Dispatch();
-						break;
+							CityMapView cityMapView = GameManager.GetMapView(cityMap.BusinessSectorId);
+							cityMapView.RemoveLockedSector(unlockedSubsector.SubSector);
+
+							_isWaitForUnlock = false;
+							_loadingIconView.Hide();
+							jSignalOnSubSectorUnlocked.Dispatch();
+							break;
+						}
 					}
-				}
+                });
             });
         }
 
