@@ -110,6 +110,7 @@ namespace AllaVex.Tests
 			Assert.Equal(refused ? coins : coins - 500, ServerCoins);
 			Assert.Equal(refused ? coins : coins - 500, Resources.SoftCurrency);
 			Assert.Empty((JsonArray)_server.State.Player("locked-sectors")["locked_sectors"]);
+			Assert.Equal(refused ? 1 : 0, Map(1).SubSectors.LockedSectors.Count);
 		}
 
 		[Fact]
